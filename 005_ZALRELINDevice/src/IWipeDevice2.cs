@@ -1,0 +1,5 @@
+using MobileDevice;
+
+namespace ZALRELIN.Device
+{
+}
