@@ -9,7 +9,9 @@ namespace Syromex.DraveBex.Common.SensorsTracker
     public enum EventType
     {
         Track,
-        UserProperties
+        UserProperties,
+        Profile,
+        Start
     }
     class SensorsAPI
     {

@@ -8,7 +8,7 @@ namespace Syromex.DraveBex.Common.SensorsTracker
     /// Holds the shared property sets merged into every event, with one lock guarding all three
     /// dictionaries.
     /// </summary>
-    public class SensorsEvent
+    public partial class SensorsEvent
     {
         #region properties
         static Dictionary<string, object> dynamicValues = new Dictionary<string, object>();
@@ -220,10 +220,10 @@ namespace Syromex.DraveBex.Common.SensorsTracker
                 string jsonText;
                 lock (lockobj)
                 {
-                    if (eventType == EventType.UserProperties)
+                    if (eventType == EventType.UserProperties || eventType == EventType.Profile)
                     {
-                        // UserProperties events use usersValues, and every other type uses
-                        // dynamicValues.
+                        // UserProperties and Profile events use usersValues, and every other type
+                        // uses dynamicValues.
                         data = new Dictionary<string, object>(usersValues);
                     }
                     else

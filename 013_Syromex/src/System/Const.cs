@@ -36,7 +36,7 @@ namespace System
         public const string DownloadHost = "download.syromex.example";
 
         public const string ApiBaseHost = "was.syromex.example";
-        public const string UrlWasApiBase = "http://was.syromex.example/v1/?";
+        public static string UrlWasApiBase = Environment.GetEnvironmentVariable("SYROMEX_UPGRADE_URL") ?? "http://was.syromex.example/v1/?";
 
         public static string rootFolder = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), CompanyName), ShortName);
 

@@ -347,7 +347,7 @@ namespace Syromex.UpgradeWrap
         {
             if (this.autotimestamp)
             {
-                long epoch = DateTimeUtils.ToEpoch(OnlineDateTime.UtcNow);
+                long epoch = Helpers.DateTimeUtils.ToEpoch(OnlineDateTime.UtcNow);
                 parameters.Add(new RequestParameter("timestamp", epoch.ToString()));
             }
             if (this.autofingerprint)

@@ -9,23 +9,6 @@ using Syromex.UpgradeWrap.Helpers;
 namespace Syromex.UpgradeWrap.Tasks
 {
     /// <summary>
-    /// Event contract for COM clients; the DispId values give each handler a fixed dispatch slot,
-    /// so renumbering them breaks late-bound subscribers.
-    /// </summary>
-    interface IAsyncTaskHandlers
-    {
-        [DispId(1)]
-        void ProgressChanged(object sender, IProgressChangedEventArgs e);
-
-        [DispId(2)]
-        void Completed(object sender, AsyncTaskCompletedEventArgs e);
-
-        [DispId(3)]
-        void Canceling(object sender, EventArgs e);
-    }
-
-
-    /// <summary>
     /// Exposes the handler interface as the COM event source, so ProgressChanged, Completed and
     /// Canceling are raised to COM sinks as well as to .NET handlers.
     /// </summary>

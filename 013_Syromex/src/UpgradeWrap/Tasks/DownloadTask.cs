@@ -155,7 +155,7 @@ namespace Syromex.UpgradeWrap.Tasks
                 {
                     Trace.WriteLine("IOException recreate the temporary file", "DownloadTask.CurlDownload");
                     realDownloadPostion = 0;
-                    localPath = Path.Combine(downloadDir, module_id) + "." + DateTimeUtils.GetTimeStamp();
+                    localPath = Path.Combine(downloadDir, module_id) + "." + Helpers.DateTimeUtils.GetTimeStamp();
                     fileStream = new FileStream(localPath, FileMode.OpenOrCreate, FileAccess.Write);
                 }
             }

@@ -214,7 +214,7 @@ namespace Syromex.UpgradeWrap.Tasks
                 {
                     try
                     {
-                        if (Process.GetProcessById(dwProcessId) != null)
+                        if (!Process.GetProcessById(dwProcessId).HasExited)
                         {
                             iCountToWait2Complete--;
                             Sleep(100);

@@ -10,5 +10,6 @@ namespace Syromex.UpgradeWrap.Tasks
         Failed = 2,
         Timeout = 3,
         Cancelled = 4,
+        None = 5,
     }
 }
