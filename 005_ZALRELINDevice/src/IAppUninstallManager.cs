@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using ZALRELIN.Utility;
 
 namespace ZALRELIN.Device
 {

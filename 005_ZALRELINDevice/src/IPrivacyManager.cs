@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ZALRELIN.Utility;
 using System.Windows.Forms;
 
 

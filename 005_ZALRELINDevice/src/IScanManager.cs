@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Windows.Forms;
-using ZALRELIN.Utility;
 using System.Collections;
 
 namespace ZALRELIN.Device

@@ -1,5 +1,3 @@
-using ZALRELIN.Utility;
-using MobileDevice;
 
 namespace ZALRELIN.Device
 {

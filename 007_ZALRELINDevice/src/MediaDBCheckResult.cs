@@ -15,7 +15,9 @@ namespace ZALRELIN.Device
         NoAll = 0x0080,
         NoSDFile = 0x0100,
         SDProgram = 0x0200,
-        MoreMusicFile = 0x400
+        MoreMusicFile = 0x400,
+        NeedInit = 0x800,
+        Error = 0x1000
     }
 
     public interface IMediaDBRepairManager

@@ -1,6 +1,5 @@
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.Serialization;
 using ZALRELIN.Device.IOS.Protocols;
 
 namespace ZALRELIN.Device.MediaRepair.Protocols

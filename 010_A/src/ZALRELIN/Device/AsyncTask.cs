@@ -6,7 +6,7 @@ namespace ZALRELIN.Device
     /// <summary>
     /// AsyncTask class.
     /// </summary>
-    public class AsyncTask : AsyncTaskBase, IAsyncTask, IDisposable, IProgressSource, IWorkTask, ISchedulable, IAsyncResult, IAsyncTaskEvents, IUserStateProvider
+    public partial class AsyncTask : AsyncTaskBase, IAsyncTask, IDisposable, IProgressSource, IWorkTask, ISchedulable, IAsyncResult, IAsyncTaskEvents, IUserStateProvider
     {
         #region Attributes
 

@@ -1,0 +1,43 @@
+namespace ZALRELIN.Device
+{
+    /// <summary>
+    /// Where an item stands against the phone. Callers use several spellings of the same state;
+    /// they share one value.
+    /// </summary>
+    public enum DataItemState
+    {
+        /// <summary>Read from the phone and unchanged since.</summary>
+        Normal = 0,
+        Fine = Normal,
+        Existed = Normal,
+        Unchanged = Normal,
+        Loaded = Normal,
+        Sync = Normal,
+
+        /// <summary>Created here, not yet saved to the phone.</summary>
+        New = 1,
+        Added = New,
+        Insert = New,
+        Created = New,
+        IsNew = New,
+
+        /// <summary>Changed here, not yet saved.</summary>
+        Modified = 2,
+        Update = Modified,
+        Edited = Modified,
+        IsChanged = Modified,
+
+        /// <summary>Deleted here; the next save removes it from the phone and its list.</summary>
+        Deleted = 3,
+        Removed = Deleted,
+
+        NotLoaded = 4,
+        Loading = 5,
+        Working = 6,
+        Deleting = 7,
+        Failed = 8,
+
+        /// <summary>Not (or no longer) in any list.</summary>
+        Reference = 9
+    }
+}
