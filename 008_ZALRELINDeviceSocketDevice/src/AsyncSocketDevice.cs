@@ -10,7 +10,6 @@ using System.IO;
 using ZALRELIN.Configuration;
 using Newtonsoft.Json;
 using System.Drawing;
-using Utility.Text;
 
 namespace ZALRELIN.Device.SocketDevice
 {
@@ -452,7 +451,7 @@ namespace ZALRELIN.Device.SocketDevice
                         ((FileItem)item).IsSender = false;
                         ((FileItem)item).Status = TransferStatus.Succeeded.ToString();
 
-                        ReceiveData(fileInfo.Type, item);
+                        ReceiveData((ItemType)fileInfo.Type, item);
                     }
                 }
                 else if (fileInfo.Type == TrsnferType.Files)
@@ -494,7 +493,7 @@ namespace ZALRELIN.Device.SocketDevice
 
                         if (ReceiveData != null)
                         {
-                            ReceiveData(fileInfo.Type, item);
+                            ReceiveData((ItemType)fileInfo.Type, item);
                         }
 
                         System.Diagnostics.Trace.WriteLine(url);

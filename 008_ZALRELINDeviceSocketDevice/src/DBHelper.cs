@@ -17,13 +17,13 @@ namespace ZALRELIN.Device.SocketDevice
         private static object lockObject;
 
         /// <summary>
-        /// Runs once, before the first use of any member. The database file sits next to the
-        /// executable, and its tables are created or upgraded before any read or write.
+        /// Runs once, before the first use of any member. The database file sits in the program's
+        /// data folder, and its tables are created or upgraded before any read or write.
         /// </summary>
         static DBHelper()
         {
             lockObject = new object();
-            dbPath = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "history.db");
+            dbPath = Path.Combine(ZALRELIN.Configuration.BaseConfig.MyAppDataPath, "history.db");
             CheckDB();
         }
 

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Reflection;
-using ZALRELIN.Device.SQLite;
-using ZALRELIN.Device.SqlBasic;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
 using ZALRELIN.Tasks.Download;
@@ -67,7 +65,7 @@ namespace ZALRELIN.Device.SocketDevice
             {
                 Content = baseInfo.Content.ToString();
             }
-            Type = baseInfo.Type;
+            Type = (ItemType)baseInfo.Type;
             // Times arrive as numbers and are converted by DateTimeFrom1970.
             CreateTime = DateTimeUtils.DateTimeFrom1970(baseInfo.CreateTime);
             ModifyTime = DateTimeUtils.DateTimeFrom1970(baseInfo.LastUpdateTime);
@@ -127,7 +125,7 @@ namespace ZALRELIN.Device.SocketDevice
             {
                 if (record == null)
                     return ZALRELIN.Device.FileType.Normal;
-                return record.Type;
+                return (ZALRELIN.Device.FileType)record.Type;
             }
         }
 

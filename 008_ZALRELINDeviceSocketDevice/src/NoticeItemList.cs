@@ -6,7 +6,6 @@ namespace ZALRELIN.Device.SocketDevice
     using ZALRELIN.Common;
     using ZALRELIN.Device;
     using ZALRELIN.Device.Connection;
-    using ZALRELIN.Device.SQLite;
 
     /// <summary>
     /// A plain list wrapper with no locking. Add, Remove and the indexer are not synchronized,

@@ -5,7 +5,6 @@ namespace ZALRELIN.Device.SocketDevice
     using System.IO;
     using ZALRELIN.Common;
     using ZALRELIN.Device.Connection;
-    using ZALRELIN.Device.SQLite;
     using ZALRELIN.Tasks;
     using System.Collections.Generic;
     using Newtonsoft.Json;

@@ -1,4 +1,3 @@
-using MobileDevice;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
@@ -13,12 +12,8 @@ using System.Reflection;
 using System.Text;
 using System.Threading;
 using ThoughtWorks.QRCode.Codec;
-using ThoughtWorks.QRCode.Codec.Util;
 using ZALRELIN.Common;
 using ZALRELIN.Configuration;
-using ZALRELIN.Device.DeviceConnection;
-using ZALRELIN.Device.ImobileDevice;
-using ZALRELIN.Device.ImobileDevice.IError;
 
 namespace ZALRELIN.Device.SocketDevice
 {

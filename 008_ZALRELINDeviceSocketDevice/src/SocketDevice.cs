@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.IO;
 using ZALRELIN.Common;
 using ZALRELIN.Configuration;
-using ZALRELIN.Data;
-using ZALRELIN.Data.Device;
 using ZALRELIN.Device.Base;
 using System.ComponentModel.Design;
 using System.Drawing;
-using ZALRELIN.OS;
-using ZALRELIN.SqlServerDb.Data;
 
 namespace ZALRELIN.Device.SocketDevice
 {

@@ -1,4 +1,3 @@
-using ZALRELIN.Data.Device;
 
 namespace ZALRELIN.Device.SocketDevice
 {
@@ -20,7 +19,7 @@ namespace ZALRELIN.Device.SocketDevice
         {
             // The name is the last segment of rootPath, so the names Phone, Card and ExternalCard
             // stay the same.
-            this.name = UnixPath.GetFileName(rootPath);
+            this.name = System.IO.UnixPath.GetFileName(rootPath);
             this.storeMedium = storeMedium;
             this.rootPath = rootPath;
             // The mount state is fixed at Mounted and has no setter, so MountedChanged-style

@@ -16,6 +16,8 @@ namespace ZALRELIN.Device.SocketDevice
 
         DeviceInfo,
 
-        Notify
+        Notify,
+
+        Text = Message
     }
 }
