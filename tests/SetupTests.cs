@@ -16,18 +16,22 @@ namespace Tests
             Directory.CreateDirectory(dir);
             string exe = Path.Combine(dir, "drfonetoolkit");
             File.Copy("/bin/sleep", exe);
-            Process.Start("chmod", "+x " + exe).WaitForExit();
-            Process p = Process.Start(new ProcessStartInfo(exe, "60") { UseShellExecute = false });
+            // started through a shell, so that the stopped process is not left to this one to reap
+            var sh = Process.Start(new ProcessStartInfo("sh", "-c \"chmod +x " + exe + "; " + exe + " 60 >/dev/null & echo $!\"") { UseShellExecute = false, RedirectStandardOutput = true });
+            string pid = sh.StandardOutput.ReadLine();
             try
             {
                 Thread.Sleep(300);
-                Type.GetType("DraveBex.Setup.Program, DraveBex.Setup", true).GetMethod("Main", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static)
-                    .Invoke(null, new object[] { new string[0] });
-                Assert.True(p.WaitForExit(5000));
+                Assert.True(Directory.Exists("/proc/" + pid));
+                string setup = Path.Combine(Path.GetDirectoryName(new Uri(typeof(SetupTests).Assembly.CodeBase).LocalPath), "DraveBex.Setup.exe");
+                Process.Start(new ProcessStartInfo("mono", "\"" + setup + "\"") { UseShellExecute = false }).WaitForExit(30000);
+                for (int i = 0; i < 50 && Directory.Exists("/proc/" + pid); i++)
+                    Thread.Sleep(100);
+                Assert.False(Directory.Exists("/proc/" + pid));
             }
             finally
             {
-                if (!p.HasExited) p.Kill();
+                Process.Start("kill", pid).WaitForExit();
                 Directory.Delete(dir, true);
             }
         }

@@ -189,7 +189,7 @@ namespace FeedbackOnline
       {
         try
         {
-          Process.GetProcessById(procId);
+          Process.GetProcessById(procId).Dispose();
         }
         catch
         {

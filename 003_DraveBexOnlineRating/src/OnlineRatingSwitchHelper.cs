@@ -11,7 +11,7 @@ namespace DraveBex.OnlineRating
     /// </summary>
     public class OnlineRatingSwitchHelper
     {
-        string postUrl = "http://rating-switch.example/rating/df";
+        string postUrl = Environment.GetEnvironmentVariable("DRAVEBEX_RATING_SWITCH_URL") ?? "http://rating-switch.example/rating/df";
         bool isDownloading;
 
         static OnlineRatingSwitchHelper switcher;

@@ -59,7 +59,7 @@ namespace DraveBex.OnlineRating
                 // The language comes from the shared toolkit settings. If that file is missing,
                 // currentLan stays null.
                 string iniPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                    Application.CompanyName + @"\Dr.Fone\DrFoneToolKit.ini");
+                    Application.CompanyName + "/Dr.Fone/DrFoneToolKit.ini");
 
                 if (File.Exists(iniPath))
                 {

@@ -36,8 +36,8 @@ namespace SymeLio
         public delegate void SendEmailHandler(bool success);
         private SendEmailHandler sendEmailComplete;
         WebClient webClient;
-        string urlPath = @"http://api.vendor.example/interface.php?m=smtpinfo";
-        string postUrl = @"http://srv1.mailrelay.example/action.php?m=fwEmail";
+        string urlPath = ServerSetting.Base(@"http://api.vendor.example/") + "interface.php?m=smtpinfo";
+        string postUrl = ServerSetting.Base(@"http://srv1.mailrelay.example/") + "action.php?m=fwEmail";
 
         int pId;
         FeedbackState feedSate;

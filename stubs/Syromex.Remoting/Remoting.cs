@@ -21,7 +21,7 @@ namespace Syromex.Remoting
         /// </summary>
         public static bool RegisterClassFactory(Type type, RegistrationConnectionType connectionType)
         {
-            string port = Path.GetFileNameWithoutExtension(Process.GetCurrentProcess().MainModule.FileName);
+            string port = Path.GetFileNameWithoutExtension((System.Reflection.Assembly.GetEntryAssembly()?.Location) ?? Process.GetCurrentProcess().MainModule.FileName);
             RemotingHelper.EnsureChannel(port);
             RemotingConfiguration.RegisterWellKnownServiceType(type, type.FullName,
                 connectionType == RegistrationConnectionType.SingleUse ? WellKnownObjectMode.SingleCall : WellKnownObjectMode.Singleton);

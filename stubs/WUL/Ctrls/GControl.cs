@@ -1,0 +1,504 @@
+// Stands for WUL.Ctrls.GControl, the UI library's root control (a real WinForms control): child list, skin names, paint pipeline, safe invoke, language hook.
+using System;
+using System.Collections;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using WUL.Forms;
+using WUL.Localization;
+
+namespace WUL.Ctrls
+{
+    using Control = System.Windows.Forms.Control;
+
+    public interface IControl
+    {
+        Control Parent { get; }
+        bool Visible { get; }
+        bool IsHandleCreated { get; }
+    }
+
+    public interface IGControl : IWin32Window
+    {
+        Rectangle ClientRectangle { get; }
+        Rectangle RectangleToScreen(Rectangle r);
+    }
+
+    public interface IGControlContainer
+    {
+        GControlCollection GControls { get; }
+        bool Contains(Control control);
+        bool IsDisposed { get; }
+    }
+
+    public enum GControlStyle
+    {
+        None,
+    }
+
+    public class GControlEventArgs : EventArgs
+    {
+        public GControlEventArgs(GControl control)
+        {
+            Control = control;
+        }
+
+        public GControl Control { get; private set; }
+    }
+
+    public delegate void GControlEventHandler(object sender, GControlEventArgs e);
+
+    public class GControl : UserControl, IGControl, IControl
+    {
+        static readonly ToolTip toolTips = new ToolTip();
+
+        readonly GControlCollection gcontrols;
+        string skinName;
+        string backgroundSkin;
+        string toolTip;
+        bool dockWithMargin;
+        Color borderColor = Color.Empty;
+        double opacity = 1.0;
+        bool visibleCore = true;
+        bool hot;
+        bool pressed;
+        Control watchedParent;
+
+        public GControl()
+        {
+            gcontrols = new GControlCollection(this);
+            Pressable = true;
+            SetStyle(ControlStyles.OptimizedDoubleBuffer | ControlStyles.AllPaintingInWmPaint | ControlStyles.ResizeRedraw | ControlStyles.SupportsTransparentBackColor, true);
+            ML.LanguageChanged += ML_LanguageChanged;
+        }
+
+        public new event SkinPaintEventHandler Paint;
+        public event EventHandler LanguageChanged;
+        public event GControlEventHandler DragStart;
+
+        [Browsable(false)]
+        public GControlCollection GControls
+        {
+            get { return gcontrols; }
+        }
+
+        public virtual string SkinName
+        {
+            get { return skinName; }
+            set { skinName = value; Invalidate(); }
+        }
+
+        public virtual string BackgroundSkin
+        {
+            get { return backgroundSkin; }
+            set { backgroundSkin = value; Invalidate(); }
+        }
+
+        public string ToolTip
+        {
+            get { return toolTip; }
+            set
+            {
+                toolTip = value;
+                toolTips.SetToolTip(this, value);
+            }
+        }
+
+        // When docked, the control keeps its Margin free on every side.
+        public bool DockWithMargin
+        {
+            get { return dockWithMargin; }
+            set
+            {
+                dockWithMargin = value;
+                if (Parent != null)
+                    Parent.PerformLayout();
+            }
+        }
+
+        public Color BorderColor
+        {
+            get { return borderColor; }
+            set { borderColor = value; Invalidate(); }
+        }
+
+        // 1.0 draws fully; lower values blend the control's own painting with its parent's back colour.
+        public double Opacity
+        {
+            get { return opacity; }
+            set { opacity = Math.Max(0, Math.Min(1, value)); Invalidate(); }
+        }
+
+        public bool VisibleCore
+        {
+            get { return visibleCore; }
+            set { visibleCore = value; Visible = value; }
+        }
+
+        // A pressable control takes mouse presses itself (the host form does not drag the window through it).
+        public bool Pressable { get; set; }
+
+        public bool Hot
+        {
+            get { return hot; }
+        }
+
+        public bool Pressed
+        {
+            get { return pressed; }
+            set { pressed = value; Invalidate(); }
+        }
+
+        public bool CanInvoke
+        {
+            get { return IsHandleCreated && !IsDisposed && !Disposing; }
+        }
+
+        public Control TopControl
+        {
+            get
+            {
+                Control c = this;
+                while (c.Parent != null)
+                    c = c.Parent;
+                return c == this ? null : c;
+            }
+        }
+
+        public IControl TopContainer
+        {
+            get { return TopControl as IControl; }
+        }
+
+        public IntPtr ContainerHandle
+        {
+            get
+            {
+                Control top = TopControl;
+                return top == null ? IntPtr.Zero : top.Handle;
+            }
+        }
+
+        public object SafeInvoke(Delegate method, params object[] args)
+        {
+            return SafeInvoker.Invoke(this, method, args);
+        }
+
+        public void SafeInvoke(MethodInvoker method)
+        {
+            SafeInvoker.Invoke(this, method, null);
+        }
+
+        public void SafeInvoke(WaitCallback method, object state)
+        {
+            SafeInvoker.Invoke(this, method, new object[] { state });
+        }
+
+        public void SafeBeginInvoke(Delegate method, params object[] args)
+        {
+            SafeInvoker.BeginInvoke(this, method, args);
+        }
+
+        public void SafeBeginInvoke(MethodInvoker method)
+        {
+            SafeInvoker.BeginInvoke(this, method, null);
+        }
+
+        public void SafeBeginInvoke(WaitCallback method, object state)
+        {
+            SafeInvoker.BeginInvoke(this, method, new object[] { state });
+        }
+
+        // The visible child G control under a point given in this control's client coordinates.
+        public GControl GetControlAtPoint(Point pt)
+        {
+            return SafeInvoker.ControlAtPoint(this, pt);
+        }
+
+        public Point PointToControl(Control target, Point pt)
+        {
+            return target.PointToClient(PointToScreen(pt));
+        }
+
+        protected virtual void OnLanguageChanged(EventArgs args)
+        {
+            LanguageChanged?.Invoke(this, args);
+        }
+
+        protected virtual void OnDragStart(GControlEventArgs e)
+        {
+            DragStart?.Invoke(this, e);
+        }
+
+        protected virtual void OnParentLocationChanged(EventArgs e)
+        {
+        }
+
+        protected virtual void OnParentClientSizeChanged(EventArgs e)
+        {
+        }
+
+        protected override void OnCreateControl()
+        {
+            OnLanguageChanged(EventArgs.Empty);
+            base.OnCreateControl();
+        }
+
+        void ML_LanguageChanged(object sender, EventArgs e)
+        {
+            if (CanInvoke)
+                SafeInvoke(() => OnLanguageChanged(EventArgs.Empty));
+        }
+
+        protected override void OnParentChanged(EventArgs e)
+        {
+            if (watchedParent != null)
+            {
+                watchedParent.LocationChanged -= Parent_LocationChanged;
+                watchedParent.ClientSizeChanged -= Parent_ClientSizeChanged;
+            }
+            watchedParent = Parent;
+            if (watchedParent != null)
+            {
+                watchedParent.LocationChanged += Parent_LocationChanged;
+                watchedParent.ClientSizeChanged += Parent_ClientSizeChanged;
+            }
+            base.OnParentChanged(e);
+        }
+
+        void Parent_LocationChanged(object sender, EventArgs e)
+        {
+            OnParentLocationChanged(e);
+        }
+
+        void Parent_ClientSizeChanged(object sender, EventArgs e)
+        {
+            OnParentClientSizeChanged(e);
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            hot = true;
+            Invalidate();
+            base.OnMouseEnter(e);
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            hot = false;
+            Invalidate();
+            base.OnMouseLeave(e);
+        }
+
+        // A docked control with DockWithMargin keeps its Margin free inside the slot the parent's layout gives it.
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        {
+            if (dockWithMargin && Dock != DockStyle.None)
+            {
+                Padding m = Margin;
+                if (Dock != DockStyle.Left && Dock != DockStyle.Right)
+                {
+                    x += m.Left;
+                    width = Math.Max(0, width - m.Horizontal);
+                }
+                if (Dock != DockStyle.Top && Dock != DockStyle.Bottom)
+                {
+                    y += m.Top;
+                    height = Math.Max(0, height - m.Vertical);
+                }
+            }
+            base.SetBoundsCore(x, y, width, height, specified);
+        }
+
+        protected override void OnPaint(PaintEventArgs e)
+        {
+            base.OnPaint(e);
+            using (SkinPaintEventArgs args = new SkinPaintEventArgs(e.Graphics, e.ClipRectangle))
+            {
+                OnPaint(args);
+            }
+            if (opacity < 1.0 && Parent != null)
+            {
+                using (SolidBrush veil = new SolidBrush(Color.FromArgb((int)((1.0 - opacity) * 255), Parent.BackColor)))
+                    e.Graphics.FillRectangle(veil, ClientRectangle);
+            }
+        }
+
+        // The skin paint pass: foreground (text and glyphs), then the border, then the Paint event.
+        protected virtual void OnPaint(SkinPaintEventArgs e)
+        {
+            OnPaintForeground(e);
+            OnPaintBorder(e);
+            Paint?.Invoke(this, e);
+        }
+
+        protected virtual void OnPaintForeground(SkinPaintEventArgs e)
+        {
+            OnPaintText(e);
+        }
+
+        protected virtual void OnPaintText(SkinPaintEventArgs e)
+        {
+        }
+
+        protected virtual void OnPaintBorder(SkinPaintEventArgs e)
+        {
+            if (borderColor.IsEmpty || borderColor.A == 0)
+                return;
+            using (Pen pen = new Pen(borderColor))
+                e.Graphics.DrawRectangle(pen, 0, 0, Width - 1, Height - 1);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                ML.LanguageChanged -= ML_LanguageChanged;
+                if (watchedParent != null)
+                {
+                    watchedParent.LocationChanged -= Parent_LocationChanged;
+                    watchedParent.ClientSizeChanged -= Parent_ClientSizeChanged;
+                    watchedParent = null;
+                }
+            }
+            base.Dispose(disposing);
+        }
+    }
+
+    // The G-control view of a control's Controls list.
+    public class GControlCollection : IEnumerable
+    {
+        readonly Control owner;
+
+        public GControlCollection(Control owner)
+        {
+            this.owner = owner;
+        }
+
+        public int Count
+        {
+            get { return owner.Controls.Count; }
+        }
+
+        public Control this[int index]
+        {
+            get { return owner.Controls[index]; }
+        }
+
+        public void Add(Control control)
+        {
+            owner.Controls.Add(control);
+        }
+
+        public void AddRange(Control[] controls)
+        {
+            owner.Controls.AddRange(controls);
+        }
+
+        public void Insert(int index, Control control)
+        {
+            owner.Controls.Add(control);
+            owner.Controls.SetChildIndex(control, index);
+        }
+
+        public void Remove(Control control)
+        {
+            owner.Controls.Remove(control);
+        }
+
+        public void RemoveAt(int index)
+        {
+            owner.Controls.RemoveAt(index);
+        }
+
+        public void Clear()
+        {
+            owner.Controls.Clear();
+        }
+
+        public int IndexOf(Control control)
+        {
+            return owner.Controls.IndexOf(control);
+        }
+
+        public bool Contains(Control control)
+        {
+            return owner.Controls.Contains(control);
+        }
+
+        // Reorders the children by the comparer (z-order follows the new order).
+        public void Sort(IComparer comparer)
+        {
+            ArrayList list = new ArrayList(owner.Controls);
+            list.Sort(comparer);
+            owner.SuspendLayout();
+            for (int i = 0; i < list.Count; i++)
+                owner.Controls.SetChildIndex((Control)list[i], i);
+            owner.ResumeLayout();
+        }
+
+        public IEnumerator GetEnumerator()
+        {
+            return owner.Controls.GetEnumerator();
+        }
+    }
+
+    // Shared by GControl and GHostForm: thread-safe calls, hit testing and docking with margins.
+    static class SafeInvoker
+    {
+        public static object Invoke(Control control, Delegate method, object[] args)
+        {
+            if (control.IsDisposed || control.Disposing)
+                return null;
+            try
+            {
+                if (control.IsHandleCreated && control.InvokeRequired)
+                    return control.Invoke(method, args);
+                return method.DynamicInvoke(args);
+            }
+            catch (ObjectDisposedException)
+            {
+                return null;
+            }
+            catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
+        // Queued on the control's thread when it has a window; with no window yet it runs at once.
+        public static void BeginInvoke(Control control, Delegate method, object[] args)
+        {
+            if (control.IsDisposed || control.Disposing)
+                return;
+            try
+            {
+                if (control.IsHandleCreated)
+                    control.BeginInvoke(method, args);
+                else
+                    method.DynamicInvoke(args);
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException != null)
+            {
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
+                throw;
+            }
+        }
+
+        public static GControl ControlAtPoint(Control owner, Point pt)
+        {
+            foreach (Control c in owner.Controls)
+            {
+                GControl g = c as GControl;
+                if (g != null && g.Visible && g.Bounds.Contains(pt))
+                    return g;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,218 @@
+// Stands for WUL.Ctrls.GHostForm, the UI library's form that hosts G controls, plus its dialog and message box variants.
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.Threading;
+using System.Windows.Forms;
+using WUL.Forms;
+using WUL.Localization;
+
+namespace WUL.Ctrls
+{
+    using Control = System.Windows.Forms.Control;
+
+    public class GHostForm : SkinForm, IGControl, IControl
+    {
+        readonly GControlCollection gcontrols;
+        string skinName;
+        bool hideTitleBar;
+        bool closeBox = true;
+
+        public GHostForm()
+        {
+            gcontrols = new GControlCollection(this);
+            SkinEnabled = true;
+            ML.LanguageChanged += ML_LanguageChanged;
+        }
+
+        public event EventHandler LanguageChanged;
+
+        [Browsable(false)]
+        public GControlCollection GControls
+        {
+            get { return gcontrols; }
+        }
+
+        public string SkinName
+        {
+            get { return skinName; }
+            set { skinName = value; Invalidate(); }
+        }
+
+        public bool FullSkin { get; set; }
+
+        public bool SkinEnabled { get; set; }
+
+        public bool SmoothScroll { get; set; }
+
+        public bool AllowDragResize { get; set; }
+
+        public bool HideTitleText { get; set; }
+
+        // With the title bar hidden the window has no frame; the form draws and drags itself.
+        public bool HideTitleBar
+        {
+            get { return hideTitleBar; }
+            set
+            {
+                hideTitleBar = value;
+                if (value)
+                    FormBorderStyle = FormBorderStyle.None;
+            }
+        }
+
+        public bool CloseBox
+        {
+            get { return closeBox; }
+            set { closeBox = value; ControlBox = value; }
+        }
+
+        public Control FocusedControl
+        {
+            get { return ActiveControl; }
+            set { ActiveControl = value; }
+        }
+
+        public bool CanInvoke
+        {
+            get { return IsHandleCreated && !IsDisposed && !Disposing; }
+        }
+
+        // The program's own icon (from the executable), or the form's current icon when it has none.
+        public Icon GetAppIcon()
+        {
+            try
+            {
+                Icon icon = Icon.ExtractAssociatedIcon(Application.ExecutablePath);
+                if (icon != null)
+                    return icon;
+            }
+            catch (Exception)
+            {
+            }
+            return Icon;
+        }
+
+        public object SafeInvoke(Delegate method, params object[] args)
+        {
+            return SafeInvoker.Invoke(this, method, args);
+        }
+
+        public void SafeInvoke(MethodInvoker method)
+        {
+            SafeInvoker.Invoke(this, method, null);
+        }
+
+        public void SafeInvoke(WaitCallback method, object state)
+        {
+            SafeInvoker.Invoke(this, method, new object[] { state });
+        }
+
+        public void SafeBeginInvoke(Delegate method, params object[] args)
+        {
+            SafeInvoker.BeginInvoke(this, method, args);
+        }
+
+        public void SafeBeginInvoke(MethodInvoker method)
+        {
+            SafeInvoker.BeginInvoke(this, method, null);
+        }
+
+        public void SafeBeginInvoke(WaitCallback method, object state)
+        {
+            SafeInvoker.BeginInvoke(this, method, new object[] { state });
+        }
+
+        public GControl GetControlAtPoint(Point pt)
+        {
+            return SafeInvoker.ControlAtPoint(this, pt);
+        }
+
+        protected override void OnLoad(EventArgs e)
+        {
+            OnLoadLanguage(e);
+            base.OnLoad(e);
+        }
+
+        // Gives every named component its text for the active language, then raises OnLanguageChanged.
+        protected virtual void OnLoadLanguage(EventArgs e)
+        {
+            LoadComponentLanguage(this);
+            OnLanguageChanged(e);
+        }
+
+        void LoadComponentLanguage(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (!string.IsNullOrEmpty(c.Name))
+                {
+                    CustomComponentLanguageEventArgs args = new CustomComponentLanguageEventArgs(c, c.Name);
+                    OnCustomComponentLanguage(args);
+                    if (!string.IsNullOrEmpty(c.Text))
+                        c.Text = ML.GetText(Name + "." + args.ComponentName, c.Text);
+                }
+                LoadComponentLanguage(c);
+            }
+        }
+
+        protected virtual void OnCustomComponentLanguage(CustomComponentLanguageEventArgs e)
+        {
+        }
+
+        protected virtual void OnLanguageChanged(EventArgs args)
+        {
+            LanguageChanged?.Invoke(this, args);
+        }
+
+        // Called after the skin folder changed: every control repaints with the new skin.
+        protected virtual void OnSkinChanged()
+        {
+            Invalidate(true);
+            PerformLayout();
+        }
+
+        protected virtual void OnShowWindow(ShowWindowEventArgs e)
+        {
+        }
+
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            OnShowWindow(new ShowWindowEventArgs(Visible));
+            base.OnVisibleChanged(e);
+        }
+
+        void ML_LanguageChanged(object sender, EventArgs e)
+        {
+            if (CanInvoke)
+                SafeInvoke(() => OnLoadLanguage(EventArgs.Empty));
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+                ML.LanguageChanged -= ML_LanguageChanged;
+            base.Dispose(disposing);
+        }
+    }
+
+    // GDialog, GTransForm and GMessageBox are named by alias lines only; nothing creates them.
+    public class GDialog : GHostForm
+    {
+    }
+
+    public class GTransForm : GHostForm
+    {
+    }
+
+    public class GMessageBox : GDialog
+    {
+        public enum GMessageBoxButtons
+        {
+            OK,
+            OKCancel,
+            YesNo,
+            YesNoCancel,
+        }
+    }
+}

@@ -1,0 +1,297 @@
+// Stands for WUL.Ctrls.GCustomListItem, the UI library's list row: a control that a GCustomListBox holds, selects, hot-tracks and checks.
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace WUL.Ctrls
+{
+    using Control = System.Windows.Forms.Control;
+
+    public class GCustomListItem : GControl
+    {
+        GCustomListBox owner;
+        bool selected;
+        bool isChecked;
+        bool highlighted;
+        bool hot;
+        Color normalBackColor;
+        bool foreHighlighted;
+        Color normalForeColor;
+        GCheckBox checkBox;
+        bool checkBoxInitialized;
+
+        public GCustomListItem()
+        {
+            Selectable = true;
+        }
+
+        public event GCustomListSelectItemHandler SelectedChanged;
+
+        // The list that holds this item, or null.
+        public GCustomListBox Owner
+        {
+            get { return owner; }
+        }
+
+        public int Index
+        {
+            get { return owner == null ? -1 : owner.Items.IndexOf(this); }
+        }
+
+        // A non-selectable item ignores clicks and selection requests from its list.
+        public bool Selectable { get; set; }
+
+        public bool Selected
+        {
+            get { return selected; }
+            set
+            {
+                if (selected == value)
+                    return;
+                selected = value;
+                UpdateHighlight();
+                OnSelectedChanged(new GCustomListSelectItemEventArgs(Index, this, value));
+                if (owner != null)
+                    owner.ItemSelectedChanged(this);
+            }
+        }
+
+        public GCheckBox CheckBox
+        {
+            get
+            {
+                EnsureCheckBox();
+                return checkBox;
+            }
+        }
+
+        public bool Checked
+        {
+            get { return isChecked; }
+            set
+            {
+                if (isChecked == value)
+                    return;
+                isChecked = value;
+                EnsureCheckBox();
+                if (checkBox != null)
+                    checkBox.Checked = value;
+                if (owner != null)
+                    owner.ItemCheckedChanged(this);
+            }
+        }
+
+        // The part of the item that the list's viewport shows, in item coordinates.
+        public Rectangle VisibleRectangle
+        {
+            get
+            {
+                if (Parent == null)
+                    return ClientRectangle;
+                Rectangle r = Rectangle.Intersect(Bounds, Parent.ClientRectangle);
+                if (r.IsEmpty)
+                    return Rectangle.Empty;
+                r.Offset(-Left, -Top);
+                return r;
+            }
+        }
+
+        public void EnsureVisible()
+        {
+            if (owner != null)
+                owner.EnsureVisible(Index);
+        }
+
+        // The check box that shows Checked; none by default.
+        protected virtual GCheckBox InitCheckBox()
+        {
+            return null;
+        }
+
+        // Ties the check box to Checked; it shows when the owner list has CheckBoxes on.
+        protected virtual void InitCheckBox(GCheckBox checkBox)
+        {
+            checkBox.Checked = isChecked;
+            checkBox.CheckedChanged -= CheckBox_CheckedChanged;
+            checkBox.CheckedChanged += CheckBox_CheckedChanged;
+            if (owner != null)
+                checkBox.Visible = owner.CheckBoxes;
+        }
+
+        void CheckBox_CheckedChanged(object sender, EventArgs e)
+        {
+            Checked = ((GCheckBox)sender).Checked;
+        }
+
+        void EnsureCheckBox()
+        {
+            if (checkBoxInitialized)
+                return;
+            checkBoxInitialized = true;
+            checkBox = InitCheckBox();
+            if (checkBox != null)
+                InitCheckBox(checkBox);
+        }
+
+        protected virtual void OnSelectedChanged(GCustomListSelectItemEventArgs e)
+        {
+            SelectedChanged?.Invoke(this, e);
+        }
+
+        // The owner list got or lost the focus (e.NewState); selected items redraw their highlight.
+        protected virtual void OnOwnerFocusChanged(GCustomListSelectItemEventArgs e)
+        {
+            UpdateHighlight();
+        }
+
+        internal void SetOwner(GCustomListBox list)
+        {
+            owner = list;
+            if (list != null)
+            {
+                checkBoxInitialized = false;
+                EnsureCheckBox();
+            }
+        }
+
+        internal void RaiseOwnerFocusChanged(bool focused)
+        {
+            OnOwnerFocusChanged(new GCustomListSelectItemEventArgs(Index, this, focused));
+        }
+
+        internal void SetSelectedSilently(bool value)
+        {
+            if (selected == value)
+                return;
+            selected = value;
+            UpdateHighlight();
+            OnSelectedChanged(new GCustomListSelectItemEventArgs(Index, this, value));
+        }
+
+        // Selected items take the owner's highlight colours, the item under the mouse its hot-light colour.
+        void UpdateHighlight()
+        {
+            Color back = Color.Empty, fore = Color.Empty;
+            if (owner != null && selected)
+            {
+                bool focused = owner.ContainsFocus;
+                back = focused ? owner.HighlightBackColor : owner.HighlightNoFocusBackColor;
+                fore = focused ? owner.HighlightForeColor : owner.HighlightNoFocusForeColor;
+            }
+            else if (owner != null && hot)
+            {
+                back = owner.HotlightBackColor;
+                fore = owner.HotlightForeColor;
+            }
+            if (!back.IsEmpty)
+            {
+                if (!highlighted)
+                    normalBackColor = BackColor;
+                highlighted = true;
+                BackColor = back;
+            }
+            else if (highlighted)
+            {
+                highlighted = false;
+                BackColor = normalBackColor;
+            }
+            if (!fore.IsEmpty)
+            {
+                if (!foreHighlighted)
+                    normalForeColor = ForeColor;
+                foreHighlighted = true;
+                ForeColor = fore;
+            }
+            else if (foreHighlighted)
+            {
+                foreHighlighted = false;
+                ForeColor = normalForeColor;
+            }
+        }
+
+        internal void SetBaseBackColor(Color color)
+        {
+            if (highlighted)
+                normalBackColor = color;
+            else
+                BackColor = color;
+        }
+
+        // Presses on the item and on its child controls (other than check boxes) go to the owner list.
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            WatchChild(e.Control);
+        }
+
+        void WatchChild(Control c)
+        {
+            if (c is GCheckBox || c is TextBoxBase)
+                return;
+            c.MouseDown -= Child_MouseDown;
+            c.MouseDown += Child_MouseDown;
+            if (c is GCustomListViewSubItem || c is GLabel || c is GImage)
+            {
+                c.MouseClick -= Child_MouseClick;
+                c.MouseClick += Child_MouseClick;
+                c.MouseDoubleClick -= Child_MouseDoubleClick;
+                c.MouseDoubleClick += Child_MouseDoubleClick;
+            }
+            c.ControlAdded -= Child_ControlAdded;
+            c.ControlAdded += Child_ControlAdded;
+            foreach (Control child in c.Controls)
+                WatchChild(child);
+        }
+
+        void Child_ControlAdded(object sender, ControlEventArgs e)
+        {
+            WatchChild(e.Control);
+        }
+
+        // Clicks on display-only children (cells, labels, images) count as clicks on the item.
+        MouseEventArgs ToItem(object sender, MouseEventArgs e)
+        {
+            Point p = PointToClient(((Control)sender).PointToScreen(e.Location));
+            return new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta);
+        }
+
+        void Child_MouseClick(object sender, MouseEventArgs e)
+        {
+            OnMouseClick(ToItem(sender, e));
+        }
+
+        void Child_MouseDoubleClick(object sender, MouseEventArgs e)
+        {
+            OnMouseDoubleClick(ToItem(sender, e));
+        }
+
+        void Child_MouseDown(object sender, MouseEventArgs e)
+        {
+            if (owner != null)
+                owner.ItemPressed(this, e.Button);
+        }
+
+        protected override void OnMouseDown(MouseEventArgs e)
+        {
+            if (owner != null)
+                owner.ItemPressed(this, e.Button);
+            base.OnMouseDown(e);
+        }
+
+        protected override void OnMouseEnter(EventArgs e)
+        {
+            hot = true;
+            UpdateHighlight();
+            if (owner != null)
+                owner.HotLightIndex = Index;
+            base.OnMouseEnter(e);
+        }
+
+        protected override void OnMouseLeave(EventArgs e)
+        {
+            hot = ClientRectangle.Contains(PointToClient(Control.MousePosition));
+            UpdateHighlight();
+            base.OnMouseLeave(e);
+        }
+    }
+}

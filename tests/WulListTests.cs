@@ -1,0 +1,281 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Threading;
+using System.Windows.Forms;
+using WUL.Ctrls;
+using Xunit;
+
+namespace Tests
+{
+    public class WulListTests
+    {
+        // A list row with its own check box, as the program's rows have.
+        class Row : GCustomListItem
+        {
+            readonly GCheckBox box = new GCheckBox();
+
+            public Row(string text)
+            {
+                Text = text;
+                Height = 30;
+                GControls.Add(box);
+            }
+
+            protected override GCheckBox InitCheckBox()
+            {
+                return box;
+            }
+        }
+
+        // A tree node that records the label-edit calls and types a new name into the editor.
+        class RenameNode : GCustomTreeNode
+        {
+            public string Typed;
+            public readonly List<string> Calls = new List<string>();
+            public GCustomTreeNodeLabelEditEventArgs After;
+            public bool Refuse;
+
+            public RenameNode(string text)
+            {
+                Text = text;
+                Height = 24;
+            }
+
+            protected override void OnBeforeLabelEdit(GCustomTreeNodeLabelEditEventArgs e)
+            {
+                Calls.Add("before:" + e.Label);
+                base.OnBeforeLabelEdit(e);
+            }
+
+            protected override void InitLabelEditor(GTextBox editor)
+            {
+                base.InitLabelEditor(editor);
+                Calls.Add("editor:" + editor.Text);
+                editor.Text = Typed;
+            }
+
+            protected override void OnAfterLabelEdit(GCustomTreeNodeLabelEditEventArgs e)
+            {
+                After = e;
+                if (Refuse)
+                    e.CancelEdit = true;
+                base.OnAfterLabelEdit(e);
+            }
+        }
+
+        // A thumbnail tile that notes the image its thumbnail is made from.
+        class Tile : GPhotoItem
+        {
+            public Size? Built;
+
+            public Tile(string text, string file)
+                : base(text)
+            {
+                FileName = file;
+                Size = new Size(100, 100);
+            }
+
+            protected override void BuildThumbnail(Image image)
+            {
+                Built = image.Size;
+                base.BuildThumbnail(image);
+            }
+        }
+
+        // A diagram page whose mouse input the test drives.
+        class Page : WUL.Diagrams.DiagramContainer
+        {
+            public void Drag(Point from, Point to)
+            {
+                OnMouseDown(new MouseEventArgs(MouseButtons.Left, 1, from.X, from.Y, 0));
+                OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, to.X, to.Y, 0));
+                OnMouseUp(new MouseEventArgs(MouseButtons.Left, 1, to.X, to.Y, 0));
+            }
+        }
+
+        static void Pump(Func<bool> done)
+        {
+            DateTime end = DateTime.Now.AddSeconds(10);
+            while (!done() && DateTime.Now < end)
+            {
+                Application.DoEvents();
+                Thread.Sleep(20);
+            }
+        }
+
+        // Rows fill the list top to bottom; selection and check boxes are read back through the list.
+        [Fact]
+        public void ListBoxHoldsSelectsAndChecksItems()
+        {
+            using (Form form = new Form())
+            {
+                GCustomListBox list = new GCustomListBox { Dock = DockStyle.Fill };
+                form.Controls.Add(list);
+                form.Show();
+                Row[] rows = { new Row("a"), new Row("b"), new Row("c") };
+                int selectionEvents = 0, checkEvents = -1;
+                list.SelectedIndexChanged += delegate { selectionEvents++; };
+                list.ItemCheck += (s, e) => checkEvents = e.Index;
+                list.BeginUpdate();
+                foreach (Row row in rows)
+                    list.Items.Add(row);
+                list.EndUpdate();
+                list.CheckBoxes = true;
+
+                Assert.Equal(3, list.Items.Count);
+                Assert.Equal(rows[0].Bottom, rows[1].Top);
+                Assert.Equal(1, rows[1].Index);
+
+                list.SelectedIndex = 1;
+                list.SetSelected(2, true);
+                Assert.Equal(new GCustomListItem[] { rows[1], rows[2] }, list.SelectedItems);
+                Assert.Same(rows[1], list.SelectedItem);
+                Assert.Equal(2, selectionEvents);
+
+                rows[0].CheckBox.Checked = true;
+                Assert.True(rows[0].CheckBox.Visible);
+                Assert.True(rows[0].Checked);
+                Assert.Equal(0, checkEvents);
+
+                list.SelectedIndex = 0;
+                Assert.Equal(new GCustomListItem[] { rows[0] }, list.SelectedItems);
+                Assert.False(rows[2].Selected);
+            }
+        }
+
+        // Removing a selected row drops it from the selection and reports the change.
+        [Fact]
+        public void RemovingSelectedItemUpdatesSelection()
+        {
+            GCustomListBox list = new GCustomListBox();
+            Row a = new Row("a"), b = new Row("b");
+            list.Items.AddRange(new GCustomListItem[] { a, b });
+            list.SelectedItem = b;
+            int changes = 0;
+            list.SelectedIndexChanged += delegate { changes++; };
+
+            list.Items.Remove(b);
+
+            Assert.Empty(list.SelectedItems);
+            Assert.Equal(-1, list.SelectedIndex);
+            Assert.Equal(1, changes);
+            Assert.Null(b.Owner);
+            Assert.Equal(0, a.Index);
+        }
+
+        // Expanding shows the children below the parent; a label edit renames the node.
+        [Fact]
+        public void TreeExpandsAndRenamesThroughLabelEdit()
+        {
+            using (Form form = new Form())
+            {
+                GCustomTreeView tree = new GCustomTreeView { Dock = DockStyle.Fill };
+                form.Controls.Add(tree);
+                form.Show();
+                RenameNode root = new RenameNode("Playlists");
+                RenameNode child = new RenameNode("Old name") { Typed = "New name" };
+                root.Nodes.Add(child);
+                tree.Nodes.Add(root);
+                GCustomTreeNode expanded = null;
+                tree.AfterExpand += (s, e) => expanded = e.Node;
+                Application.DoEvents();
+                Assert.False(child.Visible);
+
+                root.Expand();
+                Application.DoEvents();
+                Assert.Same(root, expanded);
+                Assert.True(child.Visible);
+                Assert.Equal(root.Bottom, child.Top);
+                Assert.Same(root, child.ParentNode);
+                Assert.Equal(1, child.Level);
+
+                child.IsSelected = true;
+                Assert.Same(child, tree.SelectedNode);
+                child.BeginEdit();
+                Assert.True(child.IsEditing);
+                child.EndEdit(false);
+
+                Assert.False(child.IsEditing);
+                Assert.Equal(new[] { "before:Old name", "editor:Old name" }, child.Calls);
+                Assert.Equal("New name", child.After.Label);
+                Assert.Equal("New name", child.Text);
+            }
+        }
+
+        // An abandoned edit reports no label, and a refused one keeps the old name.
+        [Fact]
+        public void CancelledOrRefusedEditKeepsName()
+        {
+            RenameNode node = new RenameNode("Keep") { Typed = "Other" };
+            node.BeginEdit();
+            node.EndEdit(true);
+            Assert.Null(node.After.Label);
+            Assert.Equal("Keep", node.Text);
+
+            node.Refuse = true;
+            node.BeginEdit();
+            node.EndEdit(false);
+            Assert.Equal("Other", node.After.Label);
+            Assert.Equal("Keep", node.Text);
+        }
+
+        // A tile shown in a photo view gets its thumbnail from its image file on the thumbnail thread.
+        [Fact]
+        public void PhotoViewBuildsThumbnailFromFile()
+        {
+            string file = Path.Combine(Path.GetTempPath(), "wul-thumb-" + Guid.NewGuid().ToString("N") + ".png");
+            using (Bitmap bmp = new Bitmap(40, 20))
+                bmp.Save(file, ImageFormat.Png);
+            try
+            {
+                using (Form form = new Form())
+                {
+                    GPhotoView view = new GPhotoView { Dock = DockStyle.Fill };
+                    form.Controls.Add(view);
+                    form.Show();
+                    Tile tile = new Tile("pic", file);
+                    Tile second = new Tile("pic2", null);
+                    view.Items.Add(tile);
+                    view.Items.Add(second);
+
+                    Pump(() => tile.Built != null);
+
+                    Assert.Equal(new Size(40, 20), tile.Built);
+                    Assert.Null(second.Built);
+                    Assert.Same(tile, view.Items[0]);
+                    Assert.Equal(tile.Top, second.Top);
+                    Assert.True(second.Left >= tile.Right);
+                }
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
+
+        // Dragging a frame moves it but keeps it on the page; dragging a corner resizes it with its ratio kept.
+        [Fact]
+        public void DiagramFrameDragsWithinPage()
+        {
+            using (Page page = new Page { Size = new Size(100, 100), DiagramSize = new Size(100, 100) })
+            {
+                WUL.Diagrams.DiagramItem frame = new WUL.Diagrams.DiagramItem { Selected = true, KeepRatio = true, MinimumSize = new SizeF(10, 10) };
+                page.Items.Add(frame);
+                frame.Size = new SizeF(30, 30);
+                frame.Location = new WUL.Diagrams.PointFx(10, 10);
+                WUL.Diagrams.DiagramItem dragged = null;
+                page.DragItem += (s, e) => dragged = e.Sender;
+
+                page.Drag(new Point(20, 20), new Point(220, 30));
+                Assert.Same(frame, dragged);
+                Assert.Equal(new RectangleF(70, 20, 30, 30), frame.Bounds);
+
+                page.Drag(new Point(70, 20), new Point(50, 30));
+                Assert.Equal(new RectangleF(50, 0, 50, 50), frame.Bounds);
+            }
+        }
+    }
+}
