@@ -107,5 +107,10 @@ namespace Syromex.iTunes
     public enum SourceType
     {
         Movie,
+        TVShow,
+        Podcast,
+        iTunesU,
+        AudioBook,
+        Tones,
     }
 }

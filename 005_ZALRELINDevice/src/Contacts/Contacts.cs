@@ -131,6 +131,9 @@ namespace ZALRELIN.Device
         string AccountName { get; set; }
 
         string AccountType { get; set; }
+
+        /// <summary>The loaded contacts that belong to the group.</summary>
+        IList<IContact> Members { get; }
     }
 
     public interface IContactGroupList : IList<IContactGroup>, IMobileReadSync, IMobileWriteSync
@@ -158,7 +161,8 @@ namespace ZALRELIN.Device
 
         string Value { get; set; }
 
-        bool Primary { get; set; }
+        /// <summary>The field's rank among the fields of its kind: 0 for the primary one, and lower ranks come first.</summary>
+        int Primary { get; set; }
     }
 
     /// <summary>An unlabelled text field: note, nickname, SIP address.</summary>

@@ -1,5 +1,4 @@
 using System;
-using System.Drawing;
 
 namespace ZALRELIN.Device
 {
@@ -14,7 +13,7 @@ namespace ZALRELIN.Device
 
         MobilePlatformID OSPlatform { get; }
 
-        Image LargeIcon { get; }
+        string LargeIcon { get; }
     }
 
     /// <summary>
@@ -127,7 +126,7 @@ namespace ZALRELIN.Device
 
         public DeviceWorkingMode WorkingMode { get; set; }
 
-        public Image LargeIcon { get; set; }
+        public string LargeIcon { get; set; }
 
         /// <summary>
         /// The friendly name, else the model, else the id.

@@ -123,10 +123,11 @@ namespace ZALRELIN.Device.Management
         }
 
         /// <summary>
-        /// Starts watching for devices on behalf of a window; a scan follows.
+        /// Starts watching for devices on behalf of a window (the stand-in phones of stubs/FolderDevice); a scan follows.
         /// </summary>
         public static void RegisterUSBDevicesNotify(HandleRef hwnd)
         {
+            ZALRELIN.Device.Stubs.FolderDeviceProvider.Register();
             ScanDevices(false, null, null);
         }
 

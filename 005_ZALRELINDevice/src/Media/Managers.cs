@@ -55,6 +55,9 @@ namespace ZALRELIN.Device
     public interface IVideoFolderList : IList<IVideoFolder>
     {
         IVideoFolder Find(string path);
+
+        /// <summary>A new folder of videos at the device path (made on the device when saved or filled).</summary>
+        IVideoFolder Add(string path, MediaFolderCategory category);
     }
 
     /// <summary>The videos of the phone, by folder.</summary>

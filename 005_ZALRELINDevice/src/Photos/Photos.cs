@@ -115,8 +115,13 @@ namespace ZALRELIN.Device
         MediaAttributes Attributes { get; }
     }
 
+    /// <summary>An album that is a folder of the phone's media.</summary>
+    public interface IMediaFolder : IPhotoAlbum
+    {
+    }
+
     /// <summary>An album that holds its photos: a folder of the phone.</summary>
-    public interface IPhotoFolder : IPhotoAlbum
+    public interface IPhotoFolder : IMediaFolder
     {
         IPhotoItemList Items { get; }
 

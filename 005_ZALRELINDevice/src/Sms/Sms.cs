@@ -140,8 +140,8 @@ namespace ZALRELIN.Device
 
         int MessageCount { get; }
 
-        /// <summary>Marks every message of the thread read.</summary>
-        void AllRead();
+        /// <summary>Whether every message of the thread is read.</summary>
+        bool AllRead { get; }
 
         /// <summary>Writes the thread's changed messages to the phone.</summary>
         IAsyncTask Save();
@@ -185,8 +185,17 @@ namespace ZALRELIN.Device
         /// <summary>Raised for each message sent or received.</summary>
         event SmsNotificationEventHandler SmsNotification;
 
-        /// <summary>Sends a message; task is the sending task.</summary>
-        void SendSms(string number, string content, SmsType type, SyncCompletedHandler completed, ref IAsyncTask task);
+        /// <summary>Sends a message and returns it (null while it can't be made yet); task is the sending task.</summary>
+        ISmsItem SendSms(string number, string content, SmsType type, SyncCompletedHandler completed, out IAsyncTask task);
+    }
+
+    public static class SmsManagerExtensions
+    {
+        /// <summary>SendSms as the send form calls it, with the task passed by ref.</summary>
+        public static void SendSms(this ISmsManager manager, string number, string content, SmsType type, SyncCompletedHandler completed, ref IAsyncTask task)
+        {
+            manager.SendSms(number, content, type, completed, out task);
+        }
     }
 
     /// <summary>Android's default-SMS-app switch, needed to write messages.</summary>

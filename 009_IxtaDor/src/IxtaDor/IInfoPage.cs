@@ -10,5 +10,6 @@ namespace IxtaDor
     {
         InfoType InfoType { get; set; }
         event Action<int> LoadDataCompleted;
+        void LoadData(IxtaDor.DeviceRes.IResNode resNode);
     }
 }

@@ -1,6 +1,4 @@
 using System;
-using IxtaDor.UI;
-using IxtaDor.UI.Controls;
 using ZALRELIN.Device;
 
 namespace IxtaDor

@@ -4,9 +4,7 @@ using System.Drawing;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using IxtaDor.UI;
 using ZALRELIN.Device;
-using ZALRELIN.Device.Business;
 using WUL.Ctrls;
 using WUL.Localization;
 

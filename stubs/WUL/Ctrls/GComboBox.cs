@@ -29,6 +29,7 @@ namespace WUL.Ctrls
         readonly ComboBox combo;
         readonly GDropDownListBox dropDownList;
         readonly ToolStripDropDown popup;
+        string placeHolderText;
 
         public GComboBox()
         {
@@ -122,6 +123,26 @@ namespace WUL.Ctrls
 
         public string CheckBoxSkin { get; set; }
 
+        public SelectionMode SelectionMode { get; set; }
+
+        // A plain click on an item of the checked list toggles its check.
+        public bool CheckBoxSelectMode
+        {
+            get { return dropDownList.CheckOnClick; }
+            set { dropDownList.CheckOnClick = value; }
+        }
+
+        // Grey text drawn in the box while no item is picked.
+        public string PlaceHolderText
+        {
+            get { return placeHolderText; }
+            set
+            {
+                placeHolderText = value;
+                combo.Invalidate();
+            }
+        }
+
         // The checked list over the same items, in the same order (so indexes match Items).
         public GDropDownListBox DropDownListBox
         {
@@ -185,7 +206,12 @@ namespace WUL.Ctrls
         void Combo_DrawItem(object sender, DrawItemEventArgs e)
         {
             if (e.Index < 0)
+            {
+                if (!string.IsNullOrEmpty(placeHolderText) && combo.Text.Length == 0)
+                    TextRenderer.DrawText(e.Graphics, placeHolderText, e.Font, e.Bounds, SystemColors.GrayText,
+                        TextFormatFlags.SingleLine | TextFormatFlags.VerticalCenter | TextFormatFlags.NoPrefix);
                 return;
+            }
             bool selected = (e.State & DrawItemState.Selected) != 0;
             SkinDrawItemEventArgs args = new SkinDrawItemEventArgs(e.Graphics, combo.Items[e.Index], e.Index, e.Bounds, e.Font,
                 selected ? SystemColors.HighlightText : ForeColor, selected ? SystemColors.Highlight : combo.BackColor);

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 using WUL.Forms;
 using WUL.Localization;
@@ -180,6 +179,13 @@ namespace WUL.Ctrls
             }
         }
 
+        // Whether the control can take the focus; unlike Control.CanSelect it can be set.
+        public new bool CanSelect
+        {
+            get { return base.CanSelect; }
+            set { SetStyle(ControlStyles.Selectable, value); }
+        }
+
         public object SafeInvoke(Delegate method, params object[] args)
         {
             return SafeInvoker.Invoke(this, method, args);
@@ -190,11 +196,6 @@ namespace WUL.Ctrls
             SafeInvoker.Invoke(this, method, null);
         }
 
-        public void SafeInvoke(WaitCallback method, object state)
-        {
-            SafeInvoker.Invoke(this, method, new object[] { state });
-        }
-
         public void SafeBeginInvoke(Delegate method, params object[] args)
         {
             SafeInvoker.BeginInvoke(this, method, args);
@@ -203,11 +204,6 @@ namespace WUL.Ctrls
         public void SafeBeginInvoke(MethodInvoker method)
         {
             SafeInvoker.BeginInvoke(this, method, null);
-        }
-
-        public void SafeBeginInvoke(WaitCallback method, object state)
-        {
-            SafeInvoker.BeginInvoke(this, method, new object[] { state });
         }
 
         // The visible child G control under a point given in this control's client coordinates.

@@ -2,7 +2,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing;
-using System.Threading;
 using System.Windows.Forms;
 using WUL.Forms;
 using WUL.Localization;
@@ -103,11 +102,6 @@ namespace WUL.Ctrls
             SafeInvoker.Invoke(this, method, null);
         }
 
-        public void SafeInvoke(WaitCallback method, object state)
-        {
-            SafeInvoker.Invoke(this, method, new object[] { state });
-        }
-
         public void SafeBeginInvoke(Delegate method, params object[] args)
         {
             SafeInvoker.BeginInvoke(this, method, args);
@@ -116,11 +110,6 @@ namespace WUL.Ctrls
         public void SafeBeginInvoke(MethodInvoker method)
         {
             SafeInvoker.BeginInvoke(this, method, null);
-        }
-
-        public void SafeBeginInvoke(WaitCallback method, object state)
-        {
-            SafeInvoker.BeginInvoke(this, method, new object[] { state });
         }
 
         public GControl GetControlAtPoint(Point pt)

@@ -211,6 +211,16 @@ namespace WUL.Ctrls
             }
         }
 
+        // Loads ImageLocation at once, dropping a background load (like PictureBox.Load(); hides the Load event).
+        public new void Load()
+        {
+            Interlocked.Increment(ref loadVersion);
+            object result = ReadImage(imageLocation);
+            if (result is Exception)
+                throw (Exception)result;
+            Image = (Image)result;
+        }
+
         // Drops a load still running; LoadCompleted reports it cancelled.
         public void CancelAsync()
         {

@@ -51,6 +51,12 @@ namespace WUL.Localization
             LanguageChanged?.Invoke(null, EventArgs.Empty);
         }
 
+        // An id with no default text: empty while no language text ships.
+        public static string GetText(string id)
+        {
+            return GetText(id, string.Empty);
+        }
+
         // No language text ships, so every id gives its default text.
         public static string GetText(string id, string defaultText)
         {

@@ -14,5 +14,11 @@ namespace ZALRELIN.Common
         public static bool IsLinux => Environment.OSVersion.Platform == PlatformID.Unix && !IsMacOSX;
 
         public static bool IsWoW64 => IsWindows && Environment.Is64BitOperatingSystem && !Environment.Is64BitProcess;
+
+        public static bool IsVistaOrUp => IsWindows && Environment.OSVersion.Version.Major >= 6;
+
+        public static Version OSVersion => Environment.OSVersion.Version;
+
+        public static int OSBits => Environment.Is64BitOperatingSystem ? 64 : 32;
     }
 }

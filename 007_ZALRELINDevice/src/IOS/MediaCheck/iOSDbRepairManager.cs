@@ -4,12 +4,9 @@ using System.IO;
 using ZALRELIN.Device.IOS.Medias;
 using ZALRELIN.Device.IOS.Utilities;
 using ZALRELIN.Device;
-using ZALRELIN.Device.IOS.MediaCheck.DBModel;
 using ZALRELIN.Common;
 using ZALRELIN.Common.Data;
-using ZALRELIN.Device.IOS.MediaConvert;
 using ZALRELIN.Device.IOS;
-using ZALRELIN.Device.IOS.Interop;
 
 namespace ZALRELIN.Device.IOS.MediaCheck
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Collections.Generic;
 using ZALRELIN.Common;
-using ZALRELIN.Device.IOS.Interop;
 using ZALRELIN.Common.Data;
 using ZALRELIN.Device.IOS.COM;
 
@@ -194,7 +193,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
 		private bool IsNeedInit()
 		{
 			// The device counts as set up once the iPod_Control\iTunes folder exists.
-			bool ret = Directory.Exists(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control\\iTunes"));
+			bool ret = Directory.Exists(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control/iTunes"));
 			if (!ret)
 			{
 				return true;
@@ -211,7 +210,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
 		/// </summary>
 		private bool IsHaveMoreMusicFiles()
 		{
-			string[] files = Directory.GetFiles(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control\\Music"), "*.*", SearchOption.AllDirectories);
+			string[] files = Directory.GetFiles(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control/Music"), "*.*", SearchOption.AllDirectories);
 			if (files == null || files.Length == 0)
 				return false;
 
@@ -267,7 +266,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
 				bRet = ExecuteTask(t);
 			}
 
-			string[] files = Directory.GetFiles(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control\\Music"), "*.*", SearchOption.AllDirectories);
+			string[] files = Directory.GetFiles(Path.Combine(device.BaseDevice.DevicePath, "iPod_Control/Music"), "*.*", SearchOption.AllDirectories);
 
 			// An empty library never counts as missing files; otherwise, having fewer files than
 			// medias is reported as a failure.
@@ -346,7 +345,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
 			string dbPath = Path.Combine(cachePath,"Library.itdb");
 			// The library is copied to the local cache first, so opening it with SQLite does not
 			// lock or change the file on the device.
-			File.Copy(Path.Combine(device.BaseDevice.DevicePath, iPodRepairManager.IPOD_DBDIR + @"\Library.itdb"), dbPath, true);
+			File.Copy(Path.Combine(device.BaseDevice.DevicePath, iPodRepairManager.IPOD_DBDIR + @"/Library.itdb"), dbPath, true);
 			using (SqliteHelper dbHelper = new SqliteHelper(dbPath))
 			{
 				if (null == dbHelper || null == dbHelper.Connection || !dbHelper.DataBaseExists)

@@ -470,7 +470,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
 
             if (result)
             {
-                result = iTunesSDHelper.ParseSD(itunesSDPath, ref iSD);
+                result = iTunesSDHelper.ParseSD(itunesSDPath, out iSD);
                 if (result && base.ExecuteTask(ipoddevice.MediaManager.Load(null, null)))
                 {
                     foreach (IPlayableMedia media in ipoddevice.MediaManager.Medias)
@@ -662,7 +662,7 @@ namespace ZALRELIN.Device.IOS.MediaCheck
         {
             // Scans every subfolder. Files that are neither music nor video by extension are
             // ignored.
-            string dir = Path.Combine(ipoddevice.BaseDevice.DevicePath, "iPod_Control\\Music");
+            string dir = Path.Combine(ipoddevice.BaseDevice.DevicePath, "iPod_Control/Music");
 
             if (Directory.Exists(dir))
             {

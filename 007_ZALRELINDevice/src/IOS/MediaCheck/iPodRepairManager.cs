@@ -1,5 +1,4 @@
 using ZALRELIN.Device.IOS.Medias;
-using ZALRELIN.Device.IOS.Interop;
 using ZALRELIN.Device.IOS;
 
 
@@ -37,13 +36,12 @@ namespace ZALRELIN.Device.IOS.MediaCheck
         #endregion
 
         /// <summary>
-        /// These paths are relative and use backslashes, unlike the absolute forward-slash paths on
-        /// iOS.
+        /// These paths are relative to the iPod's disk, unlike the absolute device paths on iOS.
         /// </summary>
-        public static string IPOD_CDBPATH = "iPod_Control\\iTunes\\iTunesCDB";
-        public static string IPOD_DBPATH = "iPod_Control\\iTunes\\iTunesDB";
-        public static string IPOD_SDPATH = "iPod_Control\\iTunes\\iTunesSD";
-        public static string IPOD_DBDIR = "iPod_Control\\iTunes\\iTunes Library.itlp";
+        public static string IPOD_CDBPATH = "iPod_Control/iTunes/iTunesCDB";
+        public static string IPOD_DBPATH = "iPod_Control/iTunes/iTunesDB";
+        public static string IPOD_SDPATH = "iPod_Control/iTunes/iTunesSD";
+        public static string IPOD_DBDIR = "iPod_Control/iTunes/iTunes Library.itlp";
         /// <summary>
         /// File names looked up inside the iTunes Library.itlp folder.
         /// </summary>

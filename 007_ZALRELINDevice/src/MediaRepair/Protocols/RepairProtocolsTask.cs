@@ -1,6 +1,5 @@
 using ZALRELIN.Device;
 using ZALRELIN.Device.IOS.Protocols;
-using ZALRELIN.Serialization;
 using ZALRELIN.Common;
 using ZALRELIN.Device.IOS.Utilities;
 

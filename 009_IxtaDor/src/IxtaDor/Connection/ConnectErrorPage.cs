@@ -16,7 +16,6 @@ using WUL.Localization;
 using WUL.WinAPI;
 using WUL.Multimedia;
 
-using MSS=IxtaDor.Management.Settings;
 using MG=WUL.Ctrls.Html;
 using ZALRELIN.Common;
 

@@ -725,7 +725,7 @@ namespace IxtaDor.Connection
             if (isEnteredUsbDebugPage && e.Step != ConnectionStep.NeedDebugMode)
             {
                 isEnteredUsbDebugPage = false;
-                GACollectHelper.CollectData("AndroidConnect", "Android_USBDebug_Open2");
+                GACollectHelper.CollectData("AndroidConnect", "Android_USBDebug_Open2", "");
                 GACollectHelper.CommitUsbDebugOpenedDevice(device);
             }
 
@@ -904,7 +904,7 @@ namespace IxtaDor.Connection
             GACollectHelper.CommitConnectedDevice(device);
             if (device.Connection.DeviceInfo.OSPlatform == MobilePlatformID.Android)
             {
-                GACollectHelper.CollectData("AndroidConnect", "AndroidConnect_Success2");
+                GACollectHelper.CollectData("AndroidConnect", "AndroidConnect_Success2", "");
             }
 
             // 设备连接成功打印设备信息
@@ -979,7 +979,7 @@ namespace IxtaDor.Connection
                 if (device.Connection.DeviceInfo.OSPlatform == MobilePlatformID.Android
                     && !device.Connection.IsOnline)
                 {
-                    GACollectHelper.CollectData("AndroidConnect", "AndroidConnect2");
+                    GACollectHelper.CollectData("AndroidConnect", "AndroidConnect2", "");
                 }
 
                 // The device field is updated before RegisterEvent, so the handlers attach to the

@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using WUL.Localization;
 using System.IO;
 using WUL.WsMultimedia;
-using WmdmLib;
 using ZALRELIN.Device;
 using WUL.AppFoundation;
 using WUL.ComponentModel;

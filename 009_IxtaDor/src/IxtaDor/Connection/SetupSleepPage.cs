@@ -1,8 +1,6 @@
 using System.Windows.Forms;
-using IxtaDor.Skin;
 using WUL.Ctrls;
 using ZALRELIN.Device;
-using ZALRELIN.Language;
 
 namespace IxtaDor.Connection
 {

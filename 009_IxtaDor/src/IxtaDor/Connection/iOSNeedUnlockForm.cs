@@ -4,8 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using ZALRELIN.Device;
-using IxtaDor.Backup;
-using ZALRELIN.Device.Common;
 using ZALRELIN.Device.IOS;
 using WUL.Ctrls;
 using WUL.Localization;

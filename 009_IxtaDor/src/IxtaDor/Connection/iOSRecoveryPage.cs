@@ -7,7 +7,6 @@ using IxtaDor.Connection;
 using WUL.Ctrls;
 using WUL.Localization;
 using WUL.Multimedia;
-using MT.Utility;
 
 namespace IxtaDor.Connection
 {

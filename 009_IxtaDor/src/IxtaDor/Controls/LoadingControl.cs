@@ -38,7 +38,7 @@ namespace IxtaDor.Controls
         protected override void OnLoad(EventArgs e)
         {
             base.OnLoad(e);
-            parent = this.Parent;
+            parent = this.Parent as IGControlContainer;
             progressPercentage = 0;
             labLoading.Visible = true;
 

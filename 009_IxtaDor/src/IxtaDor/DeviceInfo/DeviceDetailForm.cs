@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using ZALRELIN.Device;
 using WUL.Ctrls;
 using WUL.Localization;
-using WD;
 using System.Text;
 
 namespace IxtaDor.DeviceInfo

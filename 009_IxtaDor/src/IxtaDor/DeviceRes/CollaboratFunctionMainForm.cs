@@ -11,10 +11,8 @@ using WUL.Localization;
 
 using ZALRELIN.Device;
 using ZALRELIN.Device.SocketDevice;
-using IxtaDor.Resources;
 using IxtaDor.DeviceRes.Collaborat;
 using IxtaDor.Util;
-using IxtaDor.Action.Tip;
 using System.Threading.Tasks;
 
 

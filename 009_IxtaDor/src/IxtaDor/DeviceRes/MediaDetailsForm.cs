@@ -8,7 +8,7 @@ using System.Threading;
 using System.Drawing;
 using System.Windows.Forms;
 using WUL.Ctrls;
-using WUL.Ctrls.GHeader;
+using static WUL.Ctrls.GHeader;
 using WUL.Localization;
 using ZALRELIN.Device;
 using ZALRELIN.Device.IOS;
@@ -256,7 +256,7 @@ namespace IxtaDor.DeviceRes
             }
             // Marshals LoadInfo back to the UI thread, because the list may only be changed on the
             // thread that created it.
-            SafeInvoke(new WaitCallback(LoadInfo), new object[] { mediaInfo });
+            SafeInvoke((Delegate)new WaitCallback(LoadInfo), new object[] { mediaInfo });
         }
 
         /// <summary>

@@ -13,8 +13,6 @@ using WUL.Localization;
 
 using ZALRELIN.Device;
 using ZALRELIN.Common;
-using ZALRELIN.Resource;
-using ZALRELIN.Controls;
 using IxtaDor.Controls;
 using IxtaDor.DeviceRes.Music;
 using IxtaDor.DeviceRes.Photo;

@@ -14,9 +14,6 @@ using IxtaDor.Controls;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.DeviceRes.Music;
 using IxtaDor.DeviceRes.Video;
-using IxtaDor.MobilePro;
-using WsMediaInfo.MediaInfo;
-using IxtaDor.IOS;
 
 namespace IxtaDor.DeviceRes
 {

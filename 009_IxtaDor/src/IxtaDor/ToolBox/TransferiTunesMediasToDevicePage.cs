@@ -9,7 +9,6 @@ using DevForce = ZALRELIN.Device;
 using iTunesApp = Syromex.iTunes;
 using WUL.Core;
 using WUL.Localization;
-using ZALRELIN.UI.Checker;
 using ZALRELIN.UI.Main;
 using WUL.Ctrls.Html;
 using ZALRELIN.Common;

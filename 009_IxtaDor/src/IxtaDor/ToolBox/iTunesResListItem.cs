@@ -17,7 +17,6 @@ using WUL.Core;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
 using ZALRELIN.Conversion;
-using ZALRELIN.Device.Apple;
 using ZALRELIN.UI.Main;
 using ZALRELIN.UI.DataCollectUtil;
 using IxtaDor.DeviceRes.MediaCommon;
@@ -858,7 +857,7 @@ namespace IxtaDor.ToolBox
             string convertedFileName = "";
             bool ddConvert = (destDevice.DeviceInfo.OSPlatform == MobilePlatformID.FairPlay || destDevice.DeviceInfo.OSPlatform == MobilePlatformID.ICloudBackup);
             if (DeviceManagerUtil.NeedConvert(destDevice, media.Path)
-                && !DeviceManagerUtil.ConverterToDevice(media.Path, out convertedFileName, out conversionTaskItem, destDevice))
+                && !DeviceManagerUtil.ConverterToDevice(media.Path, out convertedFileName, out conversionTaskItem, destDevice, null))
             {
                 faileCount++;
             }
@@ -878,7 +877,7 @@ namespace IxtaDor.ToolBox
             string convertedFileName = string.Empty;
             if (DeviceManagerUtil.NeedConvert(destDevice, track.Path))
             {
-                result = DeviceManagerUtil.ConverterToDevice(track.Path, out convertedFileName, out conversionTaskItem, destDevice);
+                result = DeviceManagerUtil.ConverterToDevice(track.Path, out convertedFileName, out conversionTaskItem, destDevice, null);
                 if (result)
                 {
                     result = SynciTunesToIOSDevice(track, convertedFileName);
@@ -908,7 +907,7 @@ namespace IxtaDor.ToolBox
 
             if (DeviceManagerUtil.NeedConvert(destDevice, track.Path))
             {
-                result = DeviceManagerUtil.ConverterToDevice(track.Path, out convertedFileName, out conversionTaskItem, destDevice);
+                result = DeviceManagerUtil.ConverterToDevice(track.Path, out convertedFileName, out conversionTaskItem, destDevice, null);
                 if (result)
                 {
                     result = SynciTunesToAndroidDevice(track, convertedFileName);

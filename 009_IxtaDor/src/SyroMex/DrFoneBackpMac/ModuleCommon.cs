@@ -25,6 +25,7 @@ namespace SyroMex.DrFoneBackpMac
         kFunctionModuleID_FuncBranding,
         kFunctionModuleID_API,
         kFunctionModuleID_RecoverDetails,
+        kFunctionModuleID_Repair,
     }
 
     /// <summary>

@@ -11,7 +11,6 @@ using ZALRELIN.Device;
 using ZALRELIN.Device.Android;
 using ZALRELIN.Device.IOS;
 using ZALRELIN.Common;
-using ZALRELIN.Language.Main;
 using ZALRELIN.UI.Main;
 using WUL.Ctrls;
 using WUL.Helper;
@@ -1126,7 +1125,7 @@ namespace IxtaDor.DeviceRes.App
                 // The icon file is named after the app's device path with a .png extension, inside
                 // a per-device thumbnail cache.
                 string fn = System.IO.Path.ChangeExtension(appItem.Path, ".png");
-                return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(TGConfig.AppConfig.WorkingDirectory.ThumbnailCachePath, serial, fn, true);
+                return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(TGConfig.AppConfig.WorkingDirectory.ThumbnailCachePath, serial, fn, null, true);
             }
         }
 
@@ -1231,7 +1230,7 @@ namespace IxtaDor.DeviceRes.App
 
             // When the registration check refuses the operation, no dialog is shown and null is
             // returned. Callers must handle a null task, which is also returned on Cancel.
-            if (!RegisterHelper.TryOperation(RegisterHelper.GetCurrentKey("App"), this, this.curDevice.Connection.DeviceInfo.OSPlatform))
+            if (!RegisterHelper.TryOperation(RegisterHelper.GetCurrentKey("App"), this, this.curDevice.Connection.DeviceInfo.OSPlatform, "App_Export_PC"))
             {
                 return task;
             }

@@ -103,8 +103,8 @@ namespace IxtaDor.DeviceRes.App
         private static string exportAndroidPath;
 
         /// <summary>
-        /// Temp folder used when copying apps to a second device; built on first read from the TEMP
-        /// variable and the product name.
+        /// Temp folder used when copying apps to a second device; built on first read from the system
+        /// temp folder and the product name.
         /// </summary>
         public static string TempExportPath
         {
@@ -127,7 +127,7 @@ namespace IxtaDor.DeviceRes.App
 
         private static void GetTempPath()
         {
-            tempExportPath = Path.Combine(Environment.GetEnvironmentVariable("TEMP"), Application.ProductName + "App");
+            tempExportPath = Path.Combine(Path.GetTempPath(), Application.ProductName + "App");
         }
 
         /// <summary>

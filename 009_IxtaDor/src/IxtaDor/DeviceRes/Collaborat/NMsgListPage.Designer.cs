@@ -82,9 +82,9 @@ namespace IxtaDor.DeviceRes.Collaborat
                     DeleteMsgItem(item);
                 }
 
-                if (Collaborat.CollaboratMainForm.SocketDevice != null && Collaborat.CollaboratMainForm.SocketDevice.Connection.IsOnline)
+                if (DeviceRes.CollaboratMainForm.SocketDevice != null && DeviceRes.CollaboratMainForm.SocketDevice.Connection.IsOnline)
                 {
-                    (Collaborat.CollaboratMainForm.SocketDevice as ZALRELIN.Device.IMobileSocketDevice).NoticeManager.AddToBlackList(packageName);
+                    (DeviceRes.CollaboratMainForm.SocketDevice as ZALRELIN.Device.IMobileSocketDevice).NoticeManager.AddToBlackList(packageName);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace IxtaDor.DeviceRes.Collaborat
             {
                 return;
             }
-            if (Collaborat.CollaboratMainForm.SocketDevice != null && Collaborat.CollaboratMainForm.SocketDevice.Connection.IsOnline)
+            if (DeviceRes.CollaboratMainForm.SocketDevice != null && DeviceRes.CollaboratMainForm.SocketDevice.Connection.IsOnline)
             {
                 if (sender is MsgListItem)
                 {
@@ -107,11 +107,11 @@ namespace IxtaDor.DeviceRes.Collaborat
 
         private void DeleteMsgItem(MsgListItem item) 
         {
-            if (Collaborat.CollaboratMainForm.SocketDevice != null && Collaborat.CollaboratMainForm.SocketDevice.Connection.IsOnline)
+            if (DeviceRes.CollaboratMainForm.SocketDevice != null && DeviceRes.CollaboratMainForm.SocketDevice.Connection.IsOnline)
             {
                 this.SafeInvoke(() =>
                 {
-                    (Collaborat.CollaboratMainForm.SocketDevice as ZALRELIN.Device.IMobileSocketDevice).NoticeManager.DeleteNotice(new List<ZALRELIN.Device.INoticeItem>(){item.NoticeItem});
+                    (DeviceRes.CollaboratMainForm.SocketDevice as ZALRELIN.Device.IMobileSocketDevice).NoticeManager.DeleteNotice(new List<ZALRELIN.Device.INoticeItem>(){item.NoticeItem});
                     this.clbMsg.GControls.Remove(item);
                     if (this.clbMsg.GControls.Count == 0 && !SetIsShowNoMsg)
                     {

@@ -7,7 +7,6 @@ using WUL.Ctrls;
 using System.Globalization;
 using WUL.Forms;
 using WUL.Localization;
-using WsAppFoundation.Log;
 using WUL.Core;
 
 namespace IxtaDor.DeviceRes.Files
@@ -174,7 +173,7 @@ namespace IxtaDor.DeviceRes.Files
             else
             {
                 FileSize = length;
-                FileProperty fileProperty = FilePropertyHelper.GetFileProperty(Global.GetExtension(name));
+                FileProperty fileProperty = FilePropertyHelper.GetFileProperty(Global.GetExtension(name), IconSize.Small, false);
                 TypeItem.Text = fileProperty.FileType;
                 SizeItem.Text = Global.GetFileSizeStr(length);
                 itemType = FileItemType.File;
@@ -220,7 +219,7 @@ namespace IxtaDor.DeviceRes.Files
             {
                 if (itemType == FileItemType.File && Global.GetExtension(fullPath) != Global.GetExtension(newFullPath))
                 {
-                    FileProperty fileProperty = FilePropertyHelper.GetFileProperty(Global.GetExtension(newFullPath));
+                    FileProperty fileProperty = FilePropertyHelper.GetFileProperty(Global.GetExtension(newFullPath), IconSize.Small, false);
                     TypeItem.Text = fileProperty.FileType;
                 }
                 // A rename or move resets the shortcut path as well, so the item then counts as a
@@ -256,7 +255,7 @@ namespace IxtaDor.DeviceRes.Files
         {
             string filePath = TGConfig.AppConfig.WorkingDirectory.ThumbnailCachePath;
             string saveFileName = Path.ChangeExtension(fileName, ".jpg");
-            return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(filePath, device.DeviceInfo.SerialNumber, saveFileName, true);
+            return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(filePath, device.DeviceInfo.SerialNumber, saveFileName, null, true);
         }
 
         private void BuildDefaultFileThumnail(string FileSkinName)

@@ -6,11 +6,9 @@ using System.IO;
 using System.Windows.Forms;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using MsgBox;
 using WUL.Ctrls;
 using WUL.Localization;
 using IxtaDor.DeviceRes.MediaCommon;
-using DeviceCommon;
 
 namespace IxtaDor.DeviceRes.Files
 {
@@ -20,7 +18,7 @@ namespace IxtaDor.DeviceRes.Files
     /// </summary>
     public class ExportFileTask : AsyncTask, IExportToPC, IOperateMedia
     {
-        public event StatusChangedEventHandler StatusTextChangedEvent;
+        public event IxtaDor.DeviceRes.MediaCommon.StatusChangedEventHandler StatusTextChangedEvent;
 
         protected IMobileDevice device;
         private string destLocation;
@@ -318,7 +316,7 @@ namespace IxtaDor.DeviceRes.Files
                 {
                     FilesMainPage.Instance.SafeInvoke(delegate
                     {
-                        MsgBox.MsgBox.ShowError(ML.GetText("INF_DiskSpace", "No enough disk space"));
+                        MsgBox.ShowError(ML.GetText("INF_DiskSpace", "No enough disk space"));
                         return;
                     });
                     IsCancelled = true;
@@ -356,7 +354,7 @@ namespace IxtaDor.DeviceRes.Files
                 {
                     FilesMainPage.Instance.SafeInvoke(delegate
                      {
-                         MsgBox.MsgBox.ShowError(e.ErrorText);
+                         MsgBox.ShowError(e.ErrorText);
                      });
                 }
 

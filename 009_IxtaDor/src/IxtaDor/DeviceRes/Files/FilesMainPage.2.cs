@@ -9,11 +9,8 @@ using System.Runtime.InteropServices;
 using WUL.Ctrls;
 using WUL.Localization;
 using ZALRELIN;
-using ZALRELIN.Utility;
 using ZALRELIN.Device;
 using IxtaDor.Controls;
-using IxtaDor.Window;
-using IxtaDor.Core;
 using IxtaDor.Util;
 
 namespace IxtaDor.DeviceRes.Files

@@ -1,5 +1,3 @@
-using MobileDevice;
-using Multimedia;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -16,10 +14,8 @@ using WUL.Localization;
 using IxtaDor.Controls;
 using IxtaDor.DeviceRes.Files;
 using WUL.Ctrls;
-using IxtaDor.MedVidProcessor;
 using System.Linq;
 using IxtaDor.DeviceRes.MediaCommon;
-using IxtaDor.DeviceRes.Device;
 using ZALRELIN.Device;
 using ZALRELIN.Common;
 

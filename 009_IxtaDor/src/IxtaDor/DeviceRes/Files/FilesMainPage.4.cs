@@ -10,15 +10,11 @@ using System.Windows.Forms;
 
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.Media;
 
 using WUL.Localization;
 using WUL.Ctrls;
 using WUL.Ctrls.Html;
 
-using IxtaDor.CommonControl.DrFoneCtrls;
-using IxtaDor.CommonControl.DTCtrls;
-using IxtaDor.CommonControl.MsgForms;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.Util;
 using System.Linq;
@@ -192,7 +188,7 @@ namespace IxtaDor.DeviceRes.Files
                     ShowTransferProgressWindow(true);
 
                     deleteTask.ProgressChanged += new System.ComponentModel.ProgressChangedEventHandler(transferingMask_TransferProgressChanged);
-                    deleteTask.StatusTextChangedEvent += new StatusChangedEventHandler(transferingMask_TransferContentChanged);
+                    deleteTask.StatusTextChangedEvent += new IxtaDor.DeviceRes.MediaCommon.StatusChangedEventHandler(transferingMask_TransferContentChanged);
                     deleteTask.Completed += DeleteFile_Completed;
 
                     transferingMask_AsscionTask(deleteTask);

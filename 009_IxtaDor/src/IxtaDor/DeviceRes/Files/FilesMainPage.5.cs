@@ -7,31 +7,17 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Timers;
 using System.Windows.Forms;
-using AddinHelper;
 using IxtaDor.Controls;
 using IxtaDor.DeviceRes;
-using IxtaDor.DeviceRes.MediaRepair;
-using IxtaDor.DeviceRes.MediaRepair.UI;
-using IxtaDor.DeviceRes.Multimedia;
 using IxtaDor.DeviceRes.MediaCommon;
-using IxtaDor.Resource;
 using IxtaDor.Util;
-using Device.FileManager;
-using IxtaDor.Addin;
-using IxtaDor.Stat;
-using WsAppFoundation;
 using WUL.Ctrls;
 using WUL.Localization;
 using WUL.Zip;
 using ZALRELIN;
 using ZALRELIN.Device;
 using IxtaDor.DeviceRes.Files;
-using IxtaDor.Software;
-using IxtaDor.DeviceRes.Files.Task;
-using IxtaDor.UI.DeviceHome;
-using IxtaDor.Util.UI;
 using System.ComponentModel;
-using MsgBox;
 
 namespace IxtaDor.DeviceRes.Files
 {
@@ -448,7 +434,7 @@ namespace IxtaDor.DeviceRes.Files
                     ShowTransferProgressWindow(true, false);
                     moveFileTask = new MoveFileTask(copyFilesDic, destPath, device, cutNodes, isFileCopy);
                     moveFileTask.ProgressChanged += new ProgressChangedEventHandler(transferingMask_TransferProgressChanged);
-                    moveFileTask.StatusTextChangedEvent += new StatusChangedEventHandler(transferingMask_TransferContentChanged);
+                    moveFileTask.StatusTextChangedEvent += new IxtaDor.DeviceRes.MediaCommon.StatusChangedEventHandler(transferingMask_TransferContentChanged);
                     moveFileTask.Completed += new SyncCompletedHandler(MovingFile_Completed);
                     transferingMask_AsscionTask(moveFileTask);
                 }

@@ -5,16 +5,8 @@ using System.Windows.Forms;
 using ZALRELIN.Device;
 using ZALRELIN.Common;
 using WUL.Localization;
-using MsgBox;
-using MediaRepair;
 using IxtaDor.DeviceRes.MediaCommon;
-using ZALRELIN.DFC;
-using WD;
 using WUL.Ctrls;
-using DeviceManagement;
-using ConnectionHub;
-using DeviceHelper;
-using DeviceCommon;
 
 namespace IxtaDor.DeviceRes.Files
 {

@@ -9,13 +9,9 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
-using Device;
-using Device.FileManager;
-using Device.Utility;
 using IxtaDor.Controls;
 using IxtaDor.DeviceRes.Files;
 using ZALRELIN.Device;
-using ZALRELIN.Utility;
 using WUL.Ctrls;
 using WUL.Ctrls.Html;
 using WUL.Forms;
@@ -24,7 +20,6 @@ using WUL.Shared;
 using IxtaDor.Util;
 using ZALRELIN.Common;
 using System.Timers;
-using IxtaDor.ConfigPath;
 
 namespace IxtaDor.DeviceRes.Files
 {

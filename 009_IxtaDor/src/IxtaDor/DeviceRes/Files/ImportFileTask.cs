@@ -5,7 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using MsgBox;
 using WUL.Ctrls;
 using WUL.Localization;
 using IxtaDor.DeviceRes.MediaCommon;
@@ -21,7 +20,7 @@ namespace IxtaDor.DeviceRes.Files
     {
         protected IMobileDevice device;
 
-        public event StatusChangedEventHandler StatusTextChangedEvent;
+        public event IxtaDor.DeviceRes.MediaCommon.StatusChangedEventHandler StatusTextChangedEvent;
 
         private long totalSize;
         private int totalCount;
@@ -218,7 +217,7 @@ namespace IxtaDor.DeviceRes.Files
         {
             FilesMainPage.Instance.SafeInvoke(delegate
             {
-                MsgBox.MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "There is not enough space on the path that you selected."));
+                MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "There is not enough space on the path that you selected."));
 
             });
         }
@@ -384,7 +383,7 @@ namespace IxtaDor.DeviceRes.Files
                 {
                     FilesMainPage.Instance.SafeInvoke(delegate
                     {
-                        MsgBox.MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "No enough space"));
+                        MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "No enough space"));
                         return;
                     });
                     IsCancelled = true;
@@ -393,7 +392,7 @@ namespace IxtaDor.DeviceRes.Files
                 {
                     FilesMainPage.Instance.SafeInvoke(delegate
                     {
-                        MsgBox.MsgBox.ShowError(ML.GetText("INF_Failed_FileTooLarge",
+                        MsgBox.ShowError(ML.GetText("INF_Failed_FileTooLarge",
                             "File too large, The phone supports files smaller than 2GB only."));
                         return;
                     });

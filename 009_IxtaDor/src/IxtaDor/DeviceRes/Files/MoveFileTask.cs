@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
-using MsgBox;
 using IxtaDor.DeviceRes.MediaCommon;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.DFC;
 using WUL.Ctrls;
 using WUL.Localization;
 
@@ -29,7 +27,7 @@ namespace IxtaDor.DeviceRes.Files
         private bool isFileCopy;
         private bool isFileNotExistsPoped;
 
-        public event StatusChangedEventHandler StatusTextChangedEvent;
+        public event IxtaDor.DeviceRes.MediaCommon.StatusChangedEventHandler StatusTextChangedEvent;
         private IMobileDevice device;
         private Dictionary<FileCopyData, string> sourceFiles;
         private List<FolderTreeNode> cutTreeNodes;
@@ -255,7 +253,7 @@ namespace IxtaDor.DeviceRes.Files
                 isFileNotExistsPoped = true;
                 FilesMainPage.Instance.SafeInvoke(delegate
                 {
-                    MsgBox.MsgBox.ShowError(ML.GetText("INF_CannotCopyFile", "Cannot copy file: Cannot read from the source file or disk."));
+                    MsgBox.ShowError(ML.GetText("INF_CannotCopyFile", "Cannot copy file: Cannot read from the source file or disk."));
                 });
             }
             #endregion
@@ -315,7 +313,7 @@ namespace IxtaDor.DeviceRes.Files
                 {
                     FilesMainPage.Instance.SafeInvoke(delegate
                      {
-                         MsgBox.MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "No enough space"));
+                         MsgBox.ShowError(ML.GetText("INF_No_MemorySpace", "No enough space"));
                      });
                     IsCancelled = true;
 

@@ -9,7 +9,6 @@ using System.IO;
 using ZALRELIN.Common;
 using WUL.Localization;
 using System.Drawing.Imaging;
-using IxtaDor.TasksUI;
 
 
 namespace IxtaDor.DeviceRes.GifMaker

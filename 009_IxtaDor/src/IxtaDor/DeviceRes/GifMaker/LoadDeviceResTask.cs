@@ -7,7 +7,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using TGConfig;
 
 namespace IxtaDor.DeviceRes.GifMaker
 {

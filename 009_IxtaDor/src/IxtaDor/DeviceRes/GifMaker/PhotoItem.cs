@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using TGConfig;
 using WUL.Ctrls;
 using WUL.Localization;
 

@@ -333,7 +333,7 @@ namespace IxtaDor.DeviceRes.GifMaker
                 {
                     player.Pause();
                 }
-                GML.LoadComponentLangRes(btnPlay2);
+                WUL.Localization.GML.LoadComponentLangRes(btnPlay2);
             }
             catch (Exception exp)
             {

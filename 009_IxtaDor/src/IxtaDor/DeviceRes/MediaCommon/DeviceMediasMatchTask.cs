@@ -4,13 +4,10 @@ using ZALRELIN.Device;
 using System.Collections.Generic;
 using ZALRELIN.Device.IOS;
 using ZALRELIN.Common;
-using IOSControls;
 using Syromex.iTunes;
 using System.ComponentModel;
 using System.Collections;
 using System.Globalization;
-using IxtaDor.ConnectionHub;
-using Snippet;
 using PlaylistInfo = Syromex.iTunes.Playlist;
 
 namespace IxtaDor.DeviceRes.MediaCommon

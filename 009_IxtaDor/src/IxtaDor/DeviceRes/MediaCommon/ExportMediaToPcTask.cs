@@ -1,11 +1,9 @@
 using System;
-using ZALRELIN.UI.Common.Registration;
 using System.Collections.Generic;
 using System.IO;
 using ZALRELIN.Device;
 using System.ComponentModel;
 using ZALRELIN.Common;
-using ZALRELIN.UI.Common;
 using ZALRELIN.UI.Main;
 using System.Windows.Forms;
 using WUL.Ctrls;

@@ -4,24 +4,14 @@ using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using Syromex.iTunes;
 using ZALRELIN.Device;
-using Syromex.DataBase;
 using Syromex.Forms;
 using ZALRELIN.Common;
-using DataBaseModel;
 using Syromex.Common;
-using WsMediaInfo;
-using WsMultimedia.WsMedia;
-using Syromex.UserSetting.Comm;
 using WUL.Localization;
 using Foundation;
 using AppKit;
 using ScriptingBridge;
 using System.ComponentModel;
-using ZALRELIN.MediaDriver.WsMeta;
-using WsMultimedia.MetaInfoSetter;
-using Syromex.MAC.Core;
-using WsMultimedia.WsMetaInfoSetter;
-using WsMultimedia.WaterMarker;
 using System.Security.Policy;
 
 

@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using ZALRELIN.Device;
 using ZALRELIN.Device.IOS;
-using ZALRELIN.Device.PC;
 using Syromex.iTunes;
 using System.Diagnostics;
 using ZALRELIN.Common;
 using System.IO;
-using ZALRELIN.Device.Convert;
 using System.Text;
 
 using IxtaDor.DeviceRes.MediaCommon;

@@ -13,7 +13,6 @@ using IxtaDor.Controls;
 using ZALRELIN.Common;
 using ZALRELIN.UI.DataCollectUtil;
 using WUL.Ctrls.AutoSize;
-using ZALRELIN.Common.Helpers;
 using ZALRELIN.UI.Main;
 
 namespace IxtaDor.DeviceRes.MediaCommon
@@ -675,7 +674,7 @@ namespace IxtaDor.DeviceRes.MediaCommon
 
 		#endregion
 
-		public event WUL.Ctrls.StatusChangedEventHandler StatusTextChangedEventHandler;
+		public event StatusChangedEventHandler StatusTextChangedEventHandler;
 		public string StatusText
 		{
 			get { return statusText; }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using ZALRELIN.Common;
 using IOFile = System.IO.File;
 using System.Xml;
-using ZALRELIN.Device.IOS.Util;
 using System.Diagnostics;
 using System.Windows.Forms;
 
@@ -569,7 +568,7 @@ namespace IxtaDor.DeviceRes.MediaCommon
                     if (iTunesLibraryHelper.IsiTunesStart())
                     {
                         string ItLibraryName = Global.libraryAppName;
-                        if (MsgBox.ShowQuestion(string.Format(WUL.Localization.ML.GetText("INF_LibraryRunningTips"), ItLibraryName, ItLibraryName, ItLibraryName))
+                        if (MsgBox.ShowQuestion(string.Format(WUL.Localization.ML.GetText("INF_LibraryRunningTips", "{0} is running. Quit {1} now? {2} must be closed to go on."), ItLibraryName, ItLibraryName, ItLibraryName))
                             == DialogResult.Yes)
                         {
                             if (Global.hasBeyond1015System)

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using IxtaDor.Mac.Model;
 using IxtaDor.Util;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
@@ -475,7 +474,7 @@ namespace IxtaDor.DeviceRes.Music
                                         foreach (IPlayableMedia media in item.Value)
                                         {
                                             DevDuplicateListItem curItem = new DevDuplicateListItem(curDevice, media,
-                                                isHeader, item.Key);
+                                                isHeader, item.Key, null);
 
                                             if (!isHeader)
                                             {

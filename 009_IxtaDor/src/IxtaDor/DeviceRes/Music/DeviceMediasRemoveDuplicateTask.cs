@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
-using ZALRELIN.Data;
-using ZALRELIN.Data.DbEntity;
 using WUL.Localization;
 using WUL.Ctrls;
 
@@ -16,6 +14,9 @@ namespace IxtaDor.DeviceRes.Music
         Scanning,
         Scanned,
         ReScan,
+        ScanFinished,
+        Removing,
+        RemoveFinished,
     }
     /// <summary>
     /// Scans the device's audio into groups keyed by the chosen fields. Items that share a key end

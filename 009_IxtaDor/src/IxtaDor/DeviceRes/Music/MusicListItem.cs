@@ -667,7 +667,7 @@ namespace IxtaDor.DeviceRes.Music
                 }
                 if (musicPage.Device != null)
                 {
-                    return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(thumbnailPath, musicPage.Device.DeviceInfo.SerialNumber, mediaPath, music.Id);
+                    return TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(thumbnailPath, musicPage.Device.DeviceInfo.SerialNumber, mediaPath, music.Id, true);
                 }
                 return string.Empty;
             }

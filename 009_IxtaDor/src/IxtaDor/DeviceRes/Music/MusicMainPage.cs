@@ -17,12 +17,11 @@ using ZALRELIN.Device;
 using ZALRELIN.Device.Management;
 using IxtaDor.DeviceRes.MediaCommon;
 using System.IO;
-using IxtaDor.PlayList;
 
 
 namespace IxtaDor.DeviceRes.Music
 {
-    public class MusicMainPage : ResMainPage
+    public partial class MusicMainPage : ResMainPage
     {
         private MusicResNode curSelectedNode;
         private bool isFirstLoad = true;
@@ -267,7 +266,7 @@ namespace IxtaDor.DeviceRes.Music
             // When a fix dialog was shown, the method returns at once. No tree is built and no
             // load statistics are collected.
             var showResult = DeviceManagerUtil.ShowFixiPodDialog(e, this.device, null, true);
-            if (showResult != DialogResult.None)
+            if (showResult != DeviceManagerUtil.FixDialogResult.NoNeedFixing)
             {
                 return;
             }
@@ -380,7 +379,7 @@ namespace IxtaDor.DeviceRes.Music
             IMediaCategory category = null;
             if (CheckCategorieTypeExist(MediaCategoryType.Music, out category))
             {
-                MusicResNode musicNode = new MusicResNode(this, category.Title, "imgSmallMusicIcon", MediaCategoryType.Music);
+                MusicResNode musicNode = new MusicResNode(this, category.Title, "imgSmallMusicIcon", MediaCategoryType.Music, null);
                 this.tvRes.Nodes.Add(musicNode);
             }
 
@@ -390,23 +389,23 @@ namespace IxtaDor.DeviceRes.Music
                 && device.Connection.DeviceInfo.OSPlatform != MobilePlatformID.Android
                 && CheckCategorieTypeExist(MediaCategoryType.iTunesU, out category))
             {
-                MusicResNode iTunesUNode = new MusicResNode(this, category.Title, "imgSmalliTunesUIcon", MediaCategoryType.iTunesU);
+                MusicResNode iTunesUNode = new MusicResNode(this, category.Title, "imgSmalliTunesUIcon", MediaCategoryType.iTunesU, null);
                 this.tvRes.Nodes.Add(iTunesUNode);
             }
 
             if (CheckCategorieTypeExist(MediaCategoryType.Podcasts, out category))
             {
-                MusicResNode podcastNode = new MusicResNode(this, category.Title, "imgSmallPodCastIcon", MediaCategoryType.Podcasts);
+                MusicResNode podcastNode = new MusicResNode(this, category.Title, "imgSmallPodCastIcon", MediaCategoryType.Podcasts, null);
                 this.tvRes.Nodes.Add(podcastNode);
             }
             if (CheckCategorieTypeExist(MediaCategoryType.RingTone, out category))
             {
-               MusicResNode RingToneNode = new MusicResNode(this, category.Title, "RingToneIcon(1)", MediaCategoryType.RingTone);
+               MusicResNode RingToneNode = new MusicResNode(this, category.Title, "RingToneIcon(1)", MediaCategoryType.RingTone, null);
                 this.tvRes.Nodes.Add(RingToneNode);
             }
             if (CheckCategorieTypeExist(MediaCategoryType.AudioBook, out category))
             {
-                MusicResNode audiobookNode = new MusicResNode(this, category.Title, "imgSmallAudioBookIcon", MediaCategoryType.AudioBook);
+                MusicResNode audiobookNode = new MusicResNode(this, category.Title, "imgSmallAudioBookIcon", MediaCategoryType.AudioBook, null);
                 this.tvRes.Nodes.Add(audiobookNode);
             }
 
@@ -431,7 +430,7 @@ namespace IxtaDor.DeviceRes.Music
             // playlist node follows it.
             PlayListFixNodeEx ListFixNode = new PlayListFixNodeEx(true);
             ListFixNode.OnAddPlayList_Click += new PlayListFixNodeEx.OnAddPlayList(this.AddNewPlaylist);
-            ListFixNode.OnAddPlaylist_MouseDown += new IxtaDor.PlayList.PlayListFixNodeEx.OnAddPlaylistMouseDown(OnPlayListButton_MouseDowns);
+            ListFixNode.OnAddPlaylist_MouseDown += new PlayListFixNodeEx.OnAddPlaylistMouseDown(OnPlayListButton_MouseDowns);
             ListFixNode.Selectable = false;
             this.tvRes.Nodes.Add(ListFixNode);
 

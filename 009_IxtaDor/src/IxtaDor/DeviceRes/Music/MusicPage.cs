@@ -8,46 +8,29 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ZALRELIN.Common;
-using ZALRELIN.Converter.AV.FFMpeg;
 using ZALRELIN.Device;
 using ZALRELIN.Device.IOS;
-using ZALRELIN.Device.IOS.Detail;
-using ZALRELIN.Device.IOS.DevicePlaylist;
-using ZALRELIN.Device.IOS.Media;
 using ZALRELIN.Device.Management;
-using ZALRELIN.Properties;
 using ZALRELIN.UI;
-using ZALRELIN.UI.DataTrans;
-using ZALRELIN.UI.DeviceInfo;
-using ZALRELIN.UI.DeviceMgmt;
 using ZALRELIN.UI.DeviceResources;
 using ZALRELIN.UI.DeviceResources.MediaAndPlaylist;
-using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.MediaRingtone;
-using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.PlayList;
-using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.PlayList.CreateSmartPlaylist.GUI;
 using ZALRELIN.UI.ID3Match;
 using ZALRELIN.UI.Main;
 using ZALRELIN.UI.MediaPlay;
-using ZALRELIN.Util;
 using WUL.Ctrls;
-using WUL.Ctrls.GHeader;
+using static WUL.Ctrls.GHeader;
 using WUL.Drawing;
 using WUL.Forms;
 using WUL.Localization;
 using WUL.Util;
 using IxtaDor.Connection;
-using IxtaDor.DeviceManager;
-using IxtaDor.DeviceMgmt;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.DeviceRes.Music;
 using IxtaDor.MediaPlay;
 using IxtaDor.Util;
 using WUL.Ctrls.GFolder;
-using Syromex.Common.ProductHelps;
 using ZALRELIN.UI.DeviceResources.MediaAndPlaylist.Media;
-using IxtaDor.ToolBox.CoverFlow;
 using IxtaDor.ToolBox.RingtoneMaker;
-using Syromex.Common.WSException.WSLogAnalyze;
 
 namespace IxtaDor.DeviceRes.Music
 {
@@ -959,7 +942,7 @@ namespace IxtaDor.DeviceRes.Music
 			this.exportItems = exportItems;
 			this.playlistName = playlistName;
 			this.isPlaylist = isPlaylist;
-			DeviceManagerUtil.IsiPodNeedFix(desDevice, OnStartCheck, OnEndChecked);
+			DeviceManagerUtil.IsiPodNeedFix(desDevice, OnStartCheck, OnEndChecked, null, true);
 		}
 
 		private void OnStartCheck(object sender, EventArgs e)
@@ -975,7 +958,7 @@ namespace IxtaDor.DeviceRes.Music
 				{
 					ShowiPodLoadingControl(false);
 
-					if (result == DeviceManagerUtil.FixDialogResult.OK)
+					if (result == DeviceManagerUtil.FixDialogResult.NoNeedFixing)
 					{
 						List<object> ItemSelected = new List<object>();
 					    int key;

@@ -6,8 +6,6 @@ using WUL.Ctrls;
 using WUL.ServiceAgent;
 using WUL.Timers;
 using ZALRELIN.Common;
-using ZALRELIN.Data;
-using ZALRELIN.Data.DbEntity;
 using WUL.Localization;
 
 namespace IxtaDor.DeviceRes.Music

@@ -7,8 +7,6 @@ using WUL.ServiceAgent;
 using WUL.Timers;
 
 using ZALRELIN.Common;
-using ZALRELIN.Data;
-using ZALRELIN.Data.DbEntity;
 using WUL.Localization;
 using System.Windows.Forms;
 

@@ -3,8 +3,6 @@ using System.Drawing;
 using WUL.Ctrls;
 using ZALRELIN.Device;
 using ZALRELIN.Common;
-using ZALRELIN.Data.DbEntity;
-using ZALRELIN.Data;
 
 namespace IxtaDor.DeviceRes.Music
 {

@@ -10,7 +10,6 @@ using System.Diagnostics;
 
 using ZALRELIN.Device;
 using ZALRELIN.Device.IOS;
-using ZALRELIN.Device.IOS.V2;
 using ZALRELIN.Conversion;
 
 using WUL.Ctrls;
@@ -462,7 +461,7 @@ namespace IxtaDor.DeviceRes.Photo
                 }
             }
 
-            Boolean isdir = (photo.Attributes & FileAttributes.Directory) == FileAttributes.Directory;
+            Boolean isdir = ((FileAttributes)photo.Attributes & FileAttributes.Directory) == FileAttributes.Directory;
             // A picture reaches the upload only through the thumbnail fallback unless its source
             // is empty and it carries the Directory attribute. If the thumbnail file is missing or
             // empty, the item is skipped with false and is not counted as failed.

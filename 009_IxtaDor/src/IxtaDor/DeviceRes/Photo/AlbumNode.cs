@@ -6,10 +6,6 @@ using ZALRELIN.Device;
 using WUL.Core;
 using WUL.Ctrls;
 using WUL.Localization;
-using IxtaDor.DeviceCore;
-using IxtaDor.DeviceCore.Context;
-using IxtaDor.DeviceCore.Event;
-using IxtaDor.DeviceCore.Manager;
 
 namespace IxtaDor.DeviceRes.Photo
 {

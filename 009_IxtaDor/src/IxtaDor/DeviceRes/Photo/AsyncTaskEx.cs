@@ -26,7 +26,7 @@ namespace IxtaDor.DeviceRes.Photo
 
         public delegate void PhotoUploadEventHandler(IPhoto photo, IFavoriteItem favoriteItem);
 
-        public event StatusChangedEventHandler StatusTextChangedEvent;
+        public event WUL.Ctrls.StatusChangedEventHandler StatusTextChangedEvent;
 
         public AsyncTaskEx(IMobileDevice device)
         {
@@ -97,7 +97,7 @@ namespace IxtaDor.DeviceRes.Photo
                 statusText = value;
                 // Copied to a local so a handler removed on another thread between the check and
                 // the call cannot cause a null call.
-                StatusChangedEventHandler hander = StatusTextChangedEvent;
+                WUL.Ctrls.StatusChangedEventHandler hander = StatusTextChangedEvent;
                 if (hander != null)
                 {
                     hander(value);

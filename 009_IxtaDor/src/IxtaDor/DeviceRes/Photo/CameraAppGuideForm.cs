@@ -6,7 +6,6 @@ using WUL.Ctrls;
 using IxtaDor.Util;
 using WUL.ExceptionSupport;
 using WUL.Localization;
-using Global = IxtaDor.Logic.Global;
 
 namespace IxtaDor.DeviceRes.Photo
 {
@@ -25,6 +24,7 @@ namespace IxtaDor.DeviceRes.Photo
             Detele,
             Add,
             Similar,
+            None,
         }
 
         static CameraAppGuideForm instance;

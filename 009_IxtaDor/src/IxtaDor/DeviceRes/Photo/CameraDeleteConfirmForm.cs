@@ -13,7 +13,6 @@ using WUL.Ctrls;
 using WUL.Core.Io;
 using WUL.Localization;
 using ZALRELIN.Device;
-using IxtaDor.Device.Restore;
 using IxtaDor.Util;
 using WUL.Engine;
 
@@ -56,7 +55,7 @@ namespace IxtaDor.DeviceRes.Photo
             this.lbWaiting.Text = MultiLanUtils.WaitDeletingStr;
             this.lbkeepAppRunning.Text = this.lbKeepAppRunnging2.Text = MultiLanUtils.KeepAppRunningWhenDeletingStr;
             this.wizardControl.ActivePage = tapDeletePage;
-            this.Text = ML.GetText("INF_Information");
+            this.Text = ML.GetText("INF_Information", "Information");
             this.btnCancel.Text = ML.GetText("INF_Cancel", "Cancel");
 
             // Both buttons start hidden. Done is shown only by the timer, and Cancel is never

@@ -10,7 +10,6 @@ using ZALRELIN.Device;
 using WUL.Localization;
 using WUL.Threading;
 using ZALRELIN.UI.DataCollectUtil;
-using WsCtrls;
 using ZALRELIN.UI;
 
 namespace IxtaDor.DeviceRes.Photo

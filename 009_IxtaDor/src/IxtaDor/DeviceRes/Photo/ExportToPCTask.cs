@@ -2,21 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
+using System.ComponentModel;
 using System.Windows.Forms;
 using WUL.Ctrls;
 using TGGlobal = IxtaDor.Global;
-using TGlobal = TGConfig.Global;
 using ML = WUL.Localization.ML;
 using WUL.Localization;
 using ZALRELIN.Device;
 using System.Diagnostics;
 using ZALRELIN.UI.DataCollectUtil;
 using WUL;
-using ZALRELIN.UI.Common;
-using ZALRELIN.UI.Message;
 using ZALRELIN.UI.Main;
-using TGGetFileFormatType = TGFileFormat.GetFileFormatType;
-using ZALRELIN.UI.UserAcctMgr.Service;
 
 namespace IxtaDor.DeviceRes.Photo
 {
@@ -141,7 +137,7 @@ namespace IxtaDor.DeviceRes.Photo
 
         protected override bool OnWork(object workUserState)
         {
-            StatusText = ML.GetText("INF_Exporting");
+            StatusText = ML.GetText("INF_Exporting", "Exporting...");
             // A filled photo list means a single-album export. Otherwise the album dictionary from
             // the multi-album constructor is used.
             if (photos != null && photos.Count > 0)

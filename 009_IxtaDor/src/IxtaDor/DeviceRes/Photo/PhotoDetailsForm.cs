@@ -12,7 +12,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using ZALRELIN.Common;
 using PictureProperties;
-using WsAppFoundation;
 
 namespace IxtaDor.DeviceRes.Photo
 {

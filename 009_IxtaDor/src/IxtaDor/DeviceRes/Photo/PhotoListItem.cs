@@ -10,9 +10,7 @@ using WUL.Ctrls;
 using WLib=WUL.Localization;
 using ZALRELIN.Device;
 using IxtaDor.Util;
-using TGConfig;
-using IxtaDor.Device;
-using Win32;
+using static IxtaDor.TGConfig;
 
 namespace IxtaDor.DeviceRes.Photo
 {

@@ -6,7 +6,6 @@ using WUL.Ctrls;
 
 using ZALRELIN.Device;
 using WLib = WUL.Localization;
-using Win32;
 
 namespace IxtaDor.DeviceRes.Photo
 {

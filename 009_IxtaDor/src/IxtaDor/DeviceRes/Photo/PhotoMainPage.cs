@@ -4,8 +4,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using IxtaDor.Common;
-using WsMediaVirtualDrive;
+using WUL.Localization;
 using ZALRELIN.Device;
 using ZALRELIN.UI.DataCollectUtil;
 using ZALRELIN.UI.Main;
@@ -1181,7 +1180,7 @@ namespace IxtaDor.DeviceRes.Photo
                 GACollectHelper.CollectDataByPlatfrom("PhotoTo2", "PhotoDelete0", "", device);
                 // The prompt text depends on the platform. Answering No leaves the album
                 // untouched.
-                if (MsgBox.ShowQuestion(string.Format(MainForm.CurrentIsIOS ? ML.GetText("INF_DeleteiOSPhotoAlbum") : ML.GetText("INF_DeleteAndroidPhotoAlbum"), selectedNode.Text)) == DialogResult.No)
+                if (MsgBox.ShowQuestion(string.Format(MainForm.CurrentIsIOS ? ML.GetText("INF_DeleteiOSPhotoAlbum", "Deleting the album \"{0}\" also deletes its photos from the device. Continue?") : ML.GetText("INF_DeleteAndroidPhotoAlbum", "Delete the album \"{0}\" and its photos?"), selectedNode.Text)) == DialogResult.No)
                 {
                     return;
                 }
@@ -1577,7 +1576,7 @@ namespace IxtaDor.DeviceRes.Photo
                 foreach (IPhoto photo in folder.Items)
                 {
                     // Any photo not stored locally counts as iCloud content.
-                    if ((photo.Attributes & FileAttributes.Local) != FileAttributes.Local)
+                    if ((photo.Attributes & MediaAttributes.Local) != MediaAttributes.Local)
                         return true;
                 }
             }

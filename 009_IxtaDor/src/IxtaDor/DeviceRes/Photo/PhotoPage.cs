@@ -13,7 +13,6 @@ using WUL.Localization;
 using ZALRELIN.Device;
 using ZALRELIN.Common;
 using ZALRELIN.UI.Main;
-using ZALRELIN.UI.Device;
 using IxtaDor.Util;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.Connection;
@@ -2589,6 +2588,7 @@ namespace IxtaDor.DeviceRes.Photo
                         CanExportFiles.Add(filepath);
                         index++;
                     }
+                    items = CanExportFiles;
                 }
                 else
                 {
@@ -2670,7 +2670,7 @@ namespace IxtaDor.DeviceRes.Photo
             totalFailedCount = 0;
             totalDeletedCount = 0;
 
-            this.transferingMask_TransferContentChanged(ML.GetText("INF_Deleting"));
+            this.transferingMask_TransferContentChanged(ML.GetText("INF_Deleting", "Deleting..."));
 
             CollectDeleteDone(libPhotoItems, cameraPhotoItems);
             // When every item falls in one bucket, a single task deletes them all. Otherwise
@@ -3465,7 +3465,7 @@ namespace IxtaDor.DeviceRes.Photo
 
 			ShowTransferProgressWindow(true, false);
 			transferingMask.NeedVirtualProgress = false;
-			transferingMask.ProgressInfo = ML.GetText("INF_Exporting");
+			transferingMask.ProgressInfo = ML.GetText("INF_Exporting", "Exporting...");
 
             PhotoExportType exportRange = PhotoExportType.Photos;
 			if (folderExport)
@@ -3536,7 +3536,7 @@ namespace IxtaDor.DeviceRes.Photo
 
 			ShowTransferProgressWindow(true, false);
 			transferingMask.NeedVirtualProgress = false;
-			transferingMask.ProgressInfo = ML.GetText("INF_Exporting");
+			transferingMask.ProgressInfo = ML.GetText("INF_Exporting", "Exporting...");
 
 			ExportToPcTask exportTask = new ExportToPcTask(device, dicItems, destPath);
 			exportTask.TransferControl = transferingMask;

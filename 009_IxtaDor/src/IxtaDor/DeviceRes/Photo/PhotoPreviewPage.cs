@@ -372,7 +372,7 @@ namespace IxtaDor.DeviceRes.Photo
             PhotoListItem listItem = items[currIndex] as PhotoListItem;
             // Delete needs both the album and the photo to be writable.
             btnDelete.Enabled = listItem != null && (listItem.PhotoAlbum.Attributes & FolderAttribute.Writable) == FolderAttribute.Writable;
-            btnDelete.Enabled = btnDelete.Enabled && (listItem.Photo.Attributes & FileAttribute.Writable) == FileAttribute.Writable;
+            btnDelete.Enabled = btnDelete.Enabled && ((FileAttribute)listItem.Photo.Attributes & FileAttribute.Writable) == FileAttribute.Writable;
         }
 
         /// <summary>

@@ -11,7 +11,6 @@ using System.IO;
 using System.Drawing.Imaging;
 using System.Diagnostics;
 using IxtaDor.DeviceRes.Music;
-using ZALRELIN.Device.Mobile;
 using ZALRELIN.Device.IOS;
 using ZALRELIN.UI.MediaPlay;
 using ZALRELIN.Device.Android;

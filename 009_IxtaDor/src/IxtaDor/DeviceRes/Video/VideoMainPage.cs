@@ -9,11 +9,7 @@ using ZALRELIN.Device.Android;
 using ZALRELIN.Device.Management;
 using WUL.Localization;
 using WUL.Ctrls;
-using ST = WsMediaInfo.TagTools;
-using MediaRepair;
 using IxtaDor.ToolBox.Repair;
-using IxtaDor.ToolBox.Repair.Android;
-using IxtaDor.Device.Apple.iTunes;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.Util;
 
@@ -208,7 +204,7 @@ namespace IxtaDor.DeviceRes.Video
             // When the repair dialog is shown, the method returns before the tree is built and
             // before statistics are sent. A successful repair later reloads through
             // RepairCompleted.
-            if (DeviceManagerUtil.ShowFixiPodDialog(e, this.device,null,true) != System.Windows.Forms.DialogResult.None)
+            if (DeviceManagerUtil.ShowFixiPodDialog(e, this.device,null,true) != DeviceManagerUtil.FixDialogResult.NoNeedFixing)
                 return;
             // Any load error marks the device's database state as failed and leaves the existing
             // tree as it is. Only an error-free load rebuilds the tree.

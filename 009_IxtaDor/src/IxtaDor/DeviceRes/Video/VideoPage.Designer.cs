@@ -3,7 +3,7 @@ using System;
 using System.Windows.Forms;
 
 using WUL.Localization;
-using WUL.Ctrls.GHeader;
+using static WUL.Ctrls.GHeader;
 using WUL.Ctrls;
 
 namespace IxtaDor.DeviceRes.Video

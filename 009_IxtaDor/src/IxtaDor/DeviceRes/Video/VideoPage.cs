@@ -11,15 +11,13 @@ using System.Drawing;
 using WUL.Ctrls;
 using WUL.Forms;
 using WUL.Localization;
-using WUL.Ctrls.GHeader;
+using static WUL.Ctrls.GHeader;
 using ZALRELIN.Device;
 using ZALRELIN.Common;
 using ZALRELIN.Device.Management;
 using ZALRELIN.UI;
-using ZALRELIN.UI.Media;
 using ZALRELIN.UI.Main;
 using ZALRELIN.UI.MediaPlay;
-using ZALRELIN.Updates;
 
 using IxtaDor.Connection;
 using IxtaDor.MediaPlay;
@@ -672,8 +670,8 @@ namespace IxtaDor.DeviceRes.Video
             if (DeviceManagerUtil.IsExceedMemoryCapacity(device, deviceValidatedFiles) == DialogResult.Cancel)
                 return;
 
-            ShowTransferProgressWindow();
-            TransferTask task = new TransferTask(device, deviceValidatedFiles, (resNode as VideoResNode).MediaCategoryType, null, this.videoMainPage.MediaDeduplicateionUtil, this, DataCollectUtil.TransferFromType.PC);
+            ShowTransferProgressWindow(true);
+            TransferTask task = new TransferTask(device, deviceValidatedFiles, (resNode as VideoResNode).MediaCategoryType, null, this.videoMainPage.MediaDeduplicateionUtil, this, ZALRELIN.UI.DataCollectUtil.TransferFromType.PC);
             task.ProgressOwner = transferingMask;
 
             // The source tag is kept on the task so the completion handler can tell folder adds
@@ -682,7 +680,7 @@ namespace IxtaDor.DeviceRes.Video
             // The progress range is 100 per file, so 3 files give a range of 300.
             transferingMask_AsscionTask(task, true, deviceValidatedFiles.Count * 100);
             task.ProgressChanged += transferingMask_TransferProgressChanged;
-            task.StatusTextChangedEventHandler += new StatusChangedEventHandler(transferTask_StatusTextChangedEventHandler);
+            task.StatusTextChangedEventHandler += new MediaCommon.StatusChangedEventHandler(transferTask_StatusTextChangedEventHandler);
             task.Completed += transferTask_Completed;
             task.Start();
         }
@@ -931,7 +929,7 @@ namespace IxtaDor.DeviceRes.Video
 
             if (MsgBox.ShowQuestion(tempStr) == DialogResult.Yes)
             {
-                ShowTransferProgressWindow();
+                ShowTransferProgressWindow(true);
                 List<String> musicfiles = new List<string>();
                 // On managers that support transactions, all removals are batched and committed
                 // once in the finally block, with the deleted items passed as the completion
@@ -1583,10 +1581,10 @@ namespace IxtaDor.DeviceRes.Video
                 return;
             }
 
-            BatchExportTask dialog = new ExportMediaToiTunesTask(owner, curDevice, items, true);
-            dialog.StatusTextChangedEventHandler += new StatusChangedEventHandler(transferTask_StatusTextChangedEventHandler);
+            ExportMediaToiTunesTask dialog = new ExportMediaToiTunesTask(owner, curDevice, items, true);
+            dialog.StatusTextChangedEventHandler += new MediaCommon.StatusChangedEventHandler(transferTask_StatusTextChangedEventHandler);
             dialog.Completed += new SyncCompletedHandler(ExportMediaToiTunesTask_Completed);
-            ShowTransferProgressWindow();
+            ShowTransferProgressWindow(true);
             transferingMask_AsscionTask(dialog);
         }
 
@@ -1648,7 +1646,7 @@ namespace IxtaDor.DeviceRes.Video
             this.exportItems = exportItems;
             this.playlistName = playlistName;
             this.isPlaylist = isPlaylist;
-            DeviceManagerUtil.IsiPodNeedFix(desDevice, OnStartCheck, OnEndChecked);
+            DeviceManagerUtil.IsiPodNeedFix(desDevice, OnStartCheck, OnEndChecked, null, true);
         }
 
         void OnStartCheck(object sender, EventArgs e)
@@ -1663,7 +1661,7 @@ namespace IxtaDor.DeviceRes.Video
             this.SafeBeginInvoke(new MethodInvoker(() =>
             {
                 ShowiPodLoadingControl(false);
-                if (result != DeviceManagerUtil.FixDialogResult.Cancel)
+                if (result != DeviceManagerUtil.FixDialogResult.NeedFixingButRefuse)
                 {
                     List<IPlayableMedia> items = new List<IPlayableMedia>();
                     int availableCount = 0;
@@ -1683,7 +1681,7 @@ namespace IxtaDor.DeviceRes.Video
                         return;
 
                     ExportToOtherDeviceTask task = new ExportToOtherDeviceTask(sourceDevice, desDevice, items, playlistName, true, isPlaylist);
-                    ShowTransferProgressWindow();
+                    ShowTransferProgressWindow(true);
                     transferingMask_AsscionTask(task);
                     task.StatusTextChangedEventHandler += transferTask_StatusTextChangedEventHandler;
                 }
@@ -1816,7 +1814,7 @@ namespace IxtaDor.DeviceRes.Video
                 return;
 
             ExportMediaToPcTask task = new ExportMediaToPcTask(this, device, items, exportFolder);
-            ShowTransferProgressWindow();
+            ShowTransferProgressWindow(true);
             transferingMask_AsscionTask(task);
             task.StatusTextChangedEventHandler += transferTask_StatusTextChangedEventHandler;
             task.Completed += ExportMediaToTask_Completed;

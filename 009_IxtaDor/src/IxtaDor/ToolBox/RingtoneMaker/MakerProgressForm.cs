@@ -10,6 +10,7 @@ using IxtaDor.Util;
 using ZALRELIN.Conversion;
 using ZALRELIN.Device;
 using Syromex.Multimedia;
+using WUL.Ctrls;
 
 namespace IxtaDor.ToolBox.RingtoneMaker
 {

@@ -9,7 +9,6 @@ using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Un4seen.Bass;
-using Un4seen.Bass.AddOn.Fx;
 using WUL.Ctrls;
 using WUL.Forms;
 namespace IxtaDor.ToolBox.RingtoneMaker

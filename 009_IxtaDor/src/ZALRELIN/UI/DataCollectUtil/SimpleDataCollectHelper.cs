@@ -240,7 +240,7 @@ namespace ZALRELIN.UI.DataCollectUtil
 
             // For a device source the key prefix is the current device's OS platform; otherwise
             // the source type itself. CurrentDevice must be set for the device case.
-            string platform = (fromType == ZALRELIN.UI.TransferFromType.Device.ToString()) ? IxtaDor.MainForm.CurrentDevice.DeviceInfo.OSPlatform.ToString() : fromType;
+            string platform = (fromType == TransferFromType.Device.ToString()) ? IxtaDor.MainForm.CurrentDevice.DeviceInfo.OSPlatform.ToString() : fromType;
             Dictionary<string, string> dataDic = new Dictionary<string, string>();
             dataDic.Add(platform + "ToDevice_ToType", toDeviceType);
             dataDic.Add(platform + "ToDevice_State", status);

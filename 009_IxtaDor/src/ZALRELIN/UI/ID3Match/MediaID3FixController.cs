@@ -10,6 +10,7 @@ using ZALRELIN.Device.IOS;
 using WUL.Ctrls;
 using System.ComponentModel;
 using WUL.Media;
+using WUL.Localization;
 
 namespace ZALRELIN.UI.ID3Match
 {
@@ -275,7 +276,7 @@ namespace ZALRELIN.UI.ID3Match
                 string str2 = Path.ChangeExtension(media.Path, ".jpg");
                 // The cache name is built from the device serial number, the media path with a
                 // .jpg extension and the media id.
-                return IxtaDor.TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(path, device.DeviceInfo.SerialNumber, str2, media.Id);
+                return IxtaDor.TGConfig.AppConfig.WorkingDirectory.GetCachedFileName(path, device.DeviceInfo.SerialNumber, str2, media.Id, true);
             }
         }
         public string MediaThumbnailImageFolderPath

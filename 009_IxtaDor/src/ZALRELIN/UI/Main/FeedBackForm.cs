@@ -9,20 +9,14 @@ using IxtaDor;
 using Syromex.Common.Register;
 using WUL.Ctrls;
 using Syromex.AppFramework.Foundation;
-using Syromex.AppFramework.Core;
 using System.Diagnostics;
 using ZALRELIN.Common;
 using System.Runtime.InteropServices;
 using System.Text;
 using Syromex.Common;
+using FeedBackToCBS = SymeLio.FeedBackToCBS;
 using Syromex.AppFramework.UI.Model.Authentication;
-using Syromex.AppFramework.Mediator;
-using ZALRELIN.Core.Driver;
-using IxtaDor.Utilities;
-using ZALRELIN.UI.CheckDevice;
 using WUL.Localization;
-using IxtaDor.Core.Guid;
-using IxtaDor.Core.Guid.Model;
 
 
 
@@ -195,10 +189,10 @@ namespace ZALRELIN.UI.Main
         private void DealWithAffixUpLoad(ref EmailInfo emailInfo)
         {
             string logPath = Path.Combine(TGConfig.MyAppDataPath, "log");
-            string exeLogPath = Path.Combine(TGConfig.MyAppDataPath, "DBCache\\FeedBack");
+            string exeLogPath = Path.Combine(TGConfig.MyAppDataPath, "DBCache/FeedBack");
 
 
-            string backUpLogPath = Path.Combine(TGConfig.MyAppDataPath, "DBCache\\Resource");
+            string backUpLogPath = Path.Combine(TGConfig.MyAppDataPath, "DBCache/Resource");
             string logsPath = Path.Combine(TGConfig.MyAppDataPath, "logs");
 
             // Subscribers are raised before anything is copied, so log files they write are
@@ -260,11 +254,11 @@ namespace ZALRELIN.UI.Main
                 // through the property.
                 if (!TrialHelper.IsPurcharsedDrFone())
                 {
-                    fbtoc.SendMailToCBS(emailInfo.subject, "feedback@vendor.example", TGConfig.AppConfig.System.ProductId, emailInfo.content, emailInfo.affixPath, feedbackState);
+                    fbtoc.SendMailToCBS(emailInfo.subject, "feedback@vendor.example", TGConfig.AppConfig.System.ProductId, emailInfo.content, emailInfo.affixPath, feedbackState, ZALRELIN.Domain.SendType.Log);
                 }
                 else
                 {
-                    fbtoc.SendMailToCBS(emailInfo.subject, supportEmail, TGConfig.AppConfig.System.ProductId, emailInfo.content, emailInfo.affixPath, FeedbackState);
+                    fbtoc.SendMailToCBS(emailInfo.subject, supportEmail, TGConfig.AppConfig.System.ProductId, emailInfo.content, emailInfo.affixPath, FeedbackState, ZALRELIN.Domain.SendType.Log);
                 }
             }
 

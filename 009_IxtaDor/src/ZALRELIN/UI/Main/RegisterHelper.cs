@@ -6,10 +6,8 @@ using Syromex.DraveBex.Common.MsgBox;
 using Syromex.AppFramework.Foundation;
 using Syromex.AppFramework.Services;
 using WUL.Ctrls;
-using Syromex.DraveBex.DeviceConnection;
 using System.Windows.Forms;
 using WUL.Localization;
-using WsMediaInfo;
 using TagLib;
 using System.Runtime.InteropServices;
 using ZALRELIN.UI.Main;
@@ -84,9 +82,9 @@ namespace ZALRELIN.UI.Main
                 if (MsgBox.Show(owner, new OKCancelMessageForm(overMsg, MessageBoxIcon.Warning, buyBtnText, "", true)) == DialogResult.OK)
                 {
                     if (OSPlatform == ZALRELIN.Device.MobilePlatformID.iOS)
-                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.PurchaseId);
+                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.PurchaseId, 0);
                     else
-                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.AndroidPurchaseId);
+                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.AndroidPurchaseId, 0);
                 }
 
                 return false;
@@ -206,9 +204,9 @@ namespace ZALRELIN.UI.Main
                 if (MsgBox.Show(owner, new OKCancelMessageForm(overMsg, MessageBoxIcon.Warning, buyBtnText, continueText, true)) == DialogResult.OK)
                 {
                     if (OSPlatform == ZALRELIN.Device.MobilePlatformID.iOS)
-                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.PurchaseId);
+                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.PurchaseId, 0);
                     else
-                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.AndroidPurchaseId);
+                        DrFoneConKit.BuyClickedFuctionID(RegisterHelper.AndroidPurchaseId, 0);
                 }
                 actual = 0;
                 return false;
@@ -366,7 +364,7 @@ namespace ZALRELIN.UI.Main
 
         private static void BuyTrailCallBackHandler(object sender, EventArgs e)
         {
-            SyroMex.DrFoneBackpMac.DrFoneConKit.BuyClickedFuctionID(TrialHelper.currentGuid);
+            SyroMex.DrFoneBackpMac.DrFoneConKit.BuyClickedFuctionID(TrialHelper.currentGuid, 0);
             Syromex.DataCollect.GATracker.Instance.TrackEvent("Buy_Behaviour", "BuyModule_Trial", "Transfer");
 
             IxtaDor.Util.SensorsHelper.TrackerEvent("FoneM_BuyPopUp_Click_Buy", new Dictionary<string, object>

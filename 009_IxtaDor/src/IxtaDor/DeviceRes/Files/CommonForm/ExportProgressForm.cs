@@ -8,7 +8,6 @@ using System.Diagnostics;
 using ZALRELIN.Common;
 using ZALRELIN.Device;
 using WUL.Localization;
-using DrFoneTransfer.Components;
 
 
 namespace IxtaDor.DeviceRes.Files.CommonForm
@@ -299,7 +298,7 @@ namespace IxtaDor.DeviceRes.Files.CommonForm
                 return;
             }
 
-            exportTask = device.FileManager.ReadFile(fileName, Path.Combine(destPath, Global.GetFileName(fileName)), TaskCompleted, null);
+            exportTask = IFileManagerHelper.ReadFile(device.FileManager, fileName, Path.Combine(destPath, Global.GetFileName(fileName)), TaskCompleted, null);
 
             exportTask.ProgressChanged += new ProgressChangedEventHandler(task_ProgressChanged);
             // A null task is treated as a failure and stops the remaining items.

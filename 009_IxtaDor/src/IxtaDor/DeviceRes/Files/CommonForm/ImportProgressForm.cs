@@ -9,7 +9,6 @@ using System.Threading;
 using System.Windows.Forms;
 using ZALRELIN.Device;
 using WUL.Localization;
-using DrFoneTransfer.Components;
 
 
 namespace IxtaDor.DeviceRes.Files.CommonForm

@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using System.Threading;
 using ZALRELIN.Device;
 using WUL.Localization;
-using DrFoneTransfer.Components;
 
 namespace IxtaDor.DeviceRes.Files.CommonForm
 {

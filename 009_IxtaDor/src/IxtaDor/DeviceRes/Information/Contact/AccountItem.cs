@@ -1,7 +1,6 @@
 using System;
 using ZALRELIN.Device;
 using ZALRELIN.Utilities;
-using ZALRELIN.Utilities.Resources;
 using WUL.Core;
 using WUL.Collections;
 using WUL.Localization;

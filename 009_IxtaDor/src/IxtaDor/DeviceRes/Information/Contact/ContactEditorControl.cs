@@ -8,7 +8,6 @@ using System.ComponentModel;
 using System.IO;
 using WUL.Ctrls;
 using ZALRELIN.Device;
-using WCollections;
 using WUL.Localization;
 
 namespace IxtaDor.DeviceRes.Information.Contact

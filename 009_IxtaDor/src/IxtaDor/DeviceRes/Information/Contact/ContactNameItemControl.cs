@@ -7,7 +7,6 @@ using ZALRELIN.Device;
 using WUL.Ctrls;
 using WUL.Localization;
 using ZALRELIN;
-using IxtaDor.DeviceRes.Information.Contact.pelletro.ControlDeclare;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

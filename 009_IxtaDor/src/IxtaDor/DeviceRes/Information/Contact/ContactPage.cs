@@ -5,25 +5,16 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 
-using IxtaDor.Common;
-using IxtaDor.Common.Mgr;
 using IxtaDor.Connection;
 using IxtaDor.Controls;
-using IxtaDor.Device;
 using IxtaDor.Dialogs;
-using IxtaDor.Utils;
-using IxtaDor.GlobalSettings;
-using IxtaDor.Resources;
-using IxtaDor.Device.Connection;
 using ZALRELIN.Device;
 using WUL.Ctrls;
-using WUL.Ctrls.GHeader;
+using static WUL.Ctrls.GHeader;
 using WUL.Localization;
 using Syromex.CBS;
-using ZALRELIN.UI.Main.Ads;
 using ZALRELIN.UI.DataCollectUtil;
 
-using TGConfig = IxtaDor.GlobalSettings.TGSettings;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {
@@ -32,7 +23,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
     /// -2 is Favorites and -3 is Ungrouped (see AddVirtualGroup). Device saves run asynchronously
     /// and finish in callbacks marshalled back to the UI thread.
     /// </summary>
-    public class ContactPage : BasePage, IInfoPage, IResPage
+    public partial class ContactPage : BasePage, IInfoPage, IResPage
     {
         #region 初始化内部状态
 

@@ -5,11 +5,9 @@ using System.Windows.Forms;
 using System.Linq;
 
 using ZALRELIN.Device;
-using ZALRELIN.Device.Image;
 using ZALRELIN.Common.Data;
 using ZALRELIN.Device.Connection;
 
-using IxtaDor.Common;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using MobileDevice;
-using IxtaDor.Controls.ThemedDialog;
 using WUL.Ctrls;
 
 namespace IxtaDor.DeviceRes.Information.Contact {

@@ -4,16 +4,13 @@ using System.Windows.Forms;
 
 using ZALRELIN.Device;
 using ZALRELIN.Common.Data;
-using IxtaDor.Common;
-using IxtaDor.DeviceRes.Export;
-using IxtaDor.DeviceRes.Enums;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {
     /// <summary>
     /// Progress dialog that deletes the given contacts and counts how many deletes did not finish.
     /// </summary>
-    public class DeleteContactForm : ProgressForm
+    public partial class DeleteContactForm : ProgressForm
     {
         private System.ComponentModel.IContainer components = null;
         private int deleteTotalCount = 0;
@@ -88,7 +85,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
             {
                 failedCount++;
             }
-            UpdateProgress(this.deletedCount, this.deleteTotalCount);
+            UpdateProgress(this.deletedCount, this.deleteTotalCount, false);
         }
 
         private void CloseMe()

@@ -8,7 +8,6 @@ using ZALRELIN.Device;
 using ZALRELIN.UI.Main;
 using WUL.Ctrls;
 using WUL.Localization;
-using ZALRELIN.Device.Sfc;
 
 
 namespace IxtaDor.DeviceRes.Information.Contact

@@ -8,8 +8,6 @@ using ZALRELIN.UI.Main;
 using ZALRELIN.Device;
 using ZALRELIN.UI.DeviceResources.Contacts.vCards;
 using ZALRELIN;
-using WHD.UI.Utilities;
-using ZALRELIN.Base;
 using WUL.Localization;
 
 

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using WUL.Ctrls;
 using WUL.Localization;
 using System.Drawing;
-using ZALRELIN.UI.Common;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

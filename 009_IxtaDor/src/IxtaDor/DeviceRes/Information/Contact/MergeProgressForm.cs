@@ -5,17 +5,12 @@ using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
-using DrFoneTransfer.Helper;
 using IxtaDor.DeviceRes.Information;
 using ZALRELIN.Device;
 using ZALRELIN.UI.DeviceResources;
-using ZALRELIN.UI.DeviceResources.Contacts;
-using ZALRELIN.Managers;
 using WUL.Ctrls;
 using WUL.Ctrls.Html;
 using WUL.Localization;
-using ZALRELIN.LicenceApi;
-using ZALRELIN.DeviceApi;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

@@ -4,22 +4,11 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using ZALRELIN.Device;
-using ZALRELIN.UI.DeviceResources.Contacts;
-using ZALRELIN.Helper;
 using WUL.Ctrls;
 using WUL.Diagrams.Multimedia;
 using WUL.Ctrls.Html;
 using WUL.Localization;
-using ZALRELIN.UI.MsgBox;
-using ZALRELIN.LicenceApi;
-using ZALRELIN.DeviceApi;
-using ZALRELIN.Managers;
 using WUL.Interop;
-using WAF;
-using WAF.Commands;
-using WAF.Messages;
-using WAF.Messages.Domain;
-using ZALRELIN.Messages.Domain;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

@@ -7,17 +7,12 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using ZALRELIN.Device;
-using ZALRELIN.Helper;
 using ZALRELIN.UI.DeviceResources;
 using ZALRELIN.UI.DeviceResources.Contacts.vCards;
 using WUL.Ctrls;
 using WUL.Ctrls.Html;
 using WUL.Localization;
-using ZALRELIN.Device.Managers;
-using ZALRELIN.UI.Common;
-using DrFoneTransfer.Helper;
 using IxtaDor.DeviceRes.Information.Contact.vCards;
-using ZALRELIN.Managers;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using ZALRELIN.Device;
 using WUL.Ctrls;
 using WUL.Localization;
-using IxtaDor.DeviceKit.AndroidBackuper;
-using IxtaDor.DeviceKit;
 
 namespace IxtaDor.DeviceRes.Information.Contact
 {

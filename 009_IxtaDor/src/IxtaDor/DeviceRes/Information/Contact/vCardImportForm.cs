@@ -8,7 +8,6 @@ using System.Drawing;
 using WUL.Localization;
 using WUL.Ctrls.Html;
 using WUL.Ctrls.Diagrams.Shapes;
-using WsAppFoundation.Diagnostics;
 using WUL.Core;
 
 namespace IxtaDor.DeviceRes.Information.Contact

@@ -6,8 +6,6 @@ using WUL.Ctrls.Html;
 using WUL.Localization;
 using WUL.Core;
 using WUL.Core.IO;
-using MobileDevice;
-using IxtaDor.Common;
 using ZALRELIN.Device;
 
 namespace IxtaDor.DeviceRes.Information.SMS

@@ -8,18 +8,11 @@ using System.Windows.Forms;
 using System.Diagnostics;
 
 using ZALRELIN.Device;
-using ZALRELIN.Media;
 using IxtaDor.DeviceRes.MediaCommon;
-using IxtaDor.DeviceRes.MediaCommon.UI;
 using ZALRELIN.UI.Main;
 using ZALRELIN.Common;
-using ZALRELIN.State;
-using ZALRELIN.Utility;
-using ZALRELIN.Control;
 using ZALRELIN.TaskManagement;
 using ZALRELIN.Conversion;
-using Xamarin.Mac.Operation;
-using Xamarin.Operation;
 
 using WUL.Ctrls;
 using WUL.Localization;

@@ -386,7 +386,7 @@ namespace IxtaDor.DeviceRes.Information.SMS
 			{
 				this.curThread = value;
 				this.gl = this.curThread.Items.Load(OnLoadSms);
-				this.gl.ProgressChanged += task_ProgressChanged;
+				this.gl.ProgressChanged += new ProgressChangedEventHandler(task_ProgressChanged);
 				ToSmsThreadRow(this.curThread, smsData);
 			}
 		}

@@ -11,17 +11,11 @@ using System.Diagnostics;
 using System.Threading;
 
 using ZALRELIN.Device;
-using ZALRELIN.Media;
 using IxtaDor.DeviceRes.MediaCommon;
-using IxtaDor.DeviceRes.MediaCommon.UI;
 using ZALRELIN.UI.Main;
 using ZALRELIN.Common;
-using ZALRELIN.State;
-using ZALRELIN.Utility;
-using ZALRELIN.Control;
 using ZALRELIN.TaskManagement;
 using ZALRELIN.Conversion;
-using ZALRELIN.Support;
 using ZALRELIN;
 
 using WUL.Ctrls;

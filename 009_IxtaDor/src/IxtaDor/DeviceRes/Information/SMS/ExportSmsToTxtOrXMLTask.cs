@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using ZALRELIN.Device;
 using ZALRELIN.TaskManagement;
 using WUL.Localization;
-using TGConfig;
+using static IxtaDor.TGConfig;
 using System.Xml;
 using IxtaDor.DeviceRes.Information.Sms.Data;
 using System.Collections.Generic;

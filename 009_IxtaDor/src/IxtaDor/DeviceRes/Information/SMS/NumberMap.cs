@@ -1,5 +1,4 @@
 using System;
-using IxtaDor.iOSConn;
 
 namespace IxtaDor.DeviceRes.Information.SMS
 {

@@ -10,7 +10,6 @@ using WUL.Ctrls.Html;
 using WUL.Localization;
 using WUL.Core;
 using WUL.Core.IO;
-using MobileDevice;
 using ZALRELIN.Device;
 
 namespace IxtaDor.DeviceRes.Information.SMS

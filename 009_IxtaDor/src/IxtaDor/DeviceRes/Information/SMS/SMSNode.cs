@@ -1,13 +1,11 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
-using MobileDevice;
 using ZALRELIN.Device;
 using WUL.Ctrls;
 using WUL.Localization;
 using WUL.Core;
 using WUL.Core.IO;
-using IxtaDor.Common;
 
 namespace IxtaDor.DeviceRes.Information.SMS
 {

@@ -12,9 +12,7 @@ using System.Xml;
 using System.Timers;
 using System.Threading;
 using ZALRELIN.Device;
-using ZALRELIN.Device.VS;
 using ZALRELIN.Device.Android;
-using ZALRELIN.Device.Apple;
 using WUL.Ctrls;
 using WUL.Localization;
 using WUL.Util;
@@ -30,7 +28,7 @@ using Syromex.CBS;
 using ZALRELIN.Common;
 
 namespace IxtaDor.DeviceRes.Information.SMS {
-    public class SMSPage : BasePage,IInfoPage, IResPage,ISearchUINavigate {
+    public partial class SMSPage : BasePage,IInfoPage, IResPage,ISearchUINavigate {
         public static int MaxImportCount = -1;
         private InfoMainPage infoMainPage = null;
         private InfoNode smsNode = null;

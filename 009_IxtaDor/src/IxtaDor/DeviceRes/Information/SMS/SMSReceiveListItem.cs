@@ -9,7 +9,6 @@ using ZALRELIN.Device;
 using WUL;
 using WUL.Ctrls;
 using WUL.Localization;
-using IxtaDor.Multimedia;
 
 namespace IxtaDor.DeviceRes.Information.SMS
 {

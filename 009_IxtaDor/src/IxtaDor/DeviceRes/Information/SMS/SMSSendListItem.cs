@@ -9,7 +9,6 @@ using WUL.Multimedia.FileCore;
 using WUL.Multimedia.GenericMedia;
 
 using ZALRELIN.Device;
-using ZALRELIN.Tags;
 using MC = WUL.Multimedia.MultimediaConstants;
 
 namespace IxtaDor.DeviceRes.Information.SMS

@@ -355,6 +355,9 @@ namespace IxtaDor.DeviceRes.Information.SMS
         FirstPage,
         Refresh,
         SetPage,
-        InitPage
+        InitPage,
+        PageUp,
+        PageDown,
+        InitLoad
     }
 }

@@ -8,8 +8,6 @@ using WUL.Ctrls.Html;
 using WUL.Localization;
 using WUL.Core;
 using WUL.Core.IO;
-using MobileDevice;
-using IxtaDor.Common;
 using IxtaDor.DeviceRes;
 using ZALRELIN.Device;
 

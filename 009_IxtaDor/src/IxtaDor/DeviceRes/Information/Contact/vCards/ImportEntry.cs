@@ -3,9 +3,7 @@ using System.Linq;
 using System.Text;
 using ZALRELIN.Device;
 using ZALRELIN.vCards;
-using StdUtils;
 using System.Globalization;
-using ZALRELIN.Device.Converter;
 using ZALRELIN.UI.DeviceResources.Contacts.vCards;
 using ZALRELIN.UI;
 

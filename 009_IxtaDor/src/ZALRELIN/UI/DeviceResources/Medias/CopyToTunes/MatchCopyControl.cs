@@ -17,7 +17,6 @@ using WUL.Core;
 using WUL.Core.Utils;
 using WUL.Ctrls;
 using WUL.Localization;
-using ZALRELIN.UI.Helper;
 using IxtaDor;
 using IxtaDor.DeviceRes.MediaCommon;
 using Syromex.Common.Register;

@@ -3,16 +3,12 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Windows.Forms;
 using ZALRELIN.Device;
-using ZALRELIN.UI.Properties;
 using WUL.Localization;
 using ZALRELIN.Device.Android;
 using IxtaDor;
-using IxtaDor.DeviceRes.Devices;
-using IxtaDor.DeviceRes.Medias;
 using IxtaDor.ToolBox.Repair;
 using IxtaDor.ToolBox;
 using IxtaDor.DeviceRes.MediaCommon;
-using IxtaDor.Helpers;
 
 namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
 {

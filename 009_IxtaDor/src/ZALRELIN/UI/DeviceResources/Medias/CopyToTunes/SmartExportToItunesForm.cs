@@ -4,10 +4,8 @@ using System.Windows.Forms;
 using ZALRELIN.Device;
 using WUL.Ctrls;
 using IxtaDor;
-using IxtaDor.GlobalConfig.Configs;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.Util;
-using IxtaDor.Tasks;
 using System.Diagnostics;
 using System.ComponentModel;
 

@@ -1,0 +1,12 @@
+namespace IxtaDor.DeviceRes.Information.SMS
+{
+    /// <summary>
+    /// File format of an SMS export.
+    /// </summary>
+    public enum ExportSMSType
+    {
+        TXT,
+        CSV,
+        XML
+    }
+}

@@ -1,0 +1,408 @@
+// Stands for a phone: the media library of the stand-in device (library.json over the files in storage/, tags through TagLibSharp).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace ZALRELIN.Device.Stubs
+{
+    /// <summary>library.json: the index of the device's songs, videos and ringtones.</summary>
+    public class FolderMediaLibrary
+    {
+        public static readonly string[] AudioExtensions = { ".mp3", ".m4a", ".aac", ".wav", ".flac", ".ogg", ".wma" };
+        public static readonly string[] VideoExtensions = { ".mp4", ".m4v", ".mov", ".3gp", ".avi", ".mkv" };
+
+        private const string FileName = "library.json";
+
+        public FolderMediaLibrary(FolderStore store)
+        {
+            Store = store;
+        }
+
+        public FolderStore Store { get; private set; }
+
+        public static bool IsVideoFile(string name)
+        {
+            return VideoExtensions.Contains(Path.GetExtension(name).ToLowerInvariant());
+        }
+
+        public static bool IsMediaFile(string name)
+        {
+            string ext = Path.GetExtension(name).ToLowerInvariant();
+            return AudioExtensions.Contains(ext) || VideoExtensions.Contains(ext);
+        }
+
+        public static bool IsVideoCategory(MediaCategoryType category)
+        {
+            switch (category)
+            {
+                case MediaCategoryType.Movie:
+                case MediaCategoryType.TVShow:
+                case MediaCategoryType.MusicVideo:
+                case MediaCategoryType.HomeVideo:
+                case MediaCategoryType.CameraVideo:
+                case MediaCategoryType.Video:
+                    return true;
+            }
+            return false;
+        }
+
+        /// <summary>The entries of library.json; built by scanning the media folders when the file is missing.</summary>
+        public List<MediaEntry> Entries()
+        {
+            lock (Store.SyncRoot)
+            {
+                if (!File.Exists(Store.LocalPath(FileName)))
+                    Store.Write(FileName, new LibraryJson { Medias = Scan() });
+                return Store.Read<LibraryJson>(FileName).Medias;
+            }
+        }
+
+        private List<MediaEntry> Scan()
+        {
+            List<MediaEntry> list = new List<MediaEntry>();
+            string[][] folders = Store.IsIOS
+                ? new[] { new[] { "iTunes_Control/Music", "Music" } }
+                : new[] { new[] { "Music", "Music" }, new[] { "Movies", "Movie" }, new[] { "Ringtones", "Ringtone" }, new[] { "Podcasts", "Podcast" } };
+            foreach (string[] folder in folders)
+            {
+                string dir = Store.ToLocal(Store.DeviceRoot.TrimEnd('/') + "/" + folder[0]);
+                if (!Directory.Exists(dir))
+                    continue;
+                foreach (string file in Directory.GetFiles(dir, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    if (!IsMediaFile(file))
+                        continue;
+                    MediaCategoryType category = (MediaCategoryType)Enum.Parse(typeof(MediaCategoryType), folder[1]);
+                    if (IsVideoFile(file) && !IsVideoCategory(category))
+                        category = MediaCategoryType.Movie;
+                    MediaEntry entry = new MediaEntry { Id = FolderStore.NewId(), Path = Store.ToDevice(file), Category = category, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
+                    FillFromFile(entry);
+                    list.Add(entry);
+                }
+            }
+            return list;
+        }
+
+        /// <summary>Takes size, duration and the tags the entry lacks from the file.</summary>
+        public void FillFromFile(MediaEntry entry)
+        {
+            string local = Store.ToLocal(entry.Path);
+            entry.Size = new FileInfo(local).Length;
+            try
+            {
+                using (TagLib.File file = TagLib.File.Create(local))
+                {
+                    entry.Duration = file.Properties.Duration.TotalSeconds;
+                    if (string.IsNullOrEmpty(entry.Title))
+                        entry.Title = file.Tag.Title;
+                    if (string.IsNullOrEmpty(entry.Artist))
+                        entry.Artist = file.Tag.FirstPerformer;
+                    if (string.IsNullOrEmpty(entry.Album))
+                        entry.Album = file.Tag.Album;
+                    if (string.IsNullOrEmpty(entry.Genre))
+                        entry.Genre = file.Tag.FirstGenre;
+                    if (entry.Year == 0)
+                        entry.Year = (int)file.Tag.Year;
+                    if (entry.TrackNumber == 0)
+                        entry.TrackNumber = (int)file.Tag.Track;
+                }
+            }
+            catch (TagLib.UnsupportedFormatException)
+            {
+            }
+            catch (TagLib.CorruptFileException)
+            {
+            }
+            if (string.IsNullOrEmpty(entry.Title))
+                entry.Title = Path.GetFileNameWithoutExtension(local);
+        }
+
+        /// <summary>Writes the entry's tags into its file and the entry into library.json.</summary>
+        public bool Write(MediaEntry entry)
+        {
+            string local = Store.ToLocal(entry.Path);
+            if (!File.Exists(local))
+                return false;
+            try
+            {
+                using (TagLib.File file = TagLib.File.Create(local))
+                {
+                    file.Tag.Title = entry.Title;
+                    file.Tag.Performers = string.IsNullOrEmpty(entry.Artist) ? new string[0] : new[] { entry.Artist };
+                    file.Tag.Album = entry.Album;
+                    file.Tag.Genres = string.IsNullOrEmpty(entry.Genre) ? new string[0] : new[] { entry.Genre };
+                    file.Tag.Year = (uint)Math.Max(entry.Year, 0);
+                    file.Tag.Track = (uint)Math.Max(entry.TrackNumber, 0);
+                    file.Save();
+                }
+            }
+            catch (TagLib.UnsupportedFormatException)
+            {
+            }
+            entry.Size = new FileInfo(local).Length;
+            lock (Store.SyncRoot)
+            {
+                List<MediaEntry> entries = Entries();
+                int i = entries.FindIndex(e => e.Id == entry.Id);
+                if (i < 0)
+                    entries.Add(entry);
+                else
+                    entries[i] = entry;
+                Store.Write(FileName, new LibraryJson { Medias = entries });
+            }
+            return true;
+        }
+
+        /// <summary>Deletes the file and its entry, and takes it out of the playlists.</summary>
+        public bool Remove(MediaEntry entry)
+        {
+            string local = Store.ToLocal(entry.Path);
+            if (File.Exists(local))
+                File.Delete(local);
+            lock (Store.SyncRoot)
+            {
+                List<MediaEntry> entries = Entries();
+                entries.RemoveAll(e => e.Id == entry.Id);
+                Store.Write(FileName, new LibraryJson { Medias = entries });
+                PlaylistsJson playlists = Store.Read<PlaylistsJson>(FolderPlaylists.FileName);
+                foreach (PlaylistEntry playlist in playlists.Playlists)
+                    playlist.Items.Remove(entry.Id);
+                Store.Write(FolderPlaylists.FileName, playlists);
+            }
+            return true;
+        }
+
+        /// <summary>A new item for a file to be sent to the device path; Put fills and records it.</summary>
+        public FolderMedia NewMedia(string devicePath, MediaCategoryType category)
+        {
+            string dir = Path.GetDirectoryName(Store.ToLocal(devicePath));
+            string name = FolderStore.FreeFileName(dir, FolderMedia.UnixName(devicePath));
+            string path = devicePath.Substring(0, devicePath.LastIndexOf('/') + 1) + name;
+            if (category == MediaCategoryType.Auto || category == MediaCategoryType.None)
+                category = IsVideoFile(name) ? MediaCategoryType.Movie : MediaCategoryType.Music;
+            MediaEntry entry = new MediaEntry { Id = FolderStore.NewId(), Path = path, Category = category, AddedTime = DateTime.Now };
+            return new FolderMedia(this, entry, DataItemState.New);
+        }
+
+        /// <summary>Where a file of this category goes when only its name is given.</summary>
+        public string DefaultPath(string fileName, MediaCategoryType category)
+        {
+            if (fileName.StartsWith("/", StringComparison.Ordinal))
+                return fileName;
+            string folder;
+            if (Store.IsIOS)
+                folder = IsVideoCategory(category) || IsVideoFile(fileName) ? "iTunes_Control/Music/F01" : "iTunes_Control/Music/F00";
+            else if (category == MediaCategoryType.Ringtone)
+                folder = "Ringtones";
+            else
+                folder = IsVideoCategory(category) || IsVideoFile(fileName) ? "Movies" : "Music";
+            return Store.DeviceRoot.TrimEnd('/') + "/" + folder + "/" + fileName;
+        }
+
+        internal static byte[] ReadArtwork(string local)
+        {
+            try
+            {
+                using (TagLib.File file = TagLib.File.Create(local))
+                    return file.Tag.Pictures.Length > 0 ? file.Tag.Pictures[0].Data.Data : null;
+            }
+            catch (TagLib.UnsupportedFormatException)
+            {
+                return null;
+            }
+        }
+
+        internal static void WriteArtwork(string local, byte[] data)
+        {
+            using (TagLib.File file = TagLib.File.Create(local))
+            {
+                file.Tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(new TagLib.ByteVector(data)) };
+                file.Save();
+            }
+        }
+    }
+
+    /// <summary>The items of library.json that match a filter.</summary>
+    public class FolderMediaList<T> : DataItemList<T> where T : class, IPlayableMedia
+    {
+        private readonly Func<MediaEntry, bool> filter;
+
+        public FolderMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter)
+            : base(transaction)
+        {
+            Library = library;
+            this.filter = filter;
+        }
+
+        public FolderMediaLibrary Library { get; private set; }
+
+        protected override IList<T> OnLoad(AsyncTask task, object userState)
+        {
+            return Library.Entries().Where(filter).Select(e => (T)(object)new FolderMedia(Library, e, DataItemState.Normal)).ToList();
+        }
+
+        protected T AddNew(string path, MediaCategoryType category)
+        {
+            T media = (T)(object)Library.NewMedia(Library.DefaultPath(path, category), category);
+            Add(media);
+            return media;
+        }
+
+        public T Find(object id)
+        {
+            string key = Convert.ToString(id);
+            return Find(m => Convert.ToString(m.Id) == key);
+        }
+    }
+
+    public class FolderPlayableMediaList : FolderMediaList<IPlayableMedia>, ILibaryPlayableMediaList
+    {
+        public FolderPlayableMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter)
+            : base(library, transaction, filter)
+        {
+        }
+
+        public IPlayableMedia Add(string path, MediaCategoryType category)
+        {
+            return AddNew(path, category);
+        }
+    }
+
+    public class FolderRingtoneList : FolderMediaList<IPlayableMedia>, IRingtoneList
+    {
+        public FolderRingtoneList(FolderMediaLibrary library, MobileTransaction transaction)
+            : base(library, transaction, e => e.Category == MediaCategoryType.Ringtone)
+        {
+        }
+
+        /// <summary>A ringtone for the local sound file, sent to the Ringtones folder by Put.</summary>
+        public IPlayableMedia Add(string path)
+        {
+            return AddNew(Path.GetFileName(path), MediaCategoryType.Ringtone);
+        }
+    }
+
+    public class FolderAudioList : FolderMediaList<IAudio>, IAudioList
+    {
+        public FolderAudioList(FolderMediaLibrary library, MobileTransaction transaction)
+            : base(library, transaction, e => !FolderMediaLibrary.IsVideoCategory(e.Category) && e.Category != MediaCategoryType.Ringtone)
+        {
+        }
+
+        public IAudio Add(string path, MediaCategoryType category)
+        {
+            return AddNew(path, category);
+        }
+
+        public IAudio Add(string path)
+        {
+            return AddNew(path, MediaCategoryType.Music);
+        }
+    }
+
+    public class FolderMediaCategory : IMediaCategory
+    {
+        public FolderMediaCategory(MediaCategoryType type)
+        {
+            CategoryType = type;
+        }
+
+        public MediaCategoryType CategoryType { get; private set; }
+
+        public string Title
+        {
+            get { return CategoryType.ToString(); }
+        }
+    }
+
+    public class FolderMediaCategoryList : List<IMediaCategory>, IMediaCategoryList
+    {
+    }
+
+    /// <summary>The whole media library (the iPhone view): songs, videos, ringtones and playlists.</summary>
+    public class FolderMediaLibManager : ReadSync, IMediaLibManager, IMusicManager, IRingtoneManager, IMobileTransaction
+    {
+        private readonly MobileTransaction transaction = new MobileTransaction();
+        private readonly FolderPlayableMediaList medias;
+        private readonly FolderAudioList musics;
+        private readonly FolderRingtoneList ringtones;
+        private readonly FolderPlaylists playlists;
+        private readonly FolderMediaCategoryList categories = new FolderMediaCategoryList();
+
+        public FolderMediaLibManager(FolderMediaLibrary library)
+        {
+            Library = library;
+            medias = new FolderPlayableMediaList(library, transaction, e => true);
+            musics = new FolderAudioList(library, transaction);
+            ringtones = new FolderRingtoneList(library, transaction);
+            playlists = new FolderPlaylists(library.Store);
+        }
+
+        public FolderMediaLibrary Library { get; private set; }
+
+        public ILibaryPlayableMediaList Medias { get { return medias; } }
+
+        public IAudioList Musics { get { return musics; } }
+
+        public IRingtoneList Ringtones { get { return ringtones; } }
+
+        public IPlaylists Playlists { get { return playlists; } }
+
+        public IMediaCategoryList Categories { get { return categories; } }
+
+        public MediaSyncMode SyncSupports { get { return MediaSyncMode.ReadWrite; } }
+
+        public string[] SupportFileExtensions
+        {
+            get { return FolderMediaLibrary.AudioExtensions.Concat(FolderMediaLibrary.VideoExtensions).ToArray(); }
+        }
+
+        public IEncodeParams EncodeParams
+        {
+            get { return GetEncodeParams(MediaType.Audio, MediaCategoryType.Music); }
+        }
+
+        public IEncodeParams GetEncodeParams(MediaType mediaType, MediaCategoryType category)
+        {
+            return new EncodeParams(mediaType == MediaType.Video || FolderMediaLibrary.IsVideoCategory(category) ? ".mp4" : ".mp3", System.Drawing.Imaging.ImageFormat.Jpeg);
+        }
+
+        protected override bool OnLoad(AsyncTask task, object userState)
+        {
+            bool ok = task.ExecuteTask(medias.Load(null, null)) && task.ExecuteTask(musics.Load(null, null))
+                && task.ExecuteTask(ringtones.Load(null, null)) && task.ExecuteTask(playlists.Load(null, null));
+            lock (categories)
+            {
+                categories.Clear();
+                foreach (MediaCategoryType type in medias.Select(m => m.Category).Distinct())
+                    categories.Add(new FolderMediaCategory(type));
+            }
+            return ok;
+        }
+
+        public IAsyncTask Save(SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                return task.ExecuteTask(medias.Save(null, null, null)) && task.ExecuteTask(musics.Save(null, null, null))
+                    && task.ExecuteTask(playlists.Save(null, null));
+            }, completed, userState);
+        }
+
+        public bool BeginTransaction()
+        {
+            return transaction.BeginTransaction();
+        }
+
+        public IAsyncTask Commit(SyncCompletedHandler completed, object userState)
+        {
+            return transaction.Commit(completed, userState);
+        }
+
+        public int BatchCount
+        {
+            get { return transaction.BatchCount; }
+        }
+    }
+}

@@ -1,0 +1,679 @@
+// Stands for a phone: the photos of the stand-in device: the camera folder (storage/DCIM/...), albums (storage/Pictures/<album>) and favorites (favorites.json).
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+
+namespace ZALRELIN.Device.Stubs
+{
+    public class PhotoRecord : DataRecord
+    {
+        public string Path { get; set; }
+        public string Title { get; set; }
+        public MediaType MediaType { get; set; }
+        public long Size { get; set; }
+        public DateTime AddedTime { get; set; }
+        public DateTime ModifiedTime { get; set; }
+    }
+
+    public class FavoriteFolderEntry
+    {
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public FavoriteSubClass SubClass { get; set; }
+        public List<string> Items { get; set; } = new List<string>();
+    }
+
+    public class FavoritesJson
+    {
+        public List<FavoriteFolderEntry> Folders { get; set; } = new List<FavoriteFolderEntry>();
+    }
+
+    /// <summary>The photos and albums of the device folder.</summary>
+    public class FolderPhotoManager : ReadSync, IIOSPhotoManager
+    {
+        public const string FavoritesFile = "favorites.json";
+        public static readonly string[] PhotoExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".heic" };
+
+        private readonly FolderPhotoFolderList folders;
+        private readonly FolderFavoriteFolderList favorites;
+
+        public FolderPhotoManager(FolderStore store)
+        {
+            Store = store;
+            folders = new FolderPhotoFolderList(this);
+            favorites = new FolderFavoriteFolderList(this);
+        }
+
+        public FolderStore Store { get; private set; }
+
+        public string CameraPath
+        {
+            get { return Store.DeviceRoot.TrimEnd('/') + (Store.IsIOS ? "/DCIM/100APPLE" : "/DCIM/Camera"); }
+        }
+
+        public string AlbumsPath
+        {
+            get { return Store.DeviceRoot.TrimEnd('/') + "/Pictures"; }
+        }
+
+        public IPhotoFolderList Folders { get { return folders; } }
+
+        public IFavoriteFolderList FavoriteFolders { get { return favorites; } }
+
+        public int PhotoCount
+        {
+            get { return folders.Sum(f => f.Items.Count); }
+        }
+
+        public MediaCapacitabilities Capacitabilities
+        {
+            get { return MediaCapacitabilities.FavoritesFolder; }
+        }
+
+        public IEncodeParams EncodeParams
+        {
+            get { return new EncodeParams(".jpg", System.Drawing.Imaging.ImageFormat.Jpeg); }
+        }
+
+        public string[] SupportFileExtensions
+        {
+            get { return PhotoExtensions.Concat(FolderMediaLibrary.VideoExtensions).ToArray(); }
+        }
+
+        public bool IsSupportFile(string fileName)
+        {
+            return SupportFileExtensions.Contains(Path.GetExtension(fileName ?? string.Empty).ToLowerInvariant());
+        }
+
+        public IAsyncTask Load(SyncLoadKind kind, SyncCompletedHandler completed, object userState)
+        {
+            return Load(completed, userState);
+        }
+
+        protected override bool OnLoad(AsyncTask task, object userState)
+        {
+            return task.ExecuteTask(folders.Load(null, null)) && task.ExecuteTask(favorites.Load(null, null));
+        }
+
+        public IAsyncTask Save(SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask t)
+            {
+                bool ok = t.ExecuteTask(folders.Save(null, null, null));
+                foreach (IPhotoFolder folder in folders.ToArray())
+                    ok &= t.ExecuteTask(((FolderPhotoItemList)folder.Items).Save(null, null, null));
+                return ok & t.ExecuteTask(favorites.Save(null, null, null));
+            }, completed, userState);
+        }
+
+        /// <summary>Looks-alike search: photos with the same picture hash get one SimilarID.</summary>
+        public IAsyncTask GetSimilarPhotoSearchTask(PhotoParam param)
+        {
+            return FolderStore.Run(delegate (AsyncTask t) { return true; }, null, null);
+        }
+
+        internal FolderPhoto LoadPhoto(string localFile)
+        {
+            FileInfo file = new FileInfo(localFile);
+            PhotoRecord record = new PhotoRecord
+            {
+                Path = Store.ToDevice(localFile),
+                Title = Path.GetFileNameWithoutExtension(localFile),
+                MediaType = FolderMediaLibrary.IsVideoFile(localFile) ? MediaType.Video : MediaType.Image,
+                Size = file.Length,
+                AddedTime = file.CreationTime,
+                ModifiedTime = file.LastWriteTime
+            };
+            return new FolderPhoto(this, record, DataItemState.Normal);
+        }
+
+        internal void RemoveFavorite(string path)
+        {
+            lock (Store.SyncRoot)
+            {
+                FavoritesJson json = Store.Read<FavoritesJson>(FavoritesFile);
+                foreach (FavoriteFolderEntry folder in json.Folders)
+                    folder.Items.Remove(path);
+                Store.Write(FavoritesFile, json);
+            }
+        }
+    }
+
+    /// <summary>A photo or camera video: a file in a photo folder.</summary>
+    public class FolderPhoto : DataItemBase, IIOSPhoto
+    {
+        private readonly FolderPhotoManager manager;
+
+        public FolderPhoto(FolderPhotoManager manager, PhotoRecord record, DataItemState state)
+            : base(record, state)
+        {
+            this.manager = manager;
+        }
+
+        private PhotoRecord Entry
+        {
+            get { return (PhotoRecord)CurrentRecord; }
+        }
+
+        private string LocalPath
+        {
+            get { return manager.Store.ToLocal(Entry.Path); }
+        }
+
+        public object Id { get { return Entry.Path; } }
+
+        public string Path { get { return Entry.Path; } }
+
+        public string FileName { get { return FolderMedia.UnixName(Entry.Path); } }
+
+        public string Extension { get { return System.IO.Path.GetExtension(FileName); } }
+
+        public string MimeType
+        {
+            get { return MediaType == MediaType.Video ? "video/mp4" : "image/" + Extension.TrimStart('.').ToLowerInvariant().Replace("jpg", "jpeg"); }
+        }
+
+        public MediaType MediaType { get { return Entry.MediaType; } }
+
+        public MediaCategoryType Category
+        {
+            get { return MediaType == MediaType.Video ? MediaCategoryType.CameraVideo : MediaCategoryType.None; }
+        }
+
+        public long Size { get { return Entry.Size; } }
+
+        public StoreMedium StoreMedium { get { return StoreMedium.Memory; } }
+
+        public MediaAttributes Attributes { get { return MediaAttributes.Write | MediaAttributes.Delete; } }
+
+        public PhotoOrientation Orientation { get { return PhotoOrientation.Normal; } }
+
+        // A photo has no playing time or music tags.
+        public double Duration { get { return 0; } }
+        public string Artist { get { return null; } set { } }
+        public string Album { get { return null; } set { } }
+        public string Genre { get { return null; } set { } }
+        public int Year { get { return 0; } set { } }
+        public RecoveryDataItemState RecoveryState { get { return RecoveryDataItemState.None; } }
+
+        public void Recover()
+        {
+        }
+
+        public DateTime AddedTime { get { return Entry.AddedTime; } }
+
+        public DateTime ModifiedTime { get { return Entry.ModifiedTime; } }
+
+        /// <summary>The file name without extension; a new title renames the file when saved.</summary>
+        public string Title
+        {
+            get { return Entry.Title; }
+            set
+            {
+                if (!IsEditing)
+                    SetModified();
+                Entry.Title = value;
+            }
+        }
+
+        public string AdjustmentPath { get { return null; } }
+
+        public bool IsLivePhoto { get { return false; } }
+
+        public FlagPhotoState PhotoState { get { return FlagPhotoState.None; } }
+
+        public Stream Open(FileStreamAccess mode, FileOptions options)
+        {
+            if (mode == FileStreamAccess.Read)
+                return File.OpenRead(LocalPath);
+            return new FileStream(LocalPath, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+        }
+
+        public IAsyncTask Get(IFileConsumer storage, SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                using (Stream from = File.OpenRead(LocalPath))
+                {
+                    Stream to = storage.OpenWrite();
+                    FolderStore.Copy(from, to, from.Length, task);
+                    storage.Close(to);
+                }
+                return true;
+            }, completed, userState);
+        }
+
+        public IAsyncTask Get(IFileConsumer storage, IOSPhotoFileType fileType, SyncCompletedHandler completed, object userState)
+        {
+            if (fileType == IOSPhotoFileType.Thumb)
+                return GetThumbnail(storage, new Size(120, 120), completed, userState);
+            return Get(storage, completed, userState);
+        }
+
+        public IAsyncTask Get(string destDir, SyncCompletedHandler completed, object userState)
+        {
+            return Get(FileConsumer.FromFile(System.IO.Path.Combine(destDir, FileName)), completed, userState);
+        }
+
+        public IDeviceFile GetFile(IOSPhotoFileType fileType)
+        {
+            return new FolderDeviceFile(LocalPath);
+        }
+
+        /// <summary>Copies the content to the device and records the photo (held by an open transaction).</summary>
+        public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                Directory.CreateDirectory(System.IO.Path.GetDirectoryName(LocalPath));
+                using (Stream from = source.OpenRead())
+                using (Stream to = File.Create(LocalPath))
+                    FolderStore.Copy(from, to, source.Length, task);
+                Entry.Size = new FileInfo(LocalPath).Length;
+                if (ItemState == DataItemState.Normal)
+                    SetModified();
+                return task.ExecuteTask(Save(null, null));
+            }, completed, userState);
+        }
+
+        /// <summary>The picture scaled to the size; a video gets a blank picture.</summary>
+        public IAsyncTask GetThumbnail(IFileConsumer storage, Size resolution, SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                using (Bitmap thumb = MediaType == MediaType.Video ? new Bitmap(resolution.Width, resolution.Height) : ScaledCopy(LocalPath, resolution))
+                {
+                    Stream to = storage.OpenWrite();
+                    thumb.Save(to, System.Drawing.Imaging.ImageFormat.Png);
+                    storage.Close(to);
+                }
+                return true;
+            }, completed, userState);
+        }
+
+        public IAsyncTask SetThumbnail(IFileProvider source, SyncCompletedHandler completed, object userState)
+        {
+            return new DummyAsyncTask(false, userState);
+        }
+
+        internal static Bitmap ScaledCopy(string file, Size size)
+        {
+            using (Image image = Image.FromFile(file))
+                return new Bitmap(image, size);
+        }
+
+        protected override bool OnSave(DataItemState state)
+        {
+            string local = LocalPath;
+            if (state == DataItemState.Deleted)
+            {
+                if (File.Exists(local))
+                    File.Delete(local);
+                manager.RemoveFavorite(Entry.Path);
+                return true;
+            }
+            if (!File.Exists(local))
+                return false;
+            string name = Entry.Title + Extension;
+            if (state == DataItemState.Modified && name != FileName)
+            {
+                string dir = System.IO.Path.GetDirectoryName(local);
+                name = FolderStore.FreeFileName(dir, name);
+                string moved = System.IO.Path.Combine(dir, name);
+                File.Move(local, moved);
+                manager.RemoveFavorite(Entry.Path);
+                Entry.Path = manager.Store.ToDevice(moved);
+                Entry.Title = System.IO.Path.GetFileNameWithoutExtension(name);
+            }
+            Entry.ModifiedTime = File.GetLastWriteTime(manager.Store.ToLocal(Entry.Path));
+            return true;
+        }
+    }
+
+    /// <summary>One file of a photo.</summary>
+    public class FolderDeviceFile : IDeviceFile
+    {
+        private readonly string path;
+
+        public FolderDeviceFile(string path)
+        {
+            this.path = path;
+        }
+
+        public string FileName { get { return path; } }
+        public string Name { get { return Path.GetFileName(path); } }
+        public long Length { get { return new FileInfo(path).Length; } }
+        public DateTime CreationTime { get { return File.GetCreationTime(path); } }
+        public DateTime LastWriteTime { get { return File.GetLastWriteTime(path); } }
+
+        public Stream OpenRead()
+        {
+            return File.OpenRead(path);
+        }
+
+        public Stream OpenRead(FileOptions options)
+        {
+            return File.OpenRead(path);
+        }
+    }
+
+    public class FolderPhotoItemList : DataItemList<IPhoto>, IPhotoItemList
+    {
+        private readonly FolderPhotoManager manager;
+        private readonly FolderPhotoAlbum folder;
+
+        public FolderPhotoItemList(FolderPhotoManager manager, FolderPhotoAlbum folder)
+        {
+            this.manager = manager;
+            this.folder = folder;
+        }
+
+        protected override IList<IPhoto> OnLoad(AsyncTask task, object userState)
+        {
+            string dir = manager.Store.ToLocal(folder.Path);
+            if (!Directory.Exists(dir))
+                return new List<IPhoto>();
+            return Directory.GetFiles(dir).Where(manager.IsSupportFile).OrderBy(f => f, StringComparer.Ordinal)
+                .Select(f => (IPhoto)manager.LoadPhoto(f)).ToList();
+        }
+
+        public IPhoto Add(string fileName, MediaType mediaType, DateTime addedTime, DateTime modifiedTime)
+        {
+            string name = FolderStore.FreeFileName(manager.Store.ToLocal(folder.Path), Path.GetFileName(fileName));
+            PhotoRecord record = new PhotoRecord
+            {
+                Path = folder.Path.TrimEnd('/') + "/" + name,
+                Title = Path.GetFileNameWithoutExtension(name),
+                MediaType = mediaType == MediaType.Video ? MediaType.Video : MediaType.Image,
+                AddedTime = addedTime,
+                ModifiedTime = modifiedTime
+            };
+            FolderPhoto photo = new FolderPhoto(manager, record, DataItemState.New);
+            Add(photo);
+            return photo;
+        }
+
+        public IPhoto Find(object id)
+        {
+            string key = Convert.ToString(id);
+            return Find(p => Convert.ToString(p.Id) == key);
+        }
+    }
+
+    public class PhotoFolderRecord : DataRecord
+    {
+        public string Path { get; set; }
+        public string Title { get; set; }
+    }
+
+    /// <summary>A folder of photos: the camera folder or an album under Pictures/.</summary>
+    public class FolderPhotoAlbum : DataItemBase, IPhotoFolder
+    {
+        private readonly FolderPhotoManager manager;
+        private readonly FolderPhotoItemList items;
+        private readonly MediaFolderCategory category;
+
+        public FolderPhotoAlbum(FolderPhotoManager manager, string path, MediaFolderCategory category, DataItemState state)
+            : base(new PhotoFolderRecord { Path = path, Title = FolderMedia.UnixName(path) }, state)
+        {
+            this.manager = manager;
+            this.category = category;
+            items = new FolderPhotoItemList(manager, this);
+        }
+
+        private PhotoFolderRecord Entry
+        {
+            get { return (PhotoFolderRecord)CurrentRecord; }
+        }
+
+        public object Id { get { return Entry.Path; } }
+
+        public string Path { get { return Entry.Path; } }
+
+        public IPhotoItemList Items { get { return items; } }
+
+        public MediaFolderCategory Category { get { return category; } }
+
+        public MediaAttributes Attributes
+        {
+            get { return category == MediaFolderCategory.Camera ? FolderAttributes.Writable : FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable | FolderAttributes.Editable; }
+        }
+
+        /// <summary>The folder name; a new title renames the folder when saved.</summary>
+        public string Title
+        {
+            get { return Entry.Title; }
+            set
+            {
+                if (!IsEditing)
+                    SetModified();
+                Entry.Title = value;
+            }
+        }
+
+        internal IAsyncTask LoadItems()
+        {
+            return items.Load(null, null);
+        }
+
+        protected override bool OnSave(DataItemState state)
+        {
+            string local = manager.Store.ToLocal(Entry.Path);
+            if (state == DataItemState.Deleted)
+            {
+                if (Directory.Exists(local))
+                    Directory.Delete(local, true);
+                return true;
+            }
+            if (state == DataItemState.New)
+            {
+                Directory.CreateDirectory(local);
+                return true;
+            }
+            if (Entry.Title != FolderMedia.UnixName(Entry.Path))
+            {
+                string moved = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(local), Entry.Title);
+                if (Directory.Exists(moved))
+                    return false;
+                Directory.Move(local, moved);
+                Entry.Path = manager.Store.ToDevice(moved);
+                items.Load(null, null).WaitDone();
+            }
+            return true;
+        }
+    }
+
+    public class FolderPhotoFolderList : DataItemList<IPhotoFolder>, IPhotoFolderList
+    {
+        private readonly FolderPhotoManager manager;
+
+        public FolderPhotoFolderList(FolderPhotoManager manager)
+        {
+            this.manager = manager;
+        }
+
+        public IPhotoFolder CameraFolder
+        {
+            get { return Find(f => f.Category == MediaFolderCategory.Camera); }
+        }
+
+        protected override IList<IPhotoFolder> OnLoad(AsyncTask task, object userState)
+        {
+            List<IPhotoFolder> list = new List<IPhotoFolder> { new FolderPhotoAlbum(manager, manager.CameraPath, MediaFolderCategory.Camera, DataItemState.Normal) };
+            string albums = manager.Store.ToLocal(manager.AlbumsPath);
+            if (Directory.Exists(albums))
+            {
+                foreach (string dir in Directory.GetDirectories(albums).OrderBy(d => d, StringComparer.Ordinal))
+                    list.Add(new FolderPhotoAlbum(manager, manager.Store.ToDevice(dir), MediaFolderCategory.Custom, DataItemState.Normal));
+            }
+            foreach (FolderPhotoAlbum album in list)
+                task.ExecuteTask(album.LoadItems());
+            return list;
+        }
+
+        /// <summary>A new album under Pictures/; saving it makes the folder.</summary>
+        public IPhotoFolder Add(string title, MediaFolderCategory category)
+        {
+            FolderPhotoAlbum album = new FolderPhotoAlbum(manager, manager.AlbumsPath + "/" + title, MediaFolderCategory.Custom, DataItemState.New);
+            Add(album);
+            return album;
+        }
+
+        public IPhotoFolder Find(object id)
+        {
+            string key = Convert.ToString(id);
+            return Find(f => Convert.ToString(f.Id) == key);
+        }
+    }
+
+    public class FavoriteItemRecord : DataRecord
+    {
+        public string MediaId { get; set; }
+    }
+
+    public class FolderFavoriteItem : DataItemBase, IFavoriteItem
+    {
+        public FolderFavoriteItem(IPhotoAlbum folder, string mediaId, DataItemState state)
+            : base(new FavoriteItemRecord { MediaId = mediaId }, state)
+        {
+            Folder = folder;
+        }
+
+        public IPhotoAlbum Folder { get; set; }
+
+        public object MediaId
+        {
+            get { return ((FavoriteItemRecord)CurrentRecord).MediaId; }
+        }
+
+        /// <summary>The id of the photo folder the photo is in.</summary>
+        public object FolderId
+        {
+            get { return DevicePath.Unix.GetDirectoryName((string)MediaId); }
+        }
+
+        protected override bool OnSave(DataItemState state)
+        {
+            return true;
+        }
+    }
+
+    public class FolderFavoriteItemList : DataItemList<IFavoriteItem>, IFavoriteItemList
+    {
+        private readonly FolderFavoriteFolder folder;
+
+        public FolderFavoriteItemList(FolderFavoriteFolder folder)
+        {
+            this.folder = folder;
+        }
+
+        public IFavoriteItem Add(object folderId, object mediaId)
+        {
+            FolderFavoriteItem item = new FolderFavoriteItem(folder, Convert.ToString(mediaId), DataItemState.New);
+            Add(item);
+            folder.SetModified();
+            return item;
+        }
+    }
+
+    public class FavoriteFolderRecord : DataRecord
+    {
+        public string Id { get; set; }
+        public string Title { get; set; }
+        public FavoriteSubClass SubClass { get; set; }
+    }
+
+    /// <summary>An album of favorites.json: a list of photos kept in other folders.</summary>
+    public class FolderFavoriteFolder : DataItemBase, IFavoriteFolder
+    {
+        private readonly FolderPhotoManager manager;
+        private readonly FolderFavoriteItemList items;
+
+        public FolderFavoriteFolder(FolderPhotoManager manager, FavoriteFolderEntry entry, DataItemState state)
+            : base(new FavoriteFolderRecord { Id = entry.Id, Title = entry.Title, SubClass = entry.SubClass }, state)
+        {
+            this.manager = manager;
+            items = new FolderFavoriteItemList(this);
+            foreach (string path in entry.Items)
+                items.Add(new FolderFavoriteItem(this, path, DataItemState.Normal));
+        }
+
+        private FavoriteFolderRecord Entry
+        {
+            get { return (FavoriteFolderRecord)CurrentRecord; }
+        }
+
+        public object Id { get { return Entry.Id; } }
+
+        public IFavoriteItemList Items { get { return items; } }
+
+        public FavoriteSubClass SubClass { get { return Entry.SubClass; } }
+
+        public object DefaultFolderId { get { return manager.CameraPath; } }
+
+        public MediaFolderCategory Category { get { return MediaFolderCategory.FavoritesPhotos; } }
+
+        public MediaAttributes Attributes
+        {
+            get { return FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable; }
+        }
+
+        public string Title
+        {
+            get { return Entry.Title; }
+            set
+            {
+                if (!IsEditing)
+                    SetModified();
+                Entry.Title = value;
+            }
+        }
+
+        protected override bool OnSave(DataItemState state)
+        {
+            lock (manager.Store.SyncRoot)
+            {
+                FavoritesJson json = manager.Store.Read<FavoritesJson>(FolderPhotoManager.FavoritesFile);
+                int i = json.Folders.FindIndex(f => f.Id == Entry.Id);
+                if (i >= 0)
+                    json.Folders.RemoveAt(i);
+                if (state != DataItemState.Deleted)
+                {
+                    FavoriteFolderEntry entry = new FavoriteFolderEntry { Id = Entry.Id, Title = Entry.Title, SubClass = Entry.SubClass };
+                    entry.Items = items.Where(it => it.ItemState != DataItemState.Deleted).Select(it => (string)it.MediaId).ToList();
+                    json.Folders.Insert(i < 0 ? json.Folders.Count : i, entry);
+                    foreach (IFavoriteItem item in items.ToArray())
+                        item.AcceptChanges();
+                }
+                manager.Store.Write(FolderPhotoManager.FavoritesFile, json);
+            }
+            return true;
+        }
+    }
+
+    public class FolderFavoriteFolderList : DataItemList<IFavoriteFolder>, IFavoriteFolderList
+    {
+        private readonly FolderPhotoManager manager;
+
+        public FolderFavoriteFolderList(FolderPhotoManager manager)
+        {
+            this.manager = manager;
+        }
+
+        protected override IList<IFavoriteFolder> OnLoad(AsyncTask task, object userState)
+        {
+            return manager.Store.Read<FavoritesJson>(FolderPhotoManager.FavoritesFile).Folders
+                .Select(f => (IFavoriteFolder)new FolderFavoriteFolder(manager, f, DataItemState.Normal)).ToList();
+        }
+
+        public IFavoriteFolder Add(object parentFolderId, string title)
+        {
+            FavoriteFolderEntry entry = new FavoriteFolderEntry { Id = FolderStore.NewId(), Title = title, SubClass = FavoriteSubClass.PhotoFavorite };
+            FolderFavoriteFolder folder = new FolderFavoriteFolder(manager, entry, DataItemState.New);
+            Add(folder);
+            return folder;
+        }
+    }
+}

@@ -1,0 +1,328 @@
+// Stands for a phone: the text messages of the stand-in device (sms.json); sending appends a sent message.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+
+namespace ZALRELIN.Device.Stubs
+{
+    public class SmsRecord : DataRecord
+    {
+        public int Id { get; set; }
+        public int ThreadId { get; set; }
+        public SmsType Type { get; set; }
+        public SmsSendState SendState { get; set; }
+        public string Number { get; set; }
+        public string ContactId { get; set; }
+        public string Subject { get; set; }
+        public string Body { get; set; }
+        public DateTime Time { get; set; }
+        public bool Read { get; set; }
+        public bool Locked { get; set; }
+    }
+
+    public class ThreadRecord : DataRecord
+    {
+        public int Id { get; set; }
+        public List<string> Numbers { get; set; } = new List<string>();
+        public List<string> Names { get; set; }
+    }
+
+    public class ThreadJson : ThreadRecord
+    {
+        public List<SmsRecord> Items { get; set; } = new List<SmsRecord>();
+    }
+
+    public class SmsJson
+    {
+        public List<ThreadJson> Threads { get; set; } = new List<ThreadJson>();
+    }
+
+    /// <summary>The message threads of sms.json.</summary>
+    public class FolderSmsManager : ISmsManager, IDefaultSMSAppManager
+    {
+        public const string FileName = "sms.json";
+
+        private readonly FolderThreadList threads;
+
+        public FolderSmsManager(FolderStore store)
+        {
+            Store = store;
+            threads = new FolderThreadList(this);
+            IsDefaultSmsApp = true;
+        }
+
+        public event SmsNotificationEventHandler SmsNotification;
+
+        public FolderStore Store { get; private set; }
+
+        public ISmsThreadList Threads { get { return threads; } }
+
+        public int SMSCount
+        {
+            get { return threads.Sum(t => t.MessageCount); }
+        }
+
+        public bool SupportDefaultSmsApp { get { return !Store.IsIOS; } }
+
+        public bool IsDefaultSmsApp { get; set; }
+
+        public string DefaultSmsApp { get; set; }
+
+        /// <summary>Appends a sent message to the thread of the number (made when there is none) and tells of it.
+        /// The message is returned at once when the threads are loaded, else it is made by the task.</summary>
+        public ISmsItem SendSms(string number, string content, SmsType type, SyncCompletedHandler completed, out IAsyncTask task)
+        {
+            ISmsItem item = threads.SyncState == SyncState.Loaded ? NewSentItem(number, content, type) : null;
+            task = FolderStore.Run(delegate (AsyncTask t)
+            {
+                if (item == null)
+                {
+                    if (threads.SyncState != SyncState.Loaded && !t.ExecuteTask(threads.Load(null, null)))
+                        return false;
+                    item = NewSentItem(number, content, type);
+                }
+                item.SendState = SmsSendState.Sent;
+                if (!t.ExecuteTask(item.Save(null, null)))
+                    return false;
+                SmsNotificationEventHandler handler = SmsNotification;
+                if (handler != null)
+                    handler(this, new SmsNotificationEventArgs(threads.Find(new[] { number }), item, SmsDirection.Outbox));
+                return true;
+            }, completed, null);
+            return item;
+        }
+
+        private ISmsItem NewSentItem(string number, string content, SmsType type)
+        {
+            ISmsThread thread = threads.Find(new[] { number }) ?? threads.Add(0, new[] { number }, DateTime.Now);
+            ISmsItem item = thread.Items.Add(type == SmsType.Default ? SmsType.Send : type, number, content);
+            item.SendState = SmsSendState.Sending;
+            item.Read = true;
+            return item;
+        }
+
+        internal SmsJson Read()
+        {
+            return Store.Read<SmsJson>(FileName);
+        }
+
+        internal void Update(Action<SmsJson> change)
+        {
+            lock (Store.SyncRoot)
+            {
+                SmsJson json = Read();
+                change(json);
+                Store.Write(FileName, json);
+            }
+        }
+    }
+
+    public class FolderThreadList : DataItemList<ISmsThread>, ISmsThreadList
+    {
+        private readonly FolderSmsManager manager;
+
+        public FolderThreadList(FolderSmsManager manager)
+        {
+            this.manager = manager;
+        }
+
+        protected override IList<ISmsThread> OnLoad(AsyncTask task, object userState)
+        {
+            return manager.Read().Threads.Select(t => (ISmsThread)new FolderSmsThread(manager, t, DataItemState.Normal)).ToList();
+        }
+
+        public ISmsThread Find(int id)
+        {
+            return Find(t => t.Id == id);
+        }
+
+        public ISmsThread Find(string[] numbers)
+        {
+            return Find(t => t.Numbers.OrderBy(n => n).SequenceEqual(numbers.OrderBy(n => n)));
+        }
+
+        /// <summary>A new thread with these numbers (a new id when threadId is 0); it is written at once.</summary>
+        public ISmsThread Add(int threadId, string[] numbers, DateTime time)
+        {
+            ThreadJson json = new ThreadJson { Id = threadId, Numbers = numbers.ToList() };
+            manager.Update(delegate (SmsJson file)
+            {
+                if (json.Id == 0)
+                    json.Id = file.Threads.Count == 0 ? 1 : file.Threads.Max(t => t.Id) + 1;
+                file.Threads.RemoveAll(t => t.Id == json.Id);
+                file.Threads.Add(json);
+            });
+            FolderSmsThread thread = new FolderSmsThread(manager, json, DataItemState.Normal);
+            Add(thread);
+            return thread;
+        }
+    }
+
+    /// <summary>A thread; its messages are items of their own, written one by one.</summary>
+    public class FolderSmsThread : DataItemBase, ISmsThread
+    {
+        private readonly FolderSmsManager manager;
+        private readonly FolderSmsItemList items;
+
+        public FolderSmsThread(FolderSmsManager manager, ThreadJson json, DataItemState state)
+            : base(new ThreadRecord { Id = json.Id, Numbers = json.Numbers, Names = json.Names }, state)
+        {
+            this.manager = manager;
+            items = new FolderSmsItemList(manager, this, json.Items);
+        }
+
+        private ThreadRecord Entry { get { return (ThreadRecord)CurrentRecord; } }
+
+        public int Id { get { return Entry.Id; } }
+
+        public ISmsItemList Items { get { return items; } }
+
+        public string[] Numbers { get { return Entry.Numbers.ToArray(); } }
+
+        public SmsContactName[] Names
+        {
+            get
+            {
+                return Entry.Numbers.Select((n, i) => new SmsContactName(0, Entry.Names != null && i < Entry.Names.Count ? Entry.Names[i] : n, n)).ToArray();
+            }
+        }
+
+        public string DisplayName
+        {
+            get { return string.Join(", ", Names.Select(n => n.ContactName)); }
+        }
+
+        private ISmsItem Last
+        {
+            get { return items.ToArray().OrderBy(i => i.Time).LastOrDefault(); }
+        }
+
+        public string Snippet { get { return Last != null ? Last.Body : string.Empty; } }
+
+        public DateTime Time { get { return Last != null ? Last.Time : DateTime.MinValue; } }
+
+        public int UnReadCount { get { return items.Count(i => !i.Read); } }
+
+        public int MessageCount { get { return items.Count; } }
+
+        public SyncState SyncState { get { return items.SyncState; } }
+
+        public IAsyncTask Load(SyncCompletedHandler completed, object userState)
+        {
+            return items.Load(completed, userState);
+        }
+
+        public bool AllRead { get { return UnReadCount == 0; } }
+
+        public IAsyncTask Save()
+        {
+            return items.Save(null, null, null);
+        }
+
+        /// <summary>A deleted thread takes its messages with it.</summary>
+        protected override bool OnSave(DataItemState state)
+        {
+            if (state == DataItemState.Deleted)
+                manager.Update(file => file.Threads.RemoveAll(t => t.Id == Entry.Id));
+            return true;
+        }
+    }
+
+    public class FolderSmsItemList : DataItemList<ISmsItem>, ISmsItemList
+    {
+        private readonly FolderSmsManager manager;
+        private readonly FolderSmsThread thread;
+
+        public FolderSmsItemList(FolderSmsManager manager, FolderSmsThread thread, IEnumerable<SmsRecord> records)
+        {
+            this.manager = manager;
+            this.thread = thread;
+            foreach (SmsRecord record in records)
+                Add(new FolderSmsItem(manager, record, DataItemState.Normal));
+        }
+
+        protected override IList<ISmsItem> OnLoad(AsyncTask task, object userState)
+        {
+            ThreadJson json = manager.Read().Threads.Find(t => t.Id == thread.Id);
+            if (json == null)
+                return new List<ISmsItem>();
+            return json.Items.Select(r => (ISmsItem)new FolderSmsItem(manager, r, DataItemState.Normal)).ToList();
+        }
+
+        public ISmsItem Add(SmsType type, string number, string body)
+        {
+            SmsRecord record = new SmsRecord
+            {
+                ThreadId = thread.Id,
+                Type = type,
+                SendState = type == SmsType.Receive ? SmsSendState.Received : SmsSendState.Draft,
+                Number = number,
+                Body = body,
+                Time = DateTime.Now
+            };
+            FolderSmsItem item = new FolderSmsItem(manager, record, DataItemState.New);
+            Add(item);
+            return item;
+        }
+    }
+
+    /// <summary>One message; saving writes it into its thread in sms.json.</summary>
+    public class FolderSmsItem : DataItemBase, ISmsItem
+    {
+        private readonly FolderSmsManager manager;
+
+        public FolderSmsItem(FolderSmsManager manager, SmsRecord record, DataItemState state)
+            : base(record, state)
+        {
+            this.manager = manager;
+        }
+
+        private SmsRecord Entry { get { return (SmsRecord)CurrentRecord; } }
+
+        private void Change()
+        {
+            if (!IsEditing)
+                SetModified();
+        }
+
+        public int Id { get { return Entry.Id; } }
+        public int ThreadId { get { return Entry.ThreadId; } }
+        public SmsType SmsType { get { return Entry.Type; } }
+        public SmsSendState SendState { get { return Entry.SendState; } set { Change(); Entry.SendState = value; } }
+        public string Number { get { return Entry.Number; } }
+        public string ContactId { get { return Entry.ContactId; } }
+        public string Subject { get { return Entry.Subject; } }
+        public string Body { get { return Entry.Body; } }
+        public DateTime Time { get { return Entry.Time; } set { Change(); Entry.Time = value; } }
+        public bool Read { get { return Entry.Read; } set { Change(); Entry.Read = value; } }
+        public bool Locked { get { return Entry.Locked; } }
+
+        public IList<IAttachment> Attachments { get { return new List<IAttachment>(); } }
+
+        protected override bool OnSave(DataItemState state)
+        {
+            SmsRecord record = (SmsRecord)Entry.Clone();
+            bool found = true;
+            manager.Update(delegate (SmsJson file)
+            {
+                ThreadJson thread = file.Threads.Find(t => t.Id == record.ThreadId);
+                if (thread == null)
+                {
+                    found = false;
+                    return;
+                }
+                if (state == DataItemState.New)
+                    record.Id = file.Threads.SelectMany(t => t.Items).Select(i => i.Id).DefaultIfEmpty(0).Max() + 1;
+                int i = thread.Items.FindIndex(x => x.Id == record.Id);
+                if (i >= 0)
+                    thread.Items.RemoveAt(i);
+                if (state != DataItemState.Deleted)
+                    thread.Items.Insert(i < 0 ? thread.Items.Count : i, record);
+            });
+            Entry.Id = record.Id;
+            return found;
+        }
+    }
+}

@@ -1,0 +1,126 @@
+// Stands for a phone: the memory and card sizes of the stand-in device (device.json "capacity"; used = size of storage/) and its ringtone settings (settings.json).
+using System;
+using System.IO;
+
+namespace ZALRELIN.Device.Stubs
+{
+    public class FolderStorageSpaceInfo : IStorageSpaceInfo
+    {
+        public string Name { get; set; }
+        public long Total { get; set; }
+        public long Used { get; set; }
+        public StoreMedium StoreMedium { get; set; }
+        public string RootPath { get; set; }
+        public StorageMountState MountState { get { return StorageMountState.Mounted; } }
+        public bool CanWrite { get { return true; } }
+
+        public long Available
+        {
+            get { return Math.Max(Total - Used, 0); }
+        }
+    }
+
+    /// <summary>Memory is the phone's store; Card is the shared storage (both storage/); ExternalCard only when device.json gives its size.</summary>
+    public class FolderStorageSpaceInfos : ReadSync, IStorageSpaceInfos
+    {
+        private readonly FolderStore store;
+        private FolderStorageSpaceInfo memory;
+        private FolderStorageSpaceInfo card;
+        private FolderStorageSpaceInfo externalCard;
+
+        public FolderStorageSpaceInfos(FolderStore store)
+        {
+            this.store = store;
+            Measure();
+        }
+
+        public event EventHandler MountedChanged;
+
+        public IStorageSpaceInfo Memory { get { return memory; } }
+
+        public IStorageSpaceInfo Card { get { return card; } }
+
+        public IStorageSpaceInfo ExternalCard { get { return externalCard; } }
+
+        protected override bool OnLoad(AsyncTask task, object userState)
+        {
+            Measure();
+            return true;
+        }
+
+        private void Measure()
+        {
+            CapacityJson capacity = store.Info.Capacity ?? new CapacityJson();
+            long used = FolderStore.DirectorySize(store.StorageDir);
+            string root = store.DeviceRoot;
+            memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, StoreMedium = StoreMedium.Memory, RootPath = root };
+            card = new FolderStorageSpaceInfo { Name = "Card", Total = capacity.Card > 0 ? capacity.Card : capacity.Total, Used = used, StoreMedium = StoreMedium.SDCard, RootPath = root };
+            externalCard = null;
+            if (capacity.External > 0)
+            {
+                string dir = store.LocalPath("external");
+                externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.External, Used = FolderStore.DirectorySize(dir), StoreMedium = StoreMedium.ExternalSDCard, RootPath = store.DeviceRoot };
+            }
+        }
+    }
+
+    public class SettingsJson
+    {
+        public string Ringtone { get; set; }
+        public string Notification { get; set; }
+        public string Alarm { get; set; }
+    }
+
+    /// <summary>The ringtone choices of settings.json.</summary>
+    public class FolderSoundSetting : ISoundSetting
+    {
+        private const string FileName = "settings.json";
+        private readonly FolderStore store;
+        private readonly SettingsJson json;
+
+        public FolderSoundSetting(FolderStore store)
+        {
+            this.store = store;
+            json = store.Read<SettingsJson>(FileName);
+        }
+
+        public string CallRingtone
+        {
+            get { return json.Ringtone; }
+            set { json.Ringtone = value; }
+        }
+
+        public string ReminderAlertRingtone
+        {
+            get { return json.Notification; }
+            set { json.Notification = value; }
+        }
+
+        public string CalendarAlartRingtone
+        {
+            get { return json.Alarm; }
+            set { json.Alarm = value; }
+        }
+
+        public IAsyncTask Save(SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                store.Write(FileName, json);
+                return true;
+            }, completed, userState);
+        }
+    }
+
+    public class FolderDeviceSettings : IDeviceSettings
+    {
+        private readonly FolderSoundSetting soundSetting;
+
+        public FolderDeviceSettings(FolderStore store)
+        {
+            soundSetting = new FolderSoundSetting(store);
+        }
+
+        public ISoundSetting SoundSetting { get { return soundSetting; } }
+    }
+}
