@@ -445,6 +445,7 @@ namespace WUL.Ctrls
     {
         public static object Invoke(Control control, Delegate method, object[] args)
         {
+            PadArguments(method, ref args);
             if (control.IsDisposed || control.Disposing)
                 return null;
             try
@@ -464,9 +465,18 @@ namespace WUL.Ctrls
             }
         }
 
+        // A callback called with fewer arguments than it takes (a WaitCallback without its state) gets nulls for the rest.
+        static void PadArguments(Delegate method, ref object[] args)
+        {
+            int count = method.Method.GetParameters().Length;
+            if ((args == null ? 0 : args.Length) < count)
+                Array.Resize(ref args, count);
+        }
+
         // Queued on the control's thread when it has a window; with no window yet it runs at once.
         public static void BeginInvoke(Control control, Delegate method, object[] args)
         {
+            PadArguments(method, ref args);
             if (control.IsDisposed || control.Disposing)
                 return;
             try
