@@ -133,13 +133,13 @@ namespace ZALRELIN.Device.Stubs
                 while (dirs.Count > 0 && !task.IsCanceled)
                 {
                     string dir = dirs.Dequeue();
-                    List<IDeviceFileInfo> page = new List<IDeviceFileInfo>();
+                    List<string> page = new List<string>();
                     foreach (string entry in Directory.GetFileSystemEntries(dir).OrderBy(e => e, StringComparer.Ordinal))
                     {
                         if (Directory.Exists(entry))
                             dirs.Enqueue(entry);
                         if (System.IO.Path.GetFileName(entry).IndexOf(pattern, StringComparison.OrdinalIgnoreCase) >= 0)
-                            page.Add(new FolderFileInfo(store, entry));
+                            page.Add(store.ToDevice(entry));
                     }
                     if (page.Count > 0 && pageRead != null)
                         pageRead(this, new SyncPageReadEventArgs(page.ToArray(), userState));
@@ -219,7 +219,7 @@ namespace ZALRELIN.Device.Stubs
             return FolderStore.Run(delegate (AsyncTask task)
             {
                 string local = Local(path);
-                bool picture = FolderPhotoManager.PhotoExtensions.Contains(System.IO.Path.GetExtension(local).ToLowerInvariant());
+                bool picture = FolderPhotoManager.PhotoExtensions.Contains(FolderMediaLibrary.Extension(local));
                 using (Bitmap thumb = picture ? FolderPhoto.ScaledCopy(local, resolution) : new Bitmap(resolution.Width, resolution.Height))
                 {
                     Stream to = storage.OpenWrite();

@@ -10,7 +10,7 @@ namespace ZALRELIN.Device.Stubs
     /// <summary>One entry of library.json.</summary>
     public class MediaEntry : DataRecord
     {
-        public string Id { get; set; }
+        public int Id { get; set; }
         public string Path { get; set; }
         public MediaCategoryType Category { get; set; }
         public string Title { get; set; }

@@ -9,10 +9,11 @@ namespace ZALRELIN.Device.Stubs
     /// <summary>library.json: the index of the device's songs, videos and ringtones.</summary>
     public class FolderMediaLibrary
     {
-        public static readonly string[] AudioExtensions = { ".mp3", ".m4a", ".aac", ".wav", ".flac", ".ogg", ".wma" };
-        public static readonly string[] VideoExtensions = { ".mp4", ".m4v", ".mov", ".3gp", ".avi", ".mkv" };
+        public static readonly string[] AudioExtensions = { "mp3", "m4a", "aac", "wav", "flac", "ogg", "wma" };
+        public static readonly string[] VideoExtensions = { "mp4", "m4v", "mov", "3gp", "avi", "mkv" };
 
         private const string FileName = "library.json";
+        private int lastId;
 
         public FolderMediaLibrary(FolderStore store)
         {
@@ -21,14 +22,20 @@ namespace ZALRELIN.Device.Stubs
 
         public FolderStore Store { get; private set; }
 
+        /// <summary>The extension without the dot, lower case: the form of the extension lists.</summary>
+        public static string Extension(string name)
+        {
+            return Path.GetExtension(name ?? string.Empty).TrimStart('.').ToLowerInvariant();
+        }
+
         public static bool IsVideoFile(string name)
         {
-            return VideoExtensions.Contains(Path.GetExtension(name).ToLowerInvariant());
+            return VideoExtensions.Contains(Extension(name));
         }
 
         public static bool IsMediaFile(string name)
         {
-            string ext = Path.GetExtension(name).ToLowerInvariant();
+            string ext = Extension(name);
             return AudioExtensions.Contains(ext) || VideoExtensions.Contains(ext);
         }
 
@@ -76,7 +83,7 @@ namespace ZALRELIN.Device.Stubs
                     MediaCategoryType category = (MediaCategoryType)Enum.Parse(typeof(MediaCategoryType), folder[1]);
                     if (IsVideoFile(file) && !IsVideoCategory(category))
                         category = MediaCategoryType.Movie;
-                    MediaEntry entry = new MediaEntry { Id = FolderStore.NewId(), Path = Store.ToDevice(file), Category = category, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
+                    MediaEntry entry = new MediaEntry { Id = list.Count + 1, Path = Store.ToDevice(file), Category = category, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
                     FillFromFile(entry);
                     list.Add(entry);
                 }
@@ -167,10 +174,20 @@ namespace ZALRELIN.Device.Stubs
                 Store.Write(FileName, new LibraryJson { Medias = entries });
                 PlaylistsJson playlists = Store.Read<PlaylistsJson>(FolderPlaylists.FileName);
                 foreach (PlaylistEntry playlist in playlists.Playlists)
-                    playlist.Items.Remove(entry.Id);
+                    playlist.Items.Remove(entry.Id.ToString());
                 Store.Write(FolderPlaylists.FileName, playlists);
             }
             return true;
+        }
+
+        /// <summary>A number no library entry and no new item has yet (media ids are ints, as the player reads them).</summary>
+        private int NewMediaId()
+        {
+            lock (Store.SyncRoot)
+            {
+                lastId = Math.Max(lastId, Entries().Select(e => e.Id).DefaultIfEmpty(0).Max()) + 1;
+                return lastId;
+            }
         }
 
         /// <summary>A new item for a file to be sent to the device path; Put fills and records it.</summary>
@@ -181,7 +198,7 @@ namespace ZALRELIN.Device.Stubs
             string path = devicePath.Substring(0, devicePath.LastIndexOf('/') + 1) + name;
             if (category == MediaCategoryType.Auto || category == MediaCategoryType.None)
                 category = IsVideoFile(name) ? MediaCategoryType.Movie : MediaCategoryType.Music;
-            MediaEntry entry = new MediaEntry { Id = FolderStore.NewId(), Path = path, Category = category, AddedTime = DateTime.Now };
+            MediaEntry entry = new MediaEntry { Id = NewMediaId(), Path = path, Category = category, AddedTime = DateTime.Now };
             return new FolderMedia(this, entry, DataItemState.New);
         }
 

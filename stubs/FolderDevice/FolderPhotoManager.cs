@@ -34,10 +34,11 @@ namespace ZALRELIN.Device.Stubs
     public class FolderPhotoManager : ReadSync, IIOSPhotoManager
     {
         public const string FavoritesFile = "favorites.json";
-        public static readonly string[] PhotoExtensions = { ".jpg", ".jpeg", ".png", ".gif", ".bmp", ".heic" };
+        public static readonly string[] PhotoExtensions = { "jpg", "jpeg", "png", "gif", "bmp", "heic" };
 
         private readonly FolderPhotoFolderList folders;
         private readonly FolderFavoriteFolderList favorites;
+        private readonly Dictionary<string, int> photoIds = new Dictionary<string, int>();
 
         public FolderPhotoManager(FolderStore store)
         {
@@ -58,18 +59,25 @@ namespace ZALRELIN.Device.Stubs
             get { return Store.DeviceRoot.TrimEnd('/') + "/Pictures"; }
         }
 
+        /// <summary>An iPhone's library folder ("All Photos"): the photos put on it that are not camera shots.</summary>
+        public string LibraryPath
+        {
+            get { return Store.DeviceRoot.TrimEnd('/') + "/Photos/All Photos"; }
+        }
+
         public IPhotoFolderList Folders { get { return folders; } }
 
         public IFavoriteFolderList FavoriteFolders { get { return favorites; } }
 
         public int PhotoCount
         {
-            get { return folders.Sum(f => f.Items.Count); }
+            get { return folders.Where(f => f.Category != MediaFolderCategory.SimilarPhoto).Sum(f => f.Items.Count); }
         }
 
+        // Only an iPhone has favorite folders (albums listing photos of its library folder); an Android phone has plain folders.
         public MediaCapacitabilities Capacitabilities
         {
-            get { return MediaCapacitabilities.FavoritesFolder; }
+            get { return Store.IsIOS ? MediaCapacitabilities.FavoritesFolder : MediaCapacitabilities.None; }
         }
 
         public IEncodeParams EncodeParams
@@ -84,7 +92,7 @@ namespace ZALRELIN.Device.Stubs
 
         public bool IsSupportFile(string fileName)
         {
-            return SupportFileExtensions.Contains(Path.GetExtension(fileName ?? string.Empty).ToLowerInvariant());
+            return SupportFileExtensions.Contains(FolderMediaLibrary.Extension(fileName));
         }
 
         public IAsyncTask Load(SyncLoadKind kind, SyncCompletedHandler completed, object userState)
@@ -108,10 +116,138 @@ namespace ZALRELIN.Device.Stubs
             }, completed, userState);
         }
 
-        /// <summary>Looks-alike search: photos with the same picture hash get one SimilarID.</summary>
+        /// <summary>An iPhone's similar-photos folder: filled by GetSimilarPhotoSearchTask.</summary>
+        public string SimilarPath
+        {
+            get { return Store.DeviceRoot.TrimEnd('/') + "/Photos/SimilarPhotos"; }
+        }
+
+        /// <summary>The photos the last search found, each group under one SimilarID.</summary>
+        internal List<IPhoto> SimilarPhotos { get; private set; } = new List<IPhoto>();
+
+        /// <summary>
+        /// Looks-alike search over the pictures of the other folders: two pictures of the same size whose
+        /// 64-bit average hashes (8x8 grey) differ in at most param.MaxDistance bits and whose 8x8 grey
+        /// pixels differ by at most 8 of 255 on average are one group.
+        /// </summary>
         public IAsyncTask GetSimilarPhotoSearchTask(PhotoParam param)
         {
-            return FolderStore.Run(delegate (AsyncTask t) { return true; }, null, null);
+            return FolderStore.Run(delegate (AsyncTask t)
+            {
+                List<Tuple<string, Size, double[]>> pictures = new List<Tuple<string, Size, double[]>>();
+                foreach (IPhotoFolder folder in folders.Where(f => f.Category != MediaFolderCategory.SimilarPhoto).ToArray())
+                {
+                    foreach (IPhoto photo in folder.Items.ToArray())
+                    {
+                        if (photo.MediaType == MediaType.Video)
+                            continue;
+                        try
+                        {
+                            using (Bitmap image = new Bitmap(Store.ToLocal(photo.Path)))
+                                pictures.Add(Tuple.Create(photo.Path, image.Size, Grey8x8(image)));
+                        }
+                        catch (ArgumentException)
+                        {
+                            // not a picture System.Drawing can read
+                        }
+                    }
+                }
+                List<IPhoto> found = new List<IPhoto>();
+                bool[] grouped = new bool[pictures.Count];
+                int group = 0;
+                for (int i = 0; i < pictures.Count; i++)
+                {
+                    if (grouped[i])
+                        continue;
+                    List<int> members = new List<int> { i };
+                    for (int j = i + 1; j < pictures.Count; j++)
+                    {
+                        if (!grouped[j] && pictures[j].Item2 == pictures[i].Item2 && Similar(pictures[i].Item3, pictures[j].Item3, param.MaxDistance))
+                            members.Add(j);
+                    }
+                    if (members.Count < 2)
+                        continue;
+                    foreach (int m in members)
+                    {
+                        grouped[m] = true;
+                        FolderPhoto photo = LoadPhoto(Store.ToLocal(pictures[m].Item1));
+                        photo.SimilarID = group;
+                        found.Add(photo);
+                    }
+                    group++;
+                }
+                SimilarPhotos = found;
+                IPhotoFolder similar = folders.Find(f => f.Category == MediaFolderCategory.SimilarPhoto);
+                return similar == null || t.ExecuteTask(((FolderPhotoAlbum)similar).LoadItems());
+            }, null, null);
+        }
+
+        /// <summary>The picture scaled to 8x8, as grey values.</summary>
+        private static double[] Grey8x8(Bitmap image)
+        {
+            double[] grey = new double[64];
+            using (Bitmap small = new Bitmap(image, new Size(8, 8)))
+            {
+                for (int i = 0; i < 64; i++)
+                {
+                    Color c = small.GetPixel(i % 8, i / 8);
+                    grey[i] = 0.299 * c.R + 0.587 * c.G + 0.114 * c.B;
+                }
+            }
+            return grey;
+        }
+
+        /// <summary>One bit per cell: set where the cell is brighter than the mean.</summary>
+        private static ulong AverageHash(double[] grey)
+        {
+            double mean = grey.Average();
+            ulong hash = 0;
+            for (int i = 0; i < 64; i++)
+            {
+                if (grey[i] > mean)
+                    hash |= 1UL << i;
+            }
+            return hash;
+        }
+
+        private static bool Similar(double[] a, double[] b, int maxDistance)
+        {
+            return BitCount(AverageHash(a) ^ AverageHash(b)) <= maxDistance && a.Zip(b, (x, y) => Math.Abs(x - y)).Average() <= 8;
+        }
+
+        private static int BitCount(ulong bits)
+        {
+            int count = 0;
+            for (; bits != 0; bits &= bits - 1)
+                count++;
+            return count;
+        }
+
+        /// <summary>The number of the photo at the device path (009 reads photo ids as ints); numbered as first seen.</summary>
+        internal int PhotoId(string path)
+        {
+            lock (photoIds)
+            {
+                int id;
+                if (!photoIds.TryGetValue(path, out id))
+                    photoIds[path] = id = photoIds.Count + 1;
+                return id;
+            }
+        }
+
+        /// <summary>A renamed photo keeps its number.</summary>
+        internal void MovePhotoId(string from, string to)
+        {
+            int id = PhotoId(from);
+            lock (photoIds)
+                photoIds[to] = id;
+        }
+
+        /// <summary>The device path of the photo with the number, or null.</summary>
+        internal string PhotoPath(object id)
+        {
+            lock (photoIds)
+                return photoIds.Where(p => Convert.ToString(p.Value) == Convert.ToString(id)).Select(p => p.Key).FirstOrDefault();
         }
 
         internal FolderPhoto LoadPhoto(string localFile)
@@ -142,7 +278,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>A photo or camera video: a file in a photo folder.</summary>
-    public class FolderPhoto : DataItemBase, IIOSPhoto
+    public class FolderPhoto : DataItemBase, IIOSPhoto, ISimilarPhoto
     {
         private readonly FolderPhotoManager manager;
 
@@ -162,7 +298,10 @@ namespace ZALRELIN.Device.Stubs
             get { return manager.Store.ToLocal(Entry.Path); }
         }
 
-        public object Id { get { return Entry.Path; } }
+        public object Id { get { return manager.PhotoId(Entry.Path); } }
+
+        /// <summary>The group of look-alikes the photo is in (set by the similar-photo search).</summary>
+        public int SimilarID { get; internal set; }
 
         public string Path { get { return Entry.Path; } }
 
@@ -186,7 +325,8 @@ namespace ZALRELIN.Device.Stubs
 
         public StoreMedium StoreMedium { get { return StoreMedium.Memory; } }
 
-        public MediaAttributes Attributes { get { return MediaAttributes.Write | MediaAttributes.Delete; } }
+        // Bit 16 (Renamable) is what 009 tests for a real photo file (AddToAlbumTask, PhotoPreviewPage).
+        public MediaAttributes Attributes { get { return MediaAttributes.Write | MediaAttributes.Delete | MediaAttributes.Renamable; } }
 
         public PhotoOrientation Orientation { get { return PhotoOrientation.Normal; } }
 
@@ -324,6 +464,7 @@ namespace ZALRELIN.Device.Stubs
                 string moved = System.IO.Path.Combine(dir, name);
                 File.Move(local, moved);
                 manager.RemoveFavorite(Entry.Path);
+                manager.MovePhotoId(Entry.Path, manager.Store.ToDevice(moved));
                 Entry.Path = manager.Store.ToDevice(moved);
                 Entry.Title = System.IO.Path.GetFileNameWithoutExtension(name);
             }
@@ -372,6 +513,8 @@ namespace ZALRELIN.Device.Stubs
 
         protected override IList<IPhoto> OnLoad(AsyncTask task, object userState)
         {
+            if (folder.Category == MediaFolderCategory.SimilarPhoto)
+                return manager.SimilarPhotos.ToList();
             string dir = manager.Store.ToLocal(folder.Path);
             if (!Directory.Exists(dir))
                 return new List<IPhoto>();
@@ -409,7 +552,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>A folder of photos: the camera folder or an album under Pictures/.</summary>
-    public class FolderPhotoAlbum : DataItemBase, IPhotoFolder
+    public class FolderPhotoAlbum : DataItemBase, IPhotoFolder, IDataItem
     {
         private readonly FolderPhotoManager manager;
         private readonly FolderPhotoItemList items;
@@ -438,7 +581,16 @@ namespace ZALRELIN.Device.Stubs
 
         public MediaAttributes Attributes
         {
-            get { return category == MediaFolderCategory.Camera ? FolderAttributes.Writable : FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable | FolderAttributes.Editable; }
+            get { return category == MediaFolderCategory.Custom ? FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable | FolderAttributes.Editable : FolderAttributes.Writable; }
+        }
+
+        /// <summary>009 deletes a renamable album without saving it, after deleting its photos: an emptied album folder goes at once.</summary>
+        public new void Delete()
+        {
+            base.Delete();
+            string local = manager.Store.ToLocal(Entry.Path);
+            if (ItemState == DataItemState.Deleted && (!Directory.Exists(local) || Directory.GetFileSystemEntries(local).Length == 0))
+                Save(null, null).WaitDone();
         }
 
         /// <summary>The folder name; a new title renames the folder when saved.</summary>
@@ -472,7 +624,7 @@ namespace ZALRELIN.Device.Stubs
                 Directory.CreateDirectory(local);
                 return true;
             }
-            if (Entry.Title != FolderMedia.UnixName(Entry.Path))
+            if (category == MediaFolderCategory.Custom && Entry.Title != FolderMedia.UnixName(Entry.Path))
             {
                 string moved = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(local), Entry.Title);
                 if (Directory.Exists(moved))
@@ -502,6 +654,11 @@ namespace ZALRELIN.Device.Stubs
         protected override IList<IPhotoFolder> OnLoad(AsyncTask task, object userState)
         {
             List<IPhotoFolder> list = new List<IPhotoFolder> { new FolderPhotoAlbum(manager, manager.CameraPath, MediaFolderCategory.Camera, DataItemState.Normal) };
+            if (manager.Store.IsIOS)
+            {
+                list.Add(new FolderPhotoAlbum(manager, manager.LibraryPath, MediaFolderCategory.Library, DataItemState.Normal));
+                list.Add(new FolderPhotoAlbum(manager, manager.SimilarPath, MediaFolderCategory.SimilarPhoto, DataItemState.Normal));
+            }
             string albums = manager.Store.ToLocal(manager.AlbumsPath);
             if (Directory.Exists(albums))
             {
@@ -530,28 +687,37 @@ namespace ZALRELIN.Device.Stubs
 
     public class FavoriteItemRecord : DataRecord
     {
-        public string MediaId { get; set; }
+        public string Path { get; set; }
     }
 
     public class FolderFavoriteItem : DataItemBase, IFavoriteItem
     {
-        public FolderFavoriteItem(IPhotoAlbum folder, string mediaId, DataItemState state)
-            : base(new FavoriteItemRecord { MediaId = mediaId }, state)
+        private readonly FolderPhotoManager manager;
+
+        public FolderFavoriteItem(FolderPhotoManager manager, IPhotoAlbum folder, string path, DataItemState state)
+            : base(new FavoriteItemRecord { Path = path }, state)
         {
+            this.manager = manager;
             Folder = folder;
+        }
+
+        /// <summary>The device path of the photo.</summary>
+        public string Path
+        {
+            get { return ((FavoriteItemRecord)CurrentRecord).Path; }
         }
 
         public IPhotoAlbum Folder { get; set; }
 
         public object MediaId
         {
-            get { return ((FavoriteItemRecord)CurrentRecord).MediaId; }
+            get { return manager.PhotoId(Path); }
         }
 
         /// <summary>The id of the photo folder the photo is in.</summary>
         public object FolderId
         {
-            get { return DevicePath.Unix.GetDirectoryName((string)MediaId); }
+            get { return DevicePath.Unix.GetDirectoryName(Path); }
         }
 
         protected override bool OnSave(DataItemState state)
@@ -562,16 +728,18 @@ namespace ZALRELIN.Device.Stubs
 
     public class FolderFavoriteItemList : DataItemList<IFavoriteItem>, IFavoriteItemList
     {
+        private readonly FolderPhotoManager manager;
         private readonly FolderFavoriteFolder folder;
 
-        public FolderFavoriteItemList(FolderFavoriteFolder folder)
+        public FolderFavoriteItemList(FolderPhotoManager manager, FolderFavoriteFolder folder)
         {
+            this.manager = manager;
             this.folder = folder;
         }
 
         public IFavoriteItem Add(object folderId, object mediaId)
         {
-            FolderFavoriteItem item = new FolderFavoriteItem(folder, Convert.ToString(mediaId), DataItemState.New);
+            FolderFavoriteItem item = new FolderFavoriteItem(manager, folder, manager.PhotoPath(mediaId), DataItemState.New);
             Add(item);
             folder.SetModified();
             return item;
@@ -595,9 +763,9 @@ namespace ZALRELIN.Device.Stubs
             : base(new FavoriteFolderRecord { Id = entry.Id, Title = entry.Title, SubClass = entry.SubClass }, state)
         {
             this.manager = manager;
-            items = new FolderFavoriteItemList(this);
+            items = new FolderFavoriteItemList(manager, this);
             foreach (string path in entry.Items)
-                items.Add(new FolderFavoriteItem(this, path, DataItemState.Normal));
+                items.Add(new FolderFavoriteItem(manager, this, path, DataItemState.Normal));
         }
 
         private FavoriteFolderRecord Entry
@@ -611,9 +779,10 @@ namespace ZALRELIN.Device.Stubs
 
         public FavoriteSubClass SubClass { get { return Entry.SubClass; } }
 
-        public object DefaultFolderId { get { return manager.CameraPath; } }
+        public object DefaultFolderId { get { return manager.LibraryPath; } }
 
-        public MediaFolderCategory Category { get { return MediaFolderCategory.FavoritesPhotos; } }
+        // An iPhone user album lies in the library folder (FavoritesPhotos would be "Recently Deleted").
+        public MediaFolderCategory Category { get { return MediaFolderCategory.Library; } }
 
         public MediaAttributes Attributes
         {
@@ -642,7 +811,7 @@ namespace ZALRELIN.Device.Stubs
                 if (state != DataItemState.Deleted)
                 {
                     FavoriteFolderEntry entry = new FavoriteFolderEntry { Id = Entry.Id, Title = Entry.Title, SubClass = Entry.SubClass };
-                    entry.Items = items.Where(it => it.ItemState != DataItemState.Deleted).Select(it => (string)it.MediaId).ToList();
+                    entry.Items = items.Where(it => it.ItemState != DataItemState.Deleted).Select(it => ((FolderFavoriteItem)it).Path).ToList();
                     json.Folders.Insert(i < 0 ? json.Folders.Count : i, entry);
                     foreach (IFavoriteItem item in items.ToArray())
                         item.AcceptChanges();

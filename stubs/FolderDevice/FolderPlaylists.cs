@@ -140,7 +140,7 @@ namespace ZALRELIN.Device.Stubs
 
         public object MediaId
         {
-            get { return ((PlaylistItemRecord)CurrentRecord).MediaId; }
+            get { return int.Parse(((PlaylistItemRecord)CurrentRecord).MediaId); }
         }
 
         protected override bool OnSave(DataItemState state)

@@ -20,7 +20,7 @@ namespace ZALRELIN.Device.Stubs
         }
     }
 
-    /// <summary>Memory is the phone's store; Card is the shared storage (both storage/); ExternalCard only when device.json gives its size.</summary>
+    /// <summary>Memory is the phone's store; Card is the shared storage (both storage/); ExternalCard is empty unless device.json gives its size.</summary>
     public class FolderStorageSpaceInfos : ReadSync, IStorageSpaceInfos
     {
         private readonly FolderStore store;
@@ -55,7 +55,7 @@ namespace ZALRELIN.Device.Stubs
             string root = store.DeviceRoot;
             memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, StoreMedium = StoreMedium.Memory, RootPath = root };
             card = new FolderStorageSpaceInfo { Name = "Card", Total = capacity.Card > 0 ? capacity.Card : capacity.Total, Used = used, StoreMedium = StoreMedium.SDCard, RootPath = root };
-            externalCard = null;
+            externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", StoreMedium = StoreMedium.ExternalSDCard, RootPath = string.Empty };
             if (capacity.External > 0)
             {
                 string dir = store.LocalPath("external");

@@ -84,14 +84,14 @@ namespace ZALRELIN.Device
 
     public class SyncPageReadEventArgs : EventArgs
     {
-        public SyncPageReadEventArgs(IDeviceFileInfo[] items, object userState)
+        public SyncPageReadEventArgs(string[] items, object userState)
         {
             Items = items;
             UserState = userState;
         }
 
-        /// <summary>The entries found since the last page.</summary>
-        public IDeviceFileInfo[] Items { get; private set; }
+        /// <summary>The device paths of the entries found since the last page.</summary>
+        public string[] Items { get; private set; }
 
         public object UserState { get; private set; }
     }

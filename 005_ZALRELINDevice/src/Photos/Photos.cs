@@ -21,7 +21,7 @@ namespace ZALRELIN.Device
         PhotoStream = 4,
         PhotoShare = 5,
         SimilarPhoto = 6,
-        SimilarPhotos = 7,
+        SimilarPhotos = SimilarPhoto,
         Video = 8,
         MyVideo = Video,
         All = 9,

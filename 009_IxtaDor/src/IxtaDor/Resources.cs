@@ -4,21 +4,18 @@ namespace IxtaDor.Properties
 {
     /// <summary>
     /// The program's built-in images. No image files ship, so each is a blank placeholder of the
-    /// image's size.
+    /// image's size; every read gives a new image, which its user may dispose.
     /// </summary>
     internal static class Resources
     {
-        private static Image defaultPhone;
-        private static Image defaultAndroidPhone;
-
         internal static Image DefaultPhone
         {
-            get { return defaultPhone ?? (defaultPhone = new Bitmap(200, 400)); }
+            get { return new Bitmap(200, 400); }
         }
 
         internal static Image DefaultAndroidPhone
         {
-            get { return defaultAndroidPhone ?? (defaultAndroidPhone = new Bitmap(200, 400)); }
+            get { return new Bitmap(200, 400); }
         }
     }
 }

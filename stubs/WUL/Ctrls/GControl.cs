@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using WUL.Forms;
 using WUL.Localization;
@@ -204,6 +205,17 @@ namespace WUL.Ctrls
         public void SafeBeginInvoke(MethodInvoker method)
         {
             SafeInvoker.BeginInvoke(this, method, null);
+        }
+
+        // Also safe before the control has a window (then it runs at once).
+        public new void BeginInvoke(Delegate method)
+        {
+            SafeInvoker.BeginInvoke(this, method, null);
+        }
+
+        public new void BeginInvoke(Delegate method, params object[] args)
+        {
+            SafeInvoker.BeginInvoke(this, method, args);
         }
 
         // The visible child G control under a point given in this control's client coordinates.
@@ -434,9 +446,10 @@ namespace WUL.Ctrls
             owner.ResumeLayout();
         }
 
+        // Only the G children (a plain WinForms child, e.g. a TextBox, is skipped).
         public IEnumerator GetEnumerator()
         {
-            return owner.Controls.GetEnumerator();
+            return owner.Controls.OfType<GControl>().GetEnumerator();
         }
     }
 

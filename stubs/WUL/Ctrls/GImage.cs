@@ -155,6 +155,13 @@ namespace WUL.Ctrls
             get { return animated; }
             set
             {
+                // The frame timer must live on the UI thread: a set from another thread is passed there.
+                Form form = FindForm();
+                if (form != null && form.IsHandleCreated && form.InvokeRequired)
+                {
+                    form.BeginInvoke(new MethodInvoker(() => Animated = value));
+                    return;
+                }
                 animated = value;
                 if (value && animateTimer == null)
                 {

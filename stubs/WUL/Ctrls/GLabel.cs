@@ -58,6 +58,7 @@ namespace WUL.Ctrls
         ContentAlignment textAlign = ContentAlignment.TopLeft;
         bool autoHeight;
         bool wordWrap = true;
+        bool fitting;
 
         public GLabel()
         {
@@ -119,13 +120,15 @@ namespace WUL.Ctrls
 
         public override Size GetPreferredSize(Size proposedSize)
         {
-            Size s = TextRenderer.MeasureText(DisplayText, Font);
+            Size s = autoHeight && wordWrap && MaximumSize.Width > 0
+                ? TextRenderer.MeasureText(DisplayText, Font, new Size(Math.Max(1, MaximumSize.Width - Padding.Horizontal), int.MaxValue), TextFormatFlags.NoPrefix | TextFormatFlags.WordBreak)
+                : TextRenderer.MeasureText(DisplayText, Font);
             return new Size(s.Width + Padding.Horizontal, s.Height + Padding.Vertical);
         }
 
         void FitHeight()
         {
-            if (!autoHeight)
+            if (!autoHeight || fitting)
                 return;
             int width = Math.Max(1, Width - Padding.Horizontal);
             TextFormatFlags flags = TextFormatFlags.NoPrefix | (wordWrap ? TextFormatFlags.WordBreak : TextFormatFlags.SingleLine);
@@ -134,8 +137,16 @@ namespace WUL.Ctrls
             if (MaximumSize.Height > 0)
                 h = Math.Min(h, MaximumSize.Height);
             h = Math.Max(h, MinimumSize.Height);
-            if (Height != h)
-                Height = h;
+            fitting = true;
+            try
+            {
+                if (Height != h)
+                    Height = h;
+            }
+            finally
+            {
+                fitting = false;
+            }
         }
 
         protected override void OnTextChanged(EventArgs e)

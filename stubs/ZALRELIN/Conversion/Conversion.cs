@@ -1,6 +1,7 @@
 // Stand-in for the maker's ZALRELIN.Conversion library (not in the repo): media conversion.
 // No served package transcodes audio or video, so a conversion here only succeeds when the source
-// already has the wanted format and no clip is asked for (the file is then copied); any other
+// already has the wanted format: the file is copied, or for a clip of an MP3 its MPEG frames in the
+// clip are copied (a cut on frame boundaries; fades need decoding and are not applied); any other
 // conversion completes with an error saying so.
 using System;
 using System.ComponentModel;
@@ -128,7 +129,8 @@ namespace ZALRELIN.Conversion
             {
                 string wanted = settings.EncodeParams.FormatExt.TrimStart('.');
                 string sourceExt = Path.GetExtension(source.FileName).TrimStart('.');
-                if (!string.Equals(wanted, sourceExt, StringComparison.OrdinalIgnoreCase) || settings.ClipLength > 0)
+                bool mp3Cut = settings.ClipLength > 0 && string.Equals(sourceExt, "mp3", StringComparison.OrdinalIgnoreCase);
+                if (!string.Equals(wanted, sourceExt, StringComparison.OrdinalIgnoreCase) || (settings.ClipLength > 0 && !mp3Cut))
                 {
                     result = SyncResult.Error;
                     error = string.Format("No converter for {0} to {1} on this machine.", sourceExt, wanted);
@@ -140,17 +142,10 @@ namespace ZALRELIN.Conversion
                     using (Stream input = source.OpenRead())
                     using (Stream target = File.Create(output))
                     {
-                        byte[] buffer = new byte[81920];
-                        long total = input.Length, copied = 0;
-                        int read;
-                        while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
-                        {
-                            if (cancelled)
-                                break;
-                            target.Write(buffer, 0, read);
-                            copied += read;
-                            ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(total > 0 ? (int)(copied * 100 / total) : 100, null));
-                        }
+                        if (mp3Cut)
+                            CutMp3(input, target);
+                        else
+                            CopyAll(input, target);
                     }
                     if (cancelled)
                     {
@@ -170,6 +165,83 @@ namespace ZALRELIN.Conversion
             }
             done.Set();
             Completed?.Invoke(this, new SyncCompletedEventArgs(null, result, 0, error));
+        }
+
+        private void CopyAll(Stream input, Stream target)
+        {
+            byte[] buffer = new byte[81920];
+            long total = input.Length, copied = 0;
+            int read;
+            while ((read = input.Read(buffer, 0, buffer.Length)) > 0)
+            {
+                if (cancelled)
+                    break;
+                target.Write(buffer, 0, read);
+                copied += read;
+                ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(total > 0 ? (int)(copied * 100 / total) : 100, null));
+            }
+        }
+
+        private static readonly int[] Mpeg1Layer3Kbps = { 0, 32, 40, 48, 56, 64, 80, 96, 112, 128, 160, 192, 224, 256, 320 };
+        private static readonly int[] Mpeg2Layer3Kbps = { 0, 8, 16, 24, 32, 40, 48, 56, 64, 80, 96, 112, 128, 144, 160 };
+        private static readonly int[] Mpeg1Rates = { 44100, 48000, 32000 };
+
+        /// <summary>
+        /// Copies the ID3v2 tag and the Layer III frames that start within the clip. Frames are read from the
+        /// first frame header on; reading stops at the first byte that starts no frame (an ID3v1 tag or the end).
+        /// </summary>
+        private void CutMp3(Stream input, Stream target)
+        {
+            byte[] data = new byte[input.Length];
+            int n = 0, read;
+            while (n < data.Length && (read = input.Read(data, n, data.Length - n)) > 0)
+                n += read;
+            int pos = 0;
+            if (n >= 10 && data[0] == 'I' && data[1] == 'D' && data[2] == '3')
+            {
+                pos = 10 + ((data[6] & 0x7F) << 21 | (data[7] & 0x7F) << 14 | (data[8] & 0x7F) << 7 | (data[9] & 0x7F));
+                target.Write(data, 0, Math.Min(pos, n));
+            }
+            while (pos + 1 < n && !(data[pos] == 0xFF && (data[pos + 1] & 0xE0) == 0xE0))
+                pos++;
+            double time = 0, end = settings.ClipStartTime + settings.ClipLength;
+            bool first = true;
+            while (pos + 4 <= n && time < end && !cancelled)
+            {
+                int version = (data[pos + 1] >> 3) & 3, layer = (data[pos + 1] >> 1) & 3;
+                int kbpsIndex = data[pos + 2] >> 4, rateIndex = (data[pos + 2] >> 2) & 3, padding = (data[pos + 2] >> 1) & 1;
+                if (data[pos] != 0xFF || (data[pos + 1] & 0xE0) != 0xE0 || version == 1 || layer != 1 || kbpsIndex == 0 || kbpsIndex == 15 || rateIndex == 3)
+                    break;
+                bool mpeg1 = version == 3;
+                int rate = Mpeg1Rates[rateIndex] / (mpeg1 ? 1 : version == 2 ? 2 : 4);
+                int kbps = (mpeg1 ? Mpeg1Layer3Kbps : Mpeg2Layer3Kbps)[kbpsIndex];
+                int length = (mpeg1 ? 144 : 72) * kbps * 1000 / rate + padding;
+                int samples = mpeg1 ? 1152 : 576;
+                if (pos + length > n)
+                    break;
+                // A Xing/Info frame carries the length of the whole file, not sound: it is left out.
+                bool info = first && (IndexOf(data, pos, Math.Min(length, 64), "Xing") >= 0 || IndexOf(data, pos, Math.Min(length, 64), "Info") >= 0);
+                if (!info && time >= settings.ClipStartTime - 1e-9)
+                    target.Write(data, pos, length);
+                if (!info)
+                    time += (double)samples / rate;
+                first = false;
+                pos += length;
+                ProgressChanged?.Invoke(this, new ProgressChangedEventArgs((int)(Math.Min(time / end, 1) * 100), null));
+            }
+        }
+
+        private static int IndexOf(byte[] data, int start, int count, string text)
+        {
+            for (int i = start; i + text.Length <= start + count; i++)
+            {
+                int j = 0;
+                while (j < text.Length && data[i + j] == text[j])
+                    j++;
+                if (j == text.Length)
+                    return i;
+            }
+            return -1;
         }
     }
 

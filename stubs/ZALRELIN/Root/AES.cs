@@ -36,6 +36,8 @@ namespace ZALRELIN
 
         public static string AESDecrypt(string cipherText, string key = LibraryKey)
         {
+            if (string.IsNullOrEmpty(cipherText))
+                return string.Empty;
             byte[] data = Convert.FromBase64String(cipherText);
             using (Aes aes = Aes.Create())
             {

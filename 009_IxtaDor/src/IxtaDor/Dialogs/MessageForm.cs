@@ -301,7 +301,7 @@ namespace IxtaDor.Dialogs
         /// </summary>
         private void MessageForm_FormClosed(object sender, FormClosedEventArgs e)
         {
-            if (e.CloseReason == CloseReason.UserClosing && buttons == MessageBoxButtons.YesNo && !MsgBox.IgnoreDialogResultNo)
+            if (e.CloseReason == CloseReason.UserClosing && DialogResult != DialogResult.Yes && buttons == MessageBoxButtons.YesNo && !MsgBox.IgnoreDialogResultNo)
             {
                 DialogResult = DialogResult.No;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
@@ -260,7 +259,7 @@ namespace IxtaDor.DeviceRes.App
 
         /// <summary>
         /// Exports one row's app: the row asks the trial gate and the file name, then the export
-        /// runs under the page's progress mask.
+        /// runs under the page's progress mask, which shows its end and the Open Folder button.
         /// </summary>
         public void ExportSingleApp(AppListItem item)
         {
@@ -271,8 +270,6 @@ namespace IxtaDor.DeviceRes.App
             }
             ShowTransferProgressWindow(true);
             task.StatusTextChangedEvent += OnExportStatusChanged;
-            task.ProgressChanged += OnExportProgressChanged;
-            task.Completed += OnExportAppCompleted;
             transferingMask.Task = task;
         }
 
@@ -283,30 +280,6 @@ namespace IxtaDor.DeviceRes.App
                 if (transferingMask != null)
                 {
                     transferingMask.ProgressInfo = text;
-                }
-            }));
-        }
-
-        private void OnExportProgressChanged(object sender, ProgressChangedEventArgs e)
-        {
-            SafeInvoke(new MethodInvoker(delegate
-            {
-                if (transferingMask != null)
-                {
-                    transferingMask.ProgressPercentage = e.ProgressPercentage;
-                }
-            }));
-        }
-
-        private void OnExportAppCompleted(object sender, SyncCompletedEventArgs e)
-        {
-            ExportAppTask task = sender as ExportAppTask;
-            SafeBeginInvoke(new MethodInvoker(delegate
-            {
-                ShowTransferProgressWindow(false);
-                if (task != null && task.FailedCount > 0)
-                {
-                    MsgBox.ShowError(string.Format(ML.GetText("INF_Failed_Export", "Export app failed. {0}"), string.Empty));
                 }
             }));
         }

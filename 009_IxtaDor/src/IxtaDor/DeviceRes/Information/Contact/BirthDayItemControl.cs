@@ -7,8 +7,9 @@ using WUL.Localization;
 namespace IxtaDor.DeviceRes.Information.Contact
 {
     /// <summary>
-    /// Row editor for one date of a contact (birthday, anniversary...): a label and a date. A
-    /// new row is saved only when its date was ticked.
+    /// Row editor for one date of a contact (birthday, anniversary...): a label and the date typed
+    /// as yyyy-MM-dd. A new row is saved only when a date was typed; a date that does not read as
+    /// one stops the save.
     /// </summary>
     public class BirthDayItemControl : GUserControl, IItemEditor
     {
@@ -16,7 +17,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
         private IContactDateProperty dateProperty;
 
         private GComboBox cbType;
-        private DateTimePicker dtpDate;
+        private GTextBox txtDate;
         private GButton btnDelete;
 
         public BirthDayItemControl(IContact contact, IContactDateProperty dateProperty, ComboLabelItem[] items, IMobileDevice device)
@@ -30,8 +31,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
 
             if (dateProperty != null)
             {
-                dtpDate.Value = dateProperty.Value;
-                dtpDate.Checked = true;
+                txtDate.Text = dateProperty.Value.ToString("yyyy-MM-dd");
                 foreach (ComboLabelItem cli in cbType.Items)
                 {
                     if (cli.ID.ToString() == dateProperty.Name)
@@ -58,18 +58,35 @@ namespace IxtaDor.DeviceRes.Information.Contact
 
         public bool Save(IContact newContact)
         {
+            string text = txtDate.Text.Trim();
+            if (text.Length == 0)
+            {
+                if (dateProperty != null)
+                {
+                    dateProperty.Delete();
+                }
+                return true;
+            }
+
+            DateTime date;
+            if (!DateTime.TryParse(text, System.Globalization.CultureInfo.InvariantCulture, System.Globalization.DateTimeStyles.None, out date))
+            {
+                txtDate.Focus();
+                return false;
+            }
+
             if (dateProperty != null)
             {
-                if (dateProperty.Value != dtpDate.Value.Date)
+                if (dateProperty.Value != date.Date)
                 {
                     dateProperty.BeginEdit();
-                    dateProperty.Value = dtpDate.Value.Date;
+                    dateProperty.Value = date.Date;
                     dateProperty.EndEdit();
                 }
                 return true;
             }
 
-            if (!dtpDate.Checked || cbType.Text.Trim().Length == 0)
+            if (cbType.Text.Trim().Length == 0)
             {
                 return true;
             }
@@ -85,7 +102,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
 
             ComboLabelItem item = cbType.SelectedItem as ComboLabelItem;
             string labelType = item != null && item.Text == cbType.Text.Trim() ? item.ID.ToString() : cbType.Text.Trim();
-            dateProperty = contact.Dates.Add(labelType, dtpDate.Value.Date);
+            dateProperty = contact.Dates.Add(labelType, date.Date);
             return true;
         }
 
@@ -95,7 +112,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
 
         public bool IsAddNewItemAllowed
         {
-            get { return dtpDate.Checked && cbType.Text.Trim().Length != 0; }
+            get { return txtDate.Text.Trim().Length != 0 && cbType.Text.Trim().Length != 0; }
         }
 
         public event EventHandler ItemRemoved;
@@ -116,7 +133,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
         private void InitializeComponent()
         {
             this.cbType = new GComboBox();
-            this.dtpDate = new DateTimePicker();
+            this.txtDate = new GTextBox();
             this.btnDelete = new GButton();
             this.SuspendLayout();
             // 
@@ -128,15 +145,14 @@ namespace IxtaDor.DeviceRes.Information.Contact
             this.cbType.Size = new System.Drawing.Size(104, 24);
             this.cbType.TabStop = true;
             // 
-            // dtpDate
+            // txtDate
             // 
-            this.dtpDate.Format = DateTimePickerFormat.Short;
-            this.dtpDate.ShowCheckBox = true;
-            this.dtpDate.Checked = false;
-            this.dtpDate.Location = new System.Drawing.Point(110, 3);
-            this.dtpDate.Name = "dtpDate";
-            this.dtpDate.Size = new System.Drawing.Size(210, 24);
-            this.dtpDate.TabIndex = 1;
+            this.txtDate.Location = new System.Drawing.Point(110, 3);
+            this.txtDate.Name = "txtDate";
+            this.txtDate.PlaceHolderText = "yyyy-mm-dd";
+            this.txtDate.Size = new System.Drawing.Size(210, 24);
+            this.txtDate.TabIndex = 1;
+            this.txtDate.TabStop = true;
             // 
             // btnDelete
             // 
@@ -150,7 +166,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
             // BirthDayItemControl
             // 
             this.GControls.Add(this.cbType);
-            this.GControls.Add(this.dtpDate);
+            this.GControls.Add(this.txtDate);
             this.GControls.Add(this.btnDelete);
             this.Name = "BirthDayItemControl";
             this.Size = new System.Drawing.Size(352, 30);
