@@ -19,7 +19,8 @@ using ZALRELIN.Device.Stubs;
 namespace Tests
 {
     // The photo jobs as MainPage opens them: My Device -> Photos (PhotoMainPage), an album node -> its PhotoPage,
-    // on a copy of the sample Android phone (and a second one to transfer to), as an unregistered user on a fresh HOME.
+    // on a copy of the sample Android phone (a second one to transfer to; the sample iPhone for its own views), as an
+    // unregistered user on a fresh HOME.
     public class PhotoTests : IDisposable
     {
 
@@ -152,6 +153,8 @@ namespace Tests
             Assert.Equal(new[] { "Camera", "Holiday" }, Tree(photos).Nodes.OfType<AlbumNode>().Select(n => n.Album.Title).ToArray());
             PhotoPage page = OpenAlbum(photos, "Camera", 2);
             Assert.Equal(new[] { "IMG_0001.jpg", "IMG_0002.jpg" }, Items(page).Cast<PhotoListItem>().Select(i => i.Photo.FileName).OrderBy(n => n).ToArray());
+            // Each tile gets its thumbnail, kept in the thumbnail cache.
+            Assert.True(WaitFor(() => Items(page).Cast<PhotoListItem>().All(i => File.Exists(i.ThumbnailCacheImagePath))));
 
             // Grouping by year instead of month keeps every photo.
             Field<GComboBox>(page, "cbDateSelection").SelectedIndex = 0;
@@ -265,7 +268,7 @@ namespace Tests
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
         }
 
-        [Fact(Skip = "PhotoMainPage.AlbumNameExists reads albumsCategoryNode, which only the iPhone tree sets: new album on Android throws (open)")]
+        [Fact]
         public void CreatingAnAlbumMakesItsFolderOnTheDevice()
         {
             PhotoMainPage photos = StartPhotos();
@@ -333,6 +336,56 @@ namespace Tests
             Assert.Contains("MessageForm", answered);
             Thread.Sleep(500);
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
+        }
+
+        // iPhone: All Photos -> "Similar Photos" opens the similar-photos view, which searches the phone's pictures.
+        private PhotoPage OpenSimilarPhotos(int count)
+        {
+            PhotoMainPage photos = StartPhotos(true);
+            AlbumNode all = Tree(photos).Nodes.OfType<AlbumNode>().Single(n => n.IsAllPhoto);
+            Tree(photos).SelectedNode = all;
+            PhotoPage allPage = (PhotoPage)all.ResPage;
+            Assert.True(WaitFor(() => allPage.Visible && Field<GButton>(allPage, "btnSimilarPhotos").Visible));
+            Call(allPage, "btnSimilarPhotos_Click", null, EventArgs.Empty);
+            PhotoPage page = (PhotoPage)photos.SimiarPhotoNode.ResPage;
+            Assert.True(WaitFor(() => page.Visible && Items(page).Count == count && Done(page)));
+            return page;
+        }
+
+        private string[] LibraryFiles()
+        {
+            return Directory.GetFiles(Path.Combine(iphone, "storage", "Photos", "All Photos")).Select(Path.GetFileName).OrderBy(n => n).ToArray();
+        }
+
+        [Fact]
+        public void SimilarPhotosAreFoundAndTheChosenOneDeleted()
+        {
+            CopyDirectory(Path.Combine(SampleDir(), "ios-1"), iphone);
+            // IMG_0101 and IMG_0102 of the sample iPhone's library look alike; no other two do.
+            PhotoPage page = OpenSimilarPhotos(2);
+            Assert.Equal(new[] { "IMG_0101.JPG", "IMG_0102.JPG" }, Items(page).Cast<PhotoListItem>().Select(i => i.Photo.FileName).OrderBy(n => n).ToArray());
+
+            page.DeletePhotos(Items(page).Where(i => ((PhotoListItem)i).Photo.FileName == "IMG_0102.JPG").ToList());
+
+            Assert.Contains("MessageForm", answered);
+            Assert.True(WaitFor(() => LibraryFiles().SequenceEqual(new[] { "IMG_0101.JPG" }) && Done(page), 30000));
+        }
+
+        [Fact]
+        public void DeletingMoreSimilarPhotosThanTheTrialAllowsDeletesOnlyTheAllowedCount()
+        {
+            CopyDirectory(Path.Combine(SampleDir(), "ios-1"), iphone);
+            string library = Path.Combine(iphone, "storage", "Photos", "All Photos");
+            for (int i = 1; i <= 10; i++)
+                File.Copy(Path.Combine(library, "IMG_0101.JPG"), Path.Combine(library, "COPY_" + i.ToString("00") + ".JPG"));
+            PhotoPage page = OpenSimilarPhotos(12);
+
+            // A fresh trial allows 10 similar-photo deletions: of 12 selected, 10 go.
+            page.DeletePhotos(Items(page).ToList());
+
+            Assert.True(WaitFor(() => LibraryFiles().Length == 2 && Done(page), 30000));
+            Thread.Sleep(500);
+            Assert.Equal(2, LibraryFiles().Length);
         }
 
         [Fact]

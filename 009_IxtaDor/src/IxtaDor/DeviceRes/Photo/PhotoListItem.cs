@@ -443,13 +443,13 @@ namespace IxtaDor.DeviceRes.Photo
         }
 
         /// <summary>
-        /// Scales the centred crop of img into a needSize bitmap. The 16-bit RGB555 format has no
+        /// Scales the centred crop of img into a needSize bitmap. The 24-bit RGB format has no
         /// alpha, so the transparent clear comes out as black.
         /// </summary>
         public Bitmap GetThumbImg(Bitmap img, Size needSize)
         {
             Rectangle clipRect = this.CalcClipRect(new Rectangle(0, 0, img.Width, img.Height), new Rectangle(0, 0, needSize.Width, needSize.Height));
-            using (Bitmap bitmap = new Bitmap(needSize.Width, needSize.Height, System.Drawing.Imaging.PixelFormat.Format16bppRgb555))
+            using (Bitmap bitmap = new Bitmap(needSize.Width, needSize.Height, System.Drawing.Imaging.PixelFormat.Format24bppRgb))
             {
                 using (Graphics graphics = Graphics.FromImage(bitmap))
                 {

@@ -861,8 +861,9 @@ namespace IxtaDor.DeviceRes.Photo
                         }
                     }
                 }
-                // albumsCategoryNode is only assigned in LoadiOSAlbum, so this branch relies on
-                // the iOS tree having been built.
+                // Only the iOS tree has an Albums category (set in LoadiOSAlbum); Android albums
+                // are all at the top level.
+                if (albumsCategoryNode != null)
                 foreach (object nodeChild in albumsCategoryNode.Nodes)
                 {
                     if (nodeChild is AlbumNode)
