@@ -606,10 +606,10 @@ namespace ZALRELIN.Device.SocketDevice
                             new SQLiteParameter("@PackageName", string.Format("{0}", appInfo.PackageName)),
                             new SQLiteParameter("@DeviceID", string.Format("{0}", appInfo.DeviceID)),
                         };
-                        // With the Deleted state, the existing row's mute flag, name and icon are
+                        // With the Update state, the existing row's mute flag, name and icon are
                         // updated in place. Every other state inserts a new row, which throws and
                         // returns false if the (PackageName, DeviceID) pair already exists.
-                        if (itemState == DataItemState.Deleted)
+                        if (itemState == DataItemState.Update)
                         {
                             // MuteFlg is written into the SQL text as 1 or 0, so it never needs a
                             // parameter.

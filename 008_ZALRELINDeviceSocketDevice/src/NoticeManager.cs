@@ -241,19 +241,10 @@ namespace ZALRELIN.Device.SocketDevice
                     // exception still discards this value and an empty string is returned.
                     message = iconPath;
 
-                    byte[] buf = new byte[stream.Length];
-                    int iPos = 0;
-                    // Read can return fewer bytes than asked for, so reading loops until the
-                    // buffer is full or the stream ends.
-                    do
-                    {
-                        int iRead = stream.Read(buf, iPos, buf.Length - iPos);
-                        if (iRead <= 0)
-                            break;
-                        iPos += iRead;
-                    }
-                    while (iPos < buf.Length);
-                    System.IO.Stream stream1 = new System.IO.MemoryStream(buf);
+                    // A network stream has no length: it is copied whole before decoding.
+                    System.IO.MemoryStream stream1 = new System.IO.MemoryStream();
+                    stream.CopyTo(stream1);
+                    stream1.Position = 0;
                     System.Drawing.Image image = System.Drawing.Image.FromStream(stream1);
                     image.Save(message, System.Drawing.Imaging.ImageFormat.Png);
                 }
@@ -350,7 +341,7 @@ namespace ZALRELIN.Device.SocketDevice
 
         /// <summary>
         /// Every item must be a NoticeItem, or the foreach cast throws. The rows are saved with
-        /// Update state, not deleted here.
+        /// Deleted state, which marks them deleted.
         /// </summary>
         public bool DeleteNotice(List<INoticeItem> notice)
         {
@@ -359,7 +350,7 @@ namespace ZALRELIN.Device.SocketDevice
             {
                 list.Add(nitem.ConvertToNoticeModel());
             }
-            return DBHelper.SaveNotice(list, DataItemState.Update);
+            return DBHelper.SaveNotice(list, DataItemState.Deleted);
         }
     }
 }

@@ -262,7 +262,8 @@ namespace SocketPhonePeer
             }
             else if (path == "/DeviceInfo")
             {
-                Respond(client, 200, "application/json", Encoding.UTF8.GetBytes(DeviceInfoJson(false)));
+                // The same device info as the pairing message, address included.
+                Respond(client, 200, "application/json", Encoding.UTF8.GetBytes(DeviceInfoJson(true)));
             }
             else if (path == "/Action")
             {

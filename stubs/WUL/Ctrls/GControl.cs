@@ -394,9 +394,13 @@ namespace WUL.Ctrls
             get { return owner.Controls[index]; }
         }
 
+        // A page container takes the controls added to it as its pages: hidden until made active.
         public void Add(Control control)
         {
-            owner.Controls.Add(control);
+            if (owner is GPageControl pageControl && control is GControl page)
+                pageControl.Pages.Add(page);
+            else
+                owner.Controls.Add(control);
         }
 
         public void AddRange(Control[] controls)

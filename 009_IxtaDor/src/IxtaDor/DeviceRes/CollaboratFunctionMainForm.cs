@@ -331,13 +331,14 @@ namespace IxtaDor.DeviceRes
                 }
 
                 IAsyncTask task = CollaboratMainForm.SocketDevice.Connection.BeginConnect(DeviceConnectionToStatus.IsOnline, IntPtr.Zero, options, null, CollaboratMainForm.SocketDevice);
-                this.imgDeviceState.SkinName = "ImgDeviceState(connecting)";
-                this.labDeviceState.Text = ML.GetText("INF_PhoneTransfer_Connecting_Hint", "Connecting");
 
                 // The task may be reused across reconnects, so each handler is detached before it
-                // is attached to avoid double callbacks.
+                // is attached to avoid double callbacks. The task is already running: the step
+                // handler is attached first, before the QR code step can pass unseen.
                 task.StepChanged -= new IAsyncTaskStepEventHandler(Task_StepChanged);
                 task.StepChanged += new IAsyncTaskStepEventHandler(Task_StepChanged);
+                this.imgDeviceState.SkinName = "ImgDeviceState(connecting)";
+                this.labDeviceState.Text = ML.GetText("INF_PhoneTransfer_Connecting_Hint", "Connecting");
 
                 task.Completed -= new SyncCompletedHandler(Task_Completed);
                 task.Completed += new SyncCompletedHandler(Task_Completed);
