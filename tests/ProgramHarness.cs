@@ -245,7 +245,12 @@ namespace Tests
         {
             answerTimer.Dispose();
             if (Form != null)
+            {
+                // The last messages of the test's job are handled first: a test ended right after its click can
+                // leave them to hang the next test's modal loop.
+                WaitFor(() => false, 500);
                 Form.Dispose();
+            }
             // The program keeps its current device in a static; the next test starts with none, as the program does.
             typeof(MainForm).GetField("currentDevice", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             FolderDeviceProvider.Unregister();

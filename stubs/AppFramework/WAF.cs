@@ -1,7 +1,7 @@
 // Stands for the maker's sign-in, licence, purchase and update framework (Syromex.AppFramework.Foundation.WAF).
 // There is no licence server: every licence check answers Unauthorized, there is no licence and nobody is
 // signed in; the sign-in, member, purchase and update windows only show a plain message, buy nothing and
-// change nothing, and the update check finds nothing.
+// change nothing, and the update check finds nothing. What they show is recorded in the stand-ins' log (waf.log).
 using System;
 using System.Drawing;
 using System.Windows.Forms;
@@ -81,7 +81,7 @@ namespace Syromex.AppFramework.Foundation
 
         public static DialogResult ShowPurchaseForm(IntPtr owner, string[] purchaseIds)
         {
-            Show(owner, "Purchasing is not available: there is no shop service.");
+            Show(owner, "Purchasing " + string.Join(", ", purchaseIds) + " is not available: there is no shop service.");
             return DialogResult.Cancel;
         }
 
@@ -97,6 +97,7 @@ namespace Syromex.AppFramework.Foundation
 
         static void Show(IntPtr owner, string text)
         {
+            StandIns.ServiceLog.Write("waf", "{0}", text);
             MessageBox.Show(Control.FromHandle(owner), text, Application.ProductName);
         }
     }

@@ -1,5 +1,6 @@
 // Stands for Xamarin.Mac's Foundation.NSObject and the binding attributes.
-// Linux has no Objective-C runtime, so a binding object never gets a native handle: it stays nil (IntPtr.Zero).
+// Linux has no Objective-C runtime, so a binding object gets a handle only for a class that a stand-in framework
+// provides (ObjCRuntime.Runtime); otherwise it stays nil (IntPtr.Zero). A string gets one when it is passed.
 using System;
 using ObjCRuntime;
 
@@ -50,8 +51,10 @@ namespace Foundation
         {
         }
 
+        // As Xamarin.Mac does, allocates the object of the binding's class (nil when no stand-in provides it).
         protected NSObject(NSObjectFlag x)
         {
+            Handle = Messaging.IntPtr_objc_msgSend(ClassHandle, Selector.GetHandle("alloc"));
         }
 
         protected internal NSObject(IntPtr handle)
@@ -59,7 +62,13 @@ namespace Foundation
             Handle = handle;
         }
 
-        public IntPtr Handle { get; private set; }
+        IntPtr handle;
+
+        public IntPtr Handle
+        {
+            get { return handle == IntPtr.Zero && this is NSString ? (handle = Runtime.HandleOf(this)) : handle; }
+            private set { handle = value; }
+        }
 
         public IntPtr SuperHandle
         {

@@ -1,0 +1,40 @@
+// Stands for the host's native DrFoneConnection framework, which 009 loads with dlopen (DrFoneConKit) and reaches
+// through its ModuleURLManager binding (the stand-in Objective-C runtime in stubs/MacOS routes the messages here).
+// Its values (SupportURL, ConnectDeviceFailedURL, PID, ProductVersionString, ...) come from the framework's shared
+// preferences file, ~/Library/Preferences/com.syromex.mac-drfoneframe.plist (the file DrFoneConKit.getClientID
+// reads); a key it lacks answers nil. A buy click opens the licence stand-in's purchase window, which sells nothing.
+using System;
+using System.IO;
+using System.Windows.Forms;
+using Foundation;
+using Syromex.AppFramework.Foundation;
+
+namespace StandIns.Frameworks.DrFoneConnection
+{
+    [Register("ModuleURLManager", false)]
+    public class ModuleURLManager : NSObject
+    {
+        public static string PreferencesPath
+        {
+            get
+            {
+                string home = Path.GetDirectoryName(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData));
+                return Path.Combine(home, "Library", "Preferences", "com.syromex.mac-drfoneframe.plist");
+            }
+        }
+
+        [Export("objectForKey:")]
+        public NSString ObjectForKey(NSString key)
+        {
+            NSDictionary preferences = NSDictionary.FromFile(PreferencesPath);
+            return preferences == null ? null : preferences.ObjectForKey(key) as NSString;
+        }
+
+        [Export("buyClickedFuctionID:buyType:")]
+        public void BuyClicked(NSString functionId, int buyType)
+        {
+            Form owner = Form.ActiveForm;
+            WAF.ShowPurchaseForm(owner == null ? IntPtr.Zero : owner.Handle, (string)functionId, true, false, null);
+        }
+    }
+}
