@@ -73,9 +73,10 @@ namespace ZALRELIN.Device.Stubs
             get { return UnixName(Entry.Path); }
         }
 
+        // Without the dot: the program writes Title + "." + Extension.
         public string Extension
         {
-            get { return System.IO.Path.GetExtension(FileName); }
+            get { return System.IO.Path.GetExtension(FileName).TrimStart('.'); }
         }
 
         public string MimeType

@@ -345,7 +345,6 @@ namespace ZALRELIN.Device.Stubs
         private readonly FolderAudioList musics;
         private readonly FolderRingtoneList ringtones;
         private readonly FolderPlaylists playlists;
-        private readonly FolderMediaCategoryList categories = new FolderMediaCategoryList();
 
         public FolderMediaLibManager(FolderMediaLibrary library)
         {
@@ -366,7 +365,17 @@ namespace ZALRELIN.Device.Stubs
 
         public IPlaylists Playlists { get { return playlists; } }
 
-        public IMediaCategoryList Categories { get { return categories; } }
+        // The categories the device holds, as its library has them (read before any load, e.g. by the video page).
+        public IMediaCategoryList Categories
+        {
+            get
+            {
+                FolderMediaCategoryList categories = new FolderMediaCategoryList();
+                foreach (MediaCategoryType type in Library.Entries().Select(e => e.Category).Distinct())
+                    categories.Add(new FolderMediaCategory(type));
+                return categories;
+            }
+        }
 
         public MediaSyncMode SyncSupports { get { return MediaSyncMode.ReadWrite; } }
 
@@ -387,15 +396,8 @@ namespace ZALRELIN.Device.Stubs
 
         protected override bool OnLoad(AsyncTask task, object userState)
         {
-            bool ok = task.ExecuteTask(medias.Load(null, null)) && task.ExecuteTask(musics.Load(null, null))
+            return task.ExecuteTask(medias.Load(null, null)) && task.ExecuteTask(musics.Load(null, null))
                 && task.ExecuteTask(ringtones.Load(null, null)) && task.ExecuteTask(playlists.Load(null, null));
-            lock (categories)
-            {
-                categories.Clear();
-                foreach (MediaCategoryType type in medias.Select(m => m.Category).Distinct())
-                    categories.Add(new FolderMediaCategory(type));
-            }
-            return ok;
         }
 
         public IAsyncTask Save(SyncCompletedHandler completed, object userState)

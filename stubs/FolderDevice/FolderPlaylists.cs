@@ -324,7 +324,8 @@ namespace ZALRELIN.Device.Stubs
 
         public IVideo Add(string fileName)
         {
-            FolderMedia video = library.NewMedia(folder.Path + "/" + fileName, MediaCategoryType.Video);
+            // A video added to a folder is a movie, as the scan of a Movies folder makes it (the Android video page lists movies).
+            FolderMedia video = library.NewMedia(folder.Path + "/" + fileName, MediaCategoryType.Movie);
             Add(video);
             return video;
         }

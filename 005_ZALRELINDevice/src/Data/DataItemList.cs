@@ -9,7 +9,7 @@ namespace ZALRELIN.Device
     /// SyncVersion; items saved as deleted leave it; Save writes every changed item. Saves of its
     /// items go through the transaction it was given, when that is open.
     /// </summary>
-    public class DataItemList<T> : IList<T>, IDataItemListInternal, IMobileReadSync, IMobileListSync
+    public class DataItemList<T> : IList<T>, ICollection, IDataItemListInternal, IMobileReadSync, IMobileListSync
         where T : class, IDataItem
     {
         private readonly List<T> items = new List<T>();
@@ -30,6 +30,18 @@ namespace ZALRELIN.Device
         public object SyncRoot
         {
             get { return ((ICollection)items).SyncRoot; }
+        }
+
+        // The program locks a device list through ICollection.SyncRoot.
+        bool ICollection.IsSynchronized
+        {
+            get { return false; }
+        }
+
+        void ICollection.CopyTo(Array array, int index)
+        {
+            lock (SyncRoot)
+                ((ICollection)items).CopyTo(array, index);
         }
 
         public SyncState SyncState

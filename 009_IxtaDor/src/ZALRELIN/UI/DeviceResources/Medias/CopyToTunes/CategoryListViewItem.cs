@@ -17,6 +17,7 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         private readonly GCustomListViewSubItem titleItem = new GCustomListViewSubItem();
         private readonly GCustomListViewSubItem sizeItem = new GCustomListViewSubItem();
         private readonly GCustomListViewSubItem statusItem = new GCustomListViewSubItem();
+        private readonly GCheckBox chkCheck = new GCheckBox { AutoSize = true, Dock = System.Windows.Forms.DockStyle.Fill };
         private readonly List<MediaMatchInfo> changedMedias = new List<MediaMatchInfo>();
         private readonly List<PlaylistMatchInfo> changedPlaylists = new List<PlaylistMatchInfo>();
         private long scanSize;
@@ -38,9 +39,16 @@ namespace ZALRELIN.UI.DeviceResources.Medias.CopyToTunes
         {
             IsPlaylist = true;
             titleItem.Text = title;
+            checkItem.GControls.Add(chkCheck);
             SubItems.AddRange(new GCustomListViewSubItem[] { checkItem, titleItem, sizeItem, statusItem });
             CheckBox.Visible = true;
             UpdateStatus();
+        }
+
+        // The row's check box, in its first column.
+        protected override GCheckBox InitCheckBox()
+        {
+            return chkCheck;
         }
 
         public MediaCategoryType Category { get; private set; }

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using IxtaDor;
+using IxtaDor.DeviceRes.MediaCommon;
+using IxtaDor.ToolBox;
+using Syromex.iTunes;
+using WUL.Ctrls;
+using Xunit;
+using static Tests.ProgramHarness;
+using ZALRELIN.UI.DeviceResources.Medias.CopyToTunes;
+
+namespace Tests
+{
+    // The ToolBox jobs between the phone and the iTunes library (the stand-in: <Music>/iTunes/iTunes Library.itl
+    // with the files beside it), as the Device page tiles start them, on a copy of the sample Android phone.
+    public class ToolBoxTests : ProgramTest
+    {
+        private readonly string libraryFile;
+
+        public ToolBoxTests()
+        {
+            libraryFile = Path.Combine(Home, "Music", "iTunes", "iTunes Library.itl");
+            Directory.CreateDirectory(Path.GetDirectoryName(libraryFile));
+            ForgetLibrary();
+        }
+
+        // The library helper keeps the library it found in statics; each test is a fresh run on its own HOME.
+        internal static void ForgetLibrary()
+        {
+            foreach (string name in new[] { "curiTunesLibraryPath", "iTunesLibCopyPath", "_ItunesMediaPath", "library", "readStream" })
+                typeof(iTunesLibraryHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            typeof(iTunesLibraryHelper).GetField("libraryLoadState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, LoadState.Unknown);
+        }
+
+        // Starts on the Android phone. No iTunes app is installed here, so its download offer is turned off in
+        // the settings (the tiles then go straight to the library).
+        private void StartWithLibrary()
+        {
+            Start();
+            TGConfig.AppConfig.System.ShowDownloadiTunes = false;
+        }
+
+        private string LibraryText()
+        {
+            return File.ReadAllText(libraryFile);
+        }
+
+        // Runs the steps once the dialog is up, from the message loop (so the trial window can still be answered);
+        // whatever happens, the dialog is closed at the end.
+        private void InDialog(string formType, Action<Form> steps)
+        {
+            Answer(formType, f => f.BeginInvoke((MethodInvoker)delegate
+            {
+                try { steps(f); }
+                finally { if (!f.IsDisposed && f.Visible) f.DialogResult = DialogResult.Cancel; }
+            }));
+        }
+
+        [Fact]
+        public void CopyDeviceMediaToITunes()
+        {
+            File.WriteAllText(libraryFile, string.Empty);
+            StartWithLibrary();
+            string failed = "dialog never shown";
+            InDialog("SmartExportToItunesForm", delegate (Form f)
+            {
+                failed = "no match";
+                MatchCopyControl match = Field<MatchCopyControl>(f, "matchCopyControl");
+                Call(f, "startControl_OkClick", null, EventArgs.Empty);
+                if (!WaitFor(() => Field<object>(match, "state").ToString() == "Matched"))
+                    return;
+                failed = "not copied";
+                Call(match, "btnOperate_Click", null, EventArgs.Empty);
+                if (!WaitFor(() => Field<object>(match, "state").ToString().StartsWith("Copyed")))
+                    return;
+                failed = "library not saved";
+                if (!WaitFor(() => new[] { "Blue Hour", "Morning Light", "Quiet Road" }.All(LibraryText().Contains)))
+                    return;
+                failed = null;
+                Call(match, "btnOperate_Click", null, EventArgs.Empty);
+            });
+
+            // What the tile of DeviceInfoPage runs (that page is shown on macOS 10.15 and later only).
+            SmartExportToItunesForm.ShowCopy2iTunesForm(Device);
+
+            Assert.Null(failed);
+            Assert.Equal(3, Directory.GetFiles(Path.GetDirectoryName(libraryFile), "*.mp3", SearchOption.AllDirectories).Length);
+        }
+
+        [Fact]
+        public void TransferITunesLibraryToDevice()
+        {
+            // A library of one song, in the Music list and in the playlist "Beach".
+            string song = Path.Combine(Path.GetDirectoryName(libraryFile), "Sea_Breeze.mp3");
+            File.Copy(Path.Combine(Phone("android-1"), "storage", "Music", "Blue_Hour.mp3"), song);
+            iTunesLibrary library;
+            using (MemoryStream empty = new MemoryStream())
+                library = iTunesLibrary.FromStream(empty, libraryFile);
+            Track track = library.Tracks.Add("Sea Breeze", song, (int)new FileInfo(song).Length, 1008, 128, 44100, 2020, EMediaKind.kITTrackKindMusic);
+            library.Playlists.Master.Items.Add(track.Id);
+            library.Playlists.Music.Items.Add(track.Id);
+            library.Playlists.Add("Beach").Items.Add(track.Id);
+            using (FileStream file = File.Create(libraryFile))
+                library.Save(file);
+            StartWithLibrary();
+            string failed = "dialog never shown";
+            InDialog("TransferiTunesToDeviceForm", delegate (Form f)
+            {
+                failed = "no playlists";
+                TransferiTunesMediasToDevicePage page = Field<TransferiTunesMediasToDevicePage>(f, "transferPage");
+                GCustomListView lists = Field<GCustomListView>(page, "lvPlayList");
+                if (!WaitFor(() => lists.Items.Count == 2 && Field<GButton>(page, "btnSync").Enabled))
+                    return;
+                failed = "not transferred";
+                Call(page, "btnSync_Click", null, EventArgs.Empty);
+                if (!WaitFor(() => Field<GButton>(page, "BtnOk").Visible))
+                    return;
+                failed = null;
+            });
+
+            // What the "transfer music" tile of the Device page runs.
+            TransferiTunesToDeviceForm.ShowiTunes2DeviceForm(Device);
+
+            Assert.Null(failed);
+            string deviceLibrary = File.ReadAllText(Path.Combine(Phone("android-1"), "library.json"));
+            Assert.Contains("Sea_Breeze.mp3", deviceLibrary);
+            Assert.Single(Directory.GetFiles(Path.Combine(Phone("android-1"), "storage"), "Sea_Breeze.mp3", SearchOption.AllDirectories));
+            Assert.Contains("Beach", File.ReadAllText(Path.Combine(Phone("android-1"), "playlists.json")));
+        }
+    }
+}
