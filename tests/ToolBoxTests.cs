@@ -63,6 +63,9 @@ namespace Tests
         public void CopyDeviceMediaToITunes()
         {
             File.WriteAllText(libraryFile, string.Empty);
+            // A smart playlist of the phone (plain ones are never offered for copy, MatchCopyControl.RefreshUI).
+            File.WriteAllText(Path.Combine(Phone("android-1"), "playlists.json"),
+                "{\"playlists\": [{\"id\": \"p1\", \"title\": \"Road Trip\", \"kind\": \"Smart\", \"isSmart\": true, \"items\": [\"1\"]}]}");
             StartWithLibrary();
             string failed = "dialog never shown";
             InDialog("SmartExportToItunesForm", delegate (Form f)
@@ -77,7 +80,7 @@ namespace Tests
                 if (!WaitFor(() => Field<object>(match, "state").ToString().StartsWith("Copyed")))
                     return;
                 failed = "library not saved";
-                if (!WaitFor(() => new[] { "Blue Hour", "Morning Light", "Quiet Road" }.All(LibraryText().Contains)))
+                if (!WaitFor(() => new[] { "Blue Hour", "Morning Light", "Quiet Road", "Road Trip" }.All(LibraryText().Contains)))
                     return;
                 failed = null;
                 Call(match, "btnOperate_Click", null, EventArgs.Empty);
