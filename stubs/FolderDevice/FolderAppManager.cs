@@ -117,7 +117,7 @@ namespace ZALRELIN.Device.Stubs
         public DateTime ModifiedTime { get { return Entry.Installed; } }
         public string FileName { get { return System.IO.Path.GetFileName(Entry.File ?? string.Empty); } }
         public string Path { get { return (manager.Store.IsIOS ? "/Applications/" : "/data/app/") + FileName; } }
-        public string Extension { get { return System.IO.Path.GetExtension(FileName); } }
+        public string Extension { get { return System.IO.Path.GetExtension(FileName).TrimStart('.'); } }
         public string MimeType { get { return "application/vnd.android.package-archive"; } }
         public StoreMedium StoreMedium { get { return StoreMedium.Memory; } }
         public MediaAttributes Attributes { get { return Entry.IsSystem ? MediaAttributes.Read_Only : MediaAttributes.Delete; } }

@@ -133,6 +133,7 @@ namespace ZALRELIN.Device.Stubs
                 return false;
             try
             {
+                lock (TagLock)
                 using (TagLib.File file = TagLib.File.Create(local))
                 {
                     file.Tag.Title = entry.Title;
@@ -230,8 +231,12 @@ namespace ZALRELIN.Device.Stubs
             }
         }
 
+        // Tag and artwork writes of a file may come from two tasks at once (a tag edit saves both): one at a time.
+        private static readonly object TagLock = new object();
+
         internal static void WriteArtwork(string local, byte[] data)
         {
+            lock (TagLock)
             using (TagLib.File file = TagLib.File.Create(local))
             {
                 file.Tag.Pictures = new TagLib.IPicture[] { new TagLib.Picture(new TagLib.ByteVector(data)) };

@@ -143,7 +143,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>The device info of device.json.</summary>
-    public class FolderDeviceInfo : DeviceInfo
+    public class FolderDeviceInfo : DeviceInfo, IIOSDeviceInfo
     {
         private readonly FolderStore store;
 
@@ -162,6 +162,12 @@ namespace ZALRELIN.Device.Stubs
                 info["ProductType"] = store.Info.ProductType;
             if (store.Info.Capacity != null)
                 info["TotalCapacity"] = store.Info.Capacity.Total;
+        }
+
+        // Song details edited on the computer reach an iPhone's media library; an Android phone has none.
+        public bool SupportsAirTraffic
+        {
+            get { return OSPlatform == MobilePlatformID.iOS; }
         }
     }
 

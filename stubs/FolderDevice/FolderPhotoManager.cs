@@ -307,7 +307,7 @@ namespace ZALRELIN.Device.Stubs
 
         public string FileName { get { return FolderMedia.UnixName(Entry.Path); } }
 
-        public string Extension { get { return System.IO.Path.GetExtension(FileName); } }
+        public string Extension { get { return System.IO.Path.GetExtension(FileName).TrimStart('.'); } }
 
         public string MimeType
         {

@@ -71,7 +71,7 @@ namespace ZALRELIN.Device.Stubs
         }
     }
 
-    public class FolderPlaylist : DataItemBase, IPlaylist
+    public class FolderPlaylist : DataItemBase, IPlaylist, IMobileItemSync
     {
         private readonly FolderPlaylists owner;
         private readonly FolderPlaylistItemList items;
@@ -114,6 +114,14 @@ namespace ZALRELIN.Device.Stubs
         public byte[] SmartCriteria { get { return null; } }
 
         public byte[] SmartInfo { get { return null; } }
+
+        // An entry deleted from the list (its Delete) changes the playlist, so saving the playlist writes it.
+        IAsyncTask IMobileItemSync.Save(SyncItemCompletedHandler completed, object userState)
+        {
+            if (items.Any(i => i.ItemState == DataItemState.Deleted))
+                SetModified();
+            return Save(completed, userState);
+        }
 
         protected override bool OnSave(DataItemState state)
         {

@@ -74,7 +74,7 @@ namespace ZALRELIN.Device
         Videos = Video,
 
         Audio = 13,
-        Playlist = 14,
+        Playlist = None,
         Audiobooks = 15,
         POD = 16,
         Other = 17,

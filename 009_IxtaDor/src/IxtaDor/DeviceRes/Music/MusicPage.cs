@@ -2747,7 +2747,7 @@ namespace IxtaDor.DeviceRes.Music
 				MusicListItem item = pvMedia.SelectedItem as MusicListItem;
 				IIOSMedia media = (IIOSMedia)item.ID3FixController.Media;
 				MediaID3Info info = new MediaID3Info();
-				info.ID = (long)media.Id;
+				info.ID = (int)media.Id;
 				info.Album_name = txtAlbum.Text;
 				info.AlbumArtist = txtArtist.Text;
 				// An empty title is not saved. The title loaded from the media is put back and the

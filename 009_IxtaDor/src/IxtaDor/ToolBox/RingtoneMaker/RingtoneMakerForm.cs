@@ -18,8 +18,8 @@ namespace IxtaDor.ToolBox.RingtoneMaker
     /// </summary>
     public class RingtoneMakerForm : GHostForm
     {
-        /// <summary>The extensions (lower case, with the dot) the maker takes songs of.</summary>
-        public static readonly List<string> Filter = new List<string> { ".mp3", ".m4a", ".m4r", ".aac", ".wav" };
+        /// <summary>The extensions (lower case, without the dot, as IMedia.Extension gives them) the maker takes songs of.</summary>
+        public static readonly List<string> Filter = new List<string> { "mp3", "m4a", "m4r", "aac", "wav" };
 
         /// <summary>Raised when a ringtone reached a device, so that its music pages reload.</summary>
         public static event EventHandler UploadCompleted;

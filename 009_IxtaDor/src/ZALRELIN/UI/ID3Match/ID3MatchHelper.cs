@@ -77,7 +77,7 @@ namespace ZALRELIN.UI.ID3Match
         
         public MediaID3Info(IIOSMedia media)
         {
-            this.id = (long)media.Id;
+            this.id = (int)media.Id;
             this.track_title = media.Title;
             this.album_artist = media.AlbumArtist;
             this.artist = media.Artist;

@@ -146,7 +146,7 @@ namespace ZALRELIN.UI.ID3Match
                     beforTag = new MediaID3Info((IIOSMedia)media);
                 // Status reset and the completion event run even when the cover copy fails.
                 ChangItemStatus(MediaID3FixStatus.None,string.Empty);
-                OnSaveID3InfoCompleted(sender, new SaveID3InfoCompletedEventArgs(e, (long)media.Id));
+                OnSaveID3InfoCompleted(sender, new SaveID3InfoCompletedEventArgs(e, (int)media.Id));
             }
         }
         /// <summary>
@@ -184,7 +184,7 @@ namespace ZALRELIN.UI.ID3Match
         private void ID3_ProgressChanged(object sender, ProgressChangedEventArgs e)
         {
             ChangItemStatus(MediaID3FixStatus.ID3Fixing, ML.GetText("INF_ID3Fixing", "Fixing"));
-            OnID3QueryProgressChanged(sender, new ID3InfoQueryProgressChangedEventArgs(e,(long)media.Id));
+            OnID3QueryProgressChanged(sender, new ID3InfoQueryProgressChangedEventArgs(e,(int)media.Id));
         }
         /// <summary>
         /// The text argument is not stored; only the status changes and the event is raised with
