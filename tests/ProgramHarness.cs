@@ -159,8 +159,8 @@ namespace Tests
         }
 
         // Program.RunApp without its message loop, then the start panel's iPhone or Android choice; waits until that
-        // phone is online and its MainPage is shown.
-        protected MainPage Start(bool iPhone = false)
+        // phone is online (or, with online false, only chosen) and its MainPage is shown.
+        protected MainPage Start(bool iPhone = false, bool online = true)
         {
             RunStartSteps();
             Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, Roots);
@@ -173,7 +173,7 @@ namespace Tests
             Form.Show();
             answerTimer.Start();
             Call(Form, iPhone ? "pnlStartiPhone_Click" : "pnlStartAndroid_Click", Form, EventArgs.Empty);
-            Until(() => MainForm.CurrentDevice != null && MainForm.CurrentDevice.Connection.IsOnline);
+            Until(() => MainForm.CurrentDevice != null && (MainForm.CurrentDevice.Connection.IsOnline || !online));
             Device = MainForm.CurrentDevice;
             Until(() => (Page = Field<GPageControl>(Form, "mainPages").Pages.OfType<MainPage>().SingleOrDefault(p => p.Device == Device)) != null);
             return Page;

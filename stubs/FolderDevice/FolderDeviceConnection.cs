@@ -13,7 +13,8 @@ namespace ZALRELIN.Device.Stubs
     /// of the script) connects; "Fail" ends the connect failed; NeedAuth, NeedDebugMode and
     /// NeedPassword end it with that status until WaitReady or RetryAuth releases them, or the file
     /// "authorize" is in the device folder. An entry written "NeedAuth:wait" makes WaitReady wait
-    /// for that file.
+    /// for that file. Any other step written "Name:wait" holds the connect at that step until the
+    /// file is there or the connect is cancelled. The script is read from device.json at each connect.
     /// </summary>
     public class FolderDeviceConnection : DeviceConnection
     {
@@ -31,7 +32,7 @@ namespace ZALRELIN.Device.Stubs
         {
             get
             {
-                List<string> script = store.Info.Connect;
+                List<string> script = store.Read<DeviceJson>("device.json").Connect;
                 return script == null || script.Count == 0 ? new List<string> { "Wait", "Online" } : script;
             }
         }
@@ -64,6 +65,14 @@ namespace ZALRELIN.Device.Stubs
                 ConnectionStep step;
                 if (Enum.TryParse(name, out step))
                     OnConnectStepChanged(step);
+                if (!name.StartsWith("Need", StringComparison.Ordinal) && script[i].EndsWith(":wait", StringComparison.Ordinal))
+                {
+                    while (!File.Exists(store.LocalPath("authorize")))
+                    {
+                        if (!task.Sleep(200))
+                            return false;
+                    }
+                }
                 DeviceConnectionStatus need;
                 if (name.StartsWith("Need", StringComparison.Ordinal) && Enum.TryParse(name, out need))
                 {

@@ -28,7 +28,7 @@ namespace IxtaDor.DeviceInfo
         {
             if (e.Status == TaskCompletedStatus.Success)
             {
-                UpdateUIData();
+                SafeInvoke(new MethodInvoker(UpdateUIData));
                 loading = false;
             }
         }
