@@ -70,7 +70,8 @@ namespace ZALRELIN.Device.Stubs
 
         public string DefaultSmsApp { get; set; }
 
-        /// <summary>Appends a sent message to the thread of the number (made when there is none) and tells of it.
+        /// <summary>Appends a sent message to the thread of the number (made when there is none) and tells of it
+        /// while it is being sent and once it is sent.
         /// The message is returned at once when the threads are loaded, else it is made by the task.</summary>
         public ISmsItem SendSms(string number, string content, SmsType type, SyncCompletedHandler completed, out IAsyncTask task)
         {
@@ -83,15 +84,21 @@ namespace ZALRELIN.Device.Stubs
                         return false;
                     item = NewSentItem(number, content, type);
                 }
+                Notify(number, item);
                 item.SendState = SmsSendState.Sent;
                 if (!t.ExecuteTask(item.Save(null, null)))
                     return false;
-                SmsNotificationEventHandler handler = SmsNotification;
-                if (handler != null)
-                    handler(this, new SmsNotificationEventArgs(threads.Find(new[] { number }), item, SmsDirection.Outbox));
+                Notify(number, item);
                 return true;
             }, completed, null);
             return item;
+        }
+
+        private void Notify(string number, ISmsItem item)
+        {
+            SmsNotificationEventHandler handler = SmsNotification;
+            if (handler != null)
+                handler(this, new SmsNotificationEventArgs(threads.Find(new[] { number }), item, SmsDirection.Outbox));
         }
 
         private ISmsItem NewSentItem(string number, string content, SmsType type)
@@ -131,6 +138,15 @@ namespace ZALRELIN.Device.Stubs
         protected override IList<ISmsThread> OnLoad(AsyncTask task, object userState)
         {
             return manager.Read().Threads.Select(t => (ISmsThread)new FolderSmsThread(manager, t, DataItemState.Normal)).ToList();
+        }
+
+        /// <summary>A thread taken out of the list is deleted from the phone by the next Save.</summary>
+        bool ICollection<ISmsThread>.Remove(ISmsThread item)
+        {
+            if (!Contains(item))
+                return false;
+            item.Delete();
+            return true;
         }
 
         public ISmsThread Find(int id)
@@ -240,7 +256,10 @@ namespace ZALRELIN.Device.Stubs
             this.manager = manager;
             this.thread = thread;
             foreach (SmsRecord record in records)
+            {
+                record.ThreadId = thread.Id;
                 Add(new FolderSmsItem(manager, record, DataItemState.Normal));
+            }
         }
 
         protected override IList<ISmsItem> OnLoad(AsyncTask task, object userState)
@@ -248,6 +267,7 @@ namespace ZALRELIN.Device.Stubs
             ThreadJson json = manager.Read().Threads.Find(t => t.Id == thread.Id);
             if (json == null)
                 return new List<ISmsItem>();
+            json.Items.ForEach(r => r.ThreadId = thread.Id);
             return json.Items.Select(r => (ISmsItem)new FolderSmsItem(manager, r, DataItemState.Normal)).ToList();
         }
 

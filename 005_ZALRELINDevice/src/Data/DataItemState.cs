@@ -13,6 +13,7 @@ namespace ZALRELIN.Device
         Unchanged = Normal,
         Loaded = Normal,
         Sync = Normal,
+        Working = Normal,
 
         /// <summary>Created here, not yet saved to the phone.</summary>
         New = 1,
@@ -33,7 +34,6 @@ namespace ZALRELIN.Device
 
         NotLoaded = 4,
         Loading = 5,
-        Working = 6,
         Deleting = 7,
         Failed = 8,
 

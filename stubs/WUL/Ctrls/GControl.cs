@@ -384,9 +384,15 @@ namespace WUL.Ctrls
             this.owner = owner;
         }
 
+        // A list's G children are its items.
+        IList ListItems
+        {
+            get { return owner is GCustomListBox ? ((GCustomListBox)owner).Items : null; }
+        }
+
         public int Count
         {
-            get { return owner.Controls.Count; }
+            get { return ListItems != null ? ListItems.Count : owner.Controls.Count; }
         }
 
         public Control this[int index]
@@ -394,11 +400,13 @@ namespace WUL.Ctrls
             get { return owner.Controls[index]; }
         }
 
-        // A page container takes the controls added to it as its pages: hidden until made active.
+        // A page container takes the controls added to it as its pages: hidden until made active; a list, as its items.
         public void Add(Control control)
         {
             if (owner is GPageControl pageControl && control is GControl page)
                 pageControl.Pages.Add(page);
+            else if (ListItems != null && control is GCustomListItem)
+                ListItems.Add(control);
             else
                 owner.Controls.Add(control);
         }
@@ -410,13 +418,21 @@ namespace WUL.Ctrls
 
         public void Insert(int index, Control control)
         {
+            if (ListItems != null && control is GCustomListItem)
+            {
+                ListItems.Insert(index, control);
+                return;
+            }
             owner.Controls.Add(control);
             owner.Controls.SetChildIndex(control, index);
         }
 
         public void Remove(Control control)
         {
-            owner.Controls.Remove(control);
+            if (ListItems != null && control is GCustomListItem)
+                ListItems.Remove(control);
+            else
+                owner.Controls.Remove(control);
         }
 
         public void RemoveAt(int index)
@@ -426,7 +442,10 @@ namespace WUL.Ctrls
 
         public void Clear()
         {
-            owner.Controls.Clear();
+            if (ListItems != null)
+                ListItems.Clear();
+            else
+                owner.Controls.Clear();
         }
 
         public int IndexOf(Control control)
@@ -450,9 +469,11 @@ namespace WUL.Ctrls
             owner.ResumeLayout();
         }
 
-        // Only the G children (a plain WinForms child, e.g. a TextBox, is skipped).
+        // Only the G children (a plain WinForms child, e.g. a TextBox, is skipped); a list's are its items.
         public IEnumerator GetEnumerator()
         {
+            if (ListItems != null)
+                return ListItems.Cast<GControl>().ToList().GetEnumerator();
             return owner.Controls.OfType<GControl>().GetEnumerator();
         }
     }

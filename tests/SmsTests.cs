@@ -1,0 +1,170 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using IxtaDor;
+using IxtaDor.DeviceRes;
+using IxtaDor.DeviceRes.Information;
+using IxtaDor.DeviceRes.Information.SMS;
+using WUL.Ctrls;
+using Xunit;
+using static Tests.ProgramHarness;
+
+namespace Tests
+{
+    // The SMS jobs of the Information page as MainPage opens it (its SMS node -> SMSPage with its SendSMSPage),
+    // on a copy of the sample Android phone, as an unregistered user within the "Information" trial.
+    public class SmsTests : ProgramTest
+    {
+        private SMSPage sms;
+
+        private SMSPage OpenSms()
+        {
+            Start();
+            InfoMainPage info = Open<InfoMainPage>(PageType.Information);
+            // The page shows its contacts first; once their groups are in the tree, the SMS node is clicked.
+            GPageControl pages = Field<GPageControl>(info, "resPages");
+            InfoNode node = Field<InfoNode>(info, "smsNode");
+            Until(() => pages.ActivePage is IxtaDor.DeviceRes.Information.Contact.ContactPage && Field<InfoNode>(info, "contactNode").Nodes.Count > 0);
+            node.IsSelected = true;
+            sms = (SMSPage)node.ResPage;
+            Until(() => pages.ActivePage == sms && sms.Visible);
+            Until(() => Threads.Items.Count == 3);
+            return sms;
+        }
+
+        private GPhotoView Threads
+        {
+            get { return Field<GPhotoView>(sms, "smsThreadListView"); }
+        }
+
+        private string SmsJson
+        {
+            get
+            {
+                // Read under the stand-in phone's lock: it replaces the file when it writes.
+                lock (((ZALRELIN.Device.Stubs.FolderSmsManager)Device.SmsManager).Store.SyncRoot)
+                    return File.ReadAllText(Path.Combine(Phone("android-1"), "sms.json"));
+            }
+        }
+
+        // 1: the threads are listed, a thread opened shows its messages, and the search keeps the matching thread.
+        [Fact]
+        public void BrowseSearchAndRead()
+        {
+            OpenSms();
+            SelectThread(2);
+            Until(() => Messages.Items.Count == 3);
+            Assert.Contains(Messages.Items.Cast<SMSListItem>(), i => i.SmsItem.Body == "Found one more bug.");
+
+            Field<IxtaDor.Controls.SearchControl>(sms, "searchBar").Text = "bug";
+            Until(() => Threads.Items.Cast<SMSThreadListItem>().Count(i => i.Visible) == 1);
+            Assert.True(Threads.Items.Cast<SMSThreadListItem>().Single(i => i.Visible).Thread.Id == 2);
+        }
+
+        // 2: a new message to a contact picked in the contact chooser is sent: sms.json gains a thread with it.
+        [Fact]
+        public void SendNew()
+        {
+            OpenSms();
+            Answer("SendSmsForm", f => f.BeginInvoke((Action)(() => Find<GButton>(f, "btnSelectContact").PerformClick())));
+            Answer("SearchContactForm", f =>
+            {
+                GCustomListView contacts = Find<GCustomListView>(f, "lvContact");
+                contacts.Items.Cast<GCustomListItem>().Single(i => ((NumberMap)i.Tag).Number == "+44 20 7946 0002").Selected = true;
+                Find<GButton>(f, "btnOK").PerformClick();
+            });
+            Answer("SendSmsForm", f =>
+            {
+                Find<GTextBox>(f, "ricMessage").Text = "See you at the lab.";
+                Find<GButton>(f, "btnSend").PerformClick();
+            });
+            Call(sms, "btnNewSMS_Click", null, EventArgs.Empty);
+            Until(() => SmsJson.Contains("See you at the lab."));
+            Assert.Contains("+44 20 7946 0002", SmsJson);
+            Until(() => Threads.Items.Count == 4);
+        }
+
+        // 3: a reply typed under the open thread and the resend of a failed message are sent to its number.
+        [Fact]
+        public void ReplyAndResend()
+        {
+            string json = Path.Combine(Phone("android-1"), "sms.json");
+            File.WriteAllText(json, File.ReadAllText(json).Replace("\"Great, merging now.\",\n          \"time\": \"2026-11-10T09:31:00\",\n          \"type\": \"Send\",\n          \"sendState\": \"Sent\"",
+                "\"Great, merging now.\",\n          \"time\": \"2026-11-10T09:31:00\",\n          \"type\": \"Send\",\n          \"sendState\": \"Failed\""));
+            Assert.Contains("\"Failed\"", File.ReadAllText(json));
+            OpenSms();
+            SelectThread(2);
+            Until(() => Messages.Items.Count == 3 && Field<GButton>(Conversation, "btnReply").Enabled && Field<GButton>(Conversation, "btnReply").Visible);
+            Field<GTextBox>(Conversation, "ricSendContent").Text = "On my way.";
+            Field<GButton>(Conversation, "btnReply").PerformClick();
+            Until(() => SmsJson.Contains("On my way."));
+
+            Messages.SelectedIndex = Messages.Items.Cast<SMSListItem>().ToList().FindIndex(i => i.SmsItem.Body == "Great, merging now.");
+            Call(Conversation, "miResend_Click", null, EventArgs.Empty);
+            Until(() => SmsJson.Split(new[] { "Great, merging now." }, StringSplitOptions.None).Length == 3);
+        }
+
+        // 3: a message is forwarded to a typed number.
+        [Fact]
+        public void Forward()
+        {
+            OpenSms();
+            SelectThread(3);
+            Until(() => Messages.Items.Count == 1);
+            Messages.SelectedIndex = 0;
+            Answer("SendSmsForm", f => Find<GRichTextBox>(f, "ricContact").Text = "+12025550199");
+            ClickWhenEnabled("SendSmsForm", "btnSend");
+            Call(Conversation, "miForward_Click", null, EventArgs.Empty);
+            Until(() => SmsJson.Contains("+12025550199") && SmsJson.Split(new[] { "Your code is 4821." }, StringSplitOptions.None).Length == 3);
+        }
+
+        // 4: a thread deleted from the list and a message deleted from an open thread leave sms.json.
+        [Fact]
+        public void DeleteThreadAndMessage()
+        {
+            OpenSms();
+            SelectThread(3);
+            Answer("MessageForm", DialogResult.Yes);
+            Call(sms, "miDelete_Click", null, EventArgs.Empty);
+            Until(() => !SmsJson.Contains("Your code is 4821.") && Threads.Items.Count == 2);
+
+            SelectThread(1);
+            Until(() => Messages.Items.Count == 2);
+            Messages.SelectedIndex = Messages.Items.Cast<SMSListItem>().ToList().FindIndex(i => i.SmsItem.Body == "Lunch tomorrow?");
+            Answer("MessageForm", DialogResult.Yes);
+            Call(Conversation, "miDelete_Click", null, EventArgs.Empty);
+            Until(() => !SmsJson.Contains("Lunch tomorrow?") && Messages.Items.Count == 1);
+            Assert.Contains("Yes, at noon.", SmsJson);
+        }
+
+        // Clicks the button of the next such dialog once it is enabled (the last answer queued).
+        private void ClickWhenEnabled(string form, string button)
+        {
+            Answer(form, f =>
+            {
+                if (Find<GButton>(f, button).Enabled)
+                    Find<GButton>(f, button).PerformClick();
+                else
+                    ClickWhenEnabled(form, button);
+            });
+        }
+
+        // Opens the thread with this id as a click on its row does.
+        private void SelectThread(int id)
+        {
+            Threads.SelectedIndex = Threads.Items.Cast<SMSThreadListItem>().ToList().FindIndex(i => i.Thread.Id == id);
+            Until(() => Conversation.Visible && Conversation.SmsThread.Id == id);
+        }
+
+        private SendSMSPage Conversation
+        {
+            get { return Field<SendSMSPage>(sms, "sendSMSPage"); }
+        }
+
+        private GCustomListBox Messages
+        {
+            get { return Field<GCustomListBox>(Conversation, "listSms"); }
+        }
+    }
+}
