@@ -3,99 +3,38 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using System.Threading;
 using System.Windows.Forms;
 using IxtaDor;
 using IxtaDor.DeviceRes.Information;
 using IxtaDor.DeviceRes.Information.Contact;
+using Newtonsoft.Json.Linq;
 using WUL.Ctrls;
 using Xunit;
 using static Tests.ProgramHarness;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Management;
-using ZALRELIN.Device.Stubs;
 
 namespace Tests
 {
-    // The Information page (contacts and SMS) as MainPage creates it, on a temp copy of the sample
-    // Android phone, in a fresh HOME as an unregistered user within the "Information" trial. Each
-    // dialog the job opens is answered as a user would (trial "Continue", OK, Yes...).
-    public class InformationTests : IDisposable
+    // The Information page (contacts) as MainPage creates it, on a temp copy of the sample Android
+    // phone, in a fresh HOME as an unregistered user within the "Information" trial. Each dialog the
+    // job opens is answered as a user would (trial "Continue", OK, Yes...).
+    public class InformationTests : ProgramTest
     {
-        private readonly string home;
-        private readonly string root;
         private readonly string phone;
-        private IMobileDevice device;
-        private readonly MainForm mainForm;
-        private InfoMainPage info;
-        private readonly List<KeyValuePair<string, Action<Form>>> answers = new List<KeyValuePair<string, Action<Form>>>();
-        private readonly System.Windows.Forms.Timer answerTimer;
-        private Form seen;
-
-        // Errors on the UI thread fail the test. Messages still queued for an earlier test's
-        // disposed window are dropped (with no handler, WinForms would end the message loop).
-        private static readonly List<Exception> uiErrors = new List<Exception>();
-
-        private static void OnUiException(object sender, ThreadExceptionEventArgs e)
-        {
-            if (!(e.Exception is ObjectDisposedException))
-                uiErrors.Add(e.Exception);
-        }
-
+        private readonly InfoMainPage info;
+        private string backup;
+        private IMobileDevice second;
 
         public InformationTests()
         {
-            home = TempDir();
-            UseHome(home);
-            root = TempDir();
-            CopyDirectory(Path.Combine(SampleDir(), "android-1"), Path.Combine(root, "android-1"));
-            CopyDirectory(Path.Combine(SampleDir(), "ios-1"), Path.Combine(root, "ios-1"));
-            string iosJson = Path.Combine(root, "ios-1", "device.json");
+            string iosJson = Path.Combine(Phone("ios-1"), "device.json");
             File.WriteAllText(iosJson, File.ReadAllText(iosJson).Replace("\"NeedAuth\",", string.Empty));
-            phone = Path.Combine(root, "android-1");
-
-            // The program's start (Program.RunApp without its message loop) on the Android phone,
-            // then the Information page opened as its navigation button does.
-            RunStartSteps();
-            Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, root);
-            FolderDeviceProvider.Register();
-            ForgetCurrentDevice();
-            Application.ThreadException -= OnUiException;
-            Application.ThreadException += OnUiException;
-            uiErrors.Clear();
-            mainForm = new MainForm();
-            typeof(MainForm).Assembly.GetType("IxtaDor.Program").GetField("mainForm", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, mainForm);
-            mainForm.Show();
-
-            answerTimer = new System.Windows.Forms.Timer { Interval = 100 };
-            answerTimer.Tick += AnswerDialogs;
-            answerTimer.Start();
-
-            Call(mainForm, "pnlStartAndroid_Click", mainForm, EventArgs.Empty);
-            Until(() => MainForm.CurrentDevice != null && MainForm.CurrentDevice.Connection.IsOnline, 30000);
-            device = MainForm.CurrentDevice;
-            MainPage mainPage = null;
-            Until(() => (mainPage = ((GPageControl)Get(mainForm, "mainPages")).Pages.OfType<MainPage>().SingleOrDefault()) != null);
-            mainPage.ShowPage(PageType.Information);
-            InfoMainPage page = null;
-            Until(() => (page = ((GPageControl)Get(mainPage, "naviPages")).Pages.OfType<InfoMainPage>().SingleOrDefault()) != null);
-            info = page;
-            Until(() => Get(info, "contactNode") != null && ContactList.Items.Count == 10);
+            phone = Phone("android-1");
+            Start();
+            info = Open<InfoMainPage>(PageType.Information);
+            Until(() => Field<object>(info, "contactNode") != null && ContactList.Items.Count == 10);
         }
-
-        public void Dispose()
-        {
-            answerTimer.Stop();
-            mainForm.Dispose();
-            ForgetCurrentDevice();
-            FolderDeviceProvider.Unregister();
-            Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, null);
-            Directory.Delete(root, true);
-            Directory.Delete(home, true);
-            Assert.Empty(uiErrors);
-        }
-
 
         // ---- contacts (jobs-009 section 6) ----
 
@@ -108,7 +47,7 @@ namespace Tests
             work.IsSelected = true;
             Until(() => ContactList.Items.Count == 5);
 
-            ((IxtaDor.Controls.SearchControl)Get(Contacts, "searchBar")).Text = "Turing";
+            ((IxtaDor.Controls.SearchControl)Field<object>(Contacts, "searchBar")).Text = "Turing";
             Until(() => ContactList.Items.Cast<Control>().Count(i => i.Visible) == 1);
         }
 
@@ -145,7 +84,7 @@ namespace Tests
         [Fact]
         public void Contacts_ImportCsv()
         {
-            string csv = Path.Combine(home, "in.csv");
+            string csv = Path.Combine(Home, "in.csv");
             File.WriteAllText(csv, "firstname,lastname,group,mobile,email,address,birthday\nCharles,Babbage,Work,+44 20 7946 0999,charles@example.com,London,1791-12-26\n");
             ContinueTrial();
             Answer("CsvImportForm", f => Find<GButton>(f, "btnOK").PerformClick());
@@ -157,7 +96,7 @@ namespace Tests
         [Fact]
         public void Contacts_ImportVCardByDrop()
         {
-            string vcf = Path.Combine(home, "in.vcf");
+            string vcf = Path.Combine(Home, "in.vcf");
             File.WriteAllText(vcf, "BEGIN:VCARD\r\nVERSION:3.0\r\nN:Babbage;Charles;;;\r\nFN:Charles Babbage\r\nTEL;TYPE=CELL:+44 20 7946 0999\r\nEND:VCARD\r\n");
             ContinueTrial();
             Answer("vCardImportForm", f => Find<GButton>(f, "btnOK").PerformClick());
@@ -172,7 +111,7 @@ namespace Tests
         public void Contacts_ExportVCardByDrag()
         {
             Select("Hopper");
-            string dir = Path.Combine(home, "cards");
+            string dir = Path.Combine(Home, "cards");
             ContinueTrial();
             Call(Contacts, "ExportToVCard", dir);
             Until(() => Directory.Exists(dir) && Directory.GetFiles(dir, "*.vcf").Length == 1);
@@ -181,17 +120,162 @@ namespace Tests
             Assert.Contains("+1 202 555 0103", card);
         }
 
-        // ---- helpers ----
-
-        // The main window's current phone is process-wide: each test starts without one.
-        private static void ForgetCurrentDevice()
+        // 4: the selected contact is deleted from the phone after the question is answered Yes.
+        [Fact]
+        public void Contacts_Delete()
         {
-            typeof(MainForm).GetField("currentDevice", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Select("Hopper");
+            Answer("MessageForm", DialogResult.Yes);
+            Call(Contacts, "miDeleteContact_Click", null, EventArgs.Empty);
+            Until(() => Saved("Hopper") == null && Answered);
+            Assert.NotNull(Saved("Turing"));
         }
+
+        // 8: the selected contacts are written to the CSV file chosen in the save dialog.
+        [Fact]
+        public void Contacts_ExportCsv()
+        {
+            Select("Hopper");
+            string csv = Path.Combine(Home, "out.csv");
+            AnswerFileDialog(csv);
+            Call(Contacts, "miExportCSV_Click", null, EventArgs.Empty);
+            Until(() => File.Exists(csv) && Answered);
+            Until(() => File.ReadAllText(csv).Contains("Hopper"));
+            Assert.Contains("+1 202 555 0103", File.ReadAllText(csv));
+        }
+
+        // 11: the selected contact is copied to a second phone picked in the export menu.
+        [Fact]
+        public void Contacts_CopyToAnotherDevice()
+        {
+            string other = Path.Combine(Home, "android-2");
+            CopyDirectory(phone, other);
+            JObject dev = JObject.Parse(File.ReadAllText(Path.Combine(other, "device.json")));
+            dev["id"] = "FD-AND-0002";
+            dev["serial"] = "FDA0002";
+            dev["psn"] = "FDA0002PSN";
+            dev["name"] = "Second Android Phone";
+            File.WriteAllText(Path.Combine(other, "device.json"), dev.ToString());
+            JObject list = JObject.Parse(File.ReadAllText(Path.Combine(other, "contacts.json")));
+            list["contacts"] = new JArray();
+            File.WriteAllText(Path.Combine(other, "contacts.json"), list.ToString());
+            Directory.Move(other, Phone("android-2"));
+            second = null;
+            Until(() => DeviceManager.ScanDevices(true, null, null) != null
+                && (second = DeviceManager.Devices.ToArray().FirstOrDefault(d => d.DeviceInfo.SerialNumber == "FDA0002")) != null);
+            // The second phone is connected, as after the user plugged it in.
+            DeviceConnectionHelper.BeginConnect(second.Connection, null).WaitDone();
+
+            Select("Hopper");
+            // The user presses OK once the copy has finished, and confirms closing.
+            PressOkWhenDone("ExportToDeviceForm");
+            Answer("MessageForm", DialogResult.Yes);
+            Call(Contacts, "exportMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Field<ToolStripMenuItem>(Contacts, "miExportDevice").DropDownItems.OfType<ToolStripMenuItem>()
+                .Single(i => ((IMobileDevice)i.Tag).DeviceInfo.SerialNumber == "FDA0002").PerformClick();
+            Until(() => Saved("Hopper", Phone("android-2")) != null && Answered);
+            JObject copy = Saved("Hopper", Phone("android-2"));
+            Assert.Equal("+1 202 555 0103", (string)copy["phoneNumbers"][0]["value"]);
+        }
+
+        // 12: two cards of one person are merged into one, after a vCard backup of the phone's contacts.
+        [Fact]
+        public void Contacts_MergeDuplicates()
+        {
+            MergeDuplicateLovelace();
+            Assert.Single(Lovelaces());
+            Assert.Equal(11, Directory.GetFiles(backup, "*.vcf").Length);
+        }
+
+        // 13: the merge backup is restored from the merge window's history link.
+        [Fact]
+        public void Contacts_RestoreMergeBackup()
+        {
+            MergeDuplicateLovelace();
+            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, () =>
+                Call(f, "lkHistory2_LinkClicked", null, null)));
+            Answer("MergeRestoreForm", f => Later(() => true, () =>
+            {
+                // The user ticks the backup, the only one listed.
+                ((BackupHistoryItem)Field<GCustomListBox>(f, "lbxHistory").Items[0]).Checked = true;
+                Field<GButton>(f, "btnRestore").PerformClick();
+            }));
+            PressOkWhenDone("MergeRestoreProgressForm");
+            Answer("MergeRestoreForm", f => f.Close());
+            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, f.Close));
+            Call(Contacts, "btnMerge_Click", null, EventArgs.Empty);
+            Until(() => Answered && Lovelaces().Length >= 2);
+        }
+
+        // 14: a new group is named in the tree and saved on the phone.
+        [Fact]
+        public void Groups_Create()
+        {
+            GroupNode("Work");
+            Call(info, "miNewGroup_Click", null, EventArgs.Empty);
+            TypeLabel(GroupNode("New Group"), "Friends");
+            Until(() => GroupNames().Contains("Friends"));
+        }
+
+        // 15: a group renamed in the tree is saved under its new name.
+        [Fact]
+        public void Groups_Rename()
+        {
+            GroupNode work = GroupNode("Work");
+            work.IsSelected = true;
+            Call(info, "miRename_Click", null, EventArgs.Empty);
+            TypeLabel(work, "Office");
+            Until(() => GroupNames().Contains("Office") && !GroupNames().Contains("Work"));
+        }
+
+        // 16: a deleted group leaves the phone and its members.
+        [Fact]
+        public void Groups_Delete()
+        {
+            GroupNode("Family").IsSelected = true;
+            Answer("MessageForm", DialogResult.Yes);
+            Call(info, "miDeleteGroup_Click", null, EventArgs.Empty);
+            Until(() => !GroupNames().Contains("Family") && SavedGroups("Lovelace").Length == 0);
+        }
+
+        // 17: a contact is added to a group from the contact menu.
+        [Fact]
+        public void Groups_AddContactByMenu()
+        {
+            Select("Turing");
+            ClickContactMenu("addToGroup", "Phone", "Family");
+            Until(() => SavedGroups("Turing").Contains(1) && SavedGroups("Turing").Contains(2));
+        }
+
+        // 18: "remove from group" in a group's view, and "Ungrouped" in the menu, take contacts out of their groups.
+        [Fact]
+        public void Groups_RemoveContactAndUngroup()
+        {
+            GroupNode("Work").IsSelected = true;
+            Until(() => ContactList.Items.Count == 5);
+            Select("Turing");
+            Call(Contacts, "tsmRemoveFromGroup_Click", null, EventArgs.Empty);
+            Until(() => SavedGroups("Turing").Length == 0);
+
+            Select("Hopper");
+            ClickContactMenu("addToGroup", "Phone", "Ungrouped");
+            Until(() => SavedGroups("Hopper").Length == 0);
+        }
+
+        // 19: a contact is marked as favourite from the contact menu (Android).
+        [Fact]
+        public void Contacts_MarkFavourite()
+        {
+            Select("Turing");
+            ClickContactMenu("addToGroup", "Phone", "Favorites");
+            Until(() => (bool?)Saved("Turing")["favorited"] == true);
+        }
+
+        // ---- helpers ----
 
         private IEnumerable<GCustomTreeNode> ContactNodes()
         {
-            return All(((GCustomTreeNode)Get(info, "contactNode")).Nodes.Cast<GCustomTreeNode>());
+            return All(Field<GCustomTreeNode>(info, "contactNode").Nodes.Cast<GCustomTreeNode>());
         }
 
         private static IEnumerable<GCustomTreeNode> All(IEnumerable<GCustomTreeNode> nodes)
@@ -202,6 +286,13 @@ namespace Tests
                 foreach (GCustomTreeNode c in All(n.Nodes.Cast<GCustomTreeNode>()))
                     yield return c;
             }
+        }
+
+        private GroupNode GroupNode(string name)
+        {
+            GroupNode node = null;
+            Until(() => (node = ContactNodes().OfType<GroupNode>().FirstOrDefault(n => n.Text == name)) != null);
+            return node;
         }
 
         // Selects the listed contact with this family name (only it).
@@ -218,98 +309,130 @@ namespace Tests
             return new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
         }
 
-
-        private static string TempDir()
-        {
-            string dir = Path.Combine(Path.GetTempPath(), "info-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(dir);
-            return dir;
-        }
-
-        // Runs the message loop until the condition holds (20 s at most).
-        private static void Until(Func<bool> condition, int ms = 20000, [CallerLineNumber] int line = 0)
-        {
-            DateTime end = DateTime.Now.AddMilliseconds(ms);
-            while (!condition())
-            {
-                Assert.True(DateTime.Now < end, "timed out waiting at line " + line);
-                Application.DoEvents();
-                Thread.Sleep(20);
-            }
-        }
-
-        // The next visible form whose type is typeName gets action (in the order asked).
-        private void Answer(string typeName, Action<Form> action)
-        {
-            answers.Add(new KeyValuePair<string, Action<Form>>(typeName, action));
-        }
-
-        // A form is answered on the tick after it is first seen, once it has finished loading.
-        private void AnswerDialogs(object sender, EventArgs e)
-        {
-            if (answers.Count == 0)
-                return;
-            KeyValuePair<string, Action<Form>> next = answers[0];
-            Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && f.GetType().Name == next.Key);
-            if (form == null || form != seen)
-            {
-                seen = form;
-                return;
-            }
-            seen = null;
-            answers.RemoveAt(0);
-            next.Value(form);
-        }
-
         private void ContinueTrial()
         {
             Answer("TrialTipForm", f => Find<GButton>(f, "btnContinueTrial").PerformClick());
         }
 
-        private static T Find<T>(Control parent, string name) where T : Control
+        // The file dialog (Mono's own) is given a full path and its Save/Open button pressed.
+        private void AnswerFileDialog(string path)
         {
-            return (T)parent.Controls.Find(name, true)[0];
+            Answer("DialogForm", f =>
+            {
+                FileDialog dialog = (FileDialog)f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance)
+                    .First(x => typeof(CommonDialog).IsAssignableFrom(x.FieldType)).GetValue(f);
+                Field<ComboBox>(dialog, "fileNameComboBox").Text = path;
+                Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
+            });
         }
 
-        private static object Get(object obj, string field)
+        // A second card of Ada Lovelace is put on the phone and the list refreshed; the merge window finds the two, the user
+        // merges them with the backup offered, presses OK when done and closes the window.
+        private void MergeDuplicateLovelace()
         {
-            for (Type t = obj.GetType(); t != null; t = t.BaseType)
-            {
-                FieldInfo f = t.GetField(field, BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public | BindingFlags.DeclaredOnly);
-                if (f != null)
-                    return f.GetValue(obj);
-            }
-            throw new MissingFieldException(obj.GetType().Name, field);
+            JObject json = JObject.Parse(ContactsJson);
+            JObject copy = (JObject)Saved("Lovelace").DeepClone();
+            copy["id"] = 11;
+            json["contacts"].Value<JArray>().Add(copy);
+            File.WriteAllText(Path.Combine(phone, "contacts.json"), json.ToString());
+            Call(Contacts, "btnRefresh_Click", null, EventArgs.Empty);
+            Until(() => ContactList.Items.Count == 11);
+            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled && Field<GPanel>(f, "pMain").GControls.Count > 0,
+                () => Field<GButton>(f, "btnMerge").PerformClick()));
+            Answer("MergeConfirmForm", DialogResult.Yes);
+            PressOkWhenDone("MergeProgressForm");
+            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, f.Close));
+            Call(Contacts, "btnMerge_Click", null, EventArgs.Empty);
+            Until(() => Answered && Lovelaces().Length == 1);
+            // The backup folder is the one the merge history (in the program's data folder) names.
+            string history = Directory.GetFiles(Home, "MergeBackupHistory.xml", SearchOption.AllDirectories).Single();
+            backup = System.Xml.Linq.XDocument.Load(history).Descendants("FilePath").Single().Value;
         }
 
-        private static object Call(object obj, string method, params object[] args)
+        // The merge backup goes to the user's documents folder, which Mono takes from the process's first HOME.
+        public override void Dispose()
         {
-            MethodInfo m = obj.GetType().GetMethods(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public)
-                .First(x => x.Name == method && x.GetParameters().Length == args.Length);
-            try
+            if (backup != null && Directory.Exists(backup))
+                Directory.Delete(backup, true);
+            // The second phone is unplugged, so the next test starts on the sample phone.
+            if (second != null)
+                DeviceManager.Devices.Remove(second);
+            base.Dispose();
+        }
+
+        private JToken[] Lovelaces()
+        {
+            return JObject.Parse(ContactsJson)["contacts"].Where(c => (string)c["familyName"] == "Lovelace").ToArray();
+        }
+
+        // Runs the action once the condition holds, on a timer of its own (an answer that opens a
+        // modal dialog must not hold up the answering timer).
+        private static void Later(Func<bool> condition, Action action)
+        {
+            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            timer.Tick += delegate
             {
-                return m.Invoke(obj, args);
-            }
-            catch (TargetInvocationException ex)
-            {
-                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex.InnerException).Throw();
-                throw;
-            }
+                if (!condition())
+                    return;
+                timer.Dispose();
+                action();
+            };
+            timer.Start();
+        }
+
+        // A progress dialog's button is pressed once it reads OK (the work has finished).
+        private void PressOkWhenDone(string formTypeName)
+        {
+            Answer(formTypeName, f => Later(() => Field<GButton>(f, "btnCancel").Text == "OK", Field<GButton>(f, "btnCancel").PerformClick));
+        }
+
+        // The contact menu as it opens on the selection, then the item at this path clicked.
+        private void ClickContactMenu(params string[] path)
+        {
+            Call(Contacts, "contactMenu_Opening", Field<ContextMenuStrip>(Contacts, "contactMenu"), new System.ComponentModel.CancelEventArgs());
+            ToolStripMenuItem item = Field<ToolStripMenuItem>(Contacts, path[0]);
+            foreach (string text in path.Skip(1))
+                item = item.DropDownItems.OfType<ToolStripMenuItem>().Single(i => i.Text == text);
+            item.PerformClick();
+        }
+
+        // The tree node's in-place editor gets the text and is left with Enter.
+        private static void TypeLabel(GCustomTreeNode node, string text)
+        {
+            GTextBox editor = null;
+            Until(() => (editor = node.Controls.OfType<GTextBox>().FirstOrDefault()) != null);
+            editor.Text = text;
+            node.EndEdit(false);
         }
 
         private ContactPage Contacts
         {
-            get { return (ContactPage)((InfoNode)Get(info, "contactNode")).ResPage; }
+            get { return (ContactPage)Field<InfoNode>(info, "contactNode").ResPage; }
         }
 
         private GCustomListView ContactList
         {
-            get { return (GCustomListView)Get(Contacts, "lvContacts"); }
+            get { return Field<GCustomListView>(Contacts, "lvContacts"); }
         }
 
         private string ContactsJson
         {
             get { return File.ReadAllText(Path.Combine(phone, "contacts.json")); }
+        }
+
+        private JObject Saved(string familyName, string dir = null)
+        {
+            return (JObject)JObject.Parse(File.ReadAllText(Path.Combine(dir ?? phone, "contacts.json")))["contacts"].FirstOrDefault(c => (string)c["familyName"] == familyName);
+        }
+
+        private int[] SavedGroups(string familyName)
+        {
+            return Saved(familyName)["groups"].Select(g => (int)g).ToArray();
+        }
+
+        private string[] GroupNames()
+        {
+            return JObject.Parse(ContactsJson)["groups"].Select(g => (string)g["name"]).ToArray();
         }
     }
 }

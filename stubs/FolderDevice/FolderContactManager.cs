@@ -452,7 +452,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>A field of a contact; the contact's save writes it.</summary>
-    public abstract class FolderContactFieldBase : DataItemBase
+    public abstract class FolderContactFieldBase : DataItemBase, IDataItem
     {
         private readonly FolderContact contact;
 
@@ -475,6 +475,13 @@ namespace ZALRELIN.Device.Stubs
         {
             contact.Change();
             return true;
+        }
+
+        // A deleted field changes its contact, whose next save writes it without the field.
+        public new void Delete()
+        {
+            base.Delete();
+            contact.Change();
         }
     }
 
