@@ -134,18 +134,6 @@ namespace Tests
                 item.Selected = true;
         }
 
-        // The job's progress overlay is gone, or shows its finished state, whose OK the user clicks.
-        private static bool Done(PhotoPage page)
-        {
-            GControl mask = Field<GControl>(page, "transferingMask");
-            if (mask == null || !mask.Visible)
-                return true;
-            if (!Field<GButton>(mask, "btnOk").Visible)
-                return false;
-            Call(mask, "btnOk_Click", mask, EventArgs.Empty);
-            return true;
-        }
-
         [Fact]
         public void BrowsingAnAlbumListsItsPhotosByDateAndPreviewsOne()
         {
@@ -178,7 +166,7 @@ namespace Tests
 
             page.AddPhotoFiles(new[] { file }, "Photos_AddFile");
 
-            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Contains("sunset.jpg") && Done(page)));
+            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Contains("sunset.jpg") && TransferDone(page)));
             Assert.True(WaitFor(() => Items(page).Count == 3));
         }
 
@@ -196,7 +184,7 @@ namespace Tests
             page.AddPhotoFiles(files, "Photos_AddFile");
 
             // A fresh trial allows 10 photo operations.
-            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Length == 12 && Done(page)));
+            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Length == 12 && TransferDone(page)));
             Thread.Sleep(500);
             Assert.Equal(12, DeviceFiles("Pictures/Holiday").Length);
         }
@@ -213,7 +201,7 @@ namespace Tests
             // The drag-out path: the selected photos go to the folder they are dropped on.
             Call(page, "OnExportToPc", dest);
 
-            Assert.True(WaitFor(() => Directory.GetFiles(dest).Length == 2 && Done(page), 30000));
+            Assert.True(WaitFor(() => Directory.GetFiles(dest).Length == 2 && TransferDone(page), 30000));
             Assert.Equal(new[] { "IMG_0001.jpg", "IMG_0002.jpg" }, Directory.GetFiles(dest).Select(Path.GetFileName).OrderBy(n => n).ToArray());
         }
 
@@ -229,7 +217,7 @@ namespace Tests
             page.AlbumDragToPC(dest, album, Node(photos, "Holiday"));
 
             string folder = Path.Combine(dest, "Holiday");
-            Assert.True(WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 2 && Done(page), 30000));
+            Assert.True(WaitFor(() => Directory.Exists(folder) && Directory.GetFiles(folder).Length == 2 && TransferDone(page), 30000));
         }
 
         [Fact]
@@ -250,7 +238,7 @@ namespace Tests
             Assert.True(page.AddPhotoToDevice(dest));
 
             string destAlbum = Path.Combine(other, "storage", "Pictures", "Camera");
-            Assert.True(WaitFor(() => Directory.Exists(destAlbum) && Directory.GetFiles(destAlbum).Length == 2 && Done(page), 30000));
+            Assert.True(WaitFor(() => Directory.Exists(destAlbum) && Directory.GetFiles(destAlbum).Length == 2 && TransferDone(page), 30000));
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
         }
 
@@ -264,7 +252,7 @@ namespace Tests
 
             Assert.True(page.AddPhotoToAlbum(MainForm.CurrentDevice, holiday));
 
-            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Contains("IMG_0002.jpg") && Done(page), 30000));
+            Assert.True(WaitFor(() => DeviceFiles("Pictures/Holiday").Contains("IMG_0002.jpg") && TransferDone(page), 30000));
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
         }
 
@@ -320,7 +308,7 @@ namespace Tests
             page.DeletePhotos(one);
 
             Assert.Contains("MessageForm", answered);
-            Assert.True(WaitFor(() => DeviceFiles("DCIM/Camera").SequenceEqual(new[] { "IMG_0002.jpg" }) && Done(page), 30000));
+            Assert.True(WaitFor(() => DeviceFiles("DCIM/Camera").SequenceEqual(new[] { "IMG_0002.jpg" }) && TransferDone(page), 30000));
             Assert.True(WaitFor(() => Items(page).Count == 1));
         }
 
@@ -348,7 +336,7 @@ namespace Tests
             Assert.True(WaitFor(() => allPage.Visible && Field<GButton>(allPage, "btnSimilarPhotos").Visible));
             Call(allPage, "btnSimilarPhotos_Click", null, EventArgs.Empty);
             PhotoPage page = (PhotoPage)photos.SimiarPhotoNode.ResPage;
-            Assert.True(WaitFor(() => page.Visible && Items(page).Count == count && Done(page)));
+            Assert.True(WaitFor(() => page.Visible && Items(page).Count == count && TransferDone(page)));
             return page;
         }
 
@@ -368,7 +356,7 @@ namespace Tests
             page.DeletePhotos(Items(page).Where(i => ((PhotoListItem)i).Photo.FileName == "IMG_0102.JPG").ToList());
 
             Assert.Contains("MessageForm", answered);
-            Assert.True(WaitFor(() => LibraryFiles().SequenceEqual(new[] { "IMG_0101.JPG" }) && Done(page), 30000));
+            Assert.True(WaitFor(() => LibraryFiles().SequenceEqual(new[] { "IMG_0101.JPG" }) && TransferDone(page), 30000));
         }
 
         [Fact]
@@ -383,7 +371,7 @@ namespace Tests
             // A fresh trial allows 10 similar-photo deletions: of 12 selected, 10 go.
             page.DeletePhotos(Items(page).ToList());
 
-            Assert.True(WaitFor(() => LibraryFiles().Length == 2 && Done(page), 30000));
+            Assert.True(WaitFor(() => LibraryFiles().Length == 2 && TransferDone(page), 30000));
             Thread.Sleep(500);
             Assert.Equal(2, LibraryFiles().Length);
         }

@@ -120,6 +120,18 @@ namespace Tests
             return (T)parent.Controls.Find(name, true)[0];
         }
 
+        // A page's progress overlay is gone, or shows its end, whose OK the user clicks.
+        public static bool TransferDone(Control page)
+        {
+            GControl mask = Field<GControl>(page, "transferingMask");
+            if (mask == null || !mask.Visible)
+                return true;
+            if (!Field<GButton>(mask, "btnOk").Visible)
+                return false;
+            Call(mask, "btnOk_Click", mask, EventArgs.Empty);
+            return true;
+        }
+
         public static string TempDir(string name)
         {
             string dir = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));

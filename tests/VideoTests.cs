@@ -60,18 +60,6 @@ namespace Tests
             return File.ReadAllText(Path.Combine(Phone(phone), "library.json"));
         }
 
-        // The job's progress overlay is gone, or shows its end, whose OK the user clicks.
-        private static bool Done(VideoPage page)
-        {
-            GControl mask = Field<GControl>(page, "transferingMask");
-            if (mask == null || !mask.Visible)
-                return true;
-            if (!Field<GButton>(mask, "btnOk").Visible)
-                return false;
-            Call(mask, "btnOk_Click", mask, EventArgs.Empty);
-            return true;
-        }
-
         [Fact]
         public void BrowseByCategoryAndRefresh()
         {
@@ -98,7 +86,7 @@ namespace Tests
 
             Call(page, "VideoPage_DragDrop", page, new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
 
-            Until(() => Library("android-1").Contains("trip.mp4") && Done(page));
+            Until(() => Library("android-1").Contains("trip.mp4") && TransferDone(page));
             Assert.Single(Directory.GetFiles(Path.Combine(Phone("android-1"), "storage"), "trip.mp4", SearchOption.AllDirectories));
             Until(() => Items(page).Count == 2);
         }
@@ -113,7 +101,7 @@ namespace Tests
 
             Call(page, "OnExportToPc", folder);
 
-            Until(() => File.Exists(Path.Combine(folder, "clip.mp4")) && Done(page));
+            Until(() => File.Exists(Path.Combine(folder, "clip.mp4")) && TransferDone(page));
             Assert.Equal(572, new FileInfo(Path.Combine(folder, "clip.mp4")).Length);
         }
 
@@ -137,7 +125,7 @@ namespace Tests
             // What the menu runs once that check has passed.
             page.ExportMediaToItuns(Device, new List<IExportItem> { new MediaExportItem(item.Media) });
 
-            Until(() => File.ReadAllText(library).Contains("clip") && Done(page));
+            Until(() => File.ReadAllText(library).Contains("clip") && TransferDone(page));
             Assert.NotEmpty(Directory.GetFiles(Path.GetDirectoryName(library), "*.mp4", SearchOption.AllDirectories));
         }
 
@@ -157,7 +145,7 @@ namespace Tests
 
             Call(page, "OnExportToDevice", new ToolStripMenuItem { Tag = iphone }, EventArgs.Empty);
 
-            Until(() => Library("ios-1").Contains("clip") && Done(page));
+            Until(() => Library("ios-1").Contains("clip") && TransferDone(page));
             Assert.NotEmpty(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "clip*.mp4", SearchOption.AllDirectories));
         }
 
@@ -170,7 +158,7 @@ namespace Tests
 
             Call(page, "btnDelete_Click", null, EventArgs.Empty);
 
-            Until(() => !File.Exists(Path.Combine(Phone("android-1"), "storage", "Movies", "clip.mp4")) && Done(page));
+            Until(() => !File.Exists(Path.Combine(Phone("android-1"), "storage", "Movies", "clip.mp4")) && TransferDone(page));
             Until(() => !Library("android-1").Contains("clip.mp4") && Items(page).Count == 0);
         }
 
