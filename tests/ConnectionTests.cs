@@ -34,13 +34,6 @@ namespace Tests
             get { return DeviceMain == null ? null : Field<GPageControl>(Connect, "devicePages").ActivePage; }
         }
 
-        // The window's last X events (a short test may end before its first move is handled) pass before it is
-        // disposed: Mono would handle them for a disposed form in the next test.
-        public override void Dispose()
-        {
-            WaitFor(() => false, 500);
-            base.Dispose();
-        }
 
         // Sets the connect script of a phone's device.json.
         private void Script(string phone, params string[] steps)
@@ -268,6 +261,24 @@ namespace Tests
             using (var shot = new System.Drawing.Bitmap(saved[0]))
             using (var screen = new System.Drawing.Bitmap(Path.Combine(Phone("android-1"), "screenshot.png")))
                 Assert.Equal(screen.Size, shot.Size);
+        }
+
+        // "Device not recognised?" on the welcome page, then its link to the Repair module: the host is asked to launch
+        // that module (not installed here), then to download it.
+        [Fact]
+        public void NotRecognisedHelpAsksTheHostForTheRepairModule()
+        {
+            Start();
+            Call(Field<WelcomePage>(DeviceMain, "welcomePage"), "lblUnDevice_LinkClicked", null, null);
+            NoDeviceDetectedPage help = Field<NoDeviceDetectedPage>(DeviceMain, "noDevicePage");
+            Assert.Same(help, Field<GPageControl>(DeviceMain, "devicePages").ActivePage);
+
+            Call(help, "lkRepairiOS_LinkClicked", null, null);
+
+            string log = File.ReadAllText(Path.Combine(Home, ".local", "share", "stand-ins", "modules.log"));
+            int repair = (int)SyroMex.DrFoneBackpMac.FunctionModuleID.kFunctionModuleID_Repair;
+            Assert.Contains("launch " + repair + ":", log);
+            Assert.Contains("download " + repair + ":", log);
         }
 
         private static System.Collections.Generic.IEnumerable<Control> Controls(Control parent)

@@ -3,6 +3,8 @@
 // Its values (SupportURL, ConnectDeviceFailedURL, PID, ProductVersionString, ...) come from the framework's shared
 // preferences file, ~/Library/Preferences/com.syromex.mac-drfoneframe.plist (the file DrFoneConKit.getClientID
 // reads); a key it lacks answers nil. A buy click opens the licence stand-in's purchase window, which sells nothing.
+// The suite's other modules (ModuleCommon) are host programs that are not here: launching or downloading one fails,
+// and each request is recorded in the stand-ins' log (modules.log).
 using System;
 using System.IO;
 using System.Windows.Forms;
@@ -35,6 +37,24 @@ namespace StandIns.Frameworks.DrFoneConnection
         {
             Form owner = Form.ActiveForm;
             WAF.ShowPurchaseForm(owner == null ? IntPtr.Zero : owner.Handle, (string)functionId, true, false, null);
+        }
+    }
+
+    [Register("ModuleCommon", false)]
+    public class ModuleCommon : NSObject
+    {
+        [Export("launchAppWithFunctionId:")]
+        public static bool Launch(int functionId)
+        {
+            StandIns.ServiceLog.Write("modules", "launch {0}: not installed", functionId);
+            return false;
+        }
+
+        [Export("downloadAppWithFunctionId:")]
+        public static bool Download(int functionId)
+        {
+            StandIns.ServiceLog.Write("modules", "download {0}: no download server", functionId);
+            return false;
         }
     }
 }
