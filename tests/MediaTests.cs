@@ -354,7 +354,7 @@ namespace Tests
 
                 page.ExportMediaToItuns(android, items);
 
-                Assert.True(WaitFor(() => File.ReadAllText(library).Contains("Quiet Road")));
+                Assert.True(WaitFor(() => ReadWhenFree(library).Contains("Quiet Road")));
                 Assert.NotEmpty(Directory.GetFiles(Path.Combine(home, "Music", "iTunes"), "*.mp3", SearchOption.AllDirectories));
             }
         }

@@ -132,6 +132,19 @@ namespace Tests
             return true;
         }
 
+        // A file the program may be writing at that moment: read as empty until it is free.
+        public static string ReadWhenFree(string path)
+        {
+            try
+            {
+                return File.ReadAllText(path);
+            }
+            catch (IOException)
+            {
+                return string.Empty;
+            }
+        }
+
         public static string TempDir(string name)
         {
             string dir = Path.Combine(Path.GetTempPath(), name + "-" + Guid.NewGuid().ToString("N"));

@@ -45,7 +45,7 @@ namespace Tests
 
         private string LibraryText()
         {
-            return File.ReadAllText(libraryFile);
+            return ReadWhenFree(libraryFile);
         }
 
         // Runs the steps once the dialog is up, from the message loop (so the trial window can still be answered);

@@ -125,7 +125,7 @@ namespace Tests
             // What the menu runs once that check has passed.
             page.ExportMediaToItuns(Device, new List<IExportItem> { new MediaExportItem(item.Media) });
 
-            Until(() => File.ReadAllText(library).Contains("clip") && TransferDone(page));
+            Until(() => ReadWhenFree(library).Contains("clip") && TransferDone(page));
             Assert.NotEmpty(Directory.GetFiles(Path.GetDirectoryName(library), "*.mp4", SearchOption.AllDirectories));
         }
 
