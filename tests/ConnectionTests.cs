@@ -245,7 +245,11 @@ namespace Tests
             Call(page, "btnRefresh_Click", null, EventArgs.Empty);
             Until(() => save.Enabled);
 
-            // The save window proposes a name; the user saves it into a folder of the test's HOME.
+            // The save window opens in the user's Pictures folder (a missing one makes Mono's dialog stop on an error
+            // box) and proposes a name; the user saves it into a folder of the test's HOME.
+            string pictures = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
+            bool made = !Directory.Exists(pictures);
+            Directory.CreateDirectory(pictures);
             string dest = Path.Combine(Home, "shots");
             Directory.CreateDirectory(dest);
             Answer("DialogForm", f =>
@@ -254,7 +258,15 @@ namespace Tests
                 name.Text = Path.Combine(dest, name.Text);
                 Controls(f).OfType<Button>().Single(b => b.Text == "Save").PerformClick();
             });
-            Call(page, "btnSaveScreen_Click", null, EventArgs.Empty);
+            try
+            {
+                Call(page, "btnSaveScreen_Click", null, EventArgs.Empty);
+            }
+            finally
+            {
+                if (made)
+                    Directory.Delete(pictures, true);
+            }
 
             string[] saved = Directory.GetFiles(dest, "screenshot_*.png");
             Assert.Single(saved);

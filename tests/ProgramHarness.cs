@@ -165,7 +165,9 @@ namespace Tests
         protected MainPage Page;
         protected IMobileDevice Device;
         private readonly List<KeyValuePair<string, Action<Form>>> answers = new List<KeyValuePair<string, Action<Form>>>();
-        private readonly System.Windows.Forms.Timer answerTimer = new System.Windows.Forms.Timer { Interval = 100 };
+        // A thread timer posting to the window: a WinForms timer under Mono stops ticking while one of its ticks (or a
+        // program timer's) runs a nested modal loop, while posted calls are handled by every loop.
+        private System.Threading.Timer answerTimer;
         private Form seen;
         private static readonly List<Exception> uiErrors = new List<Exception>();
 
@@ -174,7 +176,6 @@ namespace Tests
             UseHome(Home);
             CopyDirectory(Path.Combine(SampleDir(), "android-1"), Phone("android-1"));
             CopyDirectory(Path.Combine(SampleDir(), "ios-1"), Phone("ios-1"));
-            answerTimer.Tick += AnswerDialogs;
         }
 
         // The folder of a sample phone (android-1, ios-1).
@@ -196,7 +197,18 @@ namespace Tests
             Form = new MainForm();
             typeof(MainForm).Assembly.GetType("IxtaDor.Program").GetField("mainForm", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Form);
             Form.Show();
-            answerTimer.Start();
+            answerTimer = new System.Threading.Timer(delegate
+            {
+                try
+                {
+                    if (Form.IsHandleCreated && !Form.IsDisposed)
+                        Form.BeginInvoke((MethodInvoker)AnswerDialogs);
+                }
+                catch (Exception)
+                {
+                    // The window went away in between.
+                }
+            }, null, 100, 100);
             Call(Form, iPhone ? "pnlStartiPhone_Click" : "pnlStartAndroid_Click", Form, EventArgs.Empty);
             Until(() => MainForm.CurrentDevice != null && (MainForm.CurrentDevice.Connection.IsOnline || !online));
             Device = MainForm.CurrentDevice;
@@ -243,7 +255,7 @@ namespace Tests
         }
 
         // A dialog is answered on the tick after it is first seen, once it has finished loading.
-        private void AnswerDialogs(object sender, EventArgs e)
+        private void AnswerDialogs()
         {
             string next = answers.Count > 0 ? answers[0].Key : null;
             Form form = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && (f.GetType().Name == next
@@ -268,7 +280,8 @@ namespace Tests
 
         public virtual void Dispose()
         {
-            answerTimer.Dispose();
+            if (answerTimer != null)
+                answerTimer.Dispose();
             if (Form != null)
             {
                 // The last messages of the test's job are handled first: a test ended right after its click can
