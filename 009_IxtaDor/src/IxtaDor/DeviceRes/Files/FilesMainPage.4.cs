@@ -314,8 +314,9 @@ namespace IxtaDor.DeviceRes.Files
                 }
                 Loger.WriteLine(">>>" + strSearch);
 
-                // The search string is passed as the user state and is also stored on the node.
-                // SyncPageRead filters results against node.SearchKey.
+                // The search string is passed as the user state and is also stored on the node,
+                // before the task starts: SyncPageRead filters its pages against node.SearchKey.
+                node.SearchKey = strSearch;
                 task = device.FileManager.Search(node.FolderPath, strSearch, SyncCompletedHandler, SyncPageRead, strSearch);
 
                 if (task != null)
@@ -323,7 +324,6 @@ namespace IxtaDor.DeviceRes.Files
                     isSearchView = true;
                     isShowSearchResult = true;
                     node.Searched = true;
-                    node.SearchKey = strSearch;
 
                     isSearching = true;
                     btnRefresh.ToolTip = ML.GetText("INF_StopSearch");
