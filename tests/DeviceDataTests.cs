@@ -72,7 +72,7 @@ namespace Tests
 
             Assert.Equal(new[] { keep }, list.ToArray());
             Assert.Equal(new[] { "remove:gone" }, phone.ToArray());
-            Assert.Equal(DataItemState.Reference, gone.ItemState);
+            Assert.Equal(DataItemState.Normal, gone.ItemState);
         }
 
         [Fact]

@@ -79,6 +79,42 @@ namespace Tests
             Until(() => ContactsJson.Contains("\"King\"") && !ContactsJson.Contains("Lovelace"));
         }
 
+        // 3 (photo): a picture chosen in the editor's photo window is saved with the contact.
+        [Fact]
+        public void Contacts_EditPhoto()
+        {
+            string png = Path.Combine(Home, "face.png");
+            using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(40, 40))
+            {
+                using (System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+                    g.Clear(System.Drawing.Color.Red);
+                bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            Select("Lovelace");
+            // The browse opens in the folder last used, else in the user's Pictures folder, which Mono takes from
+            // the process's first HOME, where it does not exist: Mono's file dialog then stops on an unanswered
+            // "does not exist" box. The user last chose a picture from the test's HOME.
+            typeof(ContactImageEdtForm).GetField("lastFileDir", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, Home);
+            // Answers that open a modal dialog run on a timer of their own (Later).
+            Answer("CreateNewContactForm", f => Later(() => true, () =>
+            {
+                GButton edit = Find<GButton>(f, "btnEdit");
+                Control editor = edit;
+                while (!(editor is ContactEditorPanelControl))
+                    editor = editor.Parent;
+                Call(editor, "imgHead_Click", edit, EventArgs.Empty);
+                Find<GButton>(f, "btnSave").PerformClick();
+            }));
+            Answer("ContactImageEdtForm", f => Later(() => true, () =>
+            {
+                Call(f, "btnBrowse_Click", null, EventArgs.Empty);
+                Find<GButton>(f, "btnOK").PerformClick();
+            }));
+            AnswerFileDialog(png);
+            Call(Contacts, "miEditContact_Click", null, EventArgs.Empty);
+            Until(() => Answered && Saved("Lovelace")["pictureData"] != null);
+        }
+
         // 5: a CSV file (first name, last name, group, phone, e-mail, address, birthday) is
         // imported, counting against the trial.
         [Fact]
@@ -129,6 +165,9 @@ namespace Tests
             Call(Contacts, "miDeleteContact_Click", null, EventArgs.Empty);
             Until(() => Saved("Hopper") == null && Answered);
             Assert.NotNull(Saved("Turing"));
+            // The row leaves the list without a refresh.
+            Until(() => ContactList.Items.Count == 9);
+            Assert.DoesNotContain(ContactList.Items.Cast<ContactListItem>(), i => i.Contact.FamilyName == "Hopper");
         }
 
         // 8: the selected contacts are written to the CSV file chosen in the save dialog.

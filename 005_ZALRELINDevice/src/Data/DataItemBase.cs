@@ -151,7 +151,7 @@ namespace ZALRELIN.Device
                 removedFrom.OnItemRemoved(this);
         }
 
-        /// <summary>Takes the current values as those on the phone; a deleted item leaves its list.</summary>
+        /// <summary>Takes the current values as those on the phone; a deleted item leaves its list, Normal again.</summary>
         public void AcceptChanges()
         {
             IDataItemListInternal removedFrom = null;
@@ -161,7 +161,7 @@ namespace ZALRELIN.Device
                 original = null;
                 if (itemState == DataItemState.Deleted)
                 {
-                    itemState = DataItemState.Reference;
+                    itemState = DataItemState.Normal;
                     removedFrom = owner;
                     owner = null;
                 }

@@ -37,7 +37,7 @@ namespace ZALRELIN.Device
         Deleting = 7,
         Failed = 8,
 
-        /// <summary>Not (or no longer) in any list.</summary>
+        /// <summary>A new item dropped before it was saved; in no list.</summary>
         Reference = 9
     }
 }
