@@ -37,7 +37,7 @@ namespace Tests
         private readonly string phone;
         private readonly string pc;
         private readonly List<string> answered = new List<string>();
-        private System.Windows.Forms.Timer answerer;
+        private PostedTimer answerer;
         private MainForm form;
 
         public AppsFilesTests()
@@ -110,7 +110,7 @@ namespace Tests
         // export dialog with OK once it shows its end; each answered form is noted.
         private void StartAnswerer()
         {
-            answerer = new System.Windows.Forms.Timer { Interval = 100 };
+            answerer = new PostedTimer();
             answerer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())

@@ -137,7 +137,7 @@ namespace Tests
         {
             MainForm form = StartWithAndroidPhone();
             List<string> answered = new List<string>();
-            System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 100 };
+            PostedTimer answerer = new PostedTimer();
             answerer.Tick += delegate
             {
                 foreach (Form f in Application.OpenForms.Cast<Form>().ToList())

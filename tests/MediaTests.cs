@@ -237,9 +237,9 @@ namespace Tests
         }
 
         // Clicks "continue trial" on every trial dialog that opens (the dialog is modal, so a UI timer answers it).
-        private static System.Windows.Forms.Timer AnswerTrialDialogs()
+        private static PostedTimer AnswerTrialDialogs()
         {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
+            PostedTimer timer = new PostedTimer { Interval = 200 };
             timer.Tick += delegate
             {
                 foreach (Form form in Application.OpenForms.Cast<Form>().ToList())

@@ -28,7 +28,7 @@ namespace Tests
         private readonly string roots;
         private readonly string phone;
         private readonly string iphone;
-        private readonly System.Windows.Forms.Timer answerer = new System.Windows.Forms.Timer { Interval = 100 };
+        private readonly PostedTimer answerer = new PostedTimer();
         private readonly List<string> answered = new List<string>();
         private DialogResult answer = DialogResult.Yes;
         private MainForm form;

@@ -153,6 +153,57 @@ namespace Tests
         }
     }
 
+    // A timer whose ticks are calls posted to the thread that made it. Mono's form timers all stop while one tick
+    // (the program's or a test's) runs a nested modal loop; posted calls are handled by every loop.
+    public sealed class PostedTimer : IDisposable
+    {
+        private readonly Control target = new Control();
+        private System.Threading.Timer timer;
+        private int posted;
+
+        public PostedTimer()
+        {
+            target.CreateControl();
+        }
+
+        public int Interval { get; set; } = 100;
+
+        public event EventHandler Tick;
+
+        public void Start()
+        {
+            if (timer == null)
+                timer = new System.Threading.Timer(delegate { Post(); }, null, Interval, Interval);
+        }
+
+        private void Post()
+        {
+            if (Interlocked.Exchange(ref posted, 1) == 1)
+                return;
+            try
+            {
+                target.BeginInvoke((MethodInvoker)delegate
+                {
+                    posted = 0;
+                    if (Tick != null)
+                        Tick(this, EventArgs.Empty);
+                });
+            }
+            catch (Exception)
+            {
+                posted = 0;   // the thread's window is gone
+            }
+        }
+
+        public void Dispose()
+        {
+            if (timer != null)
+                timer.Dispose();
+            timer = null;
+            target.Dispose();
+        }
+    }
+
     // A test of the main program: a fresh HOME, copies of the sample phones under a roots folder, the program's start
     // steps and its main window, on which Start() picks the phone type on the start panel as the user does. Dialogs
     // are answered in the order the test queues them (Answer); the trial window shown to an unregistered user is
