@@ -275,13 +275,7 @@ namespace Tests
                 AppMainPage apps = OpenApps();
                 // A second phone without the notes app is plugged in.
                 string other = Path.Combine(home, "android-2");
-                CopyDirectory(phone, other);
-                JObject info = JObject.Parse(File.ReadAllText(Path.Combine(other, "device.json")));
-                info["id"] = "FD-AND-0002";
-                info["serial"] = "FDA0002";
-                info["psn"] = "FDA0002PSN";
-                info["name"] = "Second Android Phone";
-                File.WriteAllText(Path.Combine(other, "device.json"), info.ToString());
+                CopyAsSecondPhone(phone, other);
                 JObject list = JObject.Parse(File.ReadAllText(Path.Combine(other, "apps.json")));
                 list["apps"].Single(a => (string)a["packageName"] == "org.sample.notes").Remove();
                 File.WriteAllText(Path.Combine(other, "apps.json"), list.ToString());

@@ -1,9 +1,9 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Runtime.CompilerServices;
 using System.Threading;
 using Xunit;
+using static Tests.ProgramHarness;
 using ZALRELIN.Device;
 using ZALRELIN.Device.Management;
 using ZALRELIN.Device.Stubs;
@@ -33,20 +33,6 @@ namespace Tests
             FolderDeviceProvider.Unregister();
             Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, null);
             Directory.Delete(root, true);
-        }
-
-        private static string SampleDir([CallerFilePath] string thisFile = null)
-        {
-            return Path.Combine(Path.GetDirectoryName(thisFile), "..", "stubs", "FolderDevice", "sample");
-        }
-
-        private static void CopyDirectory(string from, string to)
-        {
-            Directory.CreateDirectory(to);
-            foreach (string file in Directory.GetFiles(from))
-                File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
-            foreach (string dir in Directory.GetDirectories(from))
-                CopyDirectory(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
 
         private static IMobileDevice[] FolderDevices()

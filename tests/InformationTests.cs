@@ -188,13 +188,7 @@ namespace Tests
         public void Contacts_CopyToAnotherDevice()
         {
             string other = Path.Combine(Home, "android-2");
-            CopyDirectory(phone, other);
-            JObject dev = JObject.Parse(File.ReadAllText(Path.Combine(other, "device.json")));
-            dev["id"] = "FD-AND-0002";
-            dev["serial"] = "FDA0002";
-            dev["psn"] = "FDA0002PSN";
-            dev["name"] = "Second Android Phone";
-            File.WriteAllText(Path.Combine(other, "device.json"), dev.ToString());
+            CopyAsSecondPhone(phone, other);
             JObject list = JObject.Parse(File.ReadAllText(Path.Combine(other, "contacts.json")));
             list["contacts"] = new JArray();
             File.WriteAllText(Path.Combine(other, "contacts.json"), list.ToString());

@@ -64,6 +64,19 @@ namespace Tests
                 CopyDirectory(dir, Path.Combine(to, Path.GetFileName(dir)));
         }
 
+        // A copy of a sample Android phone made into a second phone (serial FDA0002, "Second Android Phone").
+        public static void CopyAsSecondPhone(string phone, string to)
+        {
+            CopyDirectory(phone, to);
+            string path = Path.Combine(to, "device.json");
+            Newtonsoft.Json.Linq.JObject info = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(path));
+            info["id"] = "FD-AND-0002";
+            info["serial"] = "FDA0002";
+            info["psn"] = "FDA0002PSN";
+            info["name"] = "Second Android Phone";
+            File.WriteAllText(path, info.ToString());
+        }
+
         public static FieldInfo FindField(Type type, string name)
         {
             for (; type != null; type = type.BaseType)
