@@ -402,7 +402,7 @@ namespace Tests
         // modal dialog must not hold up the answering timer).
         private static void Later(Func<bool> condition, Action action)
         {
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            PostedTimer timer = new PostedTimer();
             timer.Tick += delegate
             {
                 if (!condition())

@@ -80,13 +80,13 @@ namespace Tests
             return mask == null || !mask.Visible;
         }
 
-        // Works an open dialog from a UI timer: each step runs on a tick until it returns true, then the next. A
+        // Works an open dialog from a posted timer: each step runs on a tick until it returns true, then the next. A
         // dialog that never gets there is closed after 30 s (the test then fails on its result).
         private static void Drive(Form form, params Func<bool>[] steps)
         {
             int next = 0;
             DateTime end = DateTime.Now.AddSeconds(30);
-            System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 };
+            PostedTimer timer = new PostedTimer();
             timer.Tick += delegate
             {
                 timer.Stop();

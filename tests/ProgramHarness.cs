@@ -208,11 +208,16 @@ namespace Tests
             }
         }
 
-        public void Dispose()
+        public void Stop()
         {
             if (timer != null)
                 timer.Dispose();
             timer = null;
+        }
+
+        public void Dispose()
+        {
+            Stop();
             target.Dispose();
         }
     }
