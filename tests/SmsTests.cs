@@ -166,5 +166,51 @@ namespace Tests
         {
             get { return Field<GCustomListBox>(Conversation, "listSms"); }
         }
+
+        // 7: a CSV in the export's columns is imported from the menu. The phone's default SMS app is another app, so the
+        // companion is made the default first (the user confirms) and the former one is put back after the import; a
+        // line already on the phone is skipped.
+        [Fact]
+        public void ImportCsv()
+        {
+            string json = Path.Combine(Phone("android-1"), "sms.json");
+            Newtonsoft.Json.Linq.JObject file = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(json));
+            file["defaultSmsApp"] = "org.sample.messaging";
+            File.WriteAllText(json, file.ToString());
+            OpenSms();
+            string dir = TGConfig.AppConfig.WorkingDirectory.SMSExportDirectory;
+            Directory.CreateDirectory(dir);
+            string csv = Path.Combine(dir, "in.csv");
+            File.WriteAllText(csv, "Number,Name,Time,Subject,Content,SmsState,SmsType,IsRead,ThreadId\n"
+                + "+1 202 555 0103,Me,2026-12-01 10:15:00,,Imported reply.,Sent,Send,True,2\n"
+                + "+1 202 555 0103,,2026-11-10 09:30:00,,The build is green.,Received,Receive,True,2\n");
+            bool switched = false;
+            Answer("MessageForm", DialogResult.OK);
+            Answer("DialogForm", f =>
+            {
+                switched = ((ZALRELIN.Device.IDefaultSMSAppManager)Device.SmsManager).IsDefaultSmsApp;
+                FileDialog dialog = (FileDialog)f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                    .First(x => typeof(CommonDialog).IsAssignableFrom(x.FieldType)).GetValue(f);
+                Field<ComboBox>(dialog, "fileNameComboBox").Text = csv;
+                Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
+            });
+            Answer("SetDefaultSMSForm", DialogResult.OK);
+            try
+            {
+                Call(sms, "miImport_Click", null, EventArgs.Empty);
+                Until(() => Answered && Threads.Items.Cast<SMSThreadListItem>().Any(i => i.Thread.Snippet == "Imported reply."));
+                Newtonsoft.Json.Linq.JObject phone = Newtonsoft.Json.Linq.JObject.Parse(SmsJson);
+                Assert.Contains(phone["threads"].Single(t => (int)t["id"] == 2)["items"], i => (string)i["body"] == "Imported reply.");
+                Assert.Equal(2, SmsJson.Split(new[] { "The build is green." }, StringSplitOptions.None).Length);
+                Assert.True(switched);
+                Assert.Equal("org.sample.messaging", (string)phone["defaultSmsApp"]);
+            }
+            finally
+            {
+                // The page keeps the switch in statics for the process.
+                foreach (var flag in new[] { "isDefaultSmsAppChanged", "donotAskSetDefaultSMS" })
+                    typeof(SMSPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+            }
+        }
     }
 }

@@ -36,6 +36,9 @@ namespace ZALRELIN.Device.Stubs
 
     public class SmsJson
     {
+        /// <summary>The package of the phone's default SMS app; none: the companion app.</summary>
+        public string DefaultSmsApp { get; set; }
+
         public List<ThreadJson> Threads { get; set; } = new List<ThreadJson>();
     }
 
@@ -50,7 +53,6 @@ namespace ZALRELIN.Device.Stubs
         {
             Store = store;
             threads = new FolderThreadList(this);
-            IsDefaultSmsApp = true;
         }
 
         public event SmsNotificationEventHandler SmsNotification;
@@ -66,9 +68,22 @@ namespace ZALRELIN.Device.Stubs
 
         public bool SupportDefaultSmsApp { get { return !Store.IsIOS; } }
 
-        public bool IsDefaultSmsApp { get; set; }
+        /// <summary>The package of the companion app, the program's app on the phone.</summary>
+        public const string CompanionApp = "org.folderphone.companion";
 
-        public string DefaultSmsApp { get; set; }
+        /// <summary>Whether the companion is the default SMS app; asking for it makes it so (as confirmed on the phone).</summary>
+        public bool IsDefaultSmsApp
+        {
+            get { string app = DefaultSmsApp; return string.IsNullOrEmpty(app) || app == CompanionApp; }
+            set { if (value) DefaultSmsApp = CompanionApp; }
+        }
+
+        /// <summary>The default SMS app, kept in sms.json.</summary>
+        public string DefaultSmsApp
+        {
+            get { return Read().DefaultSmsApp; }
+            set { Update(file => file.DefaultSmsApp = value); }
+        }
 
         /// <summary>Appends a sent message to the thread of the number (made when there is none) and tells of it
         /// while it is being sent and once it is sent.

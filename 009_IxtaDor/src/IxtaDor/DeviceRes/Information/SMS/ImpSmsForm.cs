@@ -221,6 +221,7 @@ namespace IxtaDor.DeviceRes.Information.SMS
                         } 
                     }
                 }
+                this.CloseSelf();
             }
             catch (Exception ex)
             {
