@@ -1,13 +1,10 @@
 using System;
 using System.IO;
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Collections;
-using System.Reflection;
-using System.Windows.Forms;
 using IxtaDor;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.DeviceRes.Music;
@@ -26,38 +23,12 @@ namespace Tests
 {
     // Music and video jobs: the iOS media database check and repair (part 007) on the stand-in iPhone, and the
     // audio decoding the ringtone maker's waveform rests on.
-    public class MediaTests : IDisposable
+    public class MediaTests : ProgramTest
     {
-        private readonly string home;
-        private readonly string devices;
-        private readonly string oldHome;
-        private readonly string oldData;
-
-        public MediaTests()
-        {
-            home = Path.Combine(Path.GetTempPath(), "media-home-" + Guid.NewGuid().ToString("N"));
-            devices = Path.Combine(Path.GetTempPath(), "media-dev-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(home);
-            oldHome = Environment.GetEnvironmentVariable("HOME");
-            oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
-            Environment.SetEnvironmentVariable("HOME", home);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, ".local", "share"));
-            CopyDirectory(Path.Combine(SampleDir(), "ios-1"), Path.Combine(devices, "ios-1"));
-            CopyDirectory(Path.Combine(SampleDir(), "android-1"), Path.Combine(devices, "android-1"));
-        }
-
-        public void Dispose()
-        {
-            Environment.SetEnvironmentVariable("HOME", oldHome);
-            Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
-            Directory.Delete(devices, true);
-            Directory.Delete(home, true);
-        }
-
         // The stand-in iPhone as an IOSDevice: its folder's managers and the Apple link over its storage/.
         private IOSDevice IPhone()
         {
-            FolderMobileDevice device = new FolderMobileDevice(Path.Combine(devices, "ios-1"));
+            FolderMobileDevice device = new FolderMobileDevice(Phone("ios-1"));
             AMDevice link = new AMDevice(device.Store.StorageDir, "FD-IOS-0001", "FolderPhone1,1", new Version(16, 1), "Sample iOS Phone");
             return new IOSDevice(device, link);
         }
@@ -76,7 +47,7 @@ namespace Tests
         // A folder device connected as the program connects it (the iPhone without its "trust" step).
         private FolderMobileDevice Connected(string name)
         {
-            string dir = Path.Combine(devices, name);
+            string dir = Phone(name);
             string json = Path.Combine(dir, "device.json");
             File.WriteAllText(json, File.ReadAllText(json).Replace("\"NeedAuth\",", string.Empty));
             FolderMobileDevice device = new FolderMobileDevice(dir);
@@ -107,18 +78,18 @@ namespace Tests
             Assert.Equal(2, task.FinishedCount);
             Assert.Equal(0, task.FailedCount);
             Assert.Equal(2, states.Count);
-            string music = Path.Combine(devices, "ios-1", "storage", "iTunes_Control", "Music", "F00");
+            string music = Path.Combine(Phone("ios-1"), "storage", "iTunes_Control", "Music", "F00");
             Assert.True(File.Exists(Path.Combine(music, "Blue_Hour.mp3")));
             Assert.True(File.Exists(Path.Combine(music, "Morning_Light.mp3")));
-            Assert.Contains("Blue_Hour.mp3", File.ReadAllText(Path.Combine(devices, "ios-1", "library.json")));
-            Assert.Contains("Road Trip", File.ReadAllText(Path.Combine(devices, "ios-1", "playlists.json")));
+            Assert.Contains("Blue_Hour.mp3", File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")));
+            Assert.Contains("Road Trip", File.ReadAllText(Path.Combine(Phone("ios-1"), "playlists.json")));
         }
 
         [Fact]
         public void ExportToOtherDevice_DisconnectedTargetStopsTheCopy()
         {
             FolderMobileDevice android = Connected("android-1");
-            FolderMobileDevice iphone = new FolderMobileDevice(Path.Combine(devices, "ios-1"));
+            FolderMobileDevice iphone = new FolderMobileDevice(Phone("ios-1"));
             ExportToOtherDeviceTask task = new ExportToOtherDeviceTask(null, android, iphone, MediaCategoryType.All);
             task.Start();
             task.WaitDone(30000);
@@ -168,7 +139,7 @@ namespace Tests
             MediaDBCheckResult found = (MediaDBCheckResult)Run(done => manager.Check(done, null)).ErrorCode;
             Assert.Equal(MediaDBCheckResult.NoMusicFile | MediaDBCheckResult.OK, found);
             Assert.Equal(SyncResult.Success, Run(done => manager.Repair(found, done, null)).Result);
-            Assert.DoesNotContain("SMPL1.mp3", File.ReadAllText(Path.Combine(devices, "ios-1", "library.json")));
+            Assert.DoesNotContain("SMPL1.mp3", File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")));
             Assert.Equal(0, Run(done => manager.Check(done, null)).ErrorCode);
         }
 
@@ -176,7 +147,7 @@ namespace Tests
         public void RingtoneWaveform_WavIsDecodedToPeakLevels()
         {
             // One second of 8 kHz stereo: left a half-scale square wave, right silent for the first half.
-            string wav = Path.Combine(home, "tone.wav");
+            string wav = Path.Combine(Home, "tone.wav");
             short[] samples = new short[8000 * 2];
             for (int i = 0; i < 8000; i++)
             {
@@ -210,153 +181,75 @@ namespace Tests
 
     // The music page jobs as the main window runs them: the program's start steps, the stand-in Android phone's MainPage
     // with its Music tab open, the trial dialog answered "continue trial" (fresh HOME, so uses are left).
-    public class MediaPageTests : IDisposable
+    public class MediaPageTests : ProgramTest
     {
-
-        private readonly string home;
-        private readonly string roots;
-
-        public MediaPageTests()
+        // The program started on the stand-in Android phone with its Music tab open; the page of the songs node.
+        private MusicPage OpenMusic()
         {
-            home = Path.Combine(Path.GetTempPath(), "mediapage-home-" + Guid.NewGuid().ToString("N"));
-            roots = Path.Combine(Path.GetTempPath(), "mediapage-dev-" + Guid.NewGuid().ToString("N"));
-            UseHome(home);
-            CopyDirectory(Path.Combine(SampleDir(), "android-1"), Path.Combine(roots, "android-1"));
-            CopyDirectory(Path.Combine(SampleDir(), "ios-1"), Path.Combine(roots, "ios-1"));
-            string json = Path.Combine(roots, "ios-1", "device.json");
-            File.WriteAllText(json, File.ReadAllText(json).Replace("\"NeedAuth\",", string.Empty));
-        }
-
-        public void Dispose()
-        {
-            typeof(MainForm).GetField("currentDevice", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            FolderDeviceProvider.Unregister();
-            Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, null);
-            try { Directory.Delete(home, true); } catch (IOException) { }
-            try { Directory.Delete(roots, true); } catch (IOException) { }
-        }
-
-        // Clicks "continue trial" on every trial dialog that opens (the dialog is modal, so a UI timer answers it).
-        private static PostedTimer AnswerTrialDialogs()
-        {
-            PostedTimer timer = new PostedTimer { Interval = 200 };
-            timer.Tick += delegate
-            {
-                foreach (Form form in Application.OpenForms.Cast<Form>().ToList())
-                {
-                    if (form.GetType().Name == "TrialTipForm" && form.Visible)
-                        form.GetType().GetMethod("btnTrial_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, new object[] { form, EventArgs.Empty });
-                }
-            };
-            timer.Start();
-            return timer;
-        }
-
-        // The program's start steps, then the stand-in Android phone connected and its MainPage (as MainForm makes it
-        // for a connected device) in a window, with the Music tab opened; the page of the first music node.
-        private MusicPage OpenMusic(out Form started)
-        {
-            RunStartSteps();
-            Environment.SetEnvironmentVariable(FolderDeviceProvider.RootsVariable, roots);
-            FolderDeviceProvider.Register();
-            DeviceManager.ScanDevices(true, null, null);
-            IMobileDevice android = Connected(MobilePlatformID.Android);
-            // The current device, as MainForm.SetCurrentDevice records it (pages take it on load).
-            typeof(MainForm).GetField("currentDevice", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, android);
-            Form form = new Form { Width = 1000, Height = 700 };
-            MainPage mainPage = new MainPage(android) { Dock = DockStyle.Fill };
-            form.Controls.Add(mainPage);
-            form.Show();
-            mainPage.ShowPage(PageType.Music);
-            MusicMainPage music = null;
-            Assert.True(WaitFor(() => (music = Field<GPageControl>(mainPage, "naviPages").Pages.OfType<MusicMainPage>().SingleOrDefault()) != null));
+            Start();
+            MusicMainPage music = Open<MusicMainPage>(PageType.Music);
             // The songs node clicked, once the device's songs are loaded; its page lists them. The tree is rebuilt when a
             // load ends, so the node is looked up again until its page is the live one.
             MusicPage page = null;
-            Assert.True(WaitFor(delegate
+            Until(delegate
             {
                 MusicResNode node = Field<GCustomTreeView>(music, "tvRes").Nodes.OfType<MusicResNode>()
                     .FirstOrDefault(n => n.MusicPLType == MediaCategoryType.Music && !n.IsDisposed);
-                if (node == null || android.MusicManager.SyncState != SyncState.Synced)
+                if (node == null || Device.MusicManager.SyncState != SyncState.Synced)
                     return false;
                 if (!node.IsSelected)
                     node.IsSelected = true;
                 page = node.ResPage as MusicPage;
                 return page != null && !page.IsDisposed && page.Items.Count > 0;
-            }));
-            started = form;
+            });
             return page;
-        }
-
-        private static IMobileDevice Connected(MobilePlatformID platform)
-        {
-            IMobileDevice device = DeviceManager.Devices.Single(d => d.DeviceInfo.OSPlatform == platform);
-            if (!device.Connection.IsOnline)
-                DeviceConnectionHelper.BeginConnect(device.Connection, null);
-            Assert.True(WaitFor(() => device.Connection.IsOnline));
-            return device;
         }
 
         [Fact]
         public void MusicExportToAnotherDevice_SongsLandOnTheIPhone()
         {
-            Form form;
-            MusicPage page = OpenMusic(out form);
-            using (form)
-            using (AnswerTrialDialogs())
-            {
-                IMobileDevice android = page.Device;
-                IMobileDevice iphone = Connected(MobilePlatformID.iOS);
-                Assert.True(android.MusicManager.Load(null, null).WaitDone(20000));
-                IList songs = android.MusicManager.Musics.Cast<IPlayableMedia>().ToList();
+            File.WriteAllText(Path.Combine(Phone("ios-1"), "authorize"), "");   // the iPhone trusts this computer
+            MusicPage page = OpenMusic();
+            IMobileDevice iphone = DeviceManager.Devices.Single(d => d.DeviceInfo.OSPlatform == MobilePlatformID.iOS);
+            if (!iphone.Connection.IsOnline)
+                DeviceConnectionHelper.BeginConnect(iphone.Connection, null);
+            Until(() => iphone.Connection.IsOnline);
+            Assert.True(Device.MusicManager.Load(null, null).WaitDone(20000));
+            IList songs = Device.MusicManager.Musics.Cast<IPlayableMedia>().ToList();
 
-                page.ExportMediaToOtherDevice(android, iphone, songs, null);
+            page.ExportMediaToOtherDevice(Device, iphone, songs, null);
 
-                string music = Path.Combine(roots, "ios-1", "storage", "iTunes_Control", "Music", "F00");
-                Assert.True(WaitFor(() => File.Exists(Path.Combine(music, "Quiet_Road.mp3")) && File.Exists(Path.Combine(music, "Blue_Hour.mp3"))));
-                Assert.True(WaitFor(() => File.ReadAllText(Path.Combine(roots, "ios-1", "library.json")).Contains("Morning_Light.mp3")));
-            }
+            string music = Path.Combine(Phone("ios-1"), "storage", "iTunes_Control", "Music", "F00");
+            Until(() => File.Exists(Path.Combine(music, "Quiet_Road.mp3")) && File.Exists(Path.Combine(music, "Blue_Hour.mp3")));
+            Until(() => File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")).Contains("Morning_Light.mp3"));
         }
 
         [Fact]
         public void MusicExportToPC_SongFilesAreWritten()
         {
-            Form form;
-            MusicPage page = OpenMusic(out form);
-            using (form)
-            using (AnswerTrialDialogs())
-            {
-                IMobileDevice android = page.Device;
-                Assert.True(android.MusicManager.Load(null, null).WaitDone(20000));
-                string folder = Path.Combine(home, "exported");
-                Directory.CreateDirectory(folder);
+            MusicPage page = OpenMusic();
+            Assert.True(Device.MusicManager.Load(null, null).WaitDone(20000));
+            string folder = Directory.CreateDirectory(Path.Combine(Home, "exported")).FullName;
 
-                page.ExportMediaToPC(form, android.MusicManager.Musics.Cast<IPlayableMedia>().ToList(), folder, false);
+            page.ExportMediaToPC(Form, Device.MusicManager.Musics.Cast<IPlayableMedia>().ToList(), folder, false);
 
-                Assert.True(WaitFor(() => Directory.GetFiles(folder, "*.mp3").Length == 3));
-            }
+            Until(() => Directory.GetFiles(folder, "*.mp3").Length == 3);
         }
 
         [Fact]
         public void MusicExportToITunes_TheLibraryFolderGainsTheSongs()
         {
-            string library = Path.Combine(home, "Music", "iTunes", "iTunes Library.itl");
+            string library = Path.Combine(Home, "Music", "iTunes", "iTunes Library.itl");
             Directory.CreateDirectory(Path.GetDirectoryName(library));
             File.WriteAllText(library, string.Empty);
-            Form form;
-            MusicPage page = OpenMusic(out form);
-            using (form)
-            using (AnswerTrialDialogs())
-            {
-                IMobileDevice android = page.Device;
-                Assert.True(android.MusicManager.Load(null, null).WaitDone(20000));
-                List<MediaExportItem> items = android.MusicManager.Musics.Select(m => new MediaExportItem(m)).ToList();
+            MusicPage page = OpenMusic();
+            Assert.True(Device.MusicManager.Load(null, null).WaitDone(20000));
+            List<MediaExportItem> items = Device.MusicManager.Musics.Select(m => new MediaExportItem(m)).ToList();
 
-                page.ExportMediaToItuns(android, items);
+            page.ExportMediaToItuns(Device, items);
 
-                Assert.True(WaitFor(() => ReadWhenFree(library).Contains("Quiet Road")));
-                Assert.NotEmpty(Directory.GetFiles(Path.Combine(home, "Music", "iTunes"), "*.mp3", SearchOption.AllDirectories));
-            }
+            Until(() => ReadWhenFree(library).Contains("Quiet Road"));
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(Home, "Music", "iTunes"), "*.mp3", SearchOption.AllDirectories));
         }
     }
 }
