@@ -159,14 +159,16 @@ namespace Tests
             DeviceConnectionHelper.BeginConnect(dest.Connection, null);
             Until(() => dest.Connection.IsOnline);
             SelectAll(page);
-            // The page warns "photo(s) add fail!" though the photos arrive (left as found); the warning is closed.
-            Answer("MessageForm", DialogResult.OK);
+            // A "photo(s) add fail!" warning is closed and fails the test (left unanswered, it would block it).
+            bool warned = false;
+            Answer("MessageForm", f => { warned = true; f.DialogResult = DialogResult.OK; });
 
             Assert.True(page.AddPhotoToDevice(dest));
 
             string destAlbum = Path.Combine(Phone("android-2"), "storage", "Pictures", "Camera");
             Until(() => Directory.Exists(destAlbum) && Directory.GetFiles(destAlbum).Length == 2 && TransferDone(page));
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
+            Assert.False(warned);
         }
 
         [Fact]
@@ -176,12 +178,14 @@ namespace Tests
             PhotoPage page = OpenAlbum(photos, "Camera", 2);
             Items(page).First(i => ((PhotoListItem)i).Photo.FileName == "IMG_0002.jpg").Selected = true;
             IPhotoAlbum holiday = Node(photos, "Holiday").Album;
-            Answer("MessageForm", DialogResult.OK);   // the "add fail!" warning, as above
+            bool warned = false;
+            Answer("MessageForm", f => { warned = true; f.DialogResult = DialogResult.OK; });   // no "add fail!" warning, as above
 
             Assert.True(page.AddPhotoToAlbum(Device, holiday));
 
             Until(() => DeviceFiles("Pictures/Holiday").Contains("IMG_0002.jpg") && TransferDone(page));
             Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
+            Assert.False(warned);
         }
 
         [Fact]

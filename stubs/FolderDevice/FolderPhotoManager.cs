@@ -281,6 +281,8 @@ namespace ZALRELIN.Device.Stubs
     public class FolderPhoto : DataItemBase, IIOSPhoto, ISimilarPhoto
     {
         private readonly FolderPhotoManager manager;
+        // The put that records the photo, until the save sent with it.
+        private IAsyncTask putting;
 
         public FolderPhoto(FolderPhotoManager manager, PhotoRecord record, DataItemState state)
             : base(record, state)
@@ -405,7 +407,7 @@ namespace ZALRELIN.Device.Stubs
         /// <summary>Copies the content to the device and records the photo (held by an open transaction).</summary>
         public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
         {
-            return FolderStore.Run(delegate (AsyncTask task)
+            return putting = FolderStore.Run(delegate (AsyncTask task)
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(LocalPath));
                 using (Stream from = source.OpenRead())
@@ -416,6 +418,13 @@ namespace ZALRELIN.Device.Stubs
                     SetModified();
                 return task.ExecuteTask(Save(null, null));
             }, completed, userState);
+        }
+
+        // Without a transaction the put records the photo: a save sent with it is part of the put, with no completion
+        // of its own (as 009's photo tasks expect).
+        IAsyncTask IMobileItemSync.Save(SyncItemCompletedHandler completed, object userState)
+        {
+            return System.Threading.Interlocked.Exchange(ref putting, null) ?? Save(completed, userState);
         }
 
         /// <summary>The picture scaled to the size; a video gets a blank picture.</summary>
