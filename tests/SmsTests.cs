@@ -178,9 +178,7 @@ namespace Tests
             file["defaultSmsApp"] = "org.sample.messaging";
             File.WriteAllText(json, file.ToString());
             OpenSms();
-            string dir = TGConfig.AppConfig.WorkingDirectory.SMSExportDirectory;
-            Directory.CreateDirectory(dir);
-            string csv = Path.Combine(dir, "in.csv");
+            string csv = Path.Combine(ExportFolder(), "in.csv");
             File.WriteAllText(csv, "Number,Name,Time,Subject,Content,SmsState,SmsType,IsRead,ThreadId\n"
                 + "+1 202 555 0103,Me,2026-12-01 10:15:00,,Imported reply.,Sent,Send,True,2\n"
                 + "+1 202 555 0103,,2026-11-10 09:30:00,,The build is green.,Received,Receive,True,2\n");
@@ -189,8 +187,7 @@ namespace Tests
             Answer("DialogForm", f =>
             {
                 switched = ((ZALRELIN.Device.IDefaultSMSAppManager)Device.SmsManager).IsDefaultSmsApp;
-                FileDialog dialog = (FileDialog)f.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
-                    .First(x => typeof(CommonDialog).IsAssignableFrom(x.FieldType)).GetValue(f);
+                OpenFileDialog dialog = Dialog<OpenFileDialog>(f);
                 Field<ComboBox>(dialog, "fileNameComboBox").Text = csv;
                 Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
             });
@@ -211,6 +208,101 @@ namespace Tests
                 foreach (var flag in new[] { "isDefaultSmsAppChanged", "donotAskSetDefaultSMS" })
                     typeof(SMSPage).GetField(flag, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
             }
+        }
+
+        // 5: the selected thread exported to HTML into a folder picked in the folder dialog: the thread gets its folder
+        // there, with its messages in Messages.html, made from the program's page template.
+        [Fact]
+        public void ExportHtml()
+        {
+            // The template is read beside the running exe: here the test host's.
+            string template = Path.Combine(Path.GetDirectoryName(Application.ExecutablePath), "Template");
+            if (Directory.Exists(template))
+                Directory.Delete(template, true);
+            CopyDirectory(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Template"), template);
+            OpenSms();
+            SelectThread(2);
+            ZALRELIN.Device.SmsContactName name = Conversation.SmsThread.Names[0];
+            string dest = ExportFolder();
+            Answer("DialogForm", f =>
+            {
+                FolderBrowserDialog dialog = Dialog<FolderBrowserDialog>(f);
+                dialog.SelectedPath = dest;
+                Field<Button>(dialog, "okButton").PerformClick();
+            });
+            CloseWhenDone("ExpHtmlForm");
+            Call(sms, "miExportHtml_Click", null, EventArgs.Empty);
+            Assert.True(Answered && exportEnded);
+            string folder = Directory.GetDirectories(dest).Single();
+            Assert.Contains(Path.GetFileName(folder), new[] { name.ContactName, name.Number });
+            Assert.Contains("Found one more bug.", File.ReadAllText(Path.Combine(folder, "Messages.html")));
+            Directory.Delete(template, true);
+        }
+
+        // 6: the selected thread exported to text from the menu (the save dialog given a file name), and dragged out to a
+        // PC folder, which writes CSV.
+        [Fact]
+        public void ExportTextAndDragOut()
+        {
+            OpenSms();
+            SelectThread(2);
+            string txt = Path.Combine(ExportFolder(), "sms.txt");
+            Answer("DialogForm", f =>
+            {
+                SaveFileDialog dialog = Dialog<SaveFileDialog>(f);
+                Field<ComboBox>(dialog, "fileNameComboBox").Text = txt;
+                Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
+            });
+            CloseWhenDone("ExpSmsForm");
+            Call(sms, "miExportText_Click", null, EventArgs.Empty);
+            Assert.True(Answered && exportEnded);
+            Assert.Contains("Found one more bug.", File.ReadAllText(txt));
+
+            string pc = Directory.CreateDirectory(Path.Combine(Home, "pc")).FullName;
+            exportEnded = false;
+            CloseWhenDone("ExpSmsForm");
+            Call(sms, "OnExportToPc", pc);
+            Assert.True(Answered && exportEnded);
+            string csv = File.ReadAllText(Directory.GetFiles(pc, "*.csv").Single());
+            Assert.StartsWith("Number,Name,Time,Subject,Content", csv.TrimStart('\uFEFF'));
+            Assert.Contains("Found one more bug.", csv);
+        }
+
+        // The folder the export dialogs open in: the setting always reads a fixed folder under ~/Documents (what is set
+        // is not read back); a missing one stops Mono's dialog on an error box.
+        private string ExportFolder()
+        {
+            string dir = TGConfig.AppConfig.WorkingDirectory.SMSExportDirectory;
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
+
+        // The file or folder dialog (Mono's own) behind its shown form.
+        private static T Dialog<T>(Form form) where T : CommonDialog
+        {
+            return Field<T>(form, "owner");
+        }
+
+        private bool exportEnded;
+
+        // Closes the export window once it shows its end (its Cancel button turned OK; the HTML window's OK leaves it
+        // open); one still exporting after 30 s is closed without asking, and exportEnded stays false.
+        private void CloseWhenDone(string form, DateTime? end = null)
+        {
+            DateTime until = end ?? DateTime.Now.AddSeconds(30);
+            Answer(form, f =>
+            {
+                GButton ok = Field<GButton>(f, "btnCancel");
+                if (ok.Text == "OK" || DateTime.Now > until)
+                {
+                    exportEnded = ok.Text == "OK";
+                    ok.PerformClick();
+                    FindField(typeof(ProgressForm), "quitAskCancel").SetValue(f, false);
+                    f.Close();
+                }
+                else
+                    CloseWhenDone(form, until);
+            });
         }
     }
 }

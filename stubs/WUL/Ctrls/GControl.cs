@@ -488,8 +488,11 @@ namespace WUL.Ctrls
                 return null;
             try
             {
-                if (control.IsHandleCreated && control.InvokeRequired)
-                    return control.Invoke(method, args);
+                // Mono's InvokeRequired is false on every thread until the making of a window returns, and a form's Load
+                // runs inside it: a worker started there is told by the form's window thread, and its call is posted.
+                GHostForm form = control as GHostForm;
+                if (control.IsHandleCreated && (control.InvokeRequired || form != null && form.WindowThread != System.Threading.Thread.CurrentThread))
+                    return control.EndInvoke(control.BeginInvoke(method, args));
                 return method.DynamicInvoke(args);
             }
             catch (ObjectDisposedException)

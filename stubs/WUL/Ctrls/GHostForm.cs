@@ -16,6 +16,7 @@ namespace WUL.Ctrls
         string skinName;
         bool hideTitleBar;
         bool closeBox = true;
+        internal System.Threading.Thread WindowThread;
 
         public GHostForm()
         {
@@ -25,6 +26,13 @@ namespace WUL.Ctrls
         }
 
         public event EventHandler LanguageChanged;
+
+        // The thread the window is made on (its first message comes before Load), for SafeInvoke.
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            WindowThread = System.Threading.Thread.CurrentThread;
+            base.OnHandleCreated(e);
+        }
 
         [Browsable(false)]
         public GControlCollection GControls

@@ -302,7 +302,7 @@ namespace ZALRELIN.TaskManagement
 
         /// <summary>
         /// Schedulers run in the order they were added; the first one that sets Handled stops the
-        /// rest. With nothing handled, only TaskCreate gets a default action, starting the task at
+        /// rest. With nothing handled, only TaskRequest gets a default action, starting the task at
         /// once.
         /// </summary>
         public void DoSchedule(TaskScheduleEventArgs e)
@@ -325,8 +325,8 @@ namespace ZALRELIN.TaskManagement
             // Default Schedule Method
             if (!e.Handled)
             {
-                if (e.Reason == TaskScheduleReason.TaskCreate)
-                // Default Schedule when task added
+                if (e.Reason == TaskScheduleReason.TaskRequest)
+                // Default Schedule when a task asks to start
                 {
                     // TaskItem must not be null here; the SchedulePolicyChange call from
                     // ResumeSchedule passes null but never reaches this branch.
