@@ -304,5 +304,36 @@ namespace Tests
                     CloseWhenDone(form, until);
             });
         }
+
+        // 8: the sender of a thread that no contact has is added as a contact from the thread's menu; the thread then
+        // shows the new name.
+        [Fact]
+        public void AddSenderAsContact()
+        {
+            OpenSms();
+            SelectThread(3);
+            SMSThreadListItem row = Threads.Items.Cast<SMSThreadListItem>().Single(i => i.Thread.Id == 3);
+            Answer("CreateNewContactForm", f =>
+            {
+                Find<GTextBox>(f, "txtGivenName").Text = "Courier";
+                Find<GButton>(f, "btnSave").PerformClick();
+            });
+            Call(sms, "miContatcter_Click", null, EventArgs.Empty);
+            Until(() => Answered && !row.IsStrange && row.ContactName == "Courier");
+            Newtonsoft.Json.Linq.JObject contacts = Newtonsoft.Json.Linq.JObject.Parse(File.ReadAllText(Path.Combine(Phone("android-1"), "contacts.json")));
+            Assert.Contains(contacts["contacts"], c => (string)c["givenName"] == "Courier" && (string)c["phoneNumbers"][0]["value"] == "55501");
+        }
+
+        // 3 (copy): the text of the message picked is put on the clipboard.
+        [Fact]
+        public void CopyMessage()
+        {
+            OpenSms();
+            SelectThread(3);
+            Until(() => Messages.Items.Count == 1);
+            Messages.SelectedIndex = 0;
+            Call(Conversation, "miCopy_Click", null, EventArgs.Empty);
+            Assert.Equal("Your code is 4821.", Clipboard.GetText());
+        }
     }
 }

@@ -196,12 +196,28 @@ namespace ZALRELIN.Device.Stubs
     {
         private readonly FolderSmsManager manager;
         private readonly FolderSmsItemList items;
+        private readonly SmsContactName[] names;
 
         public FolderSmsThread(FolderSmsManager manager, ThreadJson json, DataItemState state)
             : base(new ThreadRecord { Id = json.Id, Numbers = json.Numbers, Names = json.Names }, state)
         {
             this.manager = manager;
             items = new FolderSmsItemList(manager, this, json.Items);
+            names = NamesOf(manager.Store, json.Numbers);
+        }
+
+        /// <summary>Each number with the id and full name of the phone's contact that has it (digits compared),
+        /// or an empty name when no contact has it. Made once, as a phone's thread list does when it loads.</summary>
+        private static SmsContactName[] NamesOf(FolderStore store, List<string> numbers)
+        {
+            Func<string, string> digits = s => new string((s ?? string.Empty).Where(char.IsDigit).ToArray());
+            List<ContactJson> contacts = store.Read<ContactsJson>(FolderContactManager.FileName).Contacts;
+            return numbers.Select(delegate (string n)
+            {
+                ContactJson c = contacts.FirstOrDefault(x => x.PhoneNumbers != null && x.PhoneNumbers.Any(p => digits(p.Value) == digits(n)));
+                return c == null ? new SmsContactName(0, string.Empty, n)
+                    : new SmsContactName(c.Id, string.Join(" ", new[] { c.Prefix, c.GivenName, c.MiddleName, c.FamilyName, c.Suffix }.Where(s => !string.IsNullOrEmpty(s))), n);
+            }).ToArray();
         }
 
         private ThreadRecord Entry { get { return (ThreadRecord)CurrentRecord; } }
@@ -212,17 +228,11 @@ namespace ZALRELIN.Device.Stubs
 
         public string[] Numbers { get { return Entry.Numbers.ToArray(); } }
 
-        public SmsContactName[] Names
-        {
-            get
-            {
-                return Entry.Numbers.Select((n, i) => new SmsContactName(0, Entry.Names != null && i < Entry.Names.Count ? Entry.Names[i] : n, n)).ToArray();
-            }
-        }
+        public SmsContactName[] Names { get { return names; } }
 
         public string DisplayName
         {
-            get { return string.Join(", ", Names.Select(n => n.ContactName)); }
+            get { return string.Join(", ", Names.Select(n => string.IsNullOrEmpty(n.ContactName) ? n.Number : n.ContactName)); }
         }
 
         private ISmsItem Last

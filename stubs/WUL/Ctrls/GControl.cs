@@ -247,6 +247,15 @@ namespace WUL.Ctrls
         {
         }
 
+        // The thread the window is made on (a user control's Load runs inside the making), for SafeInvoke.
+        internal System.Threading.Thread WindowThread;
+
+        protected override void OnHandleCreated(EventArgs e)
+        {
+            WindowThread = System.Threading.Thread.CurrentThread;
+            base.OnHandleCreated(e);
+        }
+
         protected override void OnCreateControl()
         {
             OnLanguageChanged(EventArgs.Empty);
@@ -488,10 +497,10 @@ namespace WUL.Ctrls
                 return null;
             try
             {
-                // Mono's InvokeRequired is false on every thread until the making of a window returns, and a form's Load
-                // runs inside it: a worker started there is told by the form's window thread, and its call is posted.
-                GHostForm form = control as GHostForm;
-                if (control.IsHandleCreated && (control.InvokeRequired || form != null && form.WindowThread != System.Threading.Thread.CurrentThread))
+                // Mono's InvokeRequired is false on every thread until the making of a window returns, and a form's or user
+                // control's Load runs inside it: a worker started there is told by the window thread, and its call is posted.
+                System.Threading.Thread windowThread = control is GHostForm ? ((GHostForm)control).WindowThread : control is GControl ? ((GControl)control).WindowThread : null;
+                if (control.IsHandleCreated && (control.InvokeRequired || windowThread != null && windowThread != System.Threading.Thread.CurrentThread))
                     return control.EndInvoke(control.BeginInvoke(method, args));
                 return method.DynamicInvoke(args);
             }
