@@ -239,9 +239,13 @@ namespace Tests
         private System.Threading.Timer answerTimer;
         private Form seen;
         private static readonly List<Exception> uiErrors = new List<Exception>();
+        // xunit does not dispose a test whose constructor failed; the next test disposes it first.
+        private static ProgramTest undisposed;
 
         protected ProgramTest()
         {
+            try { undisposed?.Dispose(); } catch (Exception) { }
+            undisposed = this;
             UseHome(Home);
             CopyDirectory(Path.Combine(SampleDir(), "android-1"), Phone("android-1"));
             CopyDirectory(Path.Combine(SampleDir(), "ios-1"), Phone("ios-1"));
@@ -349,6 +353,7 @@ namespace Tests
 
         public virtual void Dispose()
         {
+            undisposed = null;
             if (answerTimer != null)
                 answerTimer.Dispose();
             if (Form != null)

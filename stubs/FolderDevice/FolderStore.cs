@@ -103,8 +103,9 @@ namespace ZALRELIN.Device.Stubs
                 string temp = path + ".tmp";
                 File.WriteAllText(temp, JsonConvert.SerializeObject(value, Settings));
                 if (File.Exists(path))
-                    File.Delete(path);
-                File.Move(temp, path);
+                    File.Replace(temp, path, null);
+                else
+                    File.Move(temp, path);
             }
         }
 
