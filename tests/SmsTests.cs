@@ -239,24 +239,29 @@ namespace Tests
             Directory.Delete(template, true);
         }
 
-        // 6: the selected thread exported to text from the menu (the save dialog given a file name), and dragged out to a
-        // PC folder, which writes CSV.
+        // 6: the selected thread exported to text and XML from the menu (the save dialog given a file name), and dragged
+        // out to a PC folder, which writes CSV.
         [Fact]
         public void ExportTextAndDragOut()
         {
             OpenSms();
             SelectThread(2);
-            string txt = Path.Combine(ExportFolder(), "sms.txt");
-            Answer("DialogForm", f =>
+            // The format follows the extension typed: text, then XML.
+            foreach (string name in new[] { "sms.txt", "sms.xml" })
             {
-                SaveFileDialog dialog = Dialog<SaveFileDialog>(f);
-                Field<ComboBox>(dialog, "fileNameComboBox").Text = txt;
-                Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
-            });
-            CloseWhenDone("ExpSmsForm");
-            Call(sms, "miExportText_Click", null, EventArgs.Empty);
-            Assert.True(Answered && exportEnded);
-            Assert.Contains("Found one more bug.", File.ReadAllText(txt));
+                string file = Path.Combine(ExportFolder(), name);
+                Answer("DialogForm", f =>
+                {
+                    SaveFileDialog dialog = Dialog<SaveFileDialog>(f);
+                    Field<ComboBox>(dialog, "fileNameComboBox").Text = file;
+                    Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
+                });
+                exportEnded = false;
+                CloseWhenDone("ExpSmsForm");
+                Call(sms, "miExportText_Click", null, EventArgs.Empty);
+                Assert.True(Answered && exportEnded);
+                Assert.Contains("Found one more bug.", File.ReadAllText(file));
+            }
 
             string pc = Directory.CreateDirectory(Path.Combine(Home, "pc")).FullName;
             exportEnded = false;
