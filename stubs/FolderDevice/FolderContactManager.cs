@@ -381,7 +381,13 @@ namespace ZALRELIN.Device.Stubs
 
         public string FullName
         {
-            get { return string.Join(" ", new[] { Entry.Prefix, Entry.GivenName, Entry.MiddleName, Entry.FamilyName, Entry.Suffix }.Where(s => !string.IsNullOrEmpty(s))); }
+            get { return FullNameOf(Entry); }
+        }
+
+        /// <summary>The name parts that are set, in order, with spaces between.</summary>
+        internal static string FullNameOf(ContactRecord entry)
+        {
+            return string.Join(" ", new[] { entry.Prefix, entry.GivenName, entry.MiddleName, entry.FamilyName, entry.Suffix }.Where(s => !string.IsNullOrEmpty(s)));
         }
 
         public IContactNormalPropertyList PhoneNumbers { get { return phoneNumbers; } }

@@ -26,7 +26,6 @@ namespace ZALRELIN.Device.Stubs
     {
         public int Id { get; set; }
         public List<string> Numbers { get; set; } = new List<string>();
-        public List<string> Names { get; set; }
     }
 
     public class ThreadJson : ThreadRecord
@@ -152,7 +151,14 @@ namespace ZALRELIN.Device.Stubs
 
         protected override IList<ISmsThread> OnLoad(AsyncTask task, object userState)
         {
-            return manager.Read().Threads.Select(t => (ISmsThread)new FolderSmsThread(manager, t, DataItemState.Normal)).ToList();
+            List<ContactJson> contacts = Contacts();
+            return manager.Read().Threads.Select(t => (ISmsThread)new FolderSmsThread(manager, t, contacts, DataItemState.Normal)).ToList();
+        }
+
+        // The phone's contacts, whose names the threads show.
+        private List<ContactJson> Contacts()
+        {
+            return manager.Store.Read<ContactsJson>(FolderContactManager.FileName).Contacts;
         }
 
         /// <summary>A thread taken out of the list is deleted from the phone by the next Save.</summary>
@@ -185,7 +191,7 @@ namespace ZALRELIN.Device.Stubs
                 file.Threads.RemoveAll(t => t.Id == json.Id);
                 file.Threads.Add(json);
             });
-            FolderSmsThread thread = new FolderSmsThread(manager, json, DataItemState.Normal);
+            FolderSmsThread thread = new FolderSmsThread(manager, json, Contacts(), DataItemState.Normal);
             Add(thread);
             return thread;
         }
@@ -198,25 +204,24 @@ namespace ZALRELIN.Device.Stubs
         private readonly FolderSmsItemList items;
         private readonly SmsContactName[] names;
 
-        public FolderSmsThread(FolderSmsManager manager, ThreadJson json, DataItemState state)
-            : base(new ThreadRecord { Id = json.Id, Numbers = json.Numbers, Names = json.Names }, state)
+        public FolderSmsThread(FolderSmsManager manager, ThreadJson json, List<ContactJson> contacts, DataItemState state)
+            : base(new ThreadRecord { Id = json.Id, Numbers = json.Numbers }, state)
         {
             this.manager = manager;
             items = new FolderSmsItemList(manager, this, json.Items);
-            names = NamesOf(manager.Store, json.Numbers);
+            names = NamesOf(contacts, json.Numbers);
         }
 
         /// <summary>Each number with the id and full name of the phone's contact that has it (digits compared),
         /// or an empty name when no contact has it. Made once, as a phone's thread list does when it loads.</summary>
-        private static SmsContactName[] NamesOf(FolderStore store, List<string> numbers)
+        private static SmsContactName[] NamesOf(List<ContactJson> contacts, List<string> numbers)
         {
             Func<string, string> digits = s => new string((s ?? string.Empty).Where(char.IsDigit).ToArray());
-            List<ContactJson> contacts = store.Read<ContactsJson>(FolderContactManager.FileName).Contacts;
             return numbers.Select(delegate (string n)
             {
                 ContactJson c = contacts.FirstOrDefault(x => x.PhoneNumbers != null && x.PhoneNumbers.Any(p => digits(p.Value) == digits(n)));
                 return c == null ? new SmsContactName(0, string.Empty, n)
-                    : new SmsContactName(c.Id, string.Join(" ", new[] { c.Prefix, c.GivenName, c.MiddleName, c.FamilyName, c.Suffix }.Where(s => !string.IsNullOrEmpty(s))), n);
+                    : new SmsContactName(c.Id, FolderContact.FullNameOf(c), n);
             }).ToArray();
         }
 
