@@ -309,8 +309,10 @@ namespace Tests
             Until(() => Names(files).Contains("Download"));
             OpenFolder(files, "Download");
             Call(files, "tsmPaste_Click", null, EventArgs.Empty);
-            Until(() => File.Exists(Storage("Download/readme.txt")) && Idle(files));
+            Until(() => File.Exists(Storage("Download/readme.txt")) && Idle(files) && Names(files).Contains("readme.txt"));
             Assert.True(File.Exists(Storage("Documents/readme.txt")));
+            // The pasted row is made on the window's thread (a row made on the worker stays blank).
+            Assert.False(Items(files).Single(i => i.Text == "readme.txt").InvokeRequired);
 
             Select(files, "notes.txt");
             Call(files, "tsmCut_Click", null, EventArgs.Empty);

@@ -415,5 +415,26 @@ namespace Tests
             Assert.Contains(Path.GetFileName(tones[0]), Library("android-1"));
             Assert.Contains("Ringtones", Playlists("android-1"));
         }
+
+        [Fact]
+        public void RingtoneMakerOpensFromThePageButtonAndMenuAndRenameFromTheMenu()
+        {
+            StartMusic();
+            MusicPage page = Select("Music", 3);
+            MusicListItem song = Check(page, "Morning Light");
+            GButton button = Field<GButton>(page, "btnRingtoneMaker");
+            ContextMenuStrip menu = Field<ContextMenuStrip>(page, "mainMenu");
+            // The maker closes by its Cancel button, and by Esc.
+            Answer("RingtoneMakerForm", f => Field<GButton>(f, "btnCancel").PerformClick());
+            Answer("RingtoneMakerForm", f => Call(f, "ProcessDialogKey", Keys.Escape));
+
+            Assert.Same(Form, button.TopLevelControl);
+            button.PerformClick();
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "miRingtoneMaker").PerformClick();
+            Assert.True(Answered);
+
+            menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "miRename").PerformClick();
+            Assert.True(song.Editing);
+        }
     }
 }

@@ -217,6 +217,23 @@ namespace Tests
         }
 
         [Fact]
+        public void EndingAnAlbumRenameUnchangedOrWithARefusedDuplicateKeepsItsFolderAndPhotos()
+        {
+            PhotoMainPage photos = StartPhotos();
+            AlbumNode node = Node(photos, "Holiday");
+            Answer("MessageForm", DialogResult.OK);
+
+            // Return with no change, then a name another album has: the warning is answered and the name put back.
+            node.BeginEdit();
+            node.EndEdit(false);
+            Call(photos, "OnAfterLabelEdit", node, new GCustomTreeNodeLabelEditEventArgs(node, "Camera"));
+
+            Assert.True(Answered);
+            WaitFor(() => false, 500);
+            Assert.Equal(new[] { "beach.jpg", "hills.png" }, DeviceFiles("Pictures/Holiday"));
+        }
+
+        [Fact]
         public void DeletingAnAlbumRemovesItAndItsPhotos()
         {
             PhotoMainPage photos = StartPhotos();

@@ -990,7 +990,7 @@ namespace IxtaDor.Connection
                 }
                 RegisterEvent();
                 ShowPage(DevicePageType.Connecting);
-                DeviceConnectionHelper.BeginConnect(device.Connection, null);
+                connectTask = DeviceConnectionHelper.BeginConnect(device.Connection, null);
                 if (connectTask != null)
                 {
                     connectTask.ProgressChanged += connectTask_ProgressChanged;

@@ -137,7 +137,7 @@ namespace IxtaDor.DeviceInfo
             {
                 if (IsShowInfoPage)
                 {
-                    devicePages.ActivePage = deviceInfoPage;
+                    devicePages.ActivePage = Global.hasBeyond1015System ? (BasePage)deviceInfoPage : deviceInfoPageForNoiTunes;
                 }
                 else
                 {

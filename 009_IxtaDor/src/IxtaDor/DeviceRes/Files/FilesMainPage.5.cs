@@ -477,12 +477,7 @@ namespace IxtaDor.DeviceRes.Files
                     var dataList = treeNode.ImportedUpdateBuffer(moveFileTask.MovedFiles);
                     if (dataList != null)
                     {
-                        lvFiles.BeginUpdate();
-                        foreach (var data in dataList)
-                        {
-                            lvFiles.Items.Add(new DirOrFileItem(device, data));
-                        }
-                        lvFiles.EndUpdate();
+                        SafeBeginInvoke(new MethodInvoker(() => updateFiles(dataList)));
                     }
                     if (moveFileTask.FolderPasted)
                     {
@@ -497,19 +492,22 @@ namespace IxtaDor.DeviceRes.Files
                 }
                 if (!isFileCopy && moveFileTask.CutSucceedTreeNodes != null && moveFileTask.CutSucceedTreeNodes.Count > 0)
                 {
-                    this.tvFolders.BeginUpdate();
-                    foreach (FolderTreeNode item in moveFileTask.CutSucceedTreeNodes)
+                    this.SafeInvoke(new MethodInvoker(delegate()
                     {
-                        // Tree nodes whose cut succeeded are removed, and a source parent that is
-                        // left with no children loses its expand marker.
-                        item.Remove();
-                    }
-                    if ( needUpdateBufferNodeAfterCut != null && needUpdateBufferNodeAfterCut.Nodes.Count == 0)
-                    {
-                        needUpdateBufferNodeAfterCut.HasChildren = false;
-                    }
-                    this.tvFolders.EndUpdate();
-                    DeleteTreeNodeInStack(moveFileTask.CutSucceedTreeNodes);
+                        this.tvFolders.BeginUpdate();
+                        foreach (FolderTreeNode item in moveFileTask.CutSucceedTreeNodes)
+                        {
+                            // Tree nodes whose cut succeeded are removed, and a source parent that is
+                            // left with no children loses its expand marker.
+                            item.Remove();
+                        }
+                        if ( needUpdateBufferNodeAfterCut != null && needUpdateBufferNodeAfterCut.Nodes.Count == 0)
+                        {
+                            needUpdateBufferNodeAfterCut.HasChildren = false;
+                        }
+                        this.tvFolders.EndUpdate();
+                        DeleteTreeNodeInStack(moveFileTask.CutSucceedTreeNodes);
+                    }));
                 }
                 if (needUpdateBufferNodeAfterCut != null)
                 {

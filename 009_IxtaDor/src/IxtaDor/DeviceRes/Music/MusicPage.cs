@@ -3229,6 +3229,7 @@ namespace IxtaDor.DeviceRes.Music
 			// pnlTop
 			// 
 			this.pnlTop.GControls.Add(this.btnDeDuplicate);
+			this.pnlTop.GControls.Add(this.btnRingtoneMaker);
 			this.pnlTop.GControls.Add(this.imghLine);
 			this.pnlTop.GControls.Add(this.lblSplit);
 			// 
@@ -3370,6 +3371,7 @@ namespace IxtaDor.DeviceRes.Music
 			// 
 			this.mainMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
 			this.miDelete,
+			this.miRename,
 			this.toolStripSeparator1,
 			this.miFixMusix,
 			this.toolStripSeparator2,
@@ -3377,6 +3379,7 @@ namespace IxtaDor.DeviceRes.Music
 			this.Separator3,
 			this.miAddToPlaylist,
 			this.miRemove,
+			this.miRingtoneMaker,
 			this.Separator4,
 			this.miProperty});
 			this.mainMenu.Name = "playlistMenu";

@@ -711,13 +711,13 @@ namespace IxtaDor.DeviceRes.Photo
 
             #region android修改文件名
             // On Android the album is a directory. The new path is formed by replacing the title
-            // inside the current path, and any directory already at that path is deleted
+            // inside the current path, and any other directory already at that path is deleted
             // recursively before the rename is saved.
             if (!MainForm.CurrentIsIOS && album is IPhotoFolder)
             {
                 string path = (album as IPhotoFolder).Path;
                 path = path.Replace(album.Title, e.Label);
-                if (device.FileManager.Exists(path))
+                if (path != (album as IPhotoFolder).Path && device.FileManager.Exists(path))
                 {
                     device.FileManager.DeleteDirectory(path, true);
                 }

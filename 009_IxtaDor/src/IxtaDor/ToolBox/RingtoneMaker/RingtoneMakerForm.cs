@@ -38,6 +38,7 @@ namespace IxtaDor.ToolBox.RingtoneMaker
         private readonly GCheckBox chkFade = new GCheckBox();
         private readonly GButton btnSaveToPC = new GButton();
         private readonly GButton btnSaveToDevice = new GButton();
+        private readonly GButton btnCancel = new GButton();
 
         public RingtoneMakerForm(IMobileDevice device, IPlayableMedia media)
         {
@@ -99,7 +100,11 @@ namespace IxtaDor.ToolBox.RingtoneMaker
             btnSaveToDevice.Text = ML.GetText("INF_SaveToDevice", "Save to Device");
             btnSaveToDevice.Click += btnSaveToDevice_Click;
             btnSaveToDevice.Enabled = device != null;
-            Controls.AddRange(new Control[] { lblSong, btnSelect, waveform, lblStart, spinStart, lblEnd, spinEnd, chkFade, btnSaveToPC, btnSaveToDevice });
+            btnCancel.SetBounds(240, 330, 140, 32);
+            btnCancel.Text = ML.GetText("INF_Cancel", "Cancel");
+            btnCancel.DialogResult = DialogResult.Cancel;
+            CancelButton = btnCancel;
+            Controls.AddRange(new Control[] { lblSong, btnSelect, waveform, lblStart, spinStart, lblEnd, spinEnd, chkFade, btnSaveToPC, btnSaveToDevice, btnCancel });
             SetSaveEnabled(false);
             ResumeLayout(false);
         }
@@ -168,8 +173,12 @@ namespace IxtaDor.ToolBox.RingtoneMaker
             {
                 dialog.Filter = "M4R (*.m4r)|*.m4r|MP3 (*.mp3)|*.mp3";
                 dialog.FileName = Path.GetFileNameWithoutExtension(media.Title) + "_Ringtone";
+                dialog.InitialDirectory = TGConfig.AppConfig.WorkingDirectory.RingtoneSaveDirectory;
                 if (dialog.ShowDialog(this) == DialogResult.OK)
+                {
+                    TGConfig.AppConfig.WorkingDirectory.RingtoneSaveDirectory = Global.GetDirectoryName(dialog.FileName);
                     SaveToPC(dialog.FileName);
+                }
             }
         }
 
