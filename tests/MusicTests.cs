@@ -198,6 +198,23 @@ namespace Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(Phone("android-1"), "storage", "Music", "Blue_Hour.mp3")), File.ReadAllBytes(Path.Combine(folder, "Blue Hour.mp3")));
         }
 
+        // The "Export to iTunes" menu copies the song into the stand-in library (<Music>/iTunes/iTunes Library.itl);
+        // iTunes counts as installed through stubs/iTunes/install-marker.sh.
+        [Fact]
+        public void ExportingASongToITunesCopiesItIntoTheLibrary()
+        {
+            string library = Path.Combine(Home, "Music", "iTunes", "iTunes Library.itl");
+            Directory.CreateDirectory(Path.GetDirectoryName(library));
+            File.WriteAllText(library, string.Empty);
+            ToolBoxTests.ForgetLibrary();
+            StartMusic();
+            MusicPage page = Select("Music", 3);
+            Check(page, "Blue Hour");
+            Call(page, "OnExportToiTunes", null, EventArgs.Empty);
+            Until(() => ReadWhenFree(library).Contains("Blue Hour") && TransferDone(page));
+            Assert.Single(Directory.GetFiles(Path.GetDirectoryName(library), "*.mp3", SearchOption.AllDirectories));
+        }
+
         [Fact]
         public void DeletingASongRemovesItFromThePhoneAndItsPlaylists()
         {

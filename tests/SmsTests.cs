@@ -56,6 +56,9 @@ namespace Tests
             SelectThread(2);
             Until(() => Messages.Items.Count == 3);
             Assert.Contains(Messages.Items.Cast<SMSListItem>(), i => i.SmsItem.Body == "Found one more bug.");
+            // A sent message shows its time, not "Delivering...".
+            SMSSendListItem sent = Messages.Items.OfType<SMSSendListItem>().Single(i => i.SmsItem.Body == "Great, merging now.");
+            Assert.Equal(sent.SmsItem.Time.ToString("g"), Field<GLabel>(sent, "lbDate").Text);
 
             Field<IxtaDor.Controls.SearchControl>(sms, "searchBar").Text = "bug";
             Until(() => Threads.Items.Cast<SMSThreadListItem>().Count(i => i.Visible) == 1);
@@ -271,6 +274,9 @@ namespace Tests
             string csv = File.ReadAllText(Directory.GetFiles(pc, "*.csv").Single());
             Assert.StartsWith("Number,Name,Time,Subject,Content", csv.TrimStart('\uFEFF'));
             Assert.Contains("Found one more bug.", csv);
+            // A received message is named after its sender, a sent one "Me".
+            Assert.Contains("+1 202 555 0103", csv.Split('\n').Single(l => l.Contains("Found one more bug.")).Split(',')[1]);
+            Assert.Equal("\tMe", csv.Split('\n').Single(l => l.Contains("Great; merging now.")).Split(',')[1]);
         }
 
         // The folder the export dialogs open in: the setting always reads a fixed folder under ~/Documents (what is set

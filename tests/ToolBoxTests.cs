@@ -15,7 +15,8 @@ using ZALRELIN.UI.DeviceResources.Medias.CopyToTunes;
 namespace Tests
 {
     // The ToolBox jobs between the phone and the iTunes library (the stand-in: <Music>/iTunes/iTunes Library.itl
-    // with the files beside it), as the Device page tiles start them, on a copy of the sample Android phone.
+    // with the files beside it; iTunes counts as installed through stubs/iTunes/install-marker.sh), as the Device page
+    // tiles start them, on a copy of the sample Android phone.
     public class ToolBoxTests : ProgramTest
     {
         private readonly string libraryFile;
@@ -33,14 +34,6 @@ namespace Tests
             foreach (string name in new[] { "curiTunesLibraryPath", "iTunesLibCopyPath", "_ItunesMediaPath", "library", "readStream" })
                 typeof(iTunesLibraryHelper).GetField(name, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             typeof(iTunesLibraryHelper).GetField("libraryLoadState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, LoadState.Unknown);
-        }
-
-        // Starts on the Android phone. No iTunes app is installed here, so its download offer is turned off in
-        // the settings (the tiles then go straight to the library).
-        private void StartWithLibrary()
-        {
-            Start();
-            TGConfig.AppConfig.System.ShowDownloadiTunes = false;
         }
 
         private string LibraryText()
@@ -66,7 +59,7 @@ namespace Tests
             // A smart playlist of the phone (plain ones are never offered for copy, MatchCopyControl.RefreshUI).
             File.WriteAllText(Path.Combine(Phone("android-1"), "playlists.json"),
                 "{\"playlists\": [{\"id\": \"p1\", \"title\": \"Road Trip\", \"kind\": \"Smart\", \"isSmart\": true, \"items\": [\"1\"]}]}");
-            StartWithLibrary();
+            Start();
             string failed = "dialog never shown";
             InDialog("SmartExportToItunesForm", delegate (Form f)
             {
@@ -108,7 +101,7 @@ namespace Tests
             library.Playlists.Add("Beach").Items.Add(track.Id);
             using (FileStream file = File.Create(libraryFile))
                 library.Save(file);
-            StartWithLibrary();
+            Start();
             string failed = "dialog never shown";
             InDialog("TransferiTunesToDeviceForm", delegate (Form f)
             {

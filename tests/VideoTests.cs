@@ -114,16 +114,10 @@ namespace Tests
             File.WriteAllText(library, string.Empty);
             ToolBoxTests.ForgetLibrary();
             VideoPage page = OpenMovies();
-            VideoListItem item = Select(page);
+            Select(page);
 
-            // The export menu first checks that the iTunes app is installed; it is not here: the download offer shows.
-            Answer("ItunesInfoForm", DialogResult.Cancel);
+            // The export menu first checks that the iTunes app is installed (the stand-in's marker).
             Call(page, "OnExportToiTunes", null, EventArgs.Empty);
-            Assert.True(Answered);
-            Assert.Equal(string.Empty, File.ReadAllText(library));
-
-            // What the menu runs once that check has passed.
-            page.ExportMediaToItuns(Device, new List<IExportItem> { new MediaExportItem(item.Media) });
 
             Until(() => ReadWhenFree(library).Contains("clip") && TransferDone(page));
             Assert.NotEmpty(Directory.GetFiles(Path.GetDirectoryName(library), "*.mp4", SearchOption.AllDirectories));

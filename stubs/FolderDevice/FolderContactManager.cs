@@ -86,6 +86,8 @@ namespace ZALRELIN.Device.Stubs
         public List<AccountJson> Accounts { get; set; } = new List<AccountJson>();
         public List<GroupRecord> Groups { get; set; } = new List<GroupRecord>();
         public List<ContactJson> Contacts { get; set; } = new List<ContactJson>();
+        /// <summary>The last group id given out: like the phone's own store, a deleted group's id is not given again.</summary>
+        public int LastGroupId { get; set; }
     }
 
     /// <summary>The contacts of contacts.json.</summary>
@@ -104,14 +106,6 @@ namespace ZALRELIN.Device.Stubs
             contacts = new FolderContactList(this);
             accounts = new FolderAccountList(store);
             groups = new FolderGroupList(this);
-            int id = 1;
-            foreach (string name in new[] { "Mobile", "Home", "Work", "Other" })
-                labels.Add(new ContactPropertyLabel(id++, name, name.ToLowerInvariant(), PropertyLabelKind.System, PropertyLabelType.Phone));
-            foreach (PropertyLabelType type in new[] { PropertyLabelType.Email, PropertyLabelType.Address, PropertyLabelType.Organization, PropertyLabelType.IM, PropertyLabelType.Website, PropertyLabelType.Date })
-            {
-                foreach (string name in new[] { "Home", "Work", "Other" })
-                    labels.Add(new ContactPropertyLabel(id++, name, name.ToLowerInvariant(), PropertyLabelKind.System, type));
-            }
         }
 
         public FolderStore Store { get; private set; }
@@ -216,8 +210,9 @@ namespace ZALRELIN.Device.Stubs
             GroupRecord entry = (GroupRecord)Entry.Clone();
             manager.Update(delegate (ContactsJson json)
             {
+                json.LastGroupId = Math.Max(json.LastGroupId, json.Groups.Count == 0 ? 0 : json.Groups.Max(g => g.Id));
                 if (state == DataItemState.New)
-                    entry.Id = json.Groups.Count == 0 ? 1 : json.Groups.Max(g => g.Id) + 1;
+                    entry.Id = ++json.LastGroupId;
                 json.Groups.RemoveAll(g => g.Id == entry.Id);
                 if (state == DataItemState.Deleted)
                 {

@@ -412,10 +412,12 @@ namespace ZALRELIN.Device.Android
             return Find(l => l.Type == type && l.Id == id);
         }
 
+        /// <summary>By text or key; a system label also by its number, the form the pages store it in (e.g. "2").</summary>
         public IContactPropertyLabel Find(string name, PropertyLabelType type)
         {
             return Find(l => l.Type == type && (string.Equals(l.Name, name, StringComparison.OrdinalIgnoreCase)
-                || string.Equals(l.LabelName, name, StringComparison.OrdinalIgnoreCase)));
+                || string.Equals(l.LabelName, name, StringComparison.OrdinalIgnoreCase)
+                || l.Kind == PropertyLabelKind.System && l.Id.ToString() == name));
         }
 
         public IContactPropertyLabel[] GetLabels(PropertyLabelType type)

@@ -4,7 +4,9 @@ namespace ZALRELIN.Device
 {
     /// <summary>
     /// Which desktop media library is used (Normal, Mac, iPod), and which part of it. Mac, Normal
-    /// and iPod are switched on together, so they stay distinct.
+    /// and iPod are switched on together, so they stay distinct. The app libraries (Music, Podcasts,
+    /// TV) go by several names: the pages set music/podcast/movie and key them as Music/Podcasts/Video,
+    /// as *Option in the transfer window, and the TV library's items as Movie (TVShows stays apart).
     /// </summary>
     public enum LibraryType
     {
@@ -15,16 +17,15 @@ namespace ZALRELIN.Device
 
         Music = 10,
         music = Music,
+        iTunesOption = Music,
         Movie = 11,
         movie = Movie,
+        Video = Movie,
+        VideoOption = Movie,
         Podcasts = 12,
         podcast = Podcasts,
-        TVShows = 13,
-        Video = 14,
-
-        iTunesOption = 20,
-        PodcastOption = 21,
-        VideoOption = 22
+        PodcastOption = Podcasts,
+        TVShows = 13
     }
 
     /// <summary>The tag fields a desktop library keeps beyond those of the phone.</summary>

@@ -6,7 +6,8 @@ namespace ZALRELIN.Device
 {
     /// <summary>Where a message stands. Draft, Failed, Pending, Received, Sent and Unsent are
     /// switched on together, as are Failed, SendQuery, Sendbox, Sended, Sending and Unknown, so those
-    /// stay distinct.</summary>
+    /// stay distinct. SendQuery is a received message (the text/CSV/XML export names its sender) and
+    /// SentOk one sent but not yet confirmed (shown "Delivering..."), not Sent.</summary>
     public enum SmsSendState
     {
         Unknown = 0,
@@ -14,10 +15,10 @@ namespace ZALRELIN.Device
         Received = 1,
         Inbox = Received,
         Read = Received,
+        SendQuery = Received,
 
         Sent = 2,
         SendSuccess = Sent,
-        SentOk = Sent,
 
         Sended = 3,
 
@@ -32,7 +33,7 @@ namespace ZALRELIN.Device
         Draft = 8,
         Unsent = 9,
         Sendbox = 10,
-        SendQuery = 11,
+        SentOk = 11,
         Disposed = 12
     }
 
