@@ -203,6 +203,7 @@ namespace Tests
         [Fact]
         public void ExportingASongToITunesCopiesItIntoTheLibrary()
         {
+            Assert.True(Global.CheckitunesInstall(), "no iTunes marker: run stubs/iTunes/install-marker.sh");
             string library = Path.Combine(Home, "Music", "iTunes", "iTunes Library.itl");
             Directory.CreateDirectory(Path.GetDirectoryName(library));
             File.WriteAllText(library, string.Empty);

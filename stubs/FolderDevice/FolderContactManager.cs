@@ -417,13 +417,13 @@ namespace ZALRELIN.Device.Stubs
             ContactJson json = new ContactJson();
             foreach (System.Reflection.PropertyInfo p in typeof(ContactRecord).GetProperties())
                 p.SetValue(json, p.GetValue(Entry));
-            json.PhoneNumbers = phoneNumbers.Fields();
-            json.Emails = emails.Fields();
-            json.Websites = websites.Fields();
-            json.ImAddresses = imAddresses.Fields();
-            json.Dates = dates.Fields();
-            json.Addresses = addresses.Fields();
-            json.Organizations = organizations.Fields();
+            json.PhoneNumbers = phoneNumbers.Fields(PropertyLabelType.Phone);
+            json.Emails = emails.Fields(PropertyLabelType.Email);
+            json.Websites = websites.Fields(PropertyLabelType.Website);
+            json.ImAddresses = imAddresses.Fields(PropertyLabelType.IM);
+            json.Dates = dates.Fields(PropertyLabelType.Date);
+            json.Addresses = addresses.Fields(PropertyLabelType.Address);
+            json.Organizations = organizations.Fields(PropertyLabelType.Organization);
             json.Notes = notes.Fields();
             json.NickNames = nickNames.Fields();
             json.Sips = sips.Fields();
@@ -528,9 +528,13 @@ namespace ZALRELIN.Device.Stubs
             Contact.Change();
         }
 
-        internal List<ContactField> Fields()
+        /// <summary>The fields to write; a system label given by its number (the pages' form, e.g. "2") is written by its text, as contacts.json keeps it.</summary>
+        internal List<ContactField> Fields(PropertyLabelType? type = null)
         {
-            return ToArray().Where(i => i.ItemState != DataItemState.Deleted).Select(i => (ContactField)((ContactField)i.Record).Clone()).ToList();
+            List<ContactField> fields = ToArray().Where(i => i.ItemState != DataItemState.Deleted).Select(i => (ContactField)((ContactField)i.Record).Clone()).ToList();
+            foreach (ContactField field in fields)
+                field.Name = (type == null ? null : Contact.Manager.Labels.Find(field.Name, type.Value))?.Name ?? field.Name;
+            return fields;
         }
 
         public void RejectChanges()

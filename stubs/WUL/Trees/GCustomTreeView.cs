@@ -245,8 +245,13 @@ namespace WUL.Ctrls
         {
             foreach (GCustomTreeNode child in node.Nodes)
                 DetachNode(child);
+            // The pages pick the next selection themselves right after removing the selected node (ContactPage,
+            // PhotoMainPage, MusicMainPage), so no change to "nothing selected" is raised in between.
             if (selectedNode == node)
-                SelectedNode = null;
+            {
+                node.SetSelected(false);
+                selectedNode = null;
+            }
             Controls.Remove(node);
             PerformLayout();
         }
