@@ -86,6 +86,8 @@ namespace ZALRELIN.Device.Stubs
         public List<AccountJson> Accounts { get; set; } = new List<AccountJson>();
         public List<GroupRecord> Groups { get; set; } = new List<GroupRecord>();
         public List<ContactJson> Contacts { get; set; } = new List<ContactJson>();
+        /// <summary>The last group id given out: like the phone's own store, a deleted group's id is not given again.</summary>
+        public int LastGroupId { get; set; }
     }
 
     /// <summary>The contacts of contacts.json.</summary>
@@ -104,14 +106,6 @@ namespace ZALRELIN.Device.Stubs
             contacts = new FolderContactList(this);
             accounts = new FolderAccountList(store);
             groups = new FolderGroupList(this);
-            int id = 1;
-            foreach (string name in new[] { "Mobile", "Home", "Work", "Other" })
-                labels.Add(new ContactPropertyLabel(id++, name, name.ToLowerInvariant(), PropertyLabelKind.System, PropertyLabelType.Phone));
-            foreach (PropertyLabelType type in new[] { PropertyLabelType.Email, PropertyLabelType.Address, PropertyLabelType.Organization, PropertyLabelType.IM, PropertyLabelType.Website, PropertyLabelType.Date })
-            {
-                foreach (string name in new[] { "Home", "Work", "Other" })
-                    labels.Add(new ContactPropertyLabel(id++, name, name.ToLowerInvariant(), PropertyLabelKind.System, type));
-            }
         }
 
         public FolderStore Store { get; private set; }
@@ -216,8 +210,9 @@ namespace ZALRELIN.Device.Stubs
             GroupRecord entry = (GroupRecord)Entry.Clone();
             manager.Update(delegate (ContactsJson json)
             {
+                json.LastGroupId = Math.Max(json.LastGroupId, json.Groups.Count == 0 ? 0 : json.Groups.Max(g => g.Id));
                 if (state == DataItemState.New)
-                    entry.Id = json.Groups.Count == 0 ? 1 : json.Groups.Max(g => g.Id) + 1;
+                    entry.Id = ++json.LastGroupId;
                 json.Groups.RemoveAll(g => g.Id == entry.Id);
                 if (state == DataItemState.Deleted)
                 {
@@ -422,13 +417,13 @@ namespace ZALRELIN.Device.Stubs
             ContactJson json = new ContactJson();
             foreach (System.Reflection.PropertyInfo p in typeof(ContactRecord).GetProperties())
                 p.SetValue(json, p.GetValue(Entry));
-            json.PhoneNumbers = phoneNumbers.Fields();
-            json.Emails = emails.Fields();
-            json.Websites = websites.Fields();
-            json.ImAddresses = imAddresses.Fields();
-            json.Dates = dates.Fields();
-            json.Addresses = addresses.Fields();
-            json.Organizations = organizations.Fields();
+            json.PhoneNumbers = phoneNumbers.Fields(PropertyLabelType.Phone);
+            json.Emails = emails.Fields(PropertyLabelType.Email);
+            json.Websites = websites.Fields(PropertyLabelType.Website);
+            json.ImAddresses = imAddresses.Fields(PropertyLabelType.IM);
+            json.Dates = dates.Fields(PropertyLabelType.Date);
+            json.Addresses = addresses.Fields(PropertyLabelType.Address);
+            json.Organizations = organizations.Fields(PropertyLabelType.Organization);
             json.Notes = notes.Fields();
             json.NickNames = nickNames.Fields();
             json.Sips = sips.Fields();
@@ -533,9 +528,13 @@ namespace ZALRELIN.Device.Stubs
             Contact.Change();
         }
 
-        internal List<ContactField> Fields()
+        /// <summary>The fields to write; a system label given by its number (the pages' form, e.g. "2") is written by its text, as contacts.json keeps it.</summary>
+        internal List<ContactField> Fields(PropertyLabelType? type = null)
         {
-            return ToArray().Where(i => i.ItemState != DataItemState.Deleted).Select(i => (ContactField)((ContactField)i.Record).Clone()).ToList();
+            List<ContactField> fields = ToArray().Where(i => i.ItemState != DataItemState.Deleted).Select(i => (ContactField)((ContactField)i.Record).Clone()).ToList();
+            foreach (ContactField field in fields)
+                field.Name = (type == null ? null : Contact.Manager.Labels.Find(field.Name, type.Value))?.Name ?? field.Name;
+            return fields;
         }
 
         public void RejectChanges()
