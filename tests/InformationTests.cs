@@ -200,15 +200,15 @@ namespace Tests
             DeviceConnectionHelper.BeginConnect(second.Connection, null).WaitDone();
 
             Select("Hopper");
-            // The user presses OK once the copy has finished, and confirms closing.
+            // The user presses OK once the copy has finished; the window closes without asking.
             PressOkWhenDone("ExportToDeviceForm");
-            Answer("MessageForm", DialogResult.Yes);
             Call(Contacts, "exportMenu_Opening", null, new System.ComponentModel.CancelEventArgs());
             Field<ToolStripMenuItem>(Contacts, "miExportDevice").DropDownItems.OfType<ToolStripMenuItem>()
                 .Single(i => ((IMobileDevice)i.Tag).DeviceInfo.SerialNumber == "FDA0002").PerformClick();
             Until(() => Saved("Hopper", Phone("android-2")) != null && Answered);
             JObject copy = Saved("Hopper", Phone("android-2"));
             Assert.Equal("+1 202 555 0103", (string)copy["phoneNumbers"][0]["value"]);
+            Assert.Equal("Phone", (string)copy["accountName"]);
         }
 
         // 12: two cards of one person are merged into one, after a vCard backup of the phone's contacts.
@@ -240,7 +240,8 @@ namespace Tests
             Until(() => Answered && Lovelaces().Length >= 2);
         }
 
-        // 14: a new group is named in the tree and saved on the phone.
+        // 14: a new group is named in the tree and saved on the phone; a contact moved into it is taken out again in its
+        // view.
         [Fact]
         public void Groups_Create()
         {
@@ -248,6 +249,17 @@ namespace Tests
             Call(info, "miNewGroup_Click", null, EventArgs.Empty);
             TypeLabel(GroupNode("New Group"), "Friends");
             Until(() => GroupNames().Contains("Friends"));
+
+            Field<GCustomTreeNode>(info, "contactNode").IsSelected = true;
+            Until(() => ContactList.Items.Count == 10);
+            Select("Turing");
+            ClickContactMenu("addToGroup", "Phone", "Friends");
+            Until(() => SavedGroups("Turing").Contains(3));
+            GroupNode("Friends").IsSelected = true;
+            Until(() => ContactList.Items.Count == 1);
+            Select("Turing");
+            Call(Contacts, "tsmRemoveFromGroup_Click", null, EventArgs.Empty);
+            Until(() => !SavedGroups("Turing").Contains(3));
         }
 
         // 15: a group renamed in the tree is saved under its new name.
@@ -269,6 +281,8 @@ namespace Tests
             Answer("MessageForm", DialogResult.Yes);
             Call(info, "miDeleteGroup_Click", null, EventArgs.Empty);
             Until(() => !GroupNames().Contains("Family") && SavedGroups("Lovelace").Length == 0);
+            // The tree drops the node and selects the next group.
+            Until(() => GroupNode("Work").IsSelected && !Field<GCustomTreeView>(info, "tvRes").Controls.OfType<GroupNode>().Any(n => n.Text == "Family"));
         }
 
         // 17: a contact is added to a group from the contact menu.

@@ -105,7 +105,7 @@ namespace Tests
             Until(() => SmsJson.Split(new[] { "Great, merging now." }, StringSplitOptions.None).Length == 3);
         }
 
-        // 3: a message is forwarded to a typed number.
+        // 3: a message is forwarded to a number typed with spaces.
         [Fact]
         public void Forward()
         {
@@ -113,7 +113,7 @@ namespace Tests
             SelectThread(3);
             Until(() => Messages.Items.Count == 1);
             Messages.SelectedIndex = 0;
-            Answer("SendSmsForm", f => Find<GRichTextBox>(f, "ricContact").Text = "+12025550199");
+            Answer("SendSmsForm", f => Find<GRichTextBox>(f, "ricContact").Text = "+1 202 555 0199");
             ClickWhenEnabled("SendSmsForm", "btnSend");
             Call(Conversation, "miForward_Click", null, EventArgs.Empty);
             Until(() => SmsJson.Contains("+12025550199") && SmsJson.Split(new[] { "Your code is 4821." }, StringSplitOptions.None).Length == 3);
@@ -167,9 +167,10 @@ namespace Tests
             get { return Field<GCustomListBox>(Conversation, "listSms"); }
         }
 
-        // 7: a CSV in the export's columns is imported from the menu. The phone's default SMS app is another app, so the
-        // companion is made the default first (the user confirms) and the former one is put back after the import; a
-        // line already on the phone is skipped.
+        // 7: a CSV in the export's columns (a tab before number and time, as the export writes) is imported from the menu;
+        // the line joins the number's thread. The phone's default SMS app is another app, so the companion is made the
+        // default first (the user confirms) and the former one is put back after the import; a line already on the phone
+        // is skipped.
         [Fact]
         public void ImportCsv()
         {
@@ -180,7 +181,7 @@ namespace Tests
             OpenSms();
             string csv = Path.Combine(ExportFolder(), "in.csv");
             File.WriteAllText(csv, "Number,Name,Time,Subject,Content,SmsState,SmsType,IsRead,ThreadId\n"
-                + "+1 202 555 0103,Me,2026-12-01 10:15:00,,Imported reply.,Sent,Send,True,2\n"
+                + "\t+1 202 555 0103,Me,\t2026-12-01 10:15:00,,Imported reply.,Sent,Send,True,2\n"
                 + "+1 202 555 0103,,2026-11-10 09:30:00,,The build is green.,Received,Receive,True,2\n");
             bool switched = false;
             Answer("MessageForm", DialogResult.OK);
@@ -290,18 +291,19 @@ namespace Tests
 
         private bool exportEnded;
 
-        // Closes the export window once it shows its end (its Cancel button turned OK; the HTML window's OK leaves it
-        // open); one still exporting after 30 s is closed without asking, and exportEnded stays false.
+        // Presses the export window's button once it shows its end (Cancel turned OK), which closes it without asking;
+        // one still exporting after 30 s is closed without asking, and exportEnded stays false.
         private void CloseWhenDone(string form, DateTime? end = null)
         {
             DateTime until = end ?? DateTime.Now.AddSeconds(30);
             Answer(form, f =>
             {
                 GButton ok = Field<GButton>(f, "btnCancel");
-                if (ok.Text == "OK" || DateTime.Now > until)
-                {
-                    exportEnded = ok.Text == "OK";
+                exportEnded = ok.Text == "OK";
+                if (exportEnded)
                     ok.PerformClick();
+                else if (DateTime.Now > until)
+                {
                     FindField(typeof(ProgressForm), "quitAskCancel").SetValue(f, false);
                     f.Close();
                 }

@@ -11,7 +11,8 @@ namespace IxtaDor
 {
     /// <summary>
     /// A dialog with a title, a progress bar and a Cancel button. Once shown, Execute runs on a
-    /// worker thread; Cancel or closing sets isCanceled and cancels the running device task.
+    /// worker thread; Cancel (or Esc) closes it, and closing while the work runs sets isCanceled and
+    /// cancels the running device task.
     /// </summary>
     public class ProgressForm : BaseForm
     {
@@ -53,6 +54,7 @@ namespace IxtaDor
             btnCancel.Text = ML.GetText("INF_Cancel", "Cancel");
             btnCancel.DialogResult = DialogResult.Cancel;
             btnCancel.Click += new EventHandler(btnCancel_Click);
+            CancelButton = btnCancel;
             ClientSize = new Size(419, 128);
             GControls.Add(lblTitle);
             GControls.Add(pbProgress);
@@ -123,14 +125,24 @@ namespace IxtaDor
             }));
         }
 
+        // A button whose DialogResult is None (set by a form) closes the dialog here.
         private void btnCancel_Click(object sender, EventArgs e)
         {
-            isCanceled = true;
+            if (btnCancel.DialogResult == DialogResult.None)
+                Close();
+        }
+
+        /// <summary>
+        /// The work is over once a form has turned its Cancel button into OK.
+        /// </summary>
+        private bool WorkOver
+        {
+            get { return btnCancel.Text == ML.GetText("INF_OK", "OK"); }
         }
 
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
-            if (quitAskCancel && DialogResult != DialogResult.OK)
+            if (quitAskCancel && DialogResult != DialogResult.OK && !WorkOver)
             {
                 if (MsgBox.ShowQuestion(this, ML.GetText("INF_CancelConfirm", "Are you sure you want to cancel?")) != DialogResult.Yes)
                 {
@@ -139,7 +151,7 @@ namespace IxtaDor
                 }
             }
             base.OnFormClosing(e);
-            if (e.Cancel || DialogResult == DialogResult.OK)
+            if (e.Cancel || DialogResult == DialogResult.OK || WorkOver)
                 return;
             isCanceled = true;
             if (gl != null)

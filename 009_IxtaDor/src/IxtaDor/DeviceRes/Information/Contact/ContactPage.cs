@@ -838,9 +838,10 @@ namespace IxtaDor.DeviceRes.Information.Contact
                         GCustomTreeNode nextNode = selectedNode.NextNode != null ? selectedNode.NextNode : selectedNode.PrevNode;
                         if (nextNode == null)
                             nextNode = selectedNode.ParentNode;
-                        selectedNode.Remove();
+                        ResNode groupNode = selectedNode;
                         if (nextNode != null)
                             nextNode.IsSelected = true;
+                        groupNode.Remove();
                     }
                 });
         }
@@ -3031,6 +3032,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
             miExport.Name = "miExport";
             miExport.Size = new Size(170, 22);
             miExport.Text = "Export";
+            miExport.DropDown = exportMenu;
             // 
             // pnlContact
             // 

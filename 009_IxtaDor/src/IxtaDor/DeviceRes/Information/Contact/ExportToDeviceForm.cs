@@ -39,14 +39,13 @@ namespace IxtaDor.DeviceRes.Information.Contact
         }
 
         /// <summary>
-        /// On iOS the destination account list must be fully synced before copying, because account
+        /// The destination account list must be fully synced before copying, because account
         /// and group matching reads it; a failed load reports an error and closes the form.
         /// </summary>
         protected override void Execute(object state)
         {
             if(destDevice != null)
             {
-                if(MainForm.CurrentIsIOS)
                 {
                     if(destDevice.ContactManager.Accounts.SyncState != SyncState.Full)
                     {

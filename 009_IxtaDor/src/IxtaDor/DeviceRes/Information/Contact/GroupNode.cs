@@ -62,7 +62,7 @@ namespace IxtaDor.DeviceRes.Information.Contact
 
         public int GroupID
         {
-            get { return groupId; }
+            get { return group != null ? group.Id : groupId; }
         }
 
         /// <summary>

@@ -86,6 +86,7 @@ namespace IxtaDor.DeviceRes.Information.SMS
                     if (field.Length >= NeededFieldCount)
                     {
                         ++i;
+                        field[0] = field[0].Trim();
                         string[] numbers = new string[] { field[0] };
 
                         bool addNew = false;

@@ -418,7 +418,7 @@ namespace IxtaDor.DeviceRes.Information.SMS
                 // Only reached when the entry was kept, so numberList[i] still points at the same
                 // entry. It also drops entries whose number no longer appears in the recipient
                 // box, for example a recipient the user deleted by hand.
-                if (!isRemove && !ricContact.Text.Contains(numberList[i].Number))
+                if (!isRemove && !ricContact.Text.Replace(" ", string.Empty).Contains(numberList[i].Number.Replace(" ", string.Empty)))
                 {
                     numberList.Remove(numberList[i]);
                 }
