@@ -199,6 +199,7 @@ namespace Tests
                 Until(() => Answered && Threads.Items.Cast<SMSThreadListItem>().Any(i => i.Thread.Snippet == "Imported reply."));
                 Newtonsoft.Json.Linq.JObject phone = Newtonsoft.Json.Linq.JObject.Parse(SmsJson);
                 Assert.Contains(phone["threads"].Single(t => (int)t["id"] == 2)["items"], i => (string)i["body"] == "Imported reply.");
+                Assert.Equal("+1 202 555 0103", (string)phone["threads"].Single(t => (int)t["id"] == 2)["numbers"][0]);
                 Assert.Equal(2, SmsJson.Split(new[] { "The build is green." }, StringSplitOptions.None).Length);
                 Assert.True(switched);
                 Assert.Equal("org.sample.messaging", (string)phone["defaultSmsApp"]);
