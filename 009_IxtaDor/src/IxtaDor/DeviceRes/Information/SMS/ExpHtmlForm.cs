@@ -41,13 +41,13 @@ namespace IxtaDor.DeviceRes.Information.SMS
             task.Completed += new TaskCompletedEventHandler(task_Completed);
             task.ProgressChanged += new ProgressChangedEventHandler(task_ProgressChanged);
             TaskManager.Instance.Tasks.Add(task);
-            task.Start();
         }
 		
         private void MediaOperationForm_Load(object sender, EventArgs e)
         {
             btnCancel.DialogResult = DialogResult.None;
             lblTitle.Text = ML.GetText("INF_Exporting", "Exporting...");
+            task.Start();
         }
 
         private void task_StateTextChanged(object sender, TaskEventArgs e)
