@@ -838,10 +838,9 @@ namespace IxtaDor.DeviceRes.Information.Contact
                         GCustomTreeNode nextNode = selectedNode.NextNode != null ? selectedNode.NextNode : selectedNode.PrevNode;
                         if (nextNode == null)
                             nextNode = selectedNode.ParentNode;
-                        ResNode groupNode = selectedNode;
+                        selectedNode.Remove();
                         if (nextNode != null)
                             nextNode.IsSelected = true;
-                        groupNode.Remove();
                     }
                 });
         }
