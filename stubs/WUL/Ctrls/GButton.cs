@@ -119,9 +119,18 @@ namespace WUL.Ctrls
             base.OnClick(e);
         }
 
+        // Enter clicks as it goes down (so the Enter that closed something else does not click on its way up);
+        // Space clicks as it comes up.
+        protected override void OnKeyDown(KeyEventArgs e)
+        {
+            if (e.KeyCode == Keys.Enter)
+                PerformClick();
+            base.OnKeyDown(e);
+        }
+
         protected override void OnKeyUp(KeyEventArgs e)
         {
-            if (e.KeyCode == Keys.Space || e.KeyCode == Keys.Enter)
+            if (e.KeyCode == Keys.Space)
                 PerformClick();
             base.OnKeyUp(e);
         }

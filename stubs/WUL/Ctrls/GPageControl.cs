@@ -26,11 +26,18 @@ namespace WUL.Ctrls
                 Add(page);
         }
 
+        // A page added again (as the designer does after setting it active) only moves to the new place.
         protected override void InsertItem(int index, T item)
         {
+            int old = IndexOf(item);
+            if (old >= 0)
+            {
+                base.RemoveItem(old);
+                index = Math.Min(index, Count);
+            }
             base.InsertItem(index, item);
             item.Dock = DockStyle.Fill;
-            item.Visible = false;
+            item.Visible = item == owner.ActivePage;
             owner.Controls.Add(item);
             if (owner.ActivePage == null)
                 owner.ActivePage = item;

@@ -529,6 +529,12 @@ namespace WUL.Ctrls
             }
         }
 
+        internal void ItemDoubleClicked(GCustomListItem item, MouseEventArgs e)
+        {
+            Point p = PointToClient(item.PointToScreen(e.Location));
+            OnMouseDoubleClick(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+        }
+
         // Several selection changes that raise SelectedIndexChanged once.
         void ChangeSelection(Action change)
         {

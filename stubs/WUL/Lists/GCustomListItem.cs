@@ -49,6 +49,7 @@ namespace WUL.Ctrls
                 if (selected == value)
                     return;
                 selected = value;
+                TickAsSelected();
                 UpdateHighlight();
                 OnSelectedChanged(new GCustomListSelectItemEventArgs(Index, this, value));
                 if (owner != null)
@@ -78,7 +79,16 @@ namespace WUL.Ctrls
                     checkBox.Checked = value;
                 if (owner != null)
                     owner.ItemCheckedChanged(this);
+                if (owner != null && owner.CheckBoxSelectMode && Selectable)
+                    Selected = value;
             }
+        }
+
+        // In check-box select mode the tick is the selection.
+        void TickAsSelected()
+        {
+            if (owner != null && owner.CheckBoxSelectMode)
+                Checked = selected;
         }
 
         // The part of the item that the list's viewport shows, in item coordinates.
@@ -108,14 +118,14 @@ namespace WUL.Ctrls
             return null;
         }
 
-        // Ties the check box to Checked; it shows when the owner list has CheckBoxes on.
+        // Ties the check box to Checked; it shows when the owner list has CheckBoxes or CheckBoxSelectMode on.
         protected virtual void InitCheckBox(GCheckBox checkBox)
         {
             checkBox.Checked = isChecked;
             checkBox.CheckedChanged -= CheckBox_CheckedChanged;
             checkBox.CheckedChanged += CheckBox_CheckedChanged;
             if (owner != null)
-                checkBox.Visible = owner.CheckBoxes;
+                checkBox.Visible = owner.CheckBoxes || owner.CheckBoxSelectMode;
         }
 
         void CheckBox_CheckedChanged(object sender, EventArgs e)
@@ -164,6 +174,7 @@ namespace WUL.Ctrls
             if (selected == value)
                 return;
             selected = value;
+            TickAsSelected();
             UpdateHighlight();
             OnSelectedChanged(new GCustomListSelectItemEventArgs(Index, this, value));
         }
@@ -226,6 +237,10 @@ namespace WUL.Ctrls
 
         void WatchChild(Control c)
         {
+            c.MouseLeave -= Child_MouseLeave;
+            c.MouseLeave += Child_MouseLeave;
+            c.MouseHover -= Child_MouseHover;
+            c.MouseHover += Child_MouseHover;
             if (c is GCheckBox || c is TextBoxBase)
                 return;
             c.MouseDown -= Child_MouseDown;
@@ -265,6 +280,31 @@ namespace WUL.Ctrls
             OnMouseDoubleClick(ToItem(sender, e));
         }
 
+        bool PointerInside
+        {
+            get { return ClientRectangle.Contains(PointToClient(Control.MousePosition)); }
+        }
+
+        // The pointer moving into a child does not leave the item (its leave message is dropped); leaving a child for
+        // a place outside the item does; hovering a child hovers the item.
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x2A3 && PointerInside)   // WM_MOUSELEAVE
+                return;
+            base.WndProc(ref m);
+        }
+
+        void Child_MouseLeave(object sender, EventArgs e)
+        {
+            if (!PointerInside)
+                OnMouseLeave(EventArgs.Empty);
+        }
+
+        void Child_MouseHover(object sender, EventArgs e)
+        {
+            OnMouseHover(e);
+        }
+
         void Child_MouseDown(object sender, MouseEventArgs e)
         {
             if (owner != null)
@@ -276,6 +316,14 @@ namespace WUL.Ctrls
             if (owner != null)
                 owner.ItemPressed(this, e.Button);
             base.OnMouseDown(e);
+        }
+
+        // A double-click on the item (or a cell of it) reaches the list too.
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            if (owner != null)
+                owner.ItemDoubleClicked(this, e);
         }
 
         protected override void OnMouseEnter(EventArgs e)

@@ -280,6 +280,30 @@ namespace WUL.Ctrls
             return y;
         }
 
+        internal void NodeMouseDown(GCustomTreeNode node, MouseEventArgs e)
+        {
+            Point p = PointToClient(node.PointToScreen(e.Location));
+            OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+        }
+
+        // A key pressed while the focus is in a node (a node keeps it in a child) that is not being renamed is a key
+        // of the tree: its KeyDown gets it (Delete, F2).
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            Control c = Control.FromChildHandle(msg.HWnd);
+            while (c != null && !(c is GCustomTreeNode))
+                c = c.Parent;
+            GCustomTreeNode node = (GCustomTreeNode)c;
+            if (node != null && node.TreeView == this && !node.IsEditing)
+            {
+                KeyEventArgs e = new KeyEventArgs(keyData);
+                OnKeyDown(e);
+                if (e.Handled)
+                    return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         protected virtual void OnSelectedNodeChanged(EventArgs e)
         {
             SelectedNodeChanged?.Invoke(this, e);
@@ -605,12 +629,16 @@ namespace WUL.Ctrls
 
         void Child_MouseDown(object sender, MouseEventArgs e)
         {
-            if (e.Button == MouseButtons.Left && Selectable && Enabled)
-                IsSelected = true;
+            if (Enabled)
+                OnMouseDown(ToNode(sender, e));
         }
 
+        // A press focuses the node (for its keys), selects it and may toggle it; the tree sees it as its own press
+        // (in tree coordinates).
         protected override void OnMouseDown(MouseEventArgs e)
         {
+            if (!IsEditing)
+                Focus();
             if (e.Button == MouseButtons.Left && Selectable)
             {
                 IsSelected = true;
@@ -618,6 +646,10 @@ namespace WUL.Ctrls
                     Toggle();
             }
             base.OnMouseDown(e);
+            GCustomTreeView view = TreeView;
+            if (view != null)
+                view.NodeMouseDown(this, e);
         }
+
     }
 }

@@ -125,7 +125,7 @@ namespace WUL.Ctrls
         string text = "";
         int imageIndex = -1;
         bool isExpanded;
-        bool? hasChildren;
+        bool hasChildren;
 
         public GTreeNode()
         {
@@ -240,10 +240,10 @@ namespace WUL.Ctrls
             }
         }
 
-        // Whether an expand box shows (set before the children are loaded; else Nodes decides).
+        // Whether an expand box shows: a node with children has one; one set true before its children load too.
         public bool HasChildren
         {
-            get { return hasChildren ?? nodes.Count > 0; }
+            get { return nodes.Count > 0 || hasChildren; }
             set
             {
                 hasChildren = value;
