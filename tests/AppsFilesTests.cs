@@ -342,6 +342,7 @@ namespace Tests
             Call(files, "btnMark_Click", null, EventArgs.Empty);
 
             Assert.Equal(new[] { "Documents" }, marks.Nodes.Cast<GTreeNode>().Select(n => n.Text).ToArray());
+            Assert.True(marks.HasChildren);
             string marksFile = TGConfig.AppConfig.FileManager.MarksFilePath;
             Assert.Contains("Documents", File.ReadAllText(marksFile));
 

@@ -110,6 +110,7 @@ namespace Tests
             Start(online: false);
             Until(() => Step is ConnectErrorPage);
             Assert.Equal(DeviceConnectionStatus.Failed, Device.Connection.Status);
+            Assert.True(Find<GButton>(Step, "btnUSBTry").Visible);
 
             Script("android-1", "Wait", "Online");   // the phone's trouble is gone
             Call(Step, "btnRetry_Click", Step, EventArgs.Empty);

@@ -229,8 +229,7 @@ namespace Tests
                 Call(f, "lkHistory2_LinkClicked", null, null)));
             Answer("MergeRestoreForm", f => Later(() => true, () =>
             {
-                // The user ticks the backup, the only one listed.
-                ((BackupHistoryItem)Field<GCustomListBox>(f, "lbxHistory").Items[0]).Checked = true;
+                // The only backup listed is selected, so ticked, as the window opens.
                 Field<GButton>(f, "btnRestore").PerformClick();
             }));
             PressOkWhenDone("MergeRestoreProgressForm");

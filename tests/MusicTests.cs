@@ -64,12 +64,11 @@ namespace Tests
             return page.Items.Cast<MusicListItem>().ToList();
         }
 
-        // Ticks the box of a song, which (the list being in check-box select mode) also selects it.
+        // Presses on a song's row, which (the list being in check-box select mode) ticks and selects it.
         private static MusicListItem Check(MusicPage page, string title)
         {
             MusicListItem item = Items(page).Single(i => i.Music.Title == title);
-            item.Checked = true;
-            item.Selected = true;
+            Call(item, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
             return item;
         }
 
@@ -241,7 +240,11 @@ namespace Tests
             TypeName(node, "Road Trip");
             Until(() => Playlists("android-1").Contains("Road Trip"));
 
+            // A right press on the node makes the tree's menu offer Rename for it.
             Select("Road Trip", 0);
+            Call(Node("Road Trip"), "OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, 5, 5, 0));
+            Call(music, "mainMenu_Opening", music, new System.ComponentModel.CancelEventArgs());
+            Assert.Contains(Field<ToolStripMenuItem>(music, "miRename"), Field<ContextMenuStrip>(music, "mainMenu").Items.Cast<ToolStripItem>());
             Call(music, "miRename_Click", music, EventArgs.Empty);
             TypeName(Node("Road Trip"), "Night Drive");
             Until(() => Playlists("android-1").Contains("Night Drive") && !Playlists("android-1").Contains("Road Trip"));

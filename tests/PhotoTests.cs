@@ -80,8 +80,9 @@ namespace Tests
             Field<GComboBox>(page, "cbDateSelection").SelectedIndex = 0;
             Until(() => Items(page).Count == 2);
 
+            // A double-click on a tile previews it.
             Items(page)[0].Selected = true;
-            Call(page, "PreviewSelectedItem");
+            Call(Items(page)[0], "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0));
             PhotoPreviewPage preview = Field<PhotoPreviewPage>(page, "previewPage");
             Until(() => preview.Visible);
         }

@@ -160,6 +160,21 @@ namespace Tests
             }
         }
 
+        // Enter clicks a button as it goes down: the Return whose key-down ended an edit and raised a warning does
+        // not click the warning's OK as it comes up.
+        [Fact]
+        public void EnterClicksAButtonAsItGoesDown()
+        {
+            GButton button = new GButton();
+            int clicks = 0;
+            button.Click += (s, e) => clicks++;
+
+            ProgramHarness.Call(button, "OnKeyUp", new KeyEventArgs(Keys.Enter));
+            Assert.Equal(0, clicks);
+            ProgramHarness.Call(button, "OnKeyDown", new KeyEventArgs(Keys.Enter));
+            Assert.Equal(1, clicks);
+        }
+
         [Fact]
         public void PageControlShowsOnlyActivePage()
         {
