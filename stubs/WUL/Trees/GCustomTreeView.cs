@@ -650,6 +650,5 @@ namespace WUL.Ctrls
             if (view != null)
                 view.NodeMouseDown(this, e);
         }
-
     }
 }
