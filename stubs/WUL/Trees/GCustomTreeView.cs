@@ -287,8 +287,18 @@ namespace WUL.Ctrls
 
         internal void NodeMouseDown(GCustomTreeNode node, MouseEventArgs e)
         {
+            OnMouseDown(InTree(node, e));
+        }
+
+        internal void NodeMouseDoubleClick(GCustomTreeNode node, MouseEventArgs e)
+        {
+            OnMouseDoubleClick(InTree(node, e));
+        }
+
+        MouseEventArgs InTree(GCustomTreeNode node, MouseEventArgs e)
+        {
             Point p = PointToClient(node.PointToScreen(e.Location));
-            OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+            return new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta);
         }
 
         // A key pressed while the focus is in a node (a node keeps it in a child) that is not being renamed is a key
@@ -654,6 +664,15 @@ namespace WUL.Ctrls
             GCustomTreeView view = TreeView;
             if (view != null)
                 view.NodeMouseDown(this, e);
+        }
+
+        // A double-click on the node is the tree's too (the pages rename a group or album on it).
+        protected override void OnMouseDoubleClick(MouseEventArgs e)
+        {
+            base.OnMouseDoubleClick(e);
+            GCustomTreeView view = TreeView;
+            if (view != null)
+                view.NodeMouseDoubleClick(this, e);
         }
     }
 }
