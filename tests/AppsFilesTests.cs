@@ -68,6 +68,17 @@ namespace Tests
             Assert.Equal("3.0.1", Row(apps, "org.sample.weather").AppVersion);
         }
 
+        // A row asks for its icon at the phone's own size (an empty size) and shows it.
+        [Fact]
+        public void EachAppRowShowsItsIconAtItsStoredSize()
+        {
+            AppMainPage apps = OpenApps();
+
+            Until(() => Rows(apps).All(r => Field<GImage>(r, "imIcon").ImageLocation == r.IconImagePath));
+            using (System.Drawing.Image icon = System.Drawing.Image.FromFile(Row(apps, "org.sample.notes").IconImagePath))
+                Assert.Equal(new System.Drawing.Size(16, 16), icon.Size);
+        }
+
         [Fact]
         public void InstallingAPackageFromThePcAddsTheAppToTheDevice()
         {
@@ -223,6 +234,23 @@ namespace Tests
 
             Until(() => File.Exists(Storage("Download/report.txt")) && Idle(files) && Names(files).Contains("report.txt"));
             Assert.Equal("from the pc", File.ReadAllText(Storage("Download/report.txt")));
+        }
+
+        // The row the page makes for a file imported in this run is a normal file: Export takes it.
+        [Fact]
+        public void AFileImportedInThisRunCanBeExportedBack()
+        {
+            FilesMainPage files = OpenFiles();
+            OpenFolder(files, "Download");
+            File.WriteAllText(Path.Combine(pc, "report.txt"), "from the pc");
+            Call(files, "ImportFiles", new[] { Path.Combine(pc, "report.txt") }, false);
+            Until(() => Idle(files) && Names(files).Contains("report.txt"));
+            Select(files, "report.txt");
+            string back = Directory.CreateDirectory(Path.Combine(Home, "back")).FullName;
+
+            Call(files, "ExportFiles", back, false, ExportType.Normal);
+
+            Until(() => File.Exists(Path.Combine(back, "report.txt")));
         }
 
         [Fact]

@@ -194,11 +194,26 @@ namespace Tests
             PhotoMainPage photos = StartPhotos();
             photos.AddNewAlbum();
 
-            // The new node is in name editing; ending the edit saves the album under its name.
+            // The new node is in name editing; the name typed and the edit ended, the album is saved under that name.
             AlbumNode node = Tree(photos).Nodes.OfType<AlbumNode>().Single(n => n.Album != null && n.Album.Title == "New Album");
+            node.Controls.OfType<GTextBox>().Single().Text = "Trips";
             node.EndEdit(false);
 
-            Until(() => Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "New Album")));
+            Until(() => Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "Trips")));
+            Assert.False(Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "New Album")));
+        }
+
+        // An album that takes photos shows Add, and the other such albums are offered by "Add to Album".
+        [Fact]
+        public void AnAlbumThatTakesPhotosOffersAddAndTheOtherAlbumsAsTargets()
+        {
+            PhotoMainPage photos = StartPhotos();
+            PhotoPage page = OpenAlbum(photos, "Camera", 2);
+            Until(() => Field<GButton>(page, "btnAdd").Visible);
+
+            Call(page, "AddAlbumToMenu");
+
+            Assert.Equal(new[] { "Holiday", "New Album" }, Field<ToolStripMenuItem>(page, "miToAlbum").DropDownItems.OfType<ToolStripMenuItem>().Select(i => i.Text).ToArray());
         }
 
         [Fact]

@@ -168,13 +168,13 @@ namespace ZALRELIN.Device.Stubs
             }, completed, userState);
         }
 
-        /// <summary>The icon of apps/, scaled; a blank picture when the app has none.</summary>
+        /// <summary>The icon of apps/, scaled (an empty size: as stored); a blank picture when the app has none.</summary>
         public IAsyncTask GetThumbnail(IFileConsumer storage, Size resolution, SyncCompletedHandler completed, object userState)
         {
             return FolderStore.Run(delegate (AsyncTask task)
             {
                 string icon = manager.Store.LocalPath(Entry.Icon ?? string.Empty);
-                using (Bitmap thumb = File.Exists(icon) ? FolderPhoto.ScaledCopy(icon, resolution) : new Bitmap(resolution.Width, resolution.Height))
+                using (Bitmap thumb = File.Exists(icon) ? FolderPhoto.ScaledCopy(icon, resolution) : FolderPhoto.Blank(resolution))
                 {
                     Stream to = storage.OpenWrite();
                     thumb.Save(to, System.Drawing.Imaging.ImageFormat.Png);

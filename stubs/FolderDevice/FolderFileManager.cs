@@ -19,7 +19,7 @@ namespace ZALRELIN.Device.Stubs
             CreationTime = info.CreationTime;
             LastWriteTime = info.LastWriteTime;
             HasChildFolder = IsFolder && Directory.GetDirectories(local).Length > 0;
-            FileAttributes = (IsFolder ? FileAttribute.Directory : FileAttribute.Normal) | FileAttribute.CanRead | FileAttribute.CanDelete | FileAttribute.CanCut;
+            FileAttributes = (IsFolder ? FileAttribute.Directory : FileAttribute.File) | FileAttribute.CanRead | FileAttribute.CanDelete | FileAttribute.CanCut;
             if ((info.Attributes & System.IO.FileAttributes.ReadOnly) != 0)
                 FileAttributes |= FileAttribute.ReadOnly;
             else
@@ -220,7 +220,7 @@ namespace ZALRELIN.Device.Stubs
             {
                 string local = Local(path);
                 bool picture = FolderPhotoManager.PhotoExtensions.Contains(FolderMediaLibrary.Extension(local));
-                using (Bitmap thumb = picture ? FolderPhoto.ScaledCopy(local, resolution) : new Bitmap(resolution.Width, resolution.Height))
+                using (Bitmap thumb = picture ? FolderPhoto.ScaledCopy(local, resolution) : FolderPhoto.Blank(resolution))
                 {
                     Stream to = storage.OpenWrite();
                     thumb.Save(to, System.Drawing.Imaging.ImageFormat.Png);

@@ -245,7 +245,7 @@ namespace ZALRELIN.Device.Stubs
                 if (art == null)
                     return false;
                 using (Image image = Image.FromStream(new MemoryStream(art)))
-                using (Bitmap thumb = new Bitmap(image, resolution))
+                using (Bitmap thumb = new Bitmap(image, resolution.IsEmpty ? image.Size : resolution))
                 {
                     Stream to = storage.OpenWrite();
                     thumb.Save(to, System.Drawing.Imaging.ImageFormat.Png);

@@ -432,7 +432,7 @@ namespace ZALRELIN.Device.Stubs
         {
             return FolderStore.Run(delegate (AsyncTask task)
             {
-                using (Bitmap thumb = MediaType == MediaType.Video ? new Bitmap(resolution.Width, resolution.Height) : ScaledCopy(LocalPath, resolution))
+                using (Bitmap thumb = MediaType == MediaType.Video ? Blank(resolution) : ScaledCopy(LocalPath, resolution))
                 {
                     Stream to = storage.OpenWrite();
                     thumb.Save(to, System.Drawing.Imaging.ImageFormat.Png);
@@ -447,10 +447,17 @@ namespace ZALRELIN.Device.Stubs
             return new DummyAsyncTask(false, userState);
         }
 
+        /// <summary>The picture scaled to the size; an empty size means the picture's own size.</summary>
         internal static Bitmap ScaledCopy(string file, Size size)
         {
             using (Image image = Image.FromFile(file))
-                return new Bitmap(image, size);
+                return new Bitmap(image, size.IsEmpty ? image.Size : size);
+        }
+
+        /// <summary>A blank picture of the size; of one pixel for an empty size (a blank has no size of its own).</summary>
+        internal static Bitmap Blank(Size size)
+        {
+            return size.IsEmpty ? new Bitmap(1, 1) : new Bitmap(size.Width, size.Height);
         }
 
         protected override bool OnSave(DataItemState state)
@@ -588,9 +595,14 @@ namespace ZALRELIN.Device.Stubs
 
         public MediaFolderCategory Category { get { return category; } }
 
+        // Read_Only is what 009 tests for "photos can be added to this album" (PhotoPage): every folder but the similar-photos one takes photos.
         public MediaAttributes Attributes
         {
-            get { return category == MediaFolderCategory.Custom ? FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable | FolderAttributes.Editable : FolderAttributes.Writable; }
+            get
+            {
+                MediaAttributes canAdd = category == MediaFolderCategory.SimilarPhoto ? MediaAttributes.None : MediaAttributes.Read_Only;
+                return canAdd | (category == MediaFolderCategory.Custom ? FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable | FolderAttributes.Editable : FolderAttributes.Writable);
+            }
         }
 
         /// <summary>009 deletes a renamable album without saving it, after deleting its photos: an emptied album folder goes at once.</summary>
@@ -630,7 +642,9 @@ namespace ZALRELIN.Device.Stubs
             }
             if (state == DataItemState.New)
             {
-                Directory.CreateDirectory(local);
+                // Made under its title (009 names the album after Folders.Add made it).
+                Entry.Path = DevicePath.Unix.GetDirectoryName(Entry.Path) + "/" + Entry.Title;
+                Directory.CreateDirectory(manager.Store.ToLocal(Entry.Path));
                 return true;
             }
             if (category == MediaFolderCategory.Custom && Entry.Title != FolderMedia.UnixName(Entry.Path))
@@ -793,9 +807,10 @@ namespace ZALRELIN.Device.Stubs
         // An iPhone user album lies in the library folder (FavoritesPhotos would be "Recently Deleted").
         public MediaFolderCategory Category { get { return MediaFolderCategory.Library; } }
 
+        // Read_Only: photos can be added (see FolderPhotoAlbum), on an iPhone, whose library folder takes them.
         public MediaAttributes Attributes
         {
-            get { return FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable; }
+            get { return (manager.Store.IsIOS ? MediaAttributes.Read_Only : MediaAttributes.None) | FolderAttributes.Writable | FolderAttributes.Renamable | FolderAttributes.Deletable; }
         }
 
         public string Title

@@ -14,13 +14,16 @@ namespace ZALRELIN.Device.Stubs
         public StorageMountState MountState { get { return StorageMountState.Mounted; } }
         public bool CanWrite { get { return true; } }
 
-        public long Available
-        {
-            get { return Math.Max(Total - Used, 0); }
-        }
+        /// <summary>The free room of the store this storage lies in.</summary>
+        public long Available { get; set; }
     }
 
-    /// <summary>Memory is the phone's store; Card is the shared storage (both storage/); ExternalCard is empty unless device.json gives its size.</summary>
+    /// <summary>
+    /// Each storage as device.json "capacity" says: Memory is the phone's store ("total"), holding storage/. Card is the
+    /// shared storage in that store: on Android of the store's size (009 takes equal sizes as one store), on an iPhone,
+    /// whose Memory and Card 009 adds up, of no size of its own; both have the store's free room. ExternalCard is the
+    /// memory card "card" gives (none of storage/ is on it).
+    /// </summary>
     public class FolderStorageSpaceInfos : ReadSync, IStorageSpaceInfos
     {
         private readonly FolderStore store;
@@ -52,15 +55,11 @@ namespace ZALRELIN.Device.Stubs
         {
             CapacityJson capacity = store.Info.Capacity ?? new CapacityJson();
             long used = FolderStore.DirectorySize(store.StorageDir);
+            long free = Math.Max(capacity.Total - used, 0);
             string root = store.DeviceRoot;
-            memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, StoreMedium = StoreMedium.Memory, RootPath = root };
-            card = new FolderStorageSpaceInfo { Name = "Card", Total = capacity.Card > 0 ? capacity.Card : capacity.Total, Used = used, StoreMedium = StoreMedium.SDCard, RootPath = root };
-            externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", StoreMedium = StoreMedium.ExternalSDCard, RootPath = string.Empty };
-            if (capacity.External > 0)
-            {
-                string dir = store.LocalPath("external");
-                externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.External, Used = FolderStore.DirectorySize(dir), StoreMedium = StoreMedium.ExternalSDCard, RootPath = store.DeviceRoot };
-            }
+            memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, Available = free, StoreMedium = StoreMedium.Memory, RootPath = root };
+            card = new FolderStorageSpaceInfo { Name = "Card", Total = store.IsIOS ? 0 : capacity.Total, Used = store.IsIOS ? 0 : used, Available = free, StoreMedium = StoreMedium.SDCard, RootPath = root };
+            externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.Card, Available = capacity.Card, StoreMedium = StoreMedium.ExternalSDCard, RootPath = string.Empty };
         }
     }
 

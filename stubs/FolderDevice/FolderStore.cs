@@ -198,6 +198,5 @@ namespace ZALRELIN.Device.Stubs
     {
         public long Total { get; set; }
         public long Card { get; set; }
-        public long External { get; set; }
     }
 }

@@ -9,9 +9,7 @@ namespace ZALRELIN.Device
     public enum FileAttribute
     {
         Unknown = 0,
-        Normal = 1,
-        NORMAL = Normal,
-        File = Normal,
+        File = 1,
         Directory = 2,
         Hidden = 4,
         CanRead = 8,
@@ -21,7 +19,10 @@ namespace ZALRELIN.Device
         CanDelete = 32,
         CanCut = 64,
         ReadOnly = 128,
-        NoPermission = 256
+        NoPermission = 256,
+        /// <summary>A plain file: it can be read, written and deleted.</summary>
+        Normal = File | CanRead | CanWrite | CanDelete,
+        NORMAL = Normal
     }
 
     /// <summary>Name and size of a file.</summary>
