@@ -261,13 +261,13 @@ namespace Tests
             Until(() => !SavedGroups("Turing").Contains(3));
         }
 
-        // 15: a group renamed in the tree is saved under its new name.
+        // 15: a group double-clicked in the tree is renamed and saved under its new name.
         [Fact]
         public void Groups_Rename()
         {
             GroupNode work = GroupNode("Work");
             work.IsSelected = true;
-            Call(info, "miRename_Click", null, EventArgs.Empty);
+            Call(work, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0));
             TypeLabel(work, "Office");
             Until(() => GroupNames().Contains("Office") && !GroupNames().Contains("Work"));
         }
