@@ -86,6 +86,10 @@ namespace Tests
             Until(() => SmsJson.Contains("See you at the lab."));
             Assert.Contains("+44 20 7946 0002", SmsJson);
             Until(() => Threads.Items.Count == 4);
+            // A reload (its cache refilled) still lists the new thread.
+            Call(sms, "btnRefresh_Click", null, EventArgs.Empty);
+            Until(() => Field<System.Collections.Generic.List<SMSThreadListItem>>(sms, "allThreadsItems").Count > 0);
+            Assert.Equal(4, Threads.Items.Count);
         }
 
         // 3: a reply typed under the open thread and the resend of a failed message are sent to its number.

@@ -49,8 +49,9 @@ namespace ZALRELIN.Device
         Draft = 2,
         Notification = 3,
 
-        /// <summary>A message sent from the phone.</summary>
-        Send = 4
+        /// <summary>A message sent from the phone: a kept message like a received one (on Android the SMS page lists,
+        /// counts and searches only this kind); SendState tells the two apart.</summary>
+        Send = Receive
     }
 
     public enum SmsDirection
