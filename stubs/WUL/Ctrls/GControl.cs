@@ -1,6 +1,7 @@
 // Stands for WUL.Ctrls.GControl, the UI library's root control (a real WinForms control): child list, skin names, paint pipeline, safe invoke, language hook.
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
@@ -308,24 +309,11 @@ namespace WUL.Ctrls
             base.OnMouseLeave(e);
         }
 
-        // A docked control with DockWithMargin keeps its Margin free inside the slot the parent's layout gives it.
-        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+        // Docked children are laid out again the UI library's way (GDockLayout).
+        protected override void OnLayout(LayoutEventArgs e)
         {
-            if (dockWithMargin && Dock != DockStyle.None)
-            {
-                Padding m = Margin;
-                if (Dock != DockStyle.Left && Dock != DockStyle.Right)
-                {
-                    x += m.Left;
-                    width = Math.Max(0, width - m.Horizontal);
-                }
-                if (Dock != DockStyle.Top && Dock != DockStyle.Bottom)
-                {
-                    y += m.Top;
-                    height = Math.Max(0, height - m.Vertical);
-                }
-            }
-            base.SetBoundsCore(x, y, width, height, specified);
+            base.OnLayout(e);
+            GDockLayout.Dock(this);
         }
 
         protected override void OnPaint(PaintEventArgs e)
@@ -383,7 +371,8 @@ namespace WUL.Ctrls
         }
     }
 
-    // The G-control view of a control's Controls list.
+    // The G-control view of a control's Controls list, in the order the children were added. A child added later lies on
+    // top of those added before it (in front, nearer index 0 of Controls), so this list runs through Controls from the back.
     public class GControlCollection : IEnumerable
     {
         readonly Control owner;
@@ -404,9 +393,15 @@ namespace WUL.Ctrls
             get { return ListItems != null ? ListItems.Count : owner.Controls.Count; }
         }
 
+        // The place in Controls of the child at this place in the G list (and back).
+        int ChildIndex(int index)
+        {
+            return ListItems != null || index < 0 ? index : owner.Controls.Count - 1 - index;
+        }
+
         public Control this[int index]
         {
-            get { return owner.Controls[index]; }
+            get { return owner.Controls[ChildIndex(index)]; }
         }
 
         // A page container takes the controls added to it as its pages: hidden until made active; a list, as its items.
@@ -417,12 +412,16 @@ namespace WUL.Ctrls
             else if (ListItems != null && control is GCustomListItem)
                 ListItems.Add(control);
             else
+            {
                 owner.Controls.Add(control);
+                owner.Controls.SetChildIndex(control, 0);
+            }
         }
 
         public void AddRange(Control[] controls)
         {
-            owner.Controls.AddRange(controls);
+            foreach (Control control in controls)
+                Add(control);
         }
 
         public void Insert(int index, Control control)
@@ -433,7 +432,7 @@ namespace WUL.Ctrls
                 return;
             }
             owner.Controls.Add(control);
-            owner.Controls.SetChildIndex(control, index);
+            owner.Controls.SetChildIndex(control, ChildIndex(index));
         }
 
         public void Remove(Control control)
@@ -446,7 +445,7 @@ namespace WUL.Ctrls
 
         public void RemoveAt(int index)
         {
-            owner.Controls.RemoveAt(index);
+            owner.Controls.RemoveAt(ChildIndex(index));
         }
 
         public void Clear()
@@ -459,7 +458,7 @@ namespace WUL.Ctrls
 
         public int IndexOf(Control control)
         {
-            return owner.Controls.IndexOf(control);
+            return ChildIndex(owner.Controls.IndexOf(control));
         }
 
         public bool Contains(Control control)
@@ -467,14 +466,14 @@ namespace WUL.Ctrls
             return owner.Controls.Contains(control);
         }
 
-        // Reorders the children by the comparer (z-order follows the new order).
+        // Reorders the children by the comparer (z-order and docking follow the new order).
         public void Sort(IComparer comparer)
         {
             ArrayList list = new ArrayList(owner.Controls);
             list.Sort(comparer);
             owner.SuspendLayout();
             for (int i = 0; i < list.Count; i++)
-                owner.Controls.SetChildIndex((Control)list[i], i);
+                owner.Controls.SetChildIndex((Control)list[i], ChildIndex(i));
             owner.ResumeLayout();
         }
 
@@ -483,7 +482,66 @@ namespace WUL.Ctrls
         {
             if (ListItems != null)
                 return ListItems.Cast<GControl>().ToList().GetEnumerator();
-            return owner.Controls.OfType<GControl>().GetEnumerator();
+            return owner.Controls.OfType<GControl>().Reverse().GetEnumerator();
+        }
+    }
+
+    // Docks a G container's children the UI library's way, after WinForms has laid them out: in the order they were added
+    // (from the back of Controls, as WinForms does), a Fill child last, in what its docked siblings leave, wherever it was
+    // added; a DockWithMargin child keeps its Margin free, and its slot takes the margin too.
+    static class GDockLayout
+    {
+        // A child's own Visible (Control.Visible is false for all children of a hidden parent); Mono keeps it in is_visible.
+        static readonly System.Reflection.FieldInfo ownVisible = typeof(Control).GetField("is_visible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        // Mono makes the windows of a remade form (ShowInTaskbar set in Load, say) each on top of those made before, whatever
+        // their order in Controls: once they show, each is put back under the one before it.
+        static readonly System.Reflection.MethodInfo updateZOrder = typeof(Control).GetMethod("UpdateZOrder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+        public static void Restack(Control parent)
+        {
+            foreach (Control c in parent.Controls)
+            {
+                if (c.IsHandleCreated && updateZOrder != null)
+                    updateZOrder.Invoke(c, null);
+                Restack(c);
+            }
+        }
+
+        public static void Dock(Control parent)
+        {
+            Rectangle space = parent.DisplayRectangle;
+            List<Control> fills = new List<Control>();
+            for (int i = parent.Controls.Count - 1; i >= 0; i--)
+            {
+                Control c = parent.Controls[i];
+                if (c.Dock == DockStyle.None || !(ownVisible != null ? (bool)ownVisible.GetValue(c) : c.Visible))
+                    continue;
+                if (c.Dock == DockStyle.Fill)
+                {
+                    fills.Add(c);
+                    continue;
+                }
+                Padding m = c is GControl && ((GControl)c).DockWithMargin ? c.Margin : Padding.Empty;
+                int w = c.Width + m.Horizontal, h = c.Height + m.Vertical;
+                bool vertical = c.Dock == DockStyle.Top || c.Dock == DockStyle.Bottom;
+                int x = c.Dock == DockStyle.Right ? space.Right - w : space.X;
+                int y = c.Dock == DockStyle.Bottom ? space.Bottom - h : space.Y;
+                c.SetBounds(x + m.Left, y + m.Top, vertical ? Math.Max(0, space.Width - m.Horizontal) : c.Width, vertical ? c.Height : Math.Max(0, space.Height - m.Vertical));
+                if (c.Dock == DockStyle.Top)
+                    space.Y += h;
+                if (c.Dock == DockStyle.Left)
+                    space.X += w;
+                if (vertical)
+                    space.Height = Math.Max(0, space.Height - h);
+                else
+                    space.Width = Math.Max(0, space.Width - w);
+            }
+            foreach (Control c in fills)
+            {
+                Padding m = c is GControl && ((GControl)c).DockWithMargin ? c.Margin : Padding.Empty;
+                c.SetBounds(space.X + m.Left, space.Y + m.Top, Math.Max(0, space.Width - m.Horizontal), Math.Max(0, space.Height - m.Vertical));
+            }
         }
     }
 

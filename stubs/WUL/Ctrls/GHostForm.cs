@@ -32,12 +32,20 @@ namespace WUL.Ctrls
         {
             WindowThread = System.Threading.Thread.CurrentThread;
             base.OnHandleCreated(e);
+            BeginInvoke((MethodInvoker)delegate { GDockLayout.Restack(this); });
         }
 
         [Browsable(false)]
         public GControlCollection GControls
         {
             get { return gcontrols; }
+        }
+
+        // Docked children are laid out again the UI library's way (GDockLayout).
+        protected override void OnLayout(LayoutEventArgs e)
+        {
+            base.OnLayout(e);
+            GDockLayout.Dock(this);
         }
 
         public string SkinName

@@ -292,8 +292,10 @@ namespace WUL.Ctrls
             bool horizontal = flowDirection == FlowDirection.LeftToRight || flowDirection == FlowDirection.RightToLeft;
             int main = 0, cross = 0, lineSize = 0;
             int mainLimit = horizontal ? area.Width : area.Height;
-            foreach (Control c in Controls)
+            // In the order the children were added (GControls), from the back of Controls.
+            for (int i = Controls.Count - 1; i >= 0; i--)
             {
+                Control c = Controls[i];
                 if (!c.Visible)
                     continue;
                 Padding m = c.Margin;
