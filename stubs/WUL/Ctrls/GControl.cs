@@ -257,10 +257,12 @@ namespace WUL.Ctrls
             base.OnHandleCreated(e);
         }
 
+        // Once shown, the children are docked by GDockLayout, not left where the designer put them.
         protected override void OnCreateControl()
         {
             OnLanguageChanged(EventArgs.Empty);
             base.OnCreateControl();
+            PerformLayout();
         }
 
         void ML_LanguageChanged(object sender, EventArgs e)

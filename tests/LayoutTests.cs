@@ -1,0 +1,42 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using IxtaDor;
+using IxtaDor.DeviceRes.Photo;
+using WUL.Ctrls;
+using Xunit;
+using static Tests.ProgramHarness;
+
+namespace Tests
+{
+    // How the UI library places what the pages' designer code adds through GControls: a control added later lies on top
+    // of those before it; docked ones take their edges in the order they were added, a Fill one what they leave.
+    public class LayoutTests : ProgramTest
+    {
+        private static Rectangle OnScreen(Control c)
+        {
+            return c.RectangleToScreen(c.ClientRectangle);
+        }
+
+        [Fact]
+        public void PagesShowTheControlsTheirDesignerCodeAdds()
+        {
+            Start();
+            PhotoMainPage photos = Open<PhotoMainPage>(PageType.Photo);
+            GCustomTreeView tree = Field<GCustomTreeView>(photos, "tvRes");
+            Until(() => tree.Nodes.OfType<AlbumNode>().Any(n => n.Album != null));
+            AlbumNode album = tree.Nodes.OfType<AlbumNode>().First(n => n.Album != null);
+            tree.SelectedNode = album;
+            PhotoPage page = (PhotoPage)album.ResPage;
+            CategoryView view = Field<CategoryView>(page, "pvCategory");
+            Until(() => page.Visible && view.Items.Count > 0);
+
+            // The tree (added first) keeps its edge; the album page (Fill, added after) lies beside it. The photo menu
+            // (Top, added after the Fill view) lies above the view, and its Select All over its status text.
+            GPanel menu = Field<GPanel>(page, "pnlMenu");
+            Assert.False(OnScreen(tree).IntersectsWith(OnScreen(page)));
+            Assert.True(OnScreen(menu).Bottom <= OnScreen(view).Top);
+            Assert.True(menu.Controls.GetChildIndex(Field<Control>(page, "cbSelect")) < menu.Controls.GetChildIndex(Field<Control>(page, "lblStatu")));
+        }
+    }
+}
