@@ -150,6 +150,23 @@ namespace Tests
         }
 
         [Fact]
+        public void ExportToOtherPhoneConnectsItFirst()
+        {
+            // The iPhone is plugged in but not connected (and needs no "trust" step): the export's Connect dialog connects it.
+            string json = Path.Combine(Phone("ios-1"), "device.json");
+            File.WriteAllText(json, File.ReadAllText(json).Replace("\"NeedAuth\",", string.Empty));
+            VideoPage page = OpenMovies();
+            IMobileDevice iphone = null;
+            Until(() => (iphone = ZALRELIN.Device.Management.DeviceManager.Devices.FirstOrDefault(d => d != Device)) != null);
+            Select(page);
+
+            Call(page, "OnExportToDevice", new ToolStripMenuItem { Tag = iphone }, EventArgs.Empty);
+
+            Assert.True(iphone.Connection.IsOnline);
+            Until(() => Library("ios-1").Contains("clip") && TransferDone(page));
+        }
+
+        [Fact]
         public void DeleteVideo()
         {
             VideoPage page = OpenMovies();

@@ -142,6 +142,8 @@ namespace IxtaDor.Connection
             this.pbProgress.Visible = false;
             imgConnecting.Animated =true;
             imgConnecting.Visible = true;
+            // Ends the wait even when the animation can't play; started on the UI thread, where its ticks come.
+            SafeBeginInvoke(new MethodInvoker(tmrConnected.Start));
 
         }
 
@@ -303,9 +305,8 @@ namespace IxtaDor.Connection
 
         private void tmrConnected_Tick(object sender, EventArgs e)
         {
-            // Stops tmrConnnected1, not the tmrConnected timer that raised this tick;
-            // DoConnectedEvent's guard still keeps listeners from being called twice.
-            tmrConnnected1.Stop();
+            // DoConnectedEvent's guard keeps listeners from being called twice.
+            tmrConnected.Stop();
             DoConnectedEvent();
         }
 
