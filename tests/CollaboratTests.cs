@@ -158,6 +158,22 @@ namespace Tests
         }
 
         [Fact]
+        public void RepairsWithANewPhoneAfterThePairedOneHasGone()
+        {
+            CollaboratFunctionMainForm panel = Paired();
+            peer.Dispose();
+            Until(() => !CollaboratMainForm.SocketDevice.Connection.IsOnline);
+            PhonePeer second = new PhonePeer(phoneDir, "New phone");
+            peers.Add(second);
+
+            Answer("CPairingBox", f => new Thread(() => second.Pair(SocketDeviceManager.PortList.Last(), 10000)) { IsBackground = true }.Start());
+            Call(panel, "btnRepair_Click", Find<GButton>(panel, "btnRepair"), EventArgs.Empty);
+
+            Until(() => Answered && panel.IsDeviceOnline && CollaboratMainForm.SocketDevice.Connection.DeviceInfo.PSN == second.UUID, 60000);
+            Assert.Equal("New phone", Find<GLabel>(panel, "labDeviceName").Text);
+        }
+
+        [Fact]
         public void SendsALink()
         {
             CollaboratFunctionMainForm panel = Paired();

@@ -111,9 +111,9 @@ namespace ZALRELIN.Device.SocketDevice
             {
                 try
                 {
-                    // Once a service table is read it is kept, so retries and later calls skip the
-                    // HTTP step.
-                    if (serverInfo == null)
+                    // Once a service table is read it is kept, so retries and later calls for the
+                    // connection's own phone skip the HTTP step; a newly paired phone is asked for its own.
+                    if (serverInfo == null || info != connection.SocketInfo)
                     {
                         //get server port
                         task.OnStepChanging("GetServerInfo", TaskStep.GeyServerInfo);
@@ -573,8 +573,8 @@ namespace ZALRELIN.Device.SocketDevice
         }
 
         /// <summary>
-        /// Every close, including one caused by DoDisConnect, builds and opens a fresh socket, so
-        /// the link keeps reconnecting.
+        /// Every close of an open link, including one caused by DoDisConnect, builds and opens a
+        /// fresh socket, so the link keeps reconnecting.
         /// </summary>
         private void Websocket_Closed(object sender, EventArgs e)
         {
@@ -587,6 +587,10 @@ namespace ZALRELIN.Device.SocketDevice
             }
 
             //reconnect
+            // Only a link that was open: this WebSocket4Net also closes a socket whose open failed,
+            // and reopening that one too would never stop, each such loop racing the others for the field.
+            if (!((WebSocket4Net.WebSocket)sender).Handshaked)
+                return;
             System.Diagnostics.Trace.WriteLine("Websocket_RetryConnect");
             // Needs serverInfo from a successful StartClient; the WebSocket port is read again
             // from it.
