@@ -286,6 +286,10 @@ namespace Tests
             Until(() => MainForm.CurrentDevice != null && (MainForm.CurrentDevice.Connection.IsOnline || !online));
             Device = MainForm.CurrentDevice;
             Until(() => (Page = Field<GPageControl>(Form, "mainPages").Pages.OfType<MainPage>().SingleOrDefault(p => p.Device == Device)) != null);
+            // As a user does, the job starts once the program's own connect has ended: the device page is shown and the
+            // counts it loads (the last of them the SMS threads) are read.
+            if (online)
+                Until(() => !IxtaDor.DeviceInfo.DeviceMainPage.IsConnecting && Device.SmsManager.Threads.SyncState == SyncState.Loaded);
             return Page;
         }
 

@@ -132,27 +132,8 @@ namespace Tests
         [Fact]
         public void ExportToOtherDevice()
         {
-            // The iPhone connects without its "trust" step.
-            string json = Path.Combine(Phone("ios-1"), "device.json");
-            File.WriteAllText(json, File.ReadAllText(json).Replace("\"NeedAuth\",", string.Empty));
-            VideoPage page = OpenMovies();
-            IMobileDevice iphone = null;
-            Until(() => (iphone = ZALRELIN.Device.Management.DeviceManager.Devices.FirstOrDefault(d => d != Device)) != null);
-            if (!iphone.Connection.IsOnline)
-                DeviceConnectionHelper.BeginConnect(iphone.Connection, null);
-            Until(() => iphone.Connection.IsOnline);
-            Select(page);
-
-            Call(page, "OnExportToDevice", new ToolStripMenuItem { Tag = iphone }, EventArgs.Empty);
-
-            Until(() => Library("ios-1").Contains("clip") && TransferDone(page));
-            Assert.NotEmpty(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "clip*.mp4", SearchOption.AllDirectories));
-        }
-
-        [Fact]
-        public void ExportToOtherPhoneConnectsItFirst()
-        {
-            // The iPhone is plugged in but not connected (and needs no "trust" step): the export's Connect dialog connects it.
+            // The iPhone is plugged in, not connected, and connects without its "trust" step: the export's Connect
+            // dialog connects it first.
             string json = Path.Combine(Phone("ios-1"), "device.json");
             File.WriteAllText(json, File.ReadAllText(json).Replace("\"NeedAuth\",", string.Empty));
             VideoPage page = OpenMovies();
@@ -164,6 +145,7 @@ namespace Tests
 
             Assert.True(iphone.Connection.IsOnline);
             Until(() => Library("ios-1").Contains("clip") && TransferDone(page));
+            Assert.NotEmpty(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "clip*.mp4", SearchOption.AllDirectories));
         }
 
         [Fact]
