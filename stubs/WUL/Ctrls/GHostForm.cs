@@ -41,6 +41,18 @@ namespace WUL.Ctrls
             get { return gcontrols; }
         }
 
+        // A form's menu strip stands for the Mac menu bar: it takes no room from the docked controls and sits at the
+        // top left of the window, in the title row.
+        protected override void OnControlAdded(ControlEventArgs e)
+        {
+            base.OnControlAdded(e);
+            if (e.Control is MenuStrip)
+            {
+                e.Control.Dock = DockStyle.None;
+                e.Control.Location = Point.Empty;
+            }
+        }
+
         // Docked children are laid out again the UI library's way (GDockLayout).
         protected override void OnLayout(LayoutEventArgs e)
         {
