@@ -37,6 +37,8 @@ namespace Tests
             Assert.False(OnScreen(tree).IntersectsWith(OnScreen(page)));
             Assert.True(OnScreen(menu).Bottom <= OnScreen(view).Top);
             Assert.True(menu.Controls.GetChildIndex(Field<Control>(page, "cbSelect")) < menu.Controls.GetChildIndex(Field<Control>(page, "lblStatu")));
+            // The main window's menu strip stands for the Mac menu bar: the nav buttons keep their room above the pages.
+            Assert.True(OnScreen(Field<Control>(Form, "btnPhoto")).Bottom <= OnScreen(Field<Control>(Form, "mainPages")).Top);
         }
     }
 }
