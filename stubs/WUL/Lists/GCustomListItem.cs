@@ -305,15 +305,17 @@ namespace WUL.Ctrls
             OnMouseHover(e);
         }
 
+        // A double-click's second press (Clicks 2) keeps the selection the first made: in check-box select mode it
+        // would untick the item again, and the list's double-click would find nothing selected.
         void Child_MouseDown(object sender, MouseEventArgs e)
         {
-            if (owner != null)
+            if (owner != null && e.Clicks < 2)
                 owner.ItemPressed(this, e.Button);
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (owner != null)
+            if (owner != null && e.Clicks < 2)
                 owner.ItemPressed(this, e.Button);
             base.OnMouseDown(e);
         }
