@@ -80,9 +80,9 @@ namespace Tests
             Field<GComboBox>(page, "cbDateSelection").SelectedIndex = 0;
             Until(() => Items(page).Count == 2);
 
-            // A double-click on a tile previews it.
-            Items(page)[0].Selected = true;
-            Call(Items(page)[0], "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, 2, 5, 5, 0));
+            // A double-click on a tile (press, release, double-click press, release) previews it.
+            foreach (int msg in new[] { 0x201, 0x202, 0x203, 0x202 })
+                Call(Items(page)[0], "WndProc", Message.Create(Items(page)[0].Handle, msg, (IntPtr)(msg == 0x202 ? 0 : 1), (IntPtr)0x50005));
             PhotoPreviewPage preview = Field<PhotoPreviewPage>(page, "previewPage");
             Until(() => preview.Visible);
         }
