@@ -573,7 +573,7 @@ namespace ZALRELIN.Device.SocketDevice
         }
 
         /// <summary>
-        /// Every close of an open link, including one caused by DoDisConnect, builds and opens a
+        /// Every close of the current socket, including one caused by DoDisConnect, builds and opens a
         /// fresh socket, so the link keeps reconnecting.
         /// </summary>
         private void Websocket_Closed(object sender, EventArgs e)
@@ -587,9 +587,9 @@ namespace ZALRELIN.Device.SocketDevice
             }
 
             //reconnect
-            // Only a link that was open: this WebSocket4Net also closes a socket whose open failed,
-            // and reopening that one too would never stop, each such loop racing the others for the field.
-            if (!((WebSocket4Net.WebSocket)sender).Handshaked)
+            // Only the link's current socket: one that a newer socket has replaced (a Re-pair) is not
+            // reopened, else each such loop would race the others for the field.
+            if (sender != websocket)
                 return;
             System.Diagnostics.Trace.WriteLine("Websocket_RetryConnect");
             // Needs serverInfo from a successful StartClient; the WebSocket port is read again
