@@ -573,8 +573,8 @@ namespace ZALRELIN.Device.SocketDevice
         }
 
         /// <summary>
-        /// Every close of the current socket, including one caused by DoDisConnect, builds and opens a
-        /// fresh socket, so the link keeps reconnecting.
+        /// Every close of an open link or of the current socket, including one caused by DoDisConnect,
+        /// builds and opens a fresh socket, so the link keeps reconnecting.
         /// </summary>
         private void Websocket_Closed(object sender, EventArgs e)
         {
@@ -587,9 +587,9 @@ namespace ZALRELIN.Device.SocketDevice
             }
 
             //reconnect
-            // Only the link's current socket: one that a newer socket has replaced (a Re-pair) is not
-            // reopened, else each such loop would race the others for the field.
-            if (sender != websocket)
+            // A socket whose open failed is reopened only while it is the link's current one: once a
+            // Re-pair has replaced it, its loop stops, else each such loop would race the others for the field.
+            if (sender != websocket && !((WebSocket4Net.WebSocket)sender).Handshaked)
                 return;
             System.Diagnostics.Trace.WriteLine("Websocket_RetryConnect");
             // Needs serverInfo from a successful StartClient; the WebSocket port is read again

@@ -512,6 +512,13 @@ namespace WUL.Ctrls
 
         public static void Dock(Control parent)
         {
+            // A layout that a worker starts (a row added from a socket's thread) is done on the window's thread: bounds set
+            // beside a paint there spoil the paint's buffer.
+            if (parent.IsHandleCreated && parent.InvokeRequired)
+            {
+                parent.BeginInvoke((MethodInvoker)delegate { Dock(parent); });
+                return;
+            }
             Rectangle space = parent.DisplayRectangle;
             List<Control> fills = new List<Control>();
             for (int i = parent.Controls.Count - 1; i >= 0; i--)
