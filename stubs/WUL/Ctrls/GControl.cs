@@ -510,6 +510,11 @@ namespace WUL.Ctrls
             }
         }
 
+        static Padding DockMargin(Control c)
+        {
+            return c is GControl && ((GControl)c).DockWithMargin ? c.Margin : Padding.Empty;
+        }
+
         public static void Dock(Control parent)
         {
             // A layout that a worker starts (a row added from a socket's thread) is done on the window's thread: bounds set
@@ -531,7 +536,7 @@ namespace WUL.Ctrls
                     fills.Add(c);
                     continue;
                 }
-                Padding m = c is GControl && ((GControl)c).DockWithMargin ? c.Margin : Padding.Empty;
+                Padding m = DockMargin(c);
                 int w = c.Width + m.Horizontal, h = c.Height + m.Vertical;
                 bool vertical = c.Dock == DockStyle.Top || c.Dock == DockStyle.Bottom;
                 int x = c.Dock == DockStyle.Right ? space.Right - w : space.X;
@@ -548,7 +553,7 @@ namespace WUL.Ctrls
             }
             foreach (Control c in fills)
             {
-                Padding m = c is GControl && ((GControl)c).DockWithMargin ? c.Margin : Padding.Empty;
+                Padding m = DockMargin(c);
                 c.SetBounds(space.X + m.Left, space.Y + m.Top, Math.Max(0, space.Width - m.Horizontal), Math.Max(0, space.Height - m.Vertical));
             }
         }
