@@ -2,6 +2,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using IxtaDor;
+using IxtaDor.DeviceInfo;
 using IxtaDor.DeviceRes.Photo;
 using WUL.Ctrls;
 using Xunit;
@@ -39,6 +40,24 @@ namespace Tests
             Assert.True(menu.Controls.GetChildIndex(Field<Control>(page, "cbSelect")) < menu.Controls.GetChildIndex(Field<Control>(page, "lblStatu")));
             // The main window's menu strip stands for the Mac menu bar: the nav buttons keep their room above the pages.
             Assert.True(OnScreen(Field<Control>(Form, "btnPhoto")).Bottom <= OnScreen(Field<Control>(Form, "mainPages")).Top);
+        }
+
+        // A picture without art (no skin art ships) draws nothing over its siblings and leaves them the clicks: on My
+        // Device the screenshot's Save and Refresh buttons lie over the phone frame that the designer adds after them.
+        [Fact]
+        public void APictureWithoutArtLiesUnderTheControlsItCovers()
+        {
+            Start();
+            DeviceMainPage main = Field<GPageControl>(Page, "naviPages").Pages.OfType<DeviceMainPage>().Single();
+            DeviceInfoPageForNoiTunes info = Field<DeviceInfoPageForNoiTunes>(main, "deviceInfoPageForNoiTunes");
+            Control.ControlCollection children = Field<GPanel>(info, "InfoPanel").Controls;
+            Control frame = Field<Control>(info, "imgDeviceConnected");
+            foreach (string name in new[] { "btnSaveScreen", "btnRefresh" })
+            {
+                Control button = Field<Control>(info, name);
+                Assert.True(frame.Bounds.Contains(button.Bounds));
+                Assert.True(children.GetChildIndex(button) < children.GetChildIndex(frame));
+            }
         }
     }
 }

@@ -75,6 +75,11 @@ namespace WUL.Ctrls
         }
 
         public new event SkinPaintEventHandler Paint;
+
+        internal bool HasPaintHandler
+        {
+            get { return Paint != null; }
+        }
         public event EventHandler LanguageChanged;
         public event GControlEventHandler DragStart;
 
@@ -374,7 +379,8 @@ namespace WUL.Ctrls
     }
 
     // The G-control view of a control's Controls list, in the order the children were added. A child added later lies on
-    // top of those added before it (in front, nearer index 0 of Controls), so this list runs through Controls from the back.
+    // top of those added before it (in front, nearer index 0 of Controls), so this list runs through Controls from the back;
+    // a picture without art lies under them all (GImage.Restack).
     public class GControlCollection : IEnumerable
     {
         readonly Control owner;
@@ -417,6 +423,7 @@ namespace WUL.Ctrls
             {
                 owner.Controls.Add(control);
                 owner.Controls.SetChildIndex(control, 0);
+                (control as GImage)?.Restack();
             }
         }
 
@@ -435,6 +442,7 @@ namespace WUL.Ctrls
             }
             owner.Controls.Add(control);
             owner.Controls.SetChildIndex(control, ChildIndex(index));
+            (control as GImage)?.Restack();
         }
 
         public void Remove(Control control)

@@ -66,6 +66,32 @@ namespace WUL.Ctrls
             set { skinName = value; Invalidate(); }
         }
 
+        bool showInTaskbar = true;
+
+        // Form.ShowInTaskbar set on a made form remakes its window, and Mono's remade form keeps the old windows of its
+        // controls, dead, among the new ones (a second nav bar under the first): the taskbar hint is a window style
+        // (WS_EX_APPWINDOW), changed in place.
+        public new bool ShowInTaskbar
+        {
+            get { return showInTaskbar; }
+            set
+            {
+                showInTaskbar = value;
+                if (IsHandleCreated)
+                    UpdateStyles();
+            }
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                CreateParams cp = base.CreateParams;
+                cp.ExStyle = showInTaskbar ? cp.ExStyle | 0x40000 : cp.ExStyle & ~0x40000;
+                return cp;
+            }
+        }
+
         public bool FullSkin { get; set; }
 
         public bool SkinEnabled { get; set; }

@@ -239,6 +239,53 @@ namespace WUL.Ctrls
             if (sizeMode == PictureBoxSizeMode.AutoSize && Image != null)
                 Size = Image.Size;
             Invalidate();
+            Restack();
+        }
+
+        bool sunk;
+        System.Windows.Forms.Control addedOver;
+
+        // A picture without art (no image, nothing drawn by a Paint handler) draws nothing over its siblings: an undocked one
+        // lies under them, so what it covers shows and takes the clicks. Given art (or docked), it goes back over the sibling
+        // it was added over.
+        internal void Restack()
+        {
+            System.Windows.Forms.Control parent = Parent;
+            if (parent == null || IsDisposed)
+                return;
+            // An image loaded on a worker (ImageLocation) is restacked on the thread of the nearest window made (a form's).
+            System.Windows.Forms.Control owner = parent;
+            while (owner != null && !owner.IsHandleCreated)
+                owner = owner.Parent;
+            if (owner == null && Application.OpenForms.Count > 0)
+                owner = Application.OpenForms[0];
+            if (owner != null && owner.IsHandleCreated && owner.InvokeRequired)
+            {
+                owner.BeginInvoke(new MethodInvoker(Restack));
+                return;
+            }
+            bool sink = Image == null && !HasPaintHandler && Dock == DockStyle.None;
+            if (sink && !sunk)
+            {
+                int index = parent.Controls.GetChildIndex(this);
+                addedOver = index + 1 < parent.Controls.Count ? parent.Controls[index + 1] : null;
+                parent.Controls.SetChildIndex(this, parent.Controls.Count - 1);
+            }
+            else if (!sink && sunk && addedOver != null && addedOver.Parent == parent)
+                parent.Controls.SetChildIndex(this, parent.Controls.GetChildIndex(addedOver));
+            sunk = sink;
+        }
+
+        protected override void OnDockChanged(EventArgs e)
+        {
+            base.OnDockChanged(e);
+            Restack();
+        }
+
+        protected override void OnParentChanged(EventArgs e)
+        {
+            sunk = false;
+            base.OnParentChanged(e);
         }
 
         void LoadFromLocation()

@@ -321,11 +321,13 @@ namespace WUL.Ctrls
         // Clicking inside a link selects the whole link.
         public bool AutoHyperLinkSelection { get; set; }
 
-        // Appends the text as a link run (blue, underlined); link is kept as its target.
+        // Appends the text as a link run (blue, underlined); the control holds the run as text<link> (New SMS reads a
+        // picked contact back from the text as "name"<number>;<>).
         public void AppendHyperLink(string text, string link)
         {
             if (string.IsNullOrEmpty(text))
                 return;
+            text = text + "<" + link + ">";
             int start = RichEditor.TextLength;
             RichEditor.AppendText(text);
             RichEditor.Select(start, text.Length);

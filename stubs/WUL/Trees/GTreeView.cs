@@ -480,12 +480,15 @@ namespace WUL.Ctrls
                     CollectRows(child);
         }
 
+        // As in GCustomTreeView: the pages act on the selected node when it is removed (Explorer's Marks delete reads it) and
+        // pick the next selection themselves, so no change to "nothing selected" is raised in between.
         internal void NodeRemoved(GTreeNode node)
         {
             for (GTreeNode n = selectedNode; n != null; n = n.Parent)
                 if (n == node)
                 {
-                    SelectedNode = null;
+                    selectedNode = null;
+                    Invalidate();
                     break;
                 }
         }
