@@ -504,7 +504,7 @@ namespace WUL.Ctrls
         // A child's own Visible (Control.Visible is false for all children of a hidden parent); Mono keeps it in is_visible.
         static readonly System.Reflection.FieldInfo ownVisible = typeof(Control).GetField("is_visible", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
-        // Mono makes the windows of a remade form (ShowInTaskbar set in Load, say) each on top of those made before, whatever
+        // Mono makes the windows of a remade form each on top of those made before, whatever
         // their order in Controls: once they show, each is put back under the one before it.
         static readonly System.Reflection.MethodInfo updateZOrder = typeof(Control).GetMethod("UpdateZOrder", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
