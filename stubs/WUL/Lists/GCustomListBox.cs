@@ -25,6 +25,11 @@ namespace WUL.Ctrls
         Point frameStart = new Point(-1, -1);
         Rectangle frameRect;
 
+        static GCustomListBox()
+        {
+            Application.AddMessageFilter(new WheelFilter());
+        }
+
         public GCustomListBox()
         {
             SuspendLayout();
@@ -301,6 +306,14 @@ namespace WUL.Ctrls
                 ScrollToVerticalPos(top + item.Height - area.Height);
         }
 
+        // The list scrolls its rows itself (its own bar, the wheel); the container's AutoScroll, which ScrollBars would
+        // turn on, stays off so that the header and the bar keep their places.
+        public override bool AutoScroll
+        {
+            get { return false; }
+            set { }
+        }
+
         // Scrolls so that the item shows (the list scrolls by itself, not by AutoScroll).
         public new void ScrollControlIntoView(Control control)
         {
@@ -416,6 +429,32 @@ namespace WUL.Ctrls
         {
             ScrollToVerticalPos(scrollY - e.Delta / 120 * vbar.SmallChange * 3);
             base.OnMouseWheel(e);
+        }
+
+        // Under X the wheel goes to the window that has the focus; as on Windows, it scrolls the list under the pointer.
+        sealed class WheelFilter : IMessageFilter
+        {
+            const int WM_MOUSEWHEEL = 0x020A;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                Control target = m.Msg == WM_MOUSEWHEEL ? Control.FromChildHandle(m.HWnd) : null;
+                if (target == null || target.TopLevelControl == null)
+                    return false;
+                Point screen = Cursor.Position;
+                Control c = target.TopLevelControl, child;
+                while ((child = c.GetChildAtPoint(c.PointToClient(screen), GetChildAtPointSkip.Invisible)) != null)
+                    c = child;
+                while (c != null && !(c is GCustomListBox))
+                    c = c.Parent;
+                GCustomListBox list = (GCustomListBox)c;
+                // A list with the focus in it gets the wheel itself (a row passes it on to its parent).
+                if (list == null || list == target || list.Contains(target))
+                    return false;
+                Point p = list.PointToClient(screen);
+                list.OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, (short)((long)m.WParam >> 16)));
+                return true;
+            }
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
