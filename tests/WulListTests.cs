@@ -3,10 +3,14 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
+using IxtaDor;
+using IxtaDor.DeviceRes.Files;
 using WUL.Ctrls;
 using Xunit;
+using static Tests.ProgramHarness;
 
 namespace Tests
 {
@@ -276,6 +280,43 @@ namespace Tests
                 page.Drag(new Point(70, 20), new Point(50, 30));
                 Assert.Equal(new RectangleF(50, 0, 50, 50), frame.Bounds);
             }
+        }
+    }
+
+    // A list's keys as a page takes them in its list's KeyDown, pressed while the focus is in a cell of a row.
+    public class WulListKeyTests : ProgramTest
+    {
+        // Explorer's Ctrl+X on a file's row, then Ctrl+V on a row of another folder, moves the file on the phone.
+        [Fact]
+        public void CutAndPasteKeysInARowMoveAFile()
+        {
+            Start();
+            FilesMainPage files = Open<FilesMainPage>(PageType.Explorer);
+            GPhotoView list = Field<GPhotoView>(files, "lvFiles");
+            Func<string, DirOrFileItem> row = name => list.Items.OfType<DirOrFileItem>().FirstOrDefault(i => i.Text == name);
+            Action<string, Keys> press = (name, keys) =>
+            {
+                row(name).Selected = true;
+                Control cell = row(name).SubItems[0];
+                Call(cell, "ProcessCmdKey", Message.Create(cell.Handle, 0x100, (IntPtr)(keys & Keys.KeyCode), IntPtr.Zero), keys);
+            };
+            Action<string> open = name =>
+            {
+                Until(() => row(name) != null);
+                press(name, Keys.Enter);
+                Until(() => Field<GEdit>(files, "edtLocation").Text.EndsWith("/" + name) && row(name) == null);
+            };
+            string storage = Path.Combine(Phone("android-1"), "storage");
+            open("Documents");
+            Until(() => row("readme.txt") != null);
+
+            press("readme.txt", Keys.Control | Keys.X);
+            Call(files, "btnBack_Click", null, EventArgs.Empty);
+            open("Download");
+            Until(() => row("notes.txt") != null);
+            press("notes.txt", Keys.Control | Keys.V);
+
+            Until(() => File.Exists(Path.Combine(storage, "Download", "readme.txt")) && !File.Exists(Path.Combine(storage, "Documents", "readme.txt")));
         }
     }
 }

@@ -533,6 +533,23 @@ namespace WUL.Ctrls
             base.OnKeyDown(e);
         }
 
+        // A key pressed while the focus is in a row or the header (a cell or a header item keeps it) is a key of the list:
+        // its KeyDown gets it (Ctrl+A, Ctrl+C, Ctrl+X, Ctrl+V, Delete, F2). A text box in a row keeps its keys.
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            Control focused = Control.FromChildHandle(msg.HWnd), c = focused;
+            while (c != null && c.Parent != this)
+                c = c.Parent;
+            if ((c is GCustomListItem || c is GHeader) && !(focused is TextBoxBase))
+            {
+                KeyEventArgs e = new KeyEventArgs(keyData);
+                OnKeyDown(e);
+                if (e.Handled)
+                    return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
+        }
+
         protected override bool IsInputKey(Keys keyData)
         {
             Keys key = keyData & Keys.KeyCode;
