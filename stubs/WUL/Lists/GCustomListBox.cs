@@ -438,11 +438,16 @@ namespace WUL.Ctrls
 
             public bool PreFilterMessage(ref Message m)
             {
-                Control target = m.Msg == WM_MOUSEWHEEL ? Control.FromChildHandle(m.HWnd) : null;
-                if (target == null || target.TopLevelControl == null)
+                if (m.Msg != WM_MOUSEWHEEL)
                     return false;
                 Point screen = Cursor.Position;
-                Control c = target.TopLevelControl, child;
+                // With no window focused, the window under the pointer.
+                Control target = Control.FromChildHandle(m.HWnd), c = target == null ? null : target.TopLevelControl, child;
+                foreach (Form form in Application.OpenForms)
+                    if (target == null && form.Visible && form.Bounds.Contains(screen))
+                        c = form;
+                if (c == null)
+                    return false;
                 while ((child = c.GetChildAtPoint(c.PointToClient(screen), GetChildAtPointSkip.Invisible)) != null)
                     c = child;
                 while (c != null && !(c is GCustomListBox))
@@ -650,11 +655,23 @@ namespace WUL.Ctrls
 
         internal void Attach(GCustomListItem item)
         {
+            // A Controls.Clear (the program clears a list so) takes the list's own bar away too.
+            if (vbar.Parent != this)
+                Controls.Add(vbar);
             Controls.Add(item);
             item.SetOwner(this);
             OnItemAdded(item);
             if (item.Selected)
                 selectedCache = null;
+        }
+
+        // A row taken out through Controls leaves the list's items.
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            base.OnControlRemoved(e);
+            GCustomListItem item = e.Control as GCustomListItem;
+            if (item != null && item.Owner == this)
+                items.Remove(item);
         }
 
         internal void Detach(GCustomListItem item)
