@@ -25,6 +25,11 @@ namespace WUL.Ctrls
         Point frameStart = new Point(-1, -1);
         Rectangle frameRect;
 
+        static GCustomListBox()
+        {
+            Application.AddMessageFilter(new WheelFilter());
+        }
+
         public GCustomListBox()
         {
             SuspendLayout();
@@ -301,6 +306,14 @@ namespace WUL.Ctrls
                 ScrollToVerticalPos(top + item.Height - area.Height);
         }
 
+        // The list scrolls its rows itself (its own bar, the wheel); the container's AutoScroll, which ScrollBars would
+        // turn on, stays off so that the header and the bar keep their places.
+        public override bool AutoScroll
+        {
+            get { return false; }
+            set { }
+        }
+
         // Scrolls so that the item shows (the list scrolls by itself, not by AutoScroll).
         public new void ScrollControlIntoView(Control control)
         {
@@ -418,6 +431,37 @@ namespace WUL.Ctrls
             base.OnMouseWheel(e);
         }
 
+        // Under X the wheel goes to the window that has the focus; as on Windows, it scrolls the list under the pointer.
+        sealed class WheelFilter : IMessageFilter
+        {
+            const int WM_MOUSEWHEEL = 0x020A;
+
+            public bool PreFilterMessage(ref Message m)
+            {
+                if (m.Msg != WM_MOUSEWHEEL)
+                    return false;
+                Point screen = Cursor.Position;
+                // With no window focused, the window under the pointer.
+                Control target = Control.FromChildHandle(m.HWnd), c = target == null ? null : target.TopLevelControl, child;
+                foreach (Form form in Application.OpenForms)
+                    if (target == null && form.Visible && form.Bounds.Contains(screen))
+                        c = form;
+                if (c == null)
+                    return false;
+                while ((child = c.GetChildAtPoint(c.PointToClient(screen), GetChildAtPointSkip.Invisible)) != null)
+                    c = child;
+                while (c != null && !(c is GCustomListBox))
+                    c = c.Parent;
+                GCustomListBox list = (GCustomListBox)c;
+                // A list with the focus in it gets the wheel itself (a row passes it on to its parent).
+                if (list == null || list == target || list.Contains(target))
+                    return false;
+                Point p = list.PointToClient(screen);
+                list.OnMouseWheel(new MouseEventArgs(MouseButtons.None, 0, p.X, p.Y, (short)((long)m.WParam >> 16)));
+                return true;
+            }
+        }
+
         protected override void OnMouseDown(MouseEventArgs e)
         {
             Focus();
@@ -492,6 +536,23 @@ namespace WUL.Ctrls
             else if (e.KeyCode == Keys.A && e.Control && MultiSelect)
                 SelectAll();
             base.OnKeyDown(e);
+        }
+
+        // A key pressed while the focus is in a row or the header (a cell or a header item keeps it) is a key of the list:
+        // its KeyDown gets it (Ctrl+A, Ctrl+C, Ctrl+X, Ctrl+V, Delete, F2). A text box in a row keeps its keys.
+        protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+        {
+            Control focused = Control.FromChildHandle(msg.HWnd), c = focused;
+            while (c != null && c.Parent != this)
+                c = c.Parent;
+            if ((c is GCustomListItem || c is GHeader) && !(focused is TextBoxBase))
+            {
+                KeyEventArgs e = new KeyEventArgs(keyData);
+                OnKeyDown(e);
+                if (e.Handled)
+                    return true;
+            }
+            return base.ProcessCmdKey(ref msg, keyData);
         }
 
         protected override bool IsInputKey(Keys keyData)
@@ -594,11 +655,23 @@ namespace WUL.Ctrls
 
         internal void Attach(GCustomListItem item)
         {
+            // A Controls.Clear (the program clears a list so) takes the list's own bar away too.
+            if (vbar.Parent != this)
+                Controls.Add(vbar);
             Controls.Add(item);
             item.SetOwner(this);
             OnItemAdded(item);
             if (item.Selected)
                 selectedCache = null;
+        }
+
+        // A row taken out through Controls leaves the list's items.
+        protected override void OnControlRemoved(ControlEventArgs e)
+        {
+            base.OnControlRemoved(e);
+            GCustomListItem item = e.Control as GCustomListItem;
+            if (item != null && item.Owner == this)
+                items.Remove(item);
         }
 
         internal void Detach(GCustomListItem item)
