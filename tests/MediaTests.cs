@@ -67,7 +67,9 @@ namespace Tests
             FolderMobileDevice android = Connected("android-1");
             FolderMobileDevice iphone = Connected("ios-1");
             Assert.True(android.MusicManager.Load(null, null).WaitDone(10000));
-            List<IAudio> songs = android.MusicManager.Musics.Where(m => m.Title != "Quiet Road").ToList();
+            // Wrapped with their playlist, as the music pages hand them; a song listed twice is copied once.
+            List<IAudio> picked = android.MusicManager.Musics.Where(m => m.Title != "Quiet Road").ToList();
+            List<ExportPlaylistMedia> songs = picked.Concat(picked.Take(1)).Select(m => new ExportPlaylistMedia(m, null)).ToList();
 
             ExportToOtherDeviceTask task = new ExportToOtherDeviceTask(android, iphone, songs, "Road Trip", false, true);
             List<string> states = new List<string>();

@@ -48,7 +48,7 @@ namespace IxtaDor.DeviceRes.MediaCommon
         private int totalCount;
         private string statusText;
 
-        /// <summary>Copies the given items (IPlayableMedia) of the source.</summary>
+        /// <summary>Copies the given items (IPlayableMedia, or ExportPlaylistMedia from a playlist, each song once) of the source.</summary>
         public ExportToOtherDeviceTask(IMobileDevice sourceDevice, IMobileDevice destDevice, IList items, string playlistName, bool isVideo, bool isPlaylist)
         {
             this.sourceDevice = sourceDevice;
@@ -131,8 +131,9 @@ namespace IxtaDor.DeviceRes.MediaCommon
             {
                 foreach (object item in items)
                 {
-                    IPlayableMedia media = item as IPlayableMedia;
-                    if (media != null)
+                    ExportPlaylistMedia playlistMedia = item as ExportPlaylistMedia;
+                    IPlayableMedia media = playlistMedia != null ? playlistMedia.Media : item as IPlayableMedia;
+                    if (media != null && !medias.Contains(media))
                         medias.Add(media);
                 }
             }
