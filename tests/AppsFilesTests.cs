@@ -128,22 +128,32 @@ namespace Tests
             Assert.Equal(File.ReadAllBytes(Path.Combine(Phone("android-1"), "apps", "org.sample.notes.apk")), File.ReadAllBytes(exported));
         }
 
+        // A second Android phone, made by prepare from a copy of the first, is plugged in.
+        private IMobileDevice PlugSecondPhone(Action<string> prepare)
+        {
+            string other = Path.Combine(Home, "android-2");
+            CopyAsSecondPhone(Phone("android-1"), other);
+            prepare(other);
+            Directory.Move(other, Phone("android-2"));
+            IMobileDevice second = null;
+            Until(() => DeviceManager.ScanDevices(true, null, null) != null
+                && (second = DeviceManager.Devices.ToArray().FirstOrDefault(d => d.DeviceInfo.SerialNumber == "FDA0002")) != null);
+            return second;
+        }
+
         [Fact]
         public void CopyingAnAppToAnotherDeviceInstallsItThere()
         {
             AppMainPage apps = OpenApps();
-            // A second phone without the notes app is plugged in.
-            string other = Path.Combine(Home, "android-2");
-            CopyAsSecondPhone(Phone("android-1"), other);
-            JObject list = JObject.Parse(File.ReadAllText(Path.Combine(other, "apps.json")));
-            list["apps"].Single(a => (string)a["packageName"] == "org.sample.notes").Remove();
-            File.WriteAllText(Path.Combine(other, "apps.json"), list.ToString());
-            File.Delete(Path.Combine(other, "apps", "org.sample.notes.apk"));
-            Directory.Move(other, Phone("android-2"));
-            other = Phone("android-2");
-            IMobileDevice second = null;
-            Until(() => DeviceManager.ScanDevices(true, null, null) != null
-                && (second = DeviceManager.Devices.ToArray().FirstOrDefault(d => d.DeviceInfo.SerialNumber == "FDA0002")) != null);
+            // The second phone has no notes app.
+            IMobileDevice second = PlugSecondPhone(delegate (string other)
+            {
+                JObject list = JObject.Parse(File.ReadAllText(Path.Combine(other, "apps.json")));
+                list["apps"].Single(a => (string)a["packageName"] == "org.sample.notes").Remove();
+                File.WriteAllText(Path.Combine(other, "apps.json"), list.ToString());
+                File.Delete(Path.Combine(other, "apps", "org.sample.notes.apk"));
+            });
+            string other = Phone("android-2");
 
             Row(apps, "org.sample.notes").Checked = true;
             AnswerExportWhenDone();
@@ -152,6 +162,39 @@ namespace Tests
             Assert.Contains("org.sample.notes", Packages(other));
             Assert.Equal(File.ReadAllBytes(Path.Combine(Phone("android-1"), "apps", "org.sample.notes.apk")), File.ReadAllBytes(Path.Combine(other, "apps", "org.sample.notes.apk")));
             Assert.True(Answered);
+        }
+
+        // The copy offers the phones of the app's platform only: the second Android phone, not the iPhone.
+        [Fact]
+        public void CopyingAnAppToAnotherDeviceOffersPhonesOfItsPlatform()
+        {
+            AppMainPage apps = OpenApps();
+            PlugSecondPhone(delegate { });
+            Until(() => DeviceManager.Devices.Count == 3);
+            Row(apps, "org.sample.notes").Checked = true;
+
+            Call(apps, "btnExportToDevice_Click", null, EventArgs.Empty);
+
+            ContextMenuStrip menu = Field<ContextMenuStrip>(apps, "deviceMenu");
+            Assert.Equal(new[] { "Second Android Phone" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+            menu.Close();
+        }
+
+        // An iPhone of iOS 9 or later gives no app out: the copy is refused as Export refuses it.
+        [Fact]
+        public void CopyingAnAppFromAnIPhoneOfIos9IsRefused()
+        {
+            File.WriteAllText(Path.Combine(Phone("ios-1"), "authorize"), "");
+            Start(iPhone: true);
+            AppMainPage apps = Open<AppMainPage>(PageType.App);
+            Until(() => Rows(apps).Length == 5);
+            Rows(apps)[0].Checked = true;
+            Answer("MessageForm", DialogResult.OK);
+
+            Call(apps, "btnExportToDevice_Click", null, EventArgs.Empty);
+
+            Assert.True(Answered);
+            Assert.Empty(Field<ContextMenuStrip>(apps, "deviceMenu").Items);
         }
 
         // ---- Explorer ----

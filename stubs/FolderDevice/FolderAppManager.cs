@@ -152,11 +152,13 @@ namespace ZALRELIN.Device.Stubs
             }, completed, userState);
         }
 
-        /// <summary>Installs the package: copies it into apps/ and records the app.</summary>
+        /// <summary>Installs the package: copies it into apps/ and records the app. A package of the other platform is refused.</summary>
         public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
         {
             return FolderStore.Run(delegate (AsyncTask task)
             {
+                if (!string.Equals(Extension, manager.Store.IsIOS ? "ipa" : "apk", StringComparison.OrdinalIgnoreCase))
+                    return false;
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(LocalFile));
                 using (Stream from = source.OpenRead())
                 using (Stream to = File.Create(LocalFile))

@@ -341,7 +341,13 @@ namespace IxtaDor.DeviceRes.App
                 MsgBox.ShowInfo(ML.GetText("INF_SelectApp", "Please select the apps first."));
                 return;
             }
-            List<IMobileDevice> devices = OtherUsableDevices();
+            if (!CanExportApp())
+            {
+                MsgBox.ShowInfo(ML.GetText("INF_ExportIOS9AppMessage", "IOS 9 do not surport App Export."));
+                return;
+            }
+            // A package installs only on a phone of its own platform.
+            List<IMobileDevice> devices = OtherUsableDevices().FindAll(other => other.DeviceInfo.OSPlatform == Platform);
             if (devices.Count == 0)
             {
                 MsgBox.ShowInfo(ML.GetText("INF_NoOtherDevice", "Please connect another device."));
