@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using IxtaDor;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.ToolBox;
+using Newtonsoft.Json.Linq;
 using Syromex.iTunes;
 using WUL.Ctrls;
 using Xunit;
@@ -86,29 +87,34 @@ namespace Tests
             Assert.Equal(3, Directory.GetFiles(Path.GetDirectoryName(libraryFile), "*.mp3", SearchOption.AllDirectories).Length);
         }
 
-        [Fact]
-        public void TransferITunesLibraryToDevice()
+        // A library of one song (a copy of the file, named after the title), in the Music list and in the given playlists.
+        private void WriteLibrary(string file, string title, params string[] playlists)
         {
-            // A library of one song, in the Music list and in the playlist "Beach".
-            string song = Path.Combine(Path.GetDirectoryName(libraryFile), "Sea_Breeze.mp3");
-            File.Copy(Path.Combine(Phone("android-1"), "storage", "Music", "Blue_Hour.mp3"), song);
+            string song = Path.Combine(Path.GetDirectoryName(libraryFile), title.Replace(' ', '_') + ".mp3");
+            File.Copy(file, song);
             iTunesLibrary library;
             using (MemoryStream empty = new MemoryStream())
                 library = iTunesLibrary.FromStream(empty, libraryFile);
-            Track track = library.Tracks.Add("Sea Breeze", song, (int)new FileInfo(song).Length, 1008, 128, 44100, 2020, EMediaKind.kITTrackKindMusic);
+            Track track = library.Tracks.Add(title, song, (int)new FileInfo(song).Length, 1008, 128, 44100, 2020, EMediaKind.kITTrackKindMusic);
             library.Playlists.Master.Items.Add(track.Id);
             library.Playlists.Music.Items.Add(track.Id);
-            library.Playlists.Add("Beach").Items.Add(track.Id);
-            using (FileStream file = File.Create(libraryFile))
-                library.Save(file);
-            Start();
+            foreach (string playlist in playlists)
+                library.Playlists.Add(playlist).Items.Add(track.Id);
+            using (FileStream stream = File.Create(libraryFile))
+                library.Save(stream);
+        }
+
+        // The transfer dialog as the "transfer music" tile of the Device page opens it, every list ticked; null when
+        // it ran to its end, else where it stopped.
+        private string TransferLibrary(int lists)
+        {
             string failed = "dialog never shown";
             InDialog("TransferiTunesToDeviceForm", delegate (Form f)
             {
                 failed = "no playlists";
                 TransferiTunesMediasToDevicePage page = Field<TransferiTunesMediasToDevicePage>(f, "transferPage");
-                GCustomListView lists = Field<GCustomListView>(page, "lvPlayList");
-                if (!WaitFor(() => lists.Items.Count == 2 && Field<GButton>(page, "btnSync").Enabled))
+                GCustomListView items = Field<GCustomListView>(page, "lvPlayList");
+                if (!WaitFor(() => items.Items.Count == lists && Field<GButton>(page, "btnSync").Enabled))
                     return;
                 failed = "not transferred";
                 Call(page, "btnSync_Click", null, EventArgs.Empty);
@@ -116,15 +122,36 @@ namespace Tests
                     return;
                 failed = null;
             });
-
-            // What the "transfer music" tile of the Device page runs.
             TransferiTunesToDeviceForm.ShowiTunes2DeviceForm(Device);
+            return failed;
+        }
 
-            Assert.Null(failed);
+        [Fact]
+        public void TransferITunesLibraryToDevice()
+        {
+            WriteLibrary(Path.Combine(Phone("android-1"), "storage", "Music", "Blue_Hour.mp3"), "Sea Breeze", "Beach");
+            Start();
+
+            Assert.Null(TransferLibrary(2));
             string deviceLibrary = File.ReadAllText(Path.Combine(Phone("android-1"), "library.json"));
             Assert.Contains("Sea_Breeze.mp3", deviceLibrary);
             Assert.Single(Directory.GetFiles(Path.Combine(Phone("android-1"), "storage"), "Sea_Breeze.mp3", SearchOption.AllDirectories));
             Assert.Contains("Beach", File.ReadAllText(Path.Combine(Phone("android-1"), "playlists.json")));
+        }
+
+        // A song of the library that the iPhone already holds (same title and size) is not copied a second time.
+        [Fact]
+        public void TransferITunesLibraryToIPhoneSkipsASongItHolds()
+        {
+            string songs = Path.Combine(Phone("ios-1"), "storage", "iTunes_Control", "Music", "F00");
+            WriteLibrary(Path.Combine(songs, "SMPL3.mp3"), "Blue Hour");
+            File.WriteAllText(Path.Combine(Phone("ios-1"), "authorize"), "");
+            Start(iPhone: true);
+
+            Assert.Null(TransferLibrary(1));
+
+            Assert.Equal(3, Directory.GetFiles(songs).Length);
+            Assert.Single(JObject.Parse(File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")))["medias"], m => (string)m["title"] == "Blue Hour");
         }
     }
 }

@@ -73,7 +73,7 @@ namespace ZALRELIN.Device
         VIDEO = Video,
         Videos = Video,
 
-        Audio = 13,
+        Audio = Music,
         Playlist = None,
         Audiobooks = 15,
         POD = 16,
