@@ -457,5 +457,41 @@ namespace Tests
             menu.Items.Cast<ToolStripItem>().Single(i => i.Name == "miRename").PerformClick();
             Assert.True(song.Editing);
         }
+
+        // An iPod touch whose media database is no database: its music can't be read (-20); the fix dialog's "Go to Fix"
+        // opens the repair, whose scan finds the damage, and Start Repair asks the trial gate, which has no uses for it.
+        [Fact]
+        public void AnIPodTouchWhoseMusicCantBeReadIsOfferedTheRepair()
+        {
+            string json = Path.Combine(Phone("ios-1"), "device.json");
+            File.WriteAllText(json, File.ReadAllText(json).Replace("\"iOS\"", "\"iPodTouch\""));
+            string itunes = Directory.CreateDirectory(Path.Combine(Phone("ios-1"), "storage", "iTunes_Control", "iTunes")).FullName;
+            File.WriteAllText(Path.Combine(itunes, "MediaLibrary.sqlitedb"), "not a database");
+            MediaDBCheckResult found = 0;
+            bool gated = false;
+            Answer("MessageForm", DialogResult.Yes);
+            Answer("RepairForm", f => Drive(f, () => Click(f, "btnRepair"), delegate
+            {
+                if (Field<GWizardControl>(f, "repairPages").ActivePage != Field<GWizardPage>(f, "wpReady"))
+                    return false;
+                found = Field<MediaDBCheckResult>(f, "checkResult");
+                return Click(f, "btnRepair");
+            }, () => Answered, delegate
+            {
+                gated = Field<GWizardControl>(f, "repairPages").ActivePage == Field<GWizardPage>(f, "wpReady");
+                f.DialogResult = DialogResult.Cancel;
+                return true;
+            }));
+            Answer("TrialTipForm", DialogResult.Cancel);
+
+            // Its counts on the Device page stop at the music, so the start waits for the connection alone.
+            File.WriteAllText(Path.Combine(Phone("ios-1"), "authorize"), "");
+            Start(iPhone: true, online: false);
+            Until(() => Device.Connection.IsOnline);
+            music = Open<MusicMainPage>(PageType.Music);
+
+            Until(() => Answered && gated);
+            Assert.Equal(MediaDBCheckResult.NoDBFile | MediaDBCheckResult.NoCDBFile, found);
+        }
     }
 }

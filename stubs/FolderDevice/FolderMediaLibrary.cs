@@ -91,6 +91,20 @@ namespace ZALRELIN.Device.Stubs
             return list;
         }
 
+        /// <summary>
+        /// Whether the iOS media database (storage/iTunes_Control/iTunes/MediaLibrary.sqlitedb) is there but holds no
+        /// SQLite database; without one the library is library.json alone.
+        /// </summary>
+        public bool IsDatabaseDamaged()
+        {
+            string path = Store.ToLocal("/iTunes_Control/iTunes/MediaLibrary.sqlitedb");
+            if (!Store.IsIOS || !File.Exists(path))
+                return false;
+            byte[] header = new byte[16];
+            using (FileStream file = File.OpenRead(path))
+                return file.Length > 0 && (file.Read(header, 0, header.Length) < header.Length || System.Text.Encoding.ASCII.GetString(header) != "SQLite format 3\0");
+        }
+
         /// <summary>Takes size, duration and the tags the entry lacks from the file.</summary>
         public void FillFromFile(MediaEntry entry)
         {
@@ -399,8 +413,14 @@ namespace ZALRELIN.Device.Stubs
             return new EncodeParams(mediaType == MediaType.Video || FolderMediaLibrary.IsVideoCategory(category) ? ".mp4" : ".mp3", System.Drawing.Imaging.ImageFormat.Jpeg);
         }
 
+        /// <summary>Fails with error -20 (iTunes can't read the music) while the phone's media database is not a database.</summary>
         protected override bool OnLoad(AsyncTask task, object userState)
         {
+            if (Library.IsDatabaseDamaged())
+            {
+                task.ErrorCode = -20;
+                return false;
+            }
             return task.ExecuteTask(medias.Load(null, null)) && task.ExecuteTask(musics.Load(null, null))
                 && task.ExecuteTask(ringtones.Load(null, null)) && task.ExecuteTask(playlists.Load(null, null));
         }

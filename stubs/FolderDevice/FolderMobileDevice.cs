@@ -31,7 +31,7 @@ namespace ZALRELIN.Device.Stubs
             store = new FolderStore(folder);
             DeviceJson json = store.Info;
             DeviceBaseInfo baseInfo = new DeviceBaseInfo(json.Id, json.Name, json.Model, json.Brand, json.Manufacturer, json.Psn,
-                store.IsPod ? MobilePlatformID.iPod : store.IsIOS ? MobilePlatformID.iOS : MobilePlatformID.Android, json.OsVersion, json.Serial, true);
+                store.IsPod ? MobilePlatformID.iPod : store.IsPodTouch ? MobilePlatformID.iPodTouch : store.IsIOS ? MobilePlatformID.iOS : MobilePlatformID.Android, json.OsVersion, json.Serial, true);
             connection = new FolderDeviceConnection(store, baseInfo);
             info = new FolderDeviceInfo(store, baseInfo);
             FolderMediaLibrary library = new FolderMediaLibrary(store);

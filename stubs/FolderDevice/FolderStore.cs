@@ -54,6 +54,11 @@ namespace ZALRELIN.Device.Stubs
             get { return string.Equals(Info.Platform, "iPod", StringComparison.OrdinalIgnoreCase); }
         }
 
+        public bool IsPodTouch
+        {
+            get { return string.Equals(Info.Platform, "iPodTouch", StringComparison.OrdinalIgnoreCase); }
+        }
+
         /// <summary>The device path of storage/: "/storage/emulated/0" on Android, "/" on iOS.</summary>
         public string DeviceRoot
         {

@@ -77,9 +77,10 @@ namespace ZALRELIN.Device
             get { return baseInfo; }
         }
 
+        /// <summary>The major platform: an iPod touch (iPodTouch on its connection) is an iOS device.</summary>
         public MobilePlatformID OSPlatform
         {
-            get { return baseInfo.OSPlatform; }
+            get { return baseInfo.OSPlatform == MobilePlatformID.iPodTouch ? MobilePlatformID.iOS : baseInfo.OSPlatform; }
         }
 
         public string DisplayName
