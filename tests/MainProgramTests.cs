@@ -24,9 +24,9 @@ namespace Tests
         // Starts the program on the Android phone and waits until the connecting page plays its "connected" animation;
         // no skin art ships, so the animation's last frame (which ends the connection UI) is raised here. Returns the
         // info page.
-        private DeviceInfoPageForNoiTunes StartAndWaitForInfoPage()
+        private DeviceInfoPageForNoiTunes StartAndWaitForInfoPage(bool iPhone = false)
         {
-            Start();
+            Start(iPhone);
             DeviceMainPage deviceMainPage = null;
             Until(() => (deviceMainPage = Field<GPageControl>(Page, "naviPages").Pages.OfType<DeviceMainPage>().SingleOrDefault()) != null);
             ConnectPage connectPage = Field<ConnectPage>(deviceMainPage, "connectPage");
@@ -70,6 +70,14 @@ namespace Tests
             Assert.Equal("Android 12", Field<GLabel>(page, "lblDeviceVersion").Text);
             // The sample phone's storage card (8 GB) is shown as used/total.
             Until(() => Field<GLabel>(page, "lblSdInfo").Text.EndsWith("/8.00GB"));
+        }
+
+        [Fact]
+        public void TheIPhonesInfoPageNamesItsSystemIOS()
+        {
+            DeviceInfoPageForNoiTunes page = StartAndWaitForInfoPage(true);
+
+            Assert.Equal("iOS 16.1", Field<GLabel>(page, "lblDeviceVersion").Text);
         }
 
         // The "back up photos" button of the info page: the photos load, the trial window (an unregistered user) is

@@ -147,23 +147,22 @@ namespace ZALRELIN.Device
 
     /// <summary>
     /// Mobile platforms, as flags so that a filter can hold several. The spellings of one
-    /// platform share a value; an iPod touch is an iOS device with a bit of its own.
+    /// platform share a value, and a value is shown by the name declared last for it (so iOS
+    /// stands after its other spellings); an iPod touch is an iOS device with a bit of its own,
+    /// and so are the kinds that callers test beside a plain iOS spelling.
     /// </summary>
     [Flags]
     public enum MobilePlatformID
     {
         Unknown = 0,
         Android = 1,
-        iOS = 2,
-        IOS = iOS,
-        Ios = iOS,
-        iPhoneOS = iOS,
-        iPhone = iOS,
-        Iphone = iOS,
-        Ipad = iOS,
-        Apple = iOS,
-        iOS_Based = iOS,
-        NewIos = iOS,
+        IOS = 2,
+        Ios = IOS,
+        iPhoneOS = IOS,
+        iPhone = IOS,
+        Iphone = IOS,
+        Apple = IOS,
+        iOS = IOS,
         WindowsPhone = 4,
         WP = WindowsPhone,
         WinPhone = WindowsPhone,
@@ -184,5 +183,8 @@ namespace ZALRELIN.Device
         OSX = 0x800,
         Common = 0x1000,
         Invalid = 0x2000,
+        iOS_Based = iOS | 0x4000,
+        NewIos = iOS | 0x8000,
+        Ipad = iOS | 0x10000,
     }
 }
