@@ -67,8 +67,12 @@ namespace Tests
         }
 
         [Fact]
-        public void BrowsingAnAlbumListsItsPhotosByDateAndPreviewsOne()
+        public void BrowsingAnAlbumListsItsPhotosByDateAndPreviewsOneUpright()
         {
+            // Wide pictures, which the phone reports as upright.
+            foreach (string name in new[] { "IMG_0001.jpg", "IMG_0002.jpg" })
+                using (System.Drawing.Bitmap wide = new System.Drawing.Bitmap(32, 16))
+                    wide.Save(Path.Combine(Phone("android-1"), "storage", "DCIM", "Camera", name), System.Drawing.Imaging.ImageFormat.Jpeg);
             PhotoMainPage photos = StartPhotos();
             Assert.Equal(new[] { "Camera", "Holiday" }, Tree(photos).Nodes.OfType<AlbumNode>().Select(n => n.Album.Title).ToArray());
             PhotoPage page = OpenAlbum(photos, "Camera", 2);
@@ -84,7 +88,9 @@ namespace Tests
             foreach (int msg in new[] { 0x201, 0x202, 0x203, 0x202 })
                 Call(Items(page)[0], "WndProc", Message.Create(Items(page)[0].Handle, msg, (IntPtr)(msg == 0x202 ? 0 : 1), (IntPtr)0x50005));
             PhotoPreviewPage preview = Field<PhotoPreviewPage>(page, "previewPage");
-            Until(() => preview.Visible);
+            GImage shown = Field<GImage>(preview, "imgPhoto");
+            Until(() => preview.Visible && shown.Image != null);
+            Assert.Equal(new System.Drawing.Size(32, 16), shown.Image.Size);
         }
 
         [Fact]
@@ -202,6 +208,21 @@ namespace Tests
 
             Until(() => Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "Trips")));
             Assert.False(Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "New Album")));
+        }
+
+        // Add to Album > New Album: the new album is named as the user ends its edit, then the selected photos go in.
+        [Fact]
+        public void AddingPhotosToANewAlbumPutsThemInIt()
+        {
+            PhotoMainPage photos = StartPhotos();
+            PhotoPage page = OpenAlbum(photos, "Camera", 2);
+            SelectAll(page);
+
+            Call(page, "miNewAlbum_Click", null, EventArgs.Empty);
+            Node(photos, "New Album").EndEdit(false);
+
+            Until(() => DeviceFiles("Pictures/New Album").Length == 2 && TransferDone(page));
+            Assert.Equal(2, DeviceFiles("DCIM/Camera").Length);
         }
 
         // An album that takes photos shows Add, and the other such albums are offered by "Add to Album".

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 
 namespace ZALRELIN.Device
 {
@@ -236,13 +237,22 @@ namespace ZALRELIN.Device
         /// </summary>
         protected abstract bool OnSave(DataItemState state);
 
+        /// <summary>
+        /// The completion comes on the thread that called Save: a window's thread gets it posted (009's pages go
+        /// on with their work there), a task's thread gets it from the save's work.
+        /// </summary>
         private SyncCompletedHandler ItemCompleted(SyncItemCompletedHandler completed)
         {
             if (completed == null)
                 return null;
+            SynchronizationContext caller = SynchronizationContext.Current;
             return delegate (object sender, SyncCompletedEventArgs e)
             {
-                completed(this, new SyncItemCompletedEventArgs(this, e.UserState, e.Result, e.ErrorCode, e.ErrorText));
+                SyncItemCompletedEventArgs args = new SyncItemCompletedEventArgs(this, e.UserState, e.Result, e.ErrorCode, e.ErrorText);
+                if (caller == null)
+                    completed(this, args);
+                else
+                    caller.Post(delegate { completed(this, args); }, null);
             };
         }
     }

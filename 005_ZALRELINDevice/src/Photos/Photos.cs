@@ -77,15 +77,15 @@ namespace ZALRELIN.Device
     public enum PhotoOrientation
     {
         Normal = 0,
-        Portrait = Normal,
         Degree90 = 1,
         Rot90 = Degree90,
-        Landscape = Degree90,
         Degree180 = 2,
         Rot180 = Degree180,
         Degree270 = 3,
         Rot270 = Degree270,
-        Flip = 4
+        Flip = 4,
+        Portrait = 5,
+        Landscape = 6
     }
 
     /// <summary>A picture or camera video of the phone; videos play as media.</summary>
