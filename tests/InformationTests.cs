@@ -224,19 +224,34 @@ namespace Tests
         [Fact]
         public void Contacts_RestoreMergeBackup()
         {
+            RestoreMergeBackup(false);
+            Until(() => Answered && Lovelaces().Length >= 2);
+        }
+
+        // 13: with "Clear all current Contacts" ticked, the backup (the 11 contacts before the merge) replaces them.
+        [Fact]
+        public void Contacts_RestoreMergeBackupClearingTheContacts()
+        {
+            RestoreMergeBackup(true);
+            Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
+            Assert.Equal(2, Lovelaces().Length);
+        }
+
+        private void RestoreMergeBackup(bool clear)
+        {
             MergeDuplicateLovelace();
             Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, () =>
                 Call(f, "lkHistory2_LinkClicked", null, null)));
             Answer("MergeRestoreForm", f => Later(() => true, () =>
             {
                 // The only backup listed is selected, so ticked, as the window opens.
+                Field<GCheckBox>(f, "ckbClear").Checked = clear;
                 Field<GButton>(f, "btnRestore").PerformClick();
             }));
             PressOkWhenDone("MergeRestoreProgressForm");
             Answer("MergeRestoreForm", f => f.Close());
             Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, f.Close));
             Call(Contacts, "btnMerge_Click", null, EventArgs.Empty);
-            Until(() => Answered && Lovelaces().Length >= 2);
         }
 
         // 14: a new group is named in the tree and saved on the phone; a contact moved into it is taken out again in its

@@ -91,7 +91,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>The contacts of contacts.json.</summary>
-    public class FolderContactManager : ReadSync, IContactManager
+    public class FolderContactManager : ReadSync, IContactManager, IMobilePrepareSaveSync
     {
         public const string FileName = "contacts.json";
 
@@ -123,6 +123,16 @@ namespace ZALRELIN.Device.Stubs
         protected override bool OnLoad(AsyncTask task, object userState)
         {
             return task.ExecuteTask(accounts.Load(null, null)) && task.ExecuteTask(groups.Load(null, null)) && task.ExecuteTask(contacts.Load(null, null));
+        }
+
+        /// <summary>Deletes every contact from the phone (its groups and accounts stay) and empties the list.</summary>
+        public IAsyncTask ClearAll(SyncCompletedHandler completed, object userState)
+        {
+            return FolderStore.Run(delegate (AsyncTask task)
+            {
+                Update(json => json.Contacts.Clear());
+                return task.ExecuteTask(contacts.Load(null, null));
+            }, completed, userState);
         }
 
         internal ContactsJson Read()
