@@ -1,13 +1,16 @@
 // Stand-in for the maker's ZALRELIN.Conversion library (not in the repo): media conversion.
-// No served package transcodes audio or video, so a conversion here only succeeds when the source
-// already has the wanted format: the file is copied, or for a clip of an MP3 its MPEG frames in the
-// clip are copied (a cut on frame boundaries; fades need decoding and are not applied); any other
-// conversion completes with an error saying so.
+// A file that already has the wanted format is copied, and a clip of an MP3 without fades is cut from its MPEG
+// frames (a cut on frame boundaries); every other conversion, clip or fade is done by Debian's ffmpeg (the
+// `ffmpeg` program on the PATH), which decodes the source and encodes the wanted format.
 using System;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Globalization;
 using System.IO;
+using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using ZALRELIN.Device;
 
@@ -124,21 +127,21 @@ namespace ZALRELIN.Conversion
         private void Run()
         {
             SyncResult result = SyncResult.Success;
-            string error = null;
+            string error = null, output = null;
             try
             {
                 string wanted = settings.EncodeParams.FormatExt.TrimStart('.');
                 string sourceExt = Path.GetExtension(source.FileName).TrimStart('.');
-                bool mp3Cut = settings.ClipLength > 0 && string.Equals(sourceExt, "mp3", StringComparison.OrdinalIgnoreCase);
-                if (!string.Equals(wanted, sourceExt, StringComparison.OrdinalIgnoreCase) || (settings.ClipLength > 0 && !mp3Cut))
+                bool fades = settings.FadeInLength > 0 || settings.FadeOutLength > 0;
+                bool mp3Cut = settings.ClipLength > 0 && !fades && string.Equals(sourceExt, "mp3", StringComparison.OrdinalIgnoreCase);
+                output = Path.Combine(settings.OutputLocation, Path.ChangeExtension(Path.GetFileName(outputName), wanted));
+                Directory.CreateDirectory(settings.OutputLocation);
+                if (!string.Equals(wanted, sourceExt, StringComparison.OrdinalIgnoreCase) || fades || (settings.ClipLength > 0 && !mp3Cut))
                 {
-                    result = SyncResult.Error;
-                    error = string.Format("No converter for {0} to {1} on this machine.", sourceExt, wanted);
+                    error = Ffmpeg(output);
                 }
                 else
                 {
-                    string output = Path.Combine(settings.OutputLocation, Path.ChangeExtension(Path.GetFileName(outputName), wanted));
-                    Directory.CreateDirectory(settings.OutputLocation);
                     using (Stream input = source.OpenRead())
                     using (Stream target = File.Create(output))
                     {
@@ -147,24 +150,89 @@ namespace ZALRELIN.Conversion
                         else
                             CopyAll(input, target);
                     }
-                    if (cancelled)
-                    {
-                        File.Delete(output);
-                        result = SyncResult.Cancel;
-                    }
-                    else
-                    {
-                        OutputFileName = output;
-                    }
                 }
             }
             catch (Exception ex)
             {
-                result = SyncResult.Error;
                 error = ex.Message;
+            }
+            if (cancelled || error != null)
+            {
+                result = cancelled ? SyncResult.Cancel : SyncResult.Error;
+                if (output != null)
+                    File.Delete(output);
+            }
+            else
+            {
+                OutputFileName = output;
             }
             done.Set();
             Completed?.Invoke(this, new SyncCompletedEventArgs(null, result, 0, error));
+        }
+
+        /// <summary>
+        /// Runs ffmpeg on the source: the clip is read from its start for its length, faded in and out, and written
+        /// in the wanted format (M4R by ffmpeg's iPod muxer), with the rate, channels and bit rate of audio encode
+        /// params. Progress comes from ffmpeg's -progress lines; a cancel stops it. Returns null, or the error.
+        /// </summary>
+        private string Ffmpeg(string output)
+        {
+            StringBuilder args = new StringBuilder("-nostdin -hide_banner -y -progress pipe:1");
+            if (settings.ClipLength > 0)
+                args.AppendFormat(CultureInfo.InvariantCulture, " -ss {0} -t {1}", settings.ClipStartTime, settings.ClipLength);
+            args.Append(" -i ").Append(Quote(source.FileName));
+            if (settings.FadeInLength > 0 || settings.FadeOutLength > 0)
+                args.AppendFormat(CultureInfo.InvariantCulture, " -af afade=t=in:d={0},afade=t=out:st={1}:d={2}",
+                    settings.FadeInLength, settings.ClipLength - settings.FadeOutLength, settings.FadeOutLength);
+            EPEncodeParams audio = settings.EncodeParams as EPEncodeParams;
+            if (audio != null)
+                args.AppendFormat(" -vn -ar {0} -ac {1} -b:a {2}", audio.SampleRate, audio.Channel, audio.AudioBitrate);
+            if (string.Equals(Path.GetExtension(output), ".m4r", StringComparison.OrdinalIgnoreCase))
+                args.Append(" -f ipod");
+            args.Append(' ').Append(Quote(output));
+
+            ProcessStartInfo info = new ProcessStartInfo("ffmpeg", args.ToString())
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                RedirectStandardError = true,
+                CreateNoWindow = true
+            };
+            double total = settings.ClipLength;
+            string lastError = null;
+            using (Process process = Process.Start(info))
+            {
+                process.ErrorDataReceived += delegate (object sender, DataReceivedEventArgs e)
+                {
+                    if (e.Data == null)
+                        return;
+                    Match duration = Regex.Match(e.Data, @"Duration: (\d+):(\d+):([\d.]+)");
+                    if (total <= 0 && duration.Success)
+                        total = int.Parse(duration.Groups[1].Value) * 3600 + int.Parse(duration.Groups[2].Value) * 60
+                            + double.Parse(duration.Groups[3].Value, CultureInfo.InvariantCulture);
+                    lastError = e.Data;
+                };
+                process.BeginErrorReadLine();
+                string line;
+                long time;
+                while ((line = process.StandardOutput.ReadLine()) != null)
+                {
+                    if (cancelled)
+                    {
+                        process.Kill();
+                        break;
+                    }
+                    if (total > 0 && line.StartsWith("out_time_us=") && long.TryParse(line.Substring(12), out time))
+                        ProgressChanged?.Invoke(this, new ProgressChangedEventArgs((int)Math.Min(time / 1e4 / total, 100), null));
+                }
+                process.WaitForExit();
+                return process.ExitCode == 0 ? null : lastError ?? "ffmpeg exited with code " + process.ExitCode;
+            }
+        }
+
+        private static string Quote(string argument)
+        {
+            return "\"" + argument.Replace("\"", "\\\"") + "\"";
         }
 
         private void CopyAll(Stream input, Stream target)
