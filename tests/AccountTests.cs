@@ -101,7 +101,8 @@ namespace Tests
             Assert.False(RegisterHelper.Registered);
         }
 
-        // Help > Support Center: the link comes from the host framework's settings and goes to the link stand-in.
+        // Help > Support Center: the link comes from the host framework's settings and goes to the link stand-in,
+        // which writes it to its log for the user to read.
         [Fact]
         public void SupportCenter_OpensTheFrameworksSupportLink()
         {
@@ -113,7 +114,8 @@ namespace Tests
 
             Click(() => Field<ToolStripMenuItem>(Form, "helpSupportCenter").PerformClick());
 
-            UntilClicked(() => { lock (FileUtils.OpenedUrls) return FileUtils.OpenedUrls.Contains("https://support.example/transfer"); });
+            string links = Path.Combine(Home, ".local", "share", "stand-ins", "links.log");
+            UntilClicked(() => File.Exists(links) && File.ReadAllText(links).Contains("open https://support.example/transfer"));
         }
 
         // The settings button opens Preferences; OK saves the Android media folder and the storage choice.

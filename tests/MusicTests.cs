@@ -437,6 +437,51 @@ namespace Tests
             Assert.Contains("Ringtones", Playlists("android-1"));
         }
 
+        // On the iPhone the ringtone is an M4R, which the conversion stand-in has ffmpeg encode.
+        [Fact]
+        public void MakingAnIPhoneRingtoneEncodesAnM4rOnThePhone()
+        {
+            StartMusic(true);
+            MusicPage page = Select("Music", 3);
+            Check(page, "Morning Light");
+            Answer("RingtoneMakerForm", f => Drive(f, () => Field<GButton>(f, "btnSaveToDevice").Enabled && Click(f, "btnSaveToDevice")));
+            Answer("MakerProgressForm", f => Drive(f, () => Field<GButton>(f, "btnCancel").Text == "Close" && (f.DialogResult = DialogResult.OK) == DialogResult.OK));
+            Answer("RingtoneMakerForm", DialogResult.OK);
+
+            Call(page, "btnRingtoneMaker_Click", page, EventArgs.Empty);
+
+            string tone = Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "Morning Light_Ringtone.m4r", SearchOption.AllDirectories).Single();
+            Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(tone), 4, 4));
+            Assert.Contains("\"category\": \"Ringtone\"", Library("ios-1"));
+        }
+
+        // A song in a format the phone does not play (Sun AU) is converted to MP3 on the way.
+        [Fact]
+        public void AddingASongThePhoneCannotPlayConvertsItToMp3()
+        {
+            StartMusic();
+            MusicPage page = Select("Music", 3);
+            string file = Path.Combine(Home, "Tone.au");
+            using (BinaryWriter w = new BinaryWriter(File.Create(file)))
+            {
+                // The header (big-endian): magic, data offset, data size, 16-bit linear PCM, 8000 Hz, mono; then 1 s of a square wave.
+                foreach (int value in new[] { 0x2E736E64, 24, 16000, 3, 8000, 1 })
+                    w.Write(BitConverter.GetBytes(value).Reverse().ToArray());
+                for (int i = 0; i < 8000; i++)
+                    w.Write(i / 20 % 2 == 0 ? (short)0x40 : (short)0xC0);
+            }
+            // "Convert before upload?" Yes; a failed add would then be reported by a second message.
+            Answer("MessageForm", DialogResult.Yes);
+            Answer("MessageForm", DialogResult.OK);
+
+            Call(page, "AddFiles", new[] { file }, "Music_AddFile");
+
+            string song = Path.Combine(Phone("android-1"), "storage", "Music", "Tone.mp3");
+            Until(() => File.Exists(song) && Idle(page));
+            Assert.Equal("ID3", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(song), 0, 3));
+            Until(() => page.Items.Count == 4);
+        }
+
         [Fact]
         public void RingtoneMakerOpensFromThePageButtonAndMenuAndRenameFromTheMenu()
         {
