@@ -878,6 +878,7 @@ namespace IxtaDor
 			// calls, runTimer_Elapsed runs once per handler on the same tick, which is harmless
 			// because it only hides and stops.
 			this.runTimer.Tick += new EventHandler(this.runTimer_Elapsed);
+			this.runTimer.Stop();
 			this.runTimer.Start();
 		}
 
