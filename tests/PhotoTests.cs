@@ -342,6 +342,36 @@ namespace Tests
             Assert.Equal(2, LibraryFiles().Length);
         }
 
+        // The similar photos' start-date button opens the month picker: its months and Cancel/Confirm show inside it,
+        // and Confirm closes it.
+        [Fact]
+        public void TheDatePickerShowsItsMonthsAndButtons()
+        {
+            PhotoPage page = OpenSimilarPhotos(2);
+            bool shown = false;
+            Answer("DateSelectForm", f =>
+            {
+                shown = new[] { "btn1", "btn12", "btnCancel", "btnConfirm" }.All(b => Shown(Field<GButton>(f, b), f));
+                Field<GButton>(f, "btnConfirm").PerformClick();
+            });
+
+            Call(page, "btnStartDate_Click", null, EventArgs.Empty);
+
+            Assert.True(Answered);
+            Assert.True(shown);
+        }
+
+        // Visible and inside each of its parents up to the form.
+        private static bool Shown(Control control, Form form)
+        {
+            for (; control != form; control = control.Parent)
+            {
+                if (!control.Visible || !control.Parent.ClientRectangle.Contains(control.Bounds))
+                    return false;
+            }
+            return true;
+        }
+
         [Fact]
         public void PropertiesShowThePhotoDetails()
         {

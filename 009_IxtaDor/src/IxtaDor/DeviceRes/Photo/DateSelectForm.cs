@@ -751,7 +751,7 @@ namespace IxtaDor.DeviceRes.Photo
             this.pnlBtn.GControls.Add(this.btnConfirm);
             this.pnlBtn.Location = new Point(0, 210);
             this.pnlBtn.MaximumSize = new Size(0, 54);
-            this.pnlBtn.MinimumSize = new Size(0, 554);
+            this.pnlBtn.MinimumSize = new Size(0, 54);
             this.pnlBtn.Name = "pnlBtn";
             this.pnlBtn.Size = new Size(280, 54);
             this.pnlBtn.TabIndex = 1;
