@@ -178,6 +178,25 @@ namespace Tests
             Until(() => page.Items.Count == 4);
         }
 
+        // Songs added while a playlist is open go into it once the batch is committed (two: the commit's status names
+        // a queued file of the batch).
+        [Fact]
+        public void SongsAddedFromThePcWhileAnIPhonePlaylistIsOpenGoIntoIt()
+        {
+            WritePlaylist("ios-1", "Gym");
+            StartMusic(true);
+            MusicPage page = Select("Gym", 0);
+            string[] files = { Path.Combine(Home, "Warm Up.mp3"), Path.Combine(Home, "Cool Down.mp3") };
+            byte[] song = File.ReadAllBytes(Path.Combine(SampleDir(), "ios-1", "storage", "iTunes_Control", "Music", "F00", "SMPL2.mp3"));
+            for (int i = 0; i < files.Length; i++)
+                File.WriteAllBytes(files[i], song.Concat(new byte[100 + i]).ToArray());
+
+            Call(page, "AddFiles", files, "Music_AddFile");
+
+            Until(() => page.Items.Count == 2 && Idle(page));
+            Assert.Equal(2, Newtonsoft.Json.Linq.JObject.Parse(Playlists("ios-1"))["playlists"][0]["items"].Count());
+        }
+
         [Fact]
         public void ExportingAPlaylistFromTheTreeWritesItsSongsToThePc()
         {

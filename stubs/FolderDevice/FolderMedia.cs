@@ -221,10 +221,14 @@ namespace ZALRELIN.Device.Stubs
             }, completed, userState);
         }
 
-        /// <summary>Copies the content to the device and records the item (held by an open transaction).</summary>
+        /// <summary>
+        /// Copies the content to the device and records the item (held by an open transaction). Within an open
+        /// transaction the copy ends, and reports, before Put returns: a caller takes what reported as done by the
+        /// commit's end (e.g. to link the new songs to a playlist).
+        /// </summary>
         public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
         {
-            return FolderStore.Run(delegate (AsyncTask task)
+            IAsyncTask put = FolderStore.Run(delegate (AsyncTask task)
             {
                 Directory.CreateDirectory(System.IO.Path.GetDirectoryName(LocalPath));
                 using (Stream from = source.OpenRead())
@@ -235,6 +239,9 @@ namespace ZALRELIN.Device.Stubs
                     SetModified();
                 return task.ExecuteTask(Save(null, null));
             }, completed, userState);
+            if (Owner != null && Owner.Transaction != null && Owner.Transaction.IsOpen)
+                put.WaitDone();
+            return put;
         }
 
         public IAsyncTask GetThumbnail(IFileConsumer storage, Size resolution, SyncCompletedHandler completed, object userState)

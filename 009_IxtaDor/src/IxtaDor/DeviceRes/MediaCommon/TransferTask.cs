@@ -389,7 +389,7 @@ namespace IxtaDor.DeviceRes.MediaCommon
                 IOSCommitTask = (destDevice.MediaManager as IMobileTransaction).Commit(commitFinished, null);
                 if (waitCommitFiles.Count > 0)
                 {
-                    StatusText = string.Format(ML.GetText("INF_TransferMedias", "Transfering {0}/{1}:{2}"), transferedCount, WaitTransferItems.Count, Path.GetFileName(waitCommitFiles[commitIndex]));
+                    StatusText = string.Format(ML.GetText("INF_TransferMedias", "Transfering {0}/{1}:{2}"), transferedCount, WaitTransferItems.Count, Path.GetFileName(waitCommitFiles[Math.Min(commitIndex, waitCommitFiles.Count - 1)]));
                 }
                 // Blocks for at most five minutes. After a timeout the loop carries on even though
                 // inTransaction may still be true.
