@@ -161,7 +161,9 @@ namespace Tests
             VideoPage page = OpenMovies();
             VideoListItem item = Select(page);
 
-            Call(page, "miRename_Click", null, EventArgs.Empty);
+            // Rename from the tile's context menu.
+            Call(page, "mainMenu_Opening", page, new System.ComponentModel.CancelEventArgs());
+            Field<ContextMenuStrip>(page, "mainMenu").Items.Cast<ToolStripItem>().Single(i => i.Name == "miRename").PerformClick();
             Assert.True(item.Editing);
             GTextBox editor = (GTextBox)Field<object>(item, "labelEditor").GetType().GetProperty("Editor").GetValue(Field<object>(item, "labelEditor"));
             editor.Text = "Beach day";

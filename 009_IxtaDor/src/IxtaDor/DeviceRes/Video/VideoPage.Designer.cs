@@ -210,6 +210,7 @@ namespace IxtaDor.DeviceRes.Video
             // 
             this.mainMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.miDelete,
+            this.miRename,
             this.miExport,
             this.toolStripSeparator1,
             this.miProperty});
