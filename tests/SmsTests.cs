@@ -302,15 +302,16 @@ namespace Tests
 
         private bool exportEnded;
 
-        // Presses the export window's button once it shows its end (Cancel turned OK), which closes it without asking;
-        // one still exporting after 30 s is closed without asking, and exportEnded stays false.
+        // Presses the export window's button once it shows its end (Cancel turned OK, the title no longer "Exporting..."),
+        // which closes it without asking; one still exporting after 30 s is closed without asking, and exportEnded stays
+        // false.
         private void CloseWhenDone(string form, DateTime? end = null)
         {
             DateTime until = end ?? DateTime.Now.AddSeconds(30);
             Answer(form, f =>
             {
                 GButton ok = Field<GButton>(f, "btnCancel");
-                exportEnded = ok.Text == "OK";
+                exportEnded = ok.Text == "OK" && Field<Control>(f, "lblTitle").Text != "Exporting...";
                 if (exportEnded)
                     ok.PerformClick();
                 else if (DateTime.Now > until)

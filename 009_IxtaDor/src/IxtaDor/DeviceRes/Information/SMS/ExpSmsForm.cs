@@ -68,7 +68,6 @@ namespace IxtaDor.DeviceRes.Information.SMS
 			task.Completed += taskItem_Completed;
 			task.ProgressChanged += taskItem_ProgressChanged;
 			TaskManager.Instance.Tasks.Add(task);
-			task.Start();
 		}
 
 		public static DialogResult ShowExp(IWin32Window owner,
@@ -114,6 +113,8 @@ namespace IxtaDor.DeviceRes.Information.SMS
 		private void ExpSmsForm_Load(object sender, EventArgs e)
 		{
 			this.lblTitle.Text = ML.GetText("INF_Exporting", "Exporting...");
+			if (this.gl is ExportSmsToTxtOrXMLTask)
+				this.gl.Start();
 		}
 
 		private static void dlg_FormClosed(object sender, FormClosedEventArgs e)
