@@ -192,5 +192,34 @@ namespace Tests
                 Assert.Single(Directory.GetFiles(Path.Combine(data, "relations")));
             }
         }
+
+        // A caller's CreateInstance finds the helper running (its channel, a socket in the temp folder, answers) and does
+        // not start another; the upload reaches the server and the helper then ends.
+        [Fact]
+        public void Feedback_ACallerUploadsThroughTheRunningHelper()
+        {
+            string data = TempDir();
+            string zip = Path.Combine(TempDir(), "log.zip");
+            File.WriteAllText(zip, "log line");
+            using (var server = new LoopbackFeedbackServer(data))
+            {
+                string exe = Path.Combine(ProgramHarness.SampleDir(), "..", "..", "..", "004_SymeLio", "bin", "Debug", "net48", "FeedBackHelper.exe");
+                var start = new System.Diagnostics.ProcessStartInfo("mono", "\"" + exe + "\" /lang ENG /pid 42 /appKey key /secrect secret /AppDataPath " + TempDir()) { UseShellExecute = false };
+                start.EnvironmentVariables["SYMELIO_SERVER_URL"] = server.BaseUrl;
+                start.EnvironmentVariables["ALIYUN_OSS_URL"] = server.BaseUrl;
+                DateTime started = DateTime.Now.AddSeconds(-1);
+                using (var helper = System.Diagnostics.Process.Start(start))
+                {
+                    string socket = Path.Combine(Path.GetTempPath(), "FeedBackHelper");
+                    Assert.True(WaitFor(() => File.Exists(socket) && File.GetLastWriteTime(socket) > started));
+                    Thread.Sleep(500);
+
+                    RemoteFeedBackHelper.CreateInstance().UploadAttachment(zip, "feedback-logs", "id", "secret", "token", "logs/42/log.zip");
+
+                    Assert.True(helper.WaitForExit(20000));
+                }
+                Assert.Equal("log line", File.ReadAllText(Path.Combine(data, "objects", "feedback-logs", "logs", "42", "log.zip")));
+            }
+        }
     }
 }

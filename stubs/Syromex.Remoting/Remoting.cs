@@ -45,13 +45,19 @@ namespace Syromex.Remoting
         public static object CreateRemotingInstance(string exeName, Type type, RegistrationConnectionType connectionType)
         {
             string port = Path.GetFileNameWithoutExtension(exeName);
-            if (Process.GetProcessesByName(port).Length == 0)
+            EnsureChannel(null);
+            object instance = Activator.GetObject(type, "ipc://" + port + "/" + type.FullName);
+            // A running helper is found by its channel answering (under Mono its process is named "mono").
+            try
+            {
+                instance.ToString();
+            }
+            catch (RemotingException)
             {
                 Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exeName));
                 Thread.Sleep(1000);
             }
-            EnsureChannel(null);
-            return Activator.GetObject(type, "ipc://" + port + "/" + type.FullName);
+            return instance;
         }
 
         internal static void EnsureChannel(string port)
