@@ -178,8 +178,7 @@ namespace Tests
             Until(() => page.Items.Count == 4);
         }
 
-        // Songs added while a playlist is open go into it once the batch is committed (two: the commit's status names
-        // a queued file of the batch).
+        // Songs added while a playlist is open go into it once their batch is committed.
         [Fact]
         public void SongsAddedFromThePcWhileAnIPhonePlaylistIsOpenGoIntoIt()
         {

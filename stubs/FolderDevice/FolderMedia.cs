@@ -222,9 +222,8 @@ namespace ZALRELIN.Device.Stubs
         }
 
         /// <summary>
-        /// Copies the content to the device and records the item (held by an open transaction). Within an open
-        /// transaction the copy ends, and reports, before Put returns: a caller takes what reported as done by the
-        /// commit's end (e.g. to link the new songs to a playlist).
+        /// Copies the content to the device and records the item (held by an open transaction, whose commit waits for
+        /// the copy: a caller takes what reported as done by the commit's end, e.g. to link the new songs to a playlist).
         /// </summary>
         public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
         {
@@ -239,8 +238,8 @@ namespace ZALRELIN.Device.Stubs
                     SetModified();
                 return task.ExecuteTask(Save(null, null));
             }, completed, userState);
-            if (Owner != null && Owner.Transaction != null && Owner.Transaction.IsOpen)
-                put.WaitDone();
+            if (Owner != null && Owner.Transaction != null)
+                Owner.Transaction.Hold(put);
             return put;
         }
 

@@ -11,6 +11,7 @@ namespace ZALRELIN.Device
     {
         private readonly object syncRoot = new object();
         private readonly List<DataItemBase> pending = new List<DataItemBase>();
+        private readonly List<IAsyncTask> held = new List<IAsyncTask>();
         private readonly int batchCount;
         private bool open;
 
@@ -64,6 +65,21 @@ namespace ZALRELIN.Device
             }
         }
 
+        /// <summary>
+        /// Holds a task begun while the transaction is open (an upload), which Commit waits for before it writes, so
+        /// the task has reported by the commit's end; false when no transaction is open.
+        /// </summary>
+        public bool Hold(IAsyncTask work)
+        {
+            lock (syncRoot)
+            {
+                if (!open)
+                    return false;
+                held.Add(work);
+                return true;
+            }
+        }
+
         public IAsyncTask Commit(SyncCompletedHandler completed, object userState)
         {
             AsyncTask task = new AsyncTask(new AsyncTaskWorkCallback(CommitWork), null, completed, userState);
@@ -73,6 +89,14 @@ namespace ZALRELIN.Device
 
         private bool CommitWork(AsyncTask task, object state)
         {
+            IAsyncTask[] works;
+            lock (syncRoot)
+            {
+                works = held.ToArray();
+                held.Clear();
+            }
+            foreach (IAsyncTask work in works)
+                work.WaitDone();
             DataItemBase[] items;
             lock (syncRoot)
             {
