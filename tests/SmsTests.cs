@@ -112,7 +112,8 @@ namespace Tests
             Until(() => SmsJson.Split(new[] { "Great, merging now." }, StringSplitOptions.None).Length == 3);
         }
 
-        // 3: a message is forwarded to a number typed with spaces.
+        // 3: a message is forwarded to two new numbers, one typed with spaces. The phone sends them until the list the
+        // page reloads meanwhile is shown; that list holds both new threads.
         [Fact]
         public void Forward()
         {
@@ -120,10 +121,13 @@ namespace Tests
             SelectThread(3);
             Until(() => Messages.Items.Count == 1);
             Messages.SelectedIndex = 0;
-            Answer("SendSmsForm", f => Find<GRichTextBox>(f, "ricContact").Text = "+1 202 555 0199");
+            Answer("SendSmsForm", f => Find<GRichTextBox>(f, "ricContact").Text = "+1 202 555 0199;5559876");
             ClickWhenEnabled("SendSmsForm", "btnSend");
+            object listed = Field<object>(sms, "allList");
+            Device.SmsManager.SmsNotification += (s, e) => System.Threading.SpinWait.SpinUntil(() => Field<object>(sms, "allList") != listed, 10000);
             Call(Conversation, "miForward_Click", null, EventArgs.Empty);
-            Until(() => SmsJson.Contains("+12025550199") && SmsJson.Split(new[] { "Your code is 4821." }, StringSplitOptions.None).Length == 3);
+            Until(() => SmsJson.Contains("+12025550199") && SmsJson.Split(new[] { "\"Sent\"" }, StringSplitOptions.None).Length == 5);
+            Assert.Equal(5, Threads.Items.Count);
         }
 
         // 4: a thread deleted from the list and a message deleted from an open thread leave sms.json.

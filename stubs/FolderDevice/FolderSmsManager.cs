@@ -84,8 +84,8 @@ namespace ZALRELIN.Device.Stubs
             set { Update(file => file.DefaultSmsApp = value); }
         }
 
-        /// <summary>Appends a sent message to the thread of the number (made when there is none) and tells of it
-        /// while it is being sent and once it is sent.
+        /// <summary>Appends a sent message to the thread of the number (made when there is none), written at once as a
+        /// phone's outbox holds it, and tells of it while it is being sent and once it is sent.
         /// The message is returned at once when the threads are loaded, else it is made by the task.</summary>
         public ISmsItem SendSms(string number, string content, SmsType type, SyncCompletedHandler completed, out IAsyncTask task)
         {
@@ -121,6 +121,7 @@ namespace ZALRELIN.Device.Stubs
             ISmsItem item = thread.Items.Add(type == SmsType.Default ? SmsType.Send : type, number, content);
             item.SendState = SmsSendState.Sending;
             item.Read = true;
+            item.Save(null, null).WaitDone();
             return item;
         }
 
