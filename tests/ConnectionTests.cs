@@ -192,6 +192,22 @@ namespace Tests
             Assert.Equal(DeviceConnectionStatus.NeedDebugMode, Device.Connection.Status);
         }
 
+        // With no preferences file (a fresh HOME), the link is the host framework's own setting.
+        [Fact]
+        public void UsbDebuggingGuidesStillCantConnectOpensTheFrameworksConnectHelp()
+        {
+            Script("android-1", "Wait", "NeedDebugMode");
+            Start(online: false);
+            Until(() => Step is USBDebugPage);
+            Syromex.DraveBex.USBDebugGuide.USBDebugMainPage guide = null;
+            Until(() => (guide = Field<Syromex.DraveBex.USBDebugGuide.USBDebugMainPage>(Step, "usbPage")) != null);
+
+            Call(Field<GLinkLabel>(guide, "lklConnectFailed"), "OnClick", EventArgs.Empty);
+
+            string links = Path.Combine(Home, ".local", "share", "stand-ins", "links.log");
+            Assert.Contains("open https://support.example.com/connect-device-failed", File.ReadAllText(links));
+        }
+
         [Fact]
         public void HelperAppInstallStepShowsItsPageUntilThePhoneAllowsIt()
         {

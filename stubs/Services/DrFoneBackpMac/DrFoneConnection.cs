@@ -2,10 +2,13 @@
 // through its ModuleURLManager binding (the stand-in Objective-C runtime in stubs/MacOS routes the messages here).
 // Its values (SupportURL, ConnectDeviceFailedURL, PID, ProductVersionString, ...) come from the framework's shared
 // preferences file, ~/Library/Preferences/com.syromex.mac-drfoneframe.plist (the file DrFoneConKit.getClientID
-// reads); a key it lacks answers nil. A buy click opens the licence stand-in's purchase window, which sells nothing.
+// reads). Where that file lacks a key, the framework's own link settings answer (SupportURL, ConnectDeviceFailedURL:
+// the field below, addresses on an example domain); any other key answers nil. A buy click opens the licence
+// stand-in's purchase window, which sells nothing.
 // The suite's other modules (ModuleCommon) are host programs that are not here: launching or downloading one fails,
 // and each request is recorded in the stand-ins' log (modules.log).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
 using Foundation;
@@ -16,6 +19,12 @@ namespace StandIns.Frameworks.DrFoneConnection
     [Register("ModuleURLManager", false)]
     public class ModuleURLManager : NSObject
     {
+        static readonly Dictionary<string, string> links = new Dictionary<string, string>
+        {
+            { "SupportURL", "https://support.example.com/" },
+            { "ConnectDeviceFailedURL", "https://support.example.com/connect-device-failed" },
+        };
+
         public static string PreferencesPath
         {
             get
@@ -29,7 +38,9 @@ namespace StandIns.Frameworks.DrFoneConnection
         public NSString ObjectForKey(NSString key)
         {
             NSDictionary preferences = NSDictionary.FromFile(PreferencesPath);
-            return preferences == null ? null : preferences.ObjectForKey(key) as NSString;
+            NSString value = preferences == null ? null : preferences.ObjectForKey(key) as NSString;
+            string link;
+            return value == null && links.TryGetValue((string)key, out link) ? new NSString(link) : value;
         }
 
         [Export("buyClickedFuctionID:buyType:")]
