@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Windows.Forms;
 using IxtaDor;
 using IxtaDor.DeviceRes.MediaCommon;
 using IxtaDor.ToolBox;
+using IxtaDor.ToolBox.RingtoneMaker;
 using Newtonsoft.Json.Linq;
 using Syromex.iTunes;
 using WUL.Ctrls;
@@ -85,6 +87,34 @@ namespace Tests
 
             Assert.Null(failed);
             Assert.Equal(3, Directory.GetFiles(Path.GetDirectoryName(libraryFile), "*.mp3", SearchOption.AllDirectories).Length);
+        }
+
+        // The ringtone maker on a 10 s MP3 of the phone: its waveform is read (the markers hold the middle 5 s), and
+        // each click on End's down arrow moves the end of the cut back by 0.1 s.
+        [Fact]
+        public void RingtoneMakerCutsAnMp3ByTheArrows()
+        {
+            string song = Path.Combine(Phone("android-1"), "storage", "Music", "Morning_Light.mp3");
+            Process.Start(new ProcessStartInfo("ffmpeg", "-v quiet -y -f lavfi -i sine=duration=10 \"" + song + "\"") { UseShellExecute = false }).WaitForExit();
+            string libraryJson = Path.Combine(Phone("android-1"), "library.json");
+            JObject phoneLibrary = JObject.Parse(File.ReadAllText(libraryJson));
+            phoneLibrary["medias"][1]["duration"] = 10.0;
+            File.WriteAllText(libraryJson, phoneLibrary.ToString());
+            Start();
+            Assert.True(Device.MusicManager.Load(null, null).WaitDone());
+
+            using (RingtoneMakerForm maker = new RingtoneMakerForm(Device, null))
+            {
+                maker.Show(Form);
+                Assert.True(maker.SetMedia(Device.MusicManager.Musics.Single(m => m.Title == "Morning Light")));
+                Until(() => Field<GButton>(maker, "btnSaveToPC").Enabled);
+                Assert.Equal(5, maker.Waveform.RingtoneDuration, 1);
+                DoubleSpinEdit end = Field<DoubleSpinEdit>(maker, "spinEnd");
+                for (int i = 0; i < 20; i++)
+                    Call(end, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, end.Width - 4, end.Height - 4, 0));
+                Assert.Equal(3, maker.Waveform.RingtoneDuration, 1);
+                Assert.Equal(maker.Waveform.EndTime, end.DoubleValue, 1);
+            }
         }
 
         // A library of one song (a copy of the file, named after the title), in the Music list and in the given playlists.

@@ -1,8 +1,11 @@
 // Stands for the BASS audio library's .NET binding (Un4seen.Bass): the decode-stream calls the ringtone maker's
-// waveform uses. Only uncompressed WAV (RIFF PCM 8/16/24/32-bit and IEEE float) is decoded; other files fail
-// to open with BASS_ERROR_FILEFORM. Nothing is played: this machine has no BASS output device.
+// waveform uses. Uncompressed WAV (RIFF PCM 8/16/24/32-bit and IEEE float) is read here; any other file is
+// handed to Debian's ffmpeg (the `ffmpeg` program on the PATH), which decodes it to the PCM whose levels are
+// measured; a file ffmpeg cannot decode fails to open with BASS_ERROR_FILEFORM. Nothing is played: this machine
+// has no BASS output device.
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 
 namespace Un4seen.Bass
@@ -71,13 +74,13 @@ namespace Un4seen.Bass
             return lastError;
         }
 
-        /// <summary>Opens and decodes a WAV file; 0 when it cannot be read (see BASS_ErrorGetCode).</summary>
+        /// <summary>Opens and decodes a song file; 0 when it cannot be read (see BASS_ErrorGetCode).</summary>
         public static int BASS_StreamCreateFile(string file, long offset, long length, BASSFlag flags)
         {
             DecodeStream stream;
             try
             {
-                stream = ReadWav(file);
+                stream = ReadWav(file) ?? Decode(file);
             }
             catch (IOException)
             {
@@ -234,6 +237,29 @@ namespace Un4seen.Bass
                     reader.BaseStream.Position = next;
                 }
                 return null;
+            }
+        }
+
+        /// <summary>The samples of a song that is not an uncompressed WAV, as ffmpeg decodes it (32-bit float, stereo,
+        /// 44.1 kHz); null when ffmpeg cannot decode it.</summary>
+        private static DecodeStream Decode(string file)
+        {
+            ProcessStartInfo info = new ProcessStartInfo("ffmpeg", "-nostdin -v quiet -i \"" + file.Replace("\"", "\\\"") + "\" -vn -f f32le -ac 2 -ar 44100 pipe:1")
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true,
+                CreateNoWindow = true
+            };
+            using (Process process = Process.Start(info))
+            using (MemoryStream pcm = new MemoryStream())
+            {
+                process.StandardOutput.BaseStream.CopyTo(pcm);
+                process.WaitForExit();
+                if (process.ExitCode != 0 || pcm.Length < 8)
+                    return null;
+                float[] samples = new float[pcm.Length / 4];
+                Buffer.BlockCopy(pcm.GetBuffer(), 0, samples, 0, samples.Length * 4);
+                return new DecodeStream { Channels = 2, SampleRate = 44100, Samples = samples };
             }
         }
     }

@@ -85,12 +85,14 @@ namespace IxtaDor.ToolBox.RingtoneMaker
             lblStart.Text = ML.GetText("INF_Start", "Start");
             spinStart.SetBounds(80, 284, 100, 26);
             spinStart.DoubleIncrement = 0.1;
-            spinStart.Leave += delegate { waveform.StartTime = spinStart.DoubleValue; ShowCut(); };
+            spinStart.CustomSwitch = true;
+            spinStart.ValueChanged += delegate { waveform.StartTime = spinStart.DoubleValue; ShowCut(); };
             lblEnd.SetBounds(200, 286, 60, 24);
             lblEnd.Text = ML.GetText("INF_End", "End");
             spinEnd.SetBounds(260, 284, 100, 26);
             spinEnd.DoubleIncrement = 0.1;
-            spinEnd.Leave += delegate { waveform.EndTime = spinEnd.DoubleValue; ShowCut(); };
+            spinEnd.CustomSwitch = true;
+            spinEnd.ValueChanged += delegate { waveform.EndTime = spinEnd.DoubleValue; ShowCut(); };
             chkFade.SetBounds(380, 286, 200, 24);
             chkFade.Text = ML.GetText("INF_FadeInOut", "Fade in / fade out");
             btnSaveToPC.SetBounds(400, 330, 140, 32);
@@ -142,7 +144,7 @@ namespace IxtaDor.ToolBox.RingtoneMaker
         {
             SafeBeginInvoke(delegate
             {
-                // A song whose waveform cannot be read can still be cut by the times typed in.
+                // A song whose waveform cannot be read can still be cut by the times set with the arrows.
                 if (e.Result == WaveformControl.LoadWaveformResult.Failed)
                     Loger.WriteLine("RingtoneMakerForm waveform: " + e.ErrorText, LogLevel.Error);
                 ShowCut();
