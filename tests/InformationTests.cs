@@ -120,6 +120,13 @@ namespace Tests
         [Fact]
         public void Contacts_ImportCsv()
         {
+            ImportCsv();
+            // The new row is listed without a refresh.
+            Until(() => ContactList.Items.Cast<ContactListItem>().Any(i => i.Contact.FamilyName == "Babbage"));
+        }
+
+        private void ImportCsv()
+        {
             string csv = Path.Combine(Home, "in.csv");
             File.WriteAllText(csv, "firstname,lastname,group,mobile,email,address,birthday\nCharles,Babbage,Work,+44 20 7946 0999,charles@example.com,London,1791-12-26\n");
             ContinueTrial();
@@ -235,6 +242,16 @@ namespace Tests
             RestoreMergeBackup(true);
             Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
             Assert.Equal(2, Lovelaces().Length);
+        }
+
+        // 13: a contact imported from a CSV file (it has an empty nickname) is backed up whole and restored.
+        [Fact]
+        public void Contacts_RestoreBringsBackACsvImportedContact()
+        {
+            ImportCsv();
+            RestoreMergeBackup(true);
+            Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 12);
+            Assert.Equal("+44 20 7946 0999", (string)Saved("Babbage")["phoneNumbers"][0]["value"]);
         }
 
         private void RestoreMergeBackup(bool clear)
@@ -393,11 +410,11 @@ namespace Tests
         {
             JObject json = JObject.Parse(ContactsJson);
             JObject copy = (JObject)Saved("Lovelace").DeepClone();
-            copy["id"] = 11;
+            copy["id"] = json["contacts"].Max(c => (int)c["id"]) + 1;
             json["contacts"].Value<JArray>().Add(copy);
             File.WriteAllText(Path.Combine(phone, "contacts.json"), json.ToString());
             Call(Contacts, "btnRefresh_Click", null, EventArgs.Empty);
-            Until(() => ContactList.Items.Count == 11);
+            Until(() => ContactList.Items.Count == json["contacts"].Count());
             Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled && Field<GPanel>(f, "pMain").GControls.Count > 0,
                 () => Field<GButton>(f, "btnMerge").PerformClick()));
             Answer("MergeConfirmForm", DialogResult.Yes);

@@ -5,8 +5,9 @@ using System.Collections.Generic;
 namespace ZALRELIN.Device
 {
     /// <summary>
-    /// A list of device items. Load fills it from the phone (OnLoad) and counts loads in
-    /// SyncVersion; items saved as deleted leave it; Save writes every changed item. Saves of its
+    /// A list of device items. Load fills it from the phone (OnLoad); items saved as deleted leave
+    /// it; Save writes every changed item. SyncVersion counts loads and saves, so a page can tell
+    /// that the list holds newer data than it shows. Saves of its
     /// items go through the transaction it was given, when that is open.
     /// </summary>
     public class DataItemList<T> : IList<T>, ICollection, IDataItemListInternal, IMobileReadSync, IMobileListSync
@@ -242,6 +243,7 @@ namespace ZALRELIN.Device
                 if (!sync.Save(itemCompleted, null).WaitDone())
                     result = false;
             }
+            syncVersion++;
             return result;
         }
     }

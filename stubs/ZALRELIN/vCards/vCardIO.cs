@@ -254,8 +254,9 @@ namespace ZALRELIN.vCards
             Line(output, "X-PHONETIC-LAST-NAME", null, card.FamilyPronunciation);
             Line(output, "X-PHONETIC-MIDDLE-NAME", null, card.MiddlePronunciation);
             Line(output, "X-PHONETIC-FIRST-NAME", null, card.GivenPronunciation);
-            if (card.Nicknames.Count > 0)
-                output.WriteLine("NICKNAME:" + string.Join(",", card.Nicknames.Select(Escape)));
+            string[] nicknames = card.Nicknames.Where(n => !string.IsNullOrEmpty(n)).ToArray();
+            if (nicknames.Length > 0)
+                output.WriteLine("NICKNAME:" + string.Join(",", nicknames.Select(Escape)));
             if (card.BirthDate.HasValue)
                 output.WriteLine("BDAY:" + card.BirthDate.Value.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture));
             foreach (vCardDeliveryAddress a in card.DeliveryAddresses)
