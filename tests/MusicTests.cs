@@ -33,11 +33,11 @@ namespace Tests
             get { return Field<GCustomTreeView>(music, "tvRes"); }
         }
 
-        // The node of a category ("Music") or of a playlist, by its title.
+        // The node of a playlist, else of a category ("Music"), by its title.
         private MusicResNode Node(string title)
         {
             MediaCategoryType category;
-            return Tree.Nodes.OfType<MusicResNode>().FirstOrDefault(n => !n.IsDisposed && (n.Playlist != null ? n.Playlist.Title == title
+            return Tree.Nodes.OfType<MusicResNode>().OrderBy(n => n.Playlist == null).FirstOrDefault(n => !n.IsDisposed && (n.Playlist != null ? n.Playlist.Title == title
                 : Enum.TryParse(title, out category) && n.MusicPLType == category));
         }
 
@@ -453,6 +453,9 @@ namespace Tests
             Assert.Single(tones);
             Assert.Contains(Path.GetFileName(tones[0]), Library("android-1"));
             Assert.Contains("Ringtones", Playlists("android-1"));
+            // It is one of the phone's sounds: its playlist lists it; the tree names each category plainly.
+            Select("Ringtones", 1);
+            Assert.Equal(new[] { "Music", "Ringtones", "Ringtones" }, Tree.Nodes.OfType<MusicResNode>().Select(n => n.Text).ToArray());
         }
 
         // On the iPhone the ringtone is an M4R, which the conversion stand-in has ffmpeg encode.

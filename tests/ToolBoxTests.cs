@@ -153,5 +153,26 @@ namespace Tests
             Assert.Equal(3, Directory.GetFiles(songs).Length);
             Assert.Single(JObject.Parse(File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")))["medias"], m => (string)m["title"] == "Blue Hour");
         }
+
+        // A song of the Music list that is in a playlist too is copied to the iPhone once.
+        [Fact]
+        public void TransferITunesLibraryToIPhoneCopiesASongOfTwoListsOnce()
+        {
+            // Known by its title as the phone reads it from the file's tag.
+            string song = Path.Combine(Home, "song.mp3");
+            File.Copy(Path.Combine(Phone("android-1"), "storage", "Music", "Blue_Hour.mp3"), song);
+            using (TagLib.File tags = TagLib.File.Create(song))
+            {
+                tags.Tag.Title = "Sea Breeze";
+                tags.Save();
+            }
+            WriteLibrary(song, "Sea Breeze", "Beach");
+            File.WriteAllText(Path.Combine(Phone("ios-1"), "authorize"), "");
+            Start(iPhone: true);
+
+            Assert.Null(TransferLibrary(2));
+
+            Assert.Single(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "Sea_Breeze*", SearchOption.AllDirectories));
+        }
     }
 }

@@ -222,8 +222,9 @@ namespace ZALRELIN.Device.Stubs
         }
 
         /// <summary>
-        /// Copies the content to the device and records the item (held by an open transaction, whose commit waits for
-        /// the copy: a caller takes what reported as done by the commit's end, e.g. to link the new songs to a playlist).
+        /// Copies the content to the device and records the item: the phone's library has it once this reports (a page
+        /// reads the lists again then), its save is held by an open transaction, whose commit waits for the copy (a
+        /// caller takes what reported as done by the commit's end, e.g. to link the new songs to a playlist).
         /// </summary>
         public IAsyncTask Put(IFileProvider source, SyncCompletedHandler completed, object userState)
         {
@@ -234,6 +235,7 @@ namespace ZALRELIN.Device.Stubs
                 using (Stream to = File.Create(LocalPath))
                     FolderStore.Copy(from, to, source.Length, task);
                 library.FillFromFile(Entry);
+                library.Write(Entry);
                 if (ItemState == DataItemState.Normal)
                     SetModified();
                 return task.ExecuteTask(Save(null, null));

@@ -259,30 +259,83 @@ namespace ZALRELIN.Device.Stubs
         }
     }
 
-    /// <summary>The items of library.json that match a filter.</summary>
-    public class FolderMediaList<T> : DataItemList<T> where T : class, IPlayableMedia
+    /// <summary>A list of the library that holds the items of some kinds.</summary>
+    public interface IFolderMediaList
+    {
+        IEnumerable<FolderMedia> Items { get; }
+
+        /// <summary>Takes the item when it is of the list's kinds (always when taken through this list itself).</summary>
+        void Join(FolderMedia media, bool always);
+
+        void Leave(IDataItem media);
+    }
+
+    /// <summary>
+    /// The items of library.json that match a filter. The lists of one library (its group) are one library: the first
+    /// reads library.json and the others take its items of their kinds, and an item added to or gone from one list is
+    /// in or out of each list that holds its kind at once.
+    /// </summary>
+    public class FolderMediaList<T> : DataItemList<T>, IFolderMediaList, IDataItemListInternal where T : class, IPlayableMedia
     {
         private readonly Func<MediaEntry, bool> filter;
+        private readonly List<IFolderMediaList> group;
 
-        public FolderMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter)
+        public FolderMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter, List<IFolderMediaList> group)
             : base(transaction)
         {
             Library = library;
             this.filter = filter;
+            this.group = group;
+            group.Add(this);
         }
 
         public FolderMediaLibrary Library { get; private set; }
 
+        public IEnumerable<FolderMedia> Items
+        {
+            get { return ToArray().Cast<FolderMedia>(); }
+        }
+
         protected override IList<T> OnLoad(AsyncTask task, object userState)
         {
+            if (group[0] != this)
+                return group[0].Items.Where(m => filter((MediaEntry)m.Record)).Cast<T>().ToList();
             return Library.Entries().Where(filter).Select(e => (T)(object)new FolderMedia(Library, e, DataItemState.Normal)).ToList();
         }
 
         protected T AddNew(string path, MediaCategoryType category)
         {
-            T media = (T)(object)Library.NewMedia(Library.DefaultPath(path, category), category);
-            Add(media);
-            return media;
+            FolderMedia media = Library.NewMedia(Library.DefaultPath(path, category), category);
+            foreach (IFolderMediaList list in group)
+                list.Join(media, list == this);
+            return (T)(object)media;
+        }
+
+        public void Join(FolderMedia media, bool always)
+        {
+            if ((always || filter((MediaEntry)media.Record)) && !Contains((T)(object)media))
+                Add((T)(object)media);
+        }
+
+        public void Leave(IDataItem media)
+        {
+            T item = media as T;
+            if (item != null)
+                base.Remove(item);
+        }
+
+        public new bool Remove(T item)
+        {
+            bool removed = Contains(item);
+            foreach (IFolderMediaList list in group)
+                list.Leave(item);
+            return removed;
+        }
+
+        void IDataItemListInternal.OnItemRemoved(IDataItem item)
+        {
+            foreach (IFolderMediaList list in group)
+                list.Leave(item);
         }
 
         public T Find(object id)
@@ -294,8 +347,8 @@ namespace ZALRELIN.Device.Stubs
 
     public class FolderPlayableMediaList : FolderMediaList<IPlayableMedia>, ILibaryPlayableMediaList
     {
-        public FolderPlayableMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter)
-            : base(library, transaction, filter)
+        public FolderPlayableMediaList(FolderMediaLibrary library, MobileTransaction transaction, Func<MediaEntry, bool> filter, List<IFolderMediaList> group)
+            : base(library, transaction, filter, group)
         {
         }
 
@@ -307,8 +360,8 @@ namespace ZALRELIN.Device.Stubs
 
     public class FolderRingtoneList : FolderMediaList<IPlayableMedia>, IRingtoneList
     {
-        public FolderRingtoneList(FolderMediaLibrary library, MobileTransaction transaction)
-            : base(library, transaction, e => e.Category == MediaCategoryType.Ringtone)
+        public FolderRingtoneList(FolderMediaLibrary library, MobileTransaction transaction, List<IFolderMediaList> group)
+            : base(library, transaction, e => e.Category == MediaCategoryType.Ringtone, group)
         {
         }
 
@@ -321,8 +374,9 @@ namespace ZALRELIN.Device.Stubs
 
     public class FolderAudioList : FolderMediaList<IAudio>, IAudioList
     {
-        public FolderAudioList(FolderMediaLibrary library, MobileTransaction transaction)
-            : base(library, transaction, e => !FolderMediaLibrary.IsVideoCategory(e.Category) && e.Category != MediaCategoryType.Ringtone)
+        // Every sound, ringtones too: the program looks up the songs of the Ringtones playlist here (an Android phone).
+        public FolderAudioList(FolderMediaLibrary library, MobileTransaction transaction, List<IFolderMediaList> group)
+            : base(library, transaction, e => !FolderMediaLibrary.IsVideoCategory(e.Category), group)
         {
         }
 
@@ -346,9 +400,18 @@ namespace ZALRELIN.Device.Stubs
 
         public MediaCategoryType CategoryType { get; private set; }
 
+        private static readonly Dictionary<MediaCategoryType, string> Titles = new Dictionary<MediaCategoryType, string>
+        {
+            { MediaCategoryType.Music, "Music" }, { MediaCategoryType.Podcast, "Podcasts" }, { MediaCategoryType.Movie, "Movies" },
+            { MediaCategoryType.TVShow, "TV Shows" }, { MediaCategoryType.MusicVideo, "Music Videos" }, { MediaCategoryType.HomeVideo, "Home Videos" },
+            { MediaCategoryType.CameraVideo, "Camera Videos" }, { MediaCategoryType.iTunesU, "iTunes U" }, { MediaCategoryType.AudioBook, "Audiobooks" },
+            { MediaCategoryType.Ringtone, "Ringtones" }, { MediaCategoryType.Recording, "Voice Memos" }, { MediaCategoryType.Video, "Videos" }
+        };
+
+        /// <summary>The category's plain name, as the music tree shows it.</summary>
         public string Title
         {
-            get { return CategoryType.ToString(); }
+            get { string title; return Titles.TryGetValue(CategoryType, out title) ? title : CategoryType.ToString(); }
         }
     }
 
@@ -368,9 +431,11 @@ namespace ZALRELIN.Device.Stubs
         public FolderMediaLibManager(FolderMediaLibrary library)
         {
             Library = library;
-            medias = new FolderPlayableMediaList(library, transaction, e => true);
-            musics = new FolderAudioList(library, transaction);
-            ringtones = new FolderRingtoneList(library, transaction);
+            // Medias first: the group's first list reads library.json for all.
+            List<IFolderMediaList> group = new List<IFolderMediaList>();
+            medias = new FolderPlayableMediaList(library, transaction, e => true, group);
+            musics = new FolderAudioList(library, transaction, group);
+            ringtones = new FolderRingtoneList(library, transaction, group);
             playlists = new FolderPlaylists(library.Store);
         }
 
