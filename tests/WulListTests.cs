@@ -150,6 +150,23 @@ namespace Tests
             }
         }
 
+        // A list with more rows than fit shows its bar at its right edge the moment the bar shows.
+        [Fact]
+        public void ScrollBarShowsAtTheRightEdge()
+        {
+            using (Form form = new Form())
+            {
+                GCustomListBox list = new GCustomListBox { Dock = DockStyle.Fill };
+                form.Controls.Add(list);
+                form.Show();
+                list.Items.AddRange(Enumerable.Range(0, 40).Select(i => new Row("r" + i)).ToArray());
+
+                VScrollBar bar = list.Controls.OfType<VScrollBar>().Single();
+                Assert.True(bar.Visible);
+                Assert.Equal(new Rectangle(list.ClientSize.Width - bar.Width, 0, bar.Width, list.ClientSize.Height), bar.Bounds);
+            }
+        }
+
         // Removing a selected row drops it from the selection and reports the change.
         [Fact]
         public void RemovingSelectedItemUpdatesSelection()

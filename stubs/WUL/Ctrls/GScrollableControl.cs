@@ -31,6 +31,18 @@ namespace WUL.Ctrls
             }
         }
 
+        // Forms turns AutoScroll on with it; here the control keeps scrolling only where it did (as ScrollBars asks).
+        public new Size AutoScrollMinSize
+        {
+            get { return base.AutoScrollMinSize; }
+            set
+            {
+                bool autoScroll = AutoScroll;
+                base.AutoScrollMinSize = value;
+                AutoScroll = autoScroll;
+            }
+        }
+
         public Size ScrollBarSize { get; set; }
 
         public bool FloatScrollBar { get; set; }

@@ -404,7 +404,7 @@ namespace WUL.Ctrls
                     vbar.Value = Math.Min(scrollY, vbar.Maximum);
                 }
                 vbar.BringToFront();
-                ResumeLayout(false);
+                ResumeLayout();
             }
             finally
             {

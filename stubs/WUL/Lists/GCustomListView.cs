@@ -142,6 +142,8 @@ namespace WUL.Ctrls
             GCustomListViewItem row = item as GCustomListViewItem;
             if (row != null)
                 row.View = view;
+            // Its cells, laid out before it was in the list, take the list's column widths.
+            item.PerformLayout();
             base.OnItemAdded(item);
         }
 
