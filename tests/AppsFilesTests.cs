@@ -252,6 +252,36 @@ namespace Tests
             return Path.Combine(Phone("android-1"), "storage", relative);
         }
 
+        private static string[] Roots(FilesMainPage files)
+        {
+            return Field<GTreeView>(files, "tvFolders").Nodes.Select(n => n.Text).Where(t => t != "" && t != "Marks").ToArray();
+        }
+
+        // The Android phone's memory card (device.json's card size, the folder sdcard/) is its own SD Card node.
+        [Fact]
+        public void TheSdCardNodeListsTheCardsOwnFolders()
+        {
+            FilesMainPage files = OpenFiles();
+            Until(() => Roots(files).Length == 2);
+            Assert.Equal(new[] { "Phone", "SD Card" }, Roots(files));
+
+            GTreeView tree = Field<GTreeView>(files, "tvFolders");
+            tree.SelectedNode = tree.Nodes.Single(n => n.Text == "SD Card");
+            Until(() => Location(files) == "SD Card" && Names(files).SequenceEqual(new[] { "Documents" }));
+            OpenFolder(files, "Documents");
+            Until(() => Names(files).SequenceEqual(new[] { "card.txt" }));
+        }
+
+        [Fact]
+        public void AnIPhoneShowsOnePhoneNode()
+        {
+            Start(iPhone: true);
+            FilesMainPage files = Open<FilesMainPage>(PageType.Explorer);
+            Until(() => Names(files).Contains("Documents"));
+
+            Assert.Equal(new[] { "Phone", "UDISK" }, Roots(files));
+        }
+
         [Fact]
         public void BrowsingGoesIntoAFolderAndBackAndForward()
         {

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using IxtaDor;
 using IxtaDor.DeviceRes;
 using IxtaDor.DeviceRes.Photo;
+using Newtonsoft.Json.Linq;
 using WUL.Ctrls;
 using Xunit;
 using static Tests.ProgramHarness;
@@ -282,6 +283,36 @@ namespace Tests
             Assert.True(Answered);
             Assert.Empty(DeviceFiles("Pictures/Holiday"));
             Until(() => !Tree(photos).Nodes.OfType<AlbumNode>().Any(n => n.Album != null && n.Album.Title == "Holiday"));
+        }
+
+        private static AlbumNode IPhoneAlbum(PhotoMainPage photos, string title)
+        {
+            AlbumNode node = null;
+            Until(() => (node = Tree(photos).Nodes.OfType<CategoryNode>().SelectMany(c => c.Nodes.OfType<AlbumNode>()).FirstOrDefault(n => n.Album != null && n.Album.Title == title)) != null);
+            return node;
+        }
+
+        // iPhone: a favorite album lists its photos, kept in other folders; deleting one takes it out of favorites.json.
+        [Fact]
+        public void AFavoriteAlbumOpensAndDeletingOneIsSaved()
+        {
+            string favorites = Path.Combine(Phone("ios-1"), "favorites.json");
+            JObject json = JObject.Parse(File.ReadAllText(favorites));
+            ((JArray)json["folders"]).Add(JObject.FromObject(new { id = "t1", title = "Trips", subClass = "PhotoFavorite" }));
+            File.WriteAllText(favorites, json.ToString());
+            PhotoMainPage photos = StartPhotos(true);
+            AlbumNode node = IPhoneAlbum(photos, "Favorites");
+            Tree(photos).SelectedNode = node;
+            PhotoPage page = (PhotoPage)node.ResPage;
+            Until(() => Items(page).Count == 2 && page.Visible);
+            Assert.Equal(new[] { "IMG_0001.JPG", "beach.jpg" }, Items(page).Cast<PhotoListItem>().Select(i => i.Photo.FileName).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+            Tree(photos).SelectedNode = IPhoneAlbum(photos, "Trips");
+            Answer("MessageForm", DialogResult.Yes);
+
+            Call(photos, "miDelete_Click", null, EventArgs.Empty);
+
+            Assert.True(Answered);
+            Until(() => !File.ReadAllText(favorites).Contains("Trips"));
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-// Stands for a phone: the file system of the stand-in device, the folder storage/.
+// Stands for a phone: the file system of the stand-in device, the folder storage/ (and sdcard/, its memory card).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -39,7 +39,7 @@ namespace ZALRELIN.Device.Stubs
         public FileAttribute FileAttributes { get; private set; }
     }
 
-    /// <summary>Device paths map onto storage/ of the device folder.</summary>
+    /// <summary>Device paths map onto storage/ (and sdcard/) of the device folder.</summary>
     public class FolderFileManager : IFileManager
     {
         private readonly FolderStore store;

@@ -717,11 +717,10 @@ namespace ZALRELIN.Device.Stubs
     {
         private readonly FolderPhotoManager manager;
 
-        public FolderFavoriteItem(FolderPhotoManager manager, IPhotoAlbum folder, string path, DataItemState state)
+        public FolderFavoriteItem(FolderPhotoManager manager, string path, DataItemState state)
             : base(new FavoriteItemRecord { Path = path }, state)
         {
             this.manager = manager;
-            Folder = folder;
         }
 
         /// <summary>The device path of the photo.</summary>
@@ -730,6 +729,7 @@ namespace ZALRELIN.Device.Stubs
             get { return ((FavoriteItemRecord)CurrentRecord).Path; }
         }
 
+        /// <summary>The photo folder holding the photo: none until 009 sets it or finds it by FolderId.</summary>
         public IPhotoAlbum Folder { get; set; }
 
         public object MediaId
@@ -762,7 +762,7 @@ namespace ZALRELIN.Device.Stubs
 
         public IFavoriteItem Add(object folderId, object mediaId)
         {
-            FolderFavoriteItem item = new FolderFavoriteItem(manager, folder, manager.PhotoPath(mediaId), DataItemState.New);
+            FolderFavoriteItem item = new FolderFavoriteItem(manager, manager.PhotoPath(mediaId), DataItemState.New);
             Add(item);
             folder.SetModified();
             return item;
@@ -788,7 +788,7 @@ namespace ZALRELIN.Device.Stubs
             this.manager = manager;
             items = new FolderFavoriteItemList(manager, this);
             foreach (string path in entry.Items)
-                items.Add(new FolderFavoriteItem(manager, this, path, DataItemState.Normal));
+                items.Add(new FolderFavoriteItem(manager, path, DataItemState.Normal));
         }
 
         private FavoriteFolderRecord Entry
@@ -822,6 +822,14 @@ namespace ZALRELIN.Device.Stubs
                     SetModified();
                 Entry.Title = value;
             }
+        }
+
+        /// <summary>009 deletes a renamable album without saving it: a deleted favorite album leaves favorites.json at once.</summary>
+        public new void Delete()
+        {
+            base.Delete();
+            if (ItemState == DataItemState.Deleted)
+                Save(null, null).WaitDone();
         }
 
         protected override bool OnSave(DataItemState state)

@@ -1,4 +1,4 @@
-// Stands for a phone: the memory and card sizes of the stand-in device (device.json "capacity"; used = size of storage/) and its ringtone settings (settings.json).
+// Stands for a phone: the memory and card sizes of the stand-in device (device.json "capacity"; used = size of storage/ and sdcard/) and its ringtone settings (settings.json).
 using System;
 using System.IO;
 
@@ -20,9 +20,10 @@ namespace ZALRELIN.Device.Stubs
 
     /// <summary>
     /// Each storage as device.json "capacity" says: Memory is the phone's store ("total"), holding storage/. Card is the
-    /// shared storage in that store: on Android of the store's size (009 takes equal sizes as one store), on an iPhone,
-    /// whose Memory and Card 009 adds up, of no size of its own; both have the store's free room. ExternalCard is the
-    /// memory card "card" gives (none of storage/ is on it).
+    /// shared storage in that store: on Android of the store's size (009 takes equal sizes as one store) and without a
+    /// root of its own (009 would list storage/ again as an SD card), on an iPhone, whose Memory and Card 009 adds up,
+    /// of no size of its own, holding storage/ (009 lists a phone that is not Android from its Card); both have the
+    /// store's free room. ExternalCard is the memory card "card" gives, the folder sdcard/; none without "card".
     /// </summary>
     public class FolderStorageSpaceInfos : ReadSync, IStorageSpaceInfos
     {
@@ -57,9 +58,12 @@ namespace ZALRELIN.Device.Stubs
             long used = FolderStore.DirectorySize(store.StorageDir);
             long free = Math.Max(capacity.Total - used, 0);
             string root = store.DeviceRoot;
-            memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, Available = free, StoreMedium = StoreMedium.Memory, RootPath = root };
-            card = new FolderStorageSpaceInfo { Name = "Card", Total = store.IsIOS ? 0 : capacity.Total, Used = store.IsIOS ? 0 : used, Available = free, StoreMedium = StoreMedium.SDCard, RootPath = root };
-            externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.Card, Available = capacity.Card, StoreMedium = StoreMedium.ExternalSDCard, RootPath = string.Empty };
+            memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, Available = free, StoreMedium = StoreMedium.Memory, RootPath = store.IsIOS ? string.Empty : root };
+            card = new FolderStorageSpaceInfo { Name = "Card", Total = store.IsIOS ? 0 : capacity.Total, Used = store.IsIOS ? 0 : used, Available = free, StoreMedium = StoreMedium.SDCard, RootPath = store.IsIOS ? root : string.Empty };
+            if (capacity.Card > 0)
+                Directory.CreateDirectory(store.CardDir);
+            long cardUsed = FolderStore.DirectorySize(store.CardDir);
+            externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.Card, Used = cardUsed, Available = Math.Max(capacity.Card - cardUsed, 0), StoreMedium = StoreMedium.ExternalSDCard, RootPath = capacity.Card > 0 ? FolderStore.CardRoot : string.Empty };
         }
     }
 

@@ -1,4 +1,4 @@
-// Stands for a phone: the folder of one stand-in device (device.json, storage/ and its data files).
+// Stands for a phone: the folder of one stand-in device (device.json, storage/, sdcard/ and its data files).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -70,22 +70,34 @@ namespace ZALRELIN.Device.Stubs
             return System.IO.Path.Combine(Root, name);
         }
 
+        /// <summary>The memory card (device.json "capacity.card"): the folder sdcard/, at the device path "/storage/sdcard".</summary>
+        public const string CardRoot = "/storage/sdcard";
+
+        public string CardDir
+        {
+            get { return System.IO.Path.Combine(Root, "sdcard"); }
+        }
+
         /// <summary>The local file of a device path.</summary>
         public string ToLocal(string devicePath)
         {
             string p = (devicePath ?? string.Empty).Replace('\\', '/');
-            string root = DeviceRoot.TrimEnd('/');
+            bool card = p == CardRoot || p.StartsWith(CardRoot + "/", StringComparison.Ordinal);
+            string root = card ? CardRoot : DeviceRoot.TrimEnd('/');
+            string dir = card ? CardDir : StorageDir;
             if (root.Length > 0 && p.StartsWith(root, StringComparison.Ordinal))
                 p = p.Substring(root.Length);
             p = p.Trim('/');
-            return p.Length == 0 ? StorageDir : System.IO.Path.Combine(StorageDir, p.Replace('/', System.IO.Path.DirectorySeparatorChar));
+            return p.Length == 0 ? dir : System.IO.Path.Combine(dir, p.Replace('/', System.IO.Path.DirectorySeparatorChar));
         }
 
-        /// <summary>The device path of a local file under storage/.</summary>
+        /// <summary>The device path of a local file under storage/ or sdcard/.</summary>
         public string ToDevice(string localPath)
         {
-            string rel = localPath.Length > StorageDir.Length ? localPath.Substring(StorageDir.Length).Replace(System.IO.Path.DirectorySeparatorChar, '/').Trim('/') : string.Empty;
-            return DeviceRoot.TrimEnd('/') + "/" + rel;
+            bool card = localPath == CardDir || localPath.StartsWith(CardDir + System.IO.Path.DirectorySeparatorChar, StringComparison.Ordinal);
+            string dir = card ? CardDir : StorageDir;
+            string rel = localPath.Length > dir.Length ? localPath.Substring(dir.Length).Replace(System.IO.Path.DirectorySeparatorChar, '/').Trim('/') : string.Empty;
+            return (card ? CardRoot : DeviceRoot.TrimEnd('/')) + "/" + rel;
         }
 
         /// <summary>Reads a JSON file of the device folder; a missing file gives an empty value.</summary>
