@@ -249,6 +249,19 @@ namespace Tests
         }
 
         [Fact]
+        public void SetsUpNotificationsAgainAfterRepair()
+        {
+            CollaboratFunctionMainForm panel = Paired();
+            Authorized(panel);
+            // Mirroring turned off on the phone: after Re-pair the panel asks for it again, and the set-up asks the phone again.
+            peer.NotifyPermission = false;
+            Call(panel, "btnRepair_Click", Find<GButton>(panel, "btnRepair"), EventArgs.Empty);
+            Until(() => Field<GPageControl>(panel, "pcMsg").ActivePage == Field<NAuthorizePage>(panel, "msgAuthorizePage"));
+            Authorized(panel);
+            Assert.Equal(2, peer.Actions.Count(a => a == "android.settings.ACTION_NOTIFICATION_LISTENER_SETTINGS"));
+        }
+
+        [Fact]
         public void DismissesOneNotification()
         {
             CollaboratFunctionMainForm panel = Paired();

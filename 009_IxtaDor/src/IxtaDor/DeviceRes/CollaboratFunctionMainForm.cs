@@ -626,10 +626,9 @@ namespace IxtaDor.DeviceRes
                                    "Result", "Failed");
                 ChangeMsgActivePage(FunctionMsgPageType.MsgFailPage);
             }
-            // This increments even on the tick that stopped the timer, but both stop paths reset
-            // timeCount first, so a new round starts at 1 only if Start is called again before the
-            // reset.
-            timeCount++;
+            // Only a round still running counts on, so the 0 that a stop path left starts the next
+            // round with its first-tick check.
+            if (authorizeTime.Enabled) timeCount++;
 
         }
         #endregion
