@@ -355,16 +355,33 @@ namespace Tests
             Assert.Equal(File.ReadAllBytes(Storage("Documents/readme.txt")), File.ReadAllBytes(opened));
         }
 
-        [Fact]
-        public void NewFolderMakesAFolderInTheOpenFolder()
+        private static bool CanAdd(FilesMainPage files)
         {
+            return Field<GButton>(files, "btnNewFolder").Enabled && Field<GButton>(files, "btnImport").Enabled;
+        }
+
+        // New Folder and Import are offered in a phone folder that takes new entries, not in a read-only one; on a
+        // phone with no card, every folder is storage/'s.
+        [Fact]
+        public void NewFolderMakesAFolderInAWritableOpenFolderOnly()
+        {
+            string device = Path.Combine(Phone("android-1"), "device.json");
+            JObject info = JObject.Parse(File.ReadAllText(device));
+            info["capacity"]["card"].Parent.Remove();
+            File.WriteAllText(device, info.ToString());
+            Directory.Delete(Path.Combine(Phone("android-1"), "sdcard"), true);
+            Directory.CreateDirectory(Storage("Documents/Locked")).Attributes |= FileAttributes.ReadOnly;
             FilesMainPage files = OpenFiles();
+            Assert.Equal(new[] { "Phone" }, Roots(files));
             OpenFolder(files, "Documents");
+            Until(() => CanAdd(files));
 
             Call(files, "btnNewFolder_Click", null, EventArgs.Empty);
 
             Assert.True(Directory.Exists(Storage("Documents/New folder")));
             Assert.Contains("New folder", Names(files));
+            OpenFolder(files, "Locked");
+            Assert.False(Field<GButton>(files, "btnNewFolder").Enabled || Field<GButton>(files, "btnImport").Enabled);
         }
 
         [Fact]

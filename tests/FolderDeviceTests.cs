@@ -136,6 +136,9 @@ namespace Tests
                     Assert.True(removedEvent.WaitOne(5000));
                     Assert.Same(inserted, removed);
                     Assert.Equal(2, FolderDevices().Length);
+                    // Measuring the unplugged phone's storage makes no folder of it again.
+                    Assert.True(removed.StorageInfos.Load().WaitDone(5000));
+                    Assert.False(Directory.Exists(copy));
                 }
                 finally
                 {

@@ -20,10 +20,9 @@ namespace ZALRELIN.Device.Stubs
             LastWriteTime = info.LastWriteTime;
             HasChildFolder = IsFolder && Directory.GetDirectories(local).Length > 0;
             FileAttributes = (IsFolder ? FileAttribute.Directory : FileAttribute.File) | FileAttribute.CanRead | FileAttribute.CanDelete | FileAttribute.CanCut;
-            if ((info.Attributes & System.IO.FileAttributes.ReadOnly) != 0)
-                FileAttributes |= FileAttribute.ReadOnly;
-            else
-                FileAttributes |= FileAttribute.CanWrite;
+            // A folder that takes new entries carries ReadOnly, which 009 reads as "can add" (as its own new folders do).
+            if ((info.Attributes & System.IO.FileAttributes.ReadOnly) == 0)
+                FileAttributes |= FileAttribute.CanWrite | (IsFolder ? FileAttribute.ReadOnly : FileAttribute.Unknown);
             if (Name.StartsWith(".", StringComparison.Ordinal))
                 FileAttributes |= FileAttribute.Hidden;
         }

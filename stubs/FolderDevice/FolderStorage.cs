@@ -60,7 +60,7 @@ namespace ZALRELIN.Device.Stubs
             string root = store.DeviceRoot;
             memory = new FolderStorageSpaceInfo { Name = "Memory", Total = capacity.Total, Used = used, Available = free, StoreMedium = StoreMedium.Memory, RootPath = store.IsIOS ? string.Empty : root };
             card = new FolderStorageSpaceInfo { Name = "Card", Total = store.IsIOS ? 0 : capacity.Total, Used = store.IsIOS ? 0 : used, Available = free, StoreMedium = StoreMedium.SDCard, RootPath = store.IsIOS ? root : string.Empty };
-            if (capacity.Card > 0)
+            if (capacity.Card > 0 && Directory.Exists(store.Root))
                 Directory.CreateDirectory(store.CardDir);
             long cardUsed = FolderStore.DirectorySize(store.CardDir);
             externalCard = new FolderStorageSpaceInfo { Name = "ExternalCard", Total = capacity.Card, Used = cardUsed, Available = Math.Max(capacity.Card - cardUsed, 0), StoreMedium = StoreMedium.ExternalSDCard, RootPath = capacity.Card > 0 ? FolderStore.CardRoot : string.Empty };
