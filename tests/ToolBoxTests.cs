@@ -184,7 +184,8 @@ namespace Tests
             Assert.Single(JObject.Parse(File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")))["medias"], m => (string)m["title"] == "Blue Hour");
         }
 
-        // A song of the Music list that is in a playlist too is copied to the iPhone once.
+        // A song of the Music list that is in a playlist too is copied to the iPhone's media library once, and the
+        // playlist is made there.
         [Fact]
         public void TransferITunesLibraryToIPhoneCopiesASongOfTwoListsOnce()
         {
@@ -202,7 +203,12 @@ namespace Tests
 
             Assert.Null(TransferLibrary(2));
 
-            Assert.Single(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "Sea_Breeze*", SearchOption.AllDirectories));
+            Assert.Single(Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "Sea?Breeze*", SearchOption.AllDirectories));
+            // In the iPhone's media library, and in the playlist made there.
+            JToken media = Assert.Single(JObject.Parse(File.ReadAllText(Path.Combine(Phone("ios-1"), "library.json")))["medias"], m => (string)m["title"] == "Sea Breeze");
+            Assert.StartsWith("/iTunes_Control/Music/", (string)media["path"]);
+            JToken beach = JObject.Parse(File.ReadAllText(Path.Combine(Phone("ios-1"), "playlists.json")))["playlists"].Single(p => (string)p["title"] == "Beach");
+            Assert.Equal((string)media["id"], (string)Assert.Single(beach["items"]));
         }
     }
 }
