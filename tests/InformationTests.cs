@@ -235,13 +235,17 @@ namespace Tests
             Until(() => Answered && Lovelaces().Length >= 2);
         }
 
-        // 13: with "Clear all current Contacts" ticked, the backup (the 11 contacts before the merge) replaces them.
+        // 13: with "Clear all current Contacts" ticked, the backup (the 11 contacts before the merge) replaces them. They
+        // take new ids, so none of the deleted contacts that were ticked comes back ticked.
         [Fact]
         public void Contacts_RestoreMergeBackupClearingTheContacts()
         {
             RestoreMergeBackup(true);
             Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
             Assert.Equal(2, Lovelaces().Length);
+            Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.True((int)c["id"] > 11));
+            Until(() => ContactList.Items.Count == 11);
+            Assert.Empty(ContactList.SelectedItems);
         }
 
         // 13: a contact imported from a CSV file (it has an empty nickname) is backed up whole and restored.
@@ -257,6 +261,8 @@ namespace Tests
         private void RestoreMergeBackup(bool clear)
         {
             MergeDuplicateLovelace();
+            Field<GCheckBox>(Contacts, "cbSelect").Checked = true;
+            Call(Contacts, "cbSelect_Click", null, EventArgs.Empty);
             Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled, () =>
                 Call(f, "lkHistory2_LinkClicked", null, null)));
             Answer("MergeRestoreForm", f => Later(() => true, () =>

@@ -453,9 +453,12 @@ namespace Tests
             Assert.Single(tones);
             Assert.Contains(Path.GetFileName(tones[0]), Library("android-1"));
             Assert.Contains("Ringtones", Playlists("android-1"));
-            // It is one of the phone's sounds: its playlist lists it; the tree names each category plainly.
+            // Android has no ringtone list: the ringtone is a song in the music folder that the "Ringtones" playlist
+            // lists, and no (iPhone) Ringtones category node appears.
+            Assert.Equal("Music", Path.GetFileName(Path.GetDirectoryName(tones[0])));
             Select("Ringtones", 1);
-            Assert.Equal(new[] { "Music", "Ringtones", "Ringtones" }, Tree.Nodes.OfType<MusicResNode>().Select(n => n.Text).ToArray());
+            Assert.Equal(new[] { "Music", "Ringtones" }, Tree.Nodes.OfType<MusicResNode>().Select(n => n.Text).ToArray());
+            Assert.NotNull(Node("Ringtones").Playlist);
         }
 
         // On the iPhone the ringtone is an M4R, which the conversion stand-in has ffmpeg encode.

@@ -88,6 +88,8 @@ namespace ZALRELIN.Device.Stubs
         public List<ContactJson> Contacts { get; set; } = new List<ContactJson>();
         /// <summary>The last group id given out: like the phone's own store, a deleted group's id is not given again.</summary>
         public int LastGroupId { get; set; }
+        /// <summary>The last contact id given out: a deleted contact's id is not given again either.</summary>
+        public int LastContactId { get; set; }
     }
 
     /// <summary>The contacts of contacts.json.</summary>
@@ -440,8 +442,9 @@ namespace ZALRELIN.Device.Stubs
             json.Groups = groups.GroupIds();
             manager.Update(delegate (ContactsJson file)
             {
+                file.LastContactId = Math.Max(file.LastContactId, file.Contacts.Count == 0 ? 0 : file.Contacts.Max(c => c.Id));
                 if (state == DataItemState.New)
-                    json.Id = file.Contacts.Count == 0 ? 1 : file.Contacts.Max(c => c.Id) + 1;
+                    json.Id = ++file.LastContactId;
                 int i = file.Contacts.FindIndex(c => c.Id == json.Id);
                 if (i >= 0)
                     file.Contacts.RemoveAt(i);

@@ -67,7 +67,7 @@ namespace ZALRELIN.Device.Stubs
 
         public IDeviceInfo DeviceInfo { get { return info; } }
 
-        /// <summary>From device.json "capabilities", else contacts, SMS, files, apps, photo, music, video, ringtone, screenshot and contacts restore mode.</summary>
+        /// <summary>From device.json "capabilities", else contacts, SMS, files, apps, photo, music, video, screenshot, contacts restore mode and (iOS only) ringtone.</summary>
         public DeviceCapacitabilities Capacitabilities
         {
             get
@@ -76,7 +76,7 @@ namespace ZALRELIN.Device.Stubs
                     return store.Info.Capabilities.Value;
                 return DeviceCapacitabilities.ContactManager | DeviceCapacitabilities.SmsManager | DeviceCapacitabilities.FileManager
                     | DeviceCapacitabilities.Apps | DeviceCapacitabilities.Photo | DeviceCapacitabilities.Music | DeviceCapacitabilities.Video
-                    | DeviceCapacitabilities.Ringtone | DeviceCapacitabilities.ScreenShot | DeviceCapacitabilities.ContactsDatabaseRestoreMode;
+                    | (store.IsIOS ? DeviceCapacitabilities.Ringtone : DeviceCapacitabilities.None) | DeviceCapacitabilities.ScreenShot | DeviceCapacitabilities.ContactsDatabaseRestoreMode;
             }
         }
 
