@@ -85,13 +85,33 @@ namespace Tests
             Field<GComboBox>(page, "cbDateSelection").SelectedIndex = 0;
             Until(() => Items(page).Count == 2);
 
-            // A double-click on a tile (press, release, double-click press, release) previews it.
-            foreach (int msg in new[] { 0x201, 0x202, 0x203, 0x202 })
-                Call(Items(page)[0], "WndProc", Message.Create(Items(page)[0].Handle, msg, (IntPtr)(msg == 0x202 ? 0 : 1), (IntPtr)0x50005));
+            // A double-click on a tile previews it.
+            DoubleClick(Items(page)[0]);
             PhotoPreviewPage preview = Field<PhotoPreviewPage>(page, "previewPage");
             GImage shown = Field<GImage>(preview, "imgPhoto");
             Until(() => preview.Visible && shown.Image != null);
             Assert.Equal(new System.Drawing.Size(32, 16), shown.Image.Size);
+        }
+
+        // A double-click as the mouse makes it: press, release, double-click press, release.
+        private static void DoubleClick(GPhotoItem tile)
+        {
+            foreach (int msg in new[] { 0x201, 0x202, 0x203, 0x202 })
+                Call(tile, "WndProc", Message.Create(tile.Handle, msg, (IntPtr)(msg == 0x202 ? 0 : 1), (IntPtr)0x50005));
+        }
+
+        // The page previews the tile its list's MouseDown was pressed on, not the first one ticked.
+        [Fact]
+        public void DoubleClickingATileWhileAnotherIsTickedPreviewsTheOneClicked()
+        {
+            PhotoPage page = OpenAlbum(StartPhotos(), "Camera", 2);
+            Items(page)[0].Selected = true;
+
+            DoubleClick(Items(page)[1]);
+
+            PhotoPreviewPage preview = Field<PhotoPreviewPage>(page, "previewPage");
+            Until(() => preview.Visible);
+            Assert.Same(Items(page)[1], Field<PhotoListItem>(preview, "currItem"));
         }
 
         [Fact]

@@ -42,7 +42,7 @@ namespace WUL.Ctrls
         }
 
         // A form's menu strip stands for the Mac menu bar: it takes no room from the docked controls and sits at the
-        // top left of the window, in the title row.
+        // top left of the window, in the title row; it carries out the bar's own items (Tag MacSystemMenu_*).
         protected override void OnControlAdded(ControlEventArgs e)
         {
             base.OnControlAdded(e);
@@ -50,6 +50,30 @@ namespace WUL.Ctrls
             {
                 e.Control.Dock = DockStyle.None;
                 e.Control.Location = Point.Empty;
+                foreach (ToolStripItem item in ((MenuStrip)e.Control).Items)
+                    if (item is ToolStripMenuItem)
+                        ((ToolStripMenuItem)item).DropDownItemClicked += MacMenu_ItemClicked;
+            }
+        }
+
+        // Quit closes the window as its close box does; Hide minimizes it too (no Dock here brings a hidden program back);
+        // Zoom (Bring All to Front) brings the program's open windows to the front.
+        void MacMenu_ItemClicked(object sender, ToolStripItemClickedEventArgs e)
+        {
+            switch (e.ClickedItem.Tag as string)
+            {
+                case "MacSystemMenu_Quit":
+                    Close();
+                    break;
+                case "MacSystemMenu_Hide":
+                case "MacSystemMenu_Minimize":
+                    WindowState = FormWindowState.Minimized;
+                    break;
+                case "MacSystemMenu_Zoom":
+                    foreach (Form form in Application.OpenForms)
+                        if (form.Visible)
+                            form.BringToFront();
+                    break;
             }
         }
 

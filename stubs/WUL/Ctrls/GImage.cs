@@ -243,11 +243,19 @@ namespace WUL.Ctrls
         }
 
         bool sunk;
+        bool clickable;
         System.Windows.Forms.Control addedOver;
 
+        // A picture the user clicks (one with a Click handler) keeps the place the designer code gave it.
+        public new event EventHandler Click
+        {
+            add { base.Click += value; clickable = true; Restack(); }
+            remove { base.Click -= value; }
+        }
+
         // A picture without art (no image, nothing drawn by a Paint handler) draws nothing over its siblings: an undocked one
-        // lies under them, so what it covers shows and takes the clicks. Given art (or docked), it goes back over the sibling
-        // it was added over.
+        // that is not clicked lies under them, so what it covers shows and takes the clicks. Given art (or docked, or a
+        // Click handler), it goes back over the sibling it was added over.
         internal void Restack()
         {
             System.Windows.Forms.Control parent = Parent;
@@ -264,7 +272,7 @@ namespace WUL.Ctrls
                 owner.BeginInvoke(new MethodInvoker(Restack));
                 return;
             }
-            bool sink = Image == null && !HasPaintHandler && Dock == DockStyle.None;
+            bool sink = Image == null && !HasPaintHandler && !clickable && Dock == DockStyle.None;
             if (sink && !sunk)
             {
                 int index = parent.Controls.GetChildIndex(this);

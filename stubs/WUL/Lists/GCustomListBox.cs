@@ -590,6 +590,13 @@ namespace WUL.Ctrls
             }
         }
 
+        // A press on an item, raised in list coordinates without the list's own handling of a press (focus, empty space).
+        internal void ItemMouseDown(GCustomListItem item, MouseEventArgs e)
+        {
+            Point p = PointToClient(item.PointToScreen(e.Location));
+            base.OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+        }
+
         internal void ItemDoubleClicked(GCustomListItem item, MouseEventArgs e)
         {
             Point p = PointToClient(item.PointToScreen(e.Location));

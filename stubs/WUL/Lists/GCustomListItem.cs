@@ -307,10 +307,13 @@ namespace WUL.Ctrls
 
         // A double-click's second press (Clicks 2) keeps the selection the first made: in check-box select mode it
         // would untick the item again, and the list's double-click would find nothing selected.
+        // A press on the item (or a cell of it) reaches the list's MouseDown too, after the selection it makes.
         void Child_MouseDown(object sender, MouseEventArgs e)
         {
             if (owner != null && e.Clicks < 2)
                 owner.ItemPressed(this, e.Button);
+            if (owner != null)
+                owner.ItemMouseDown(this, ToItem(sender, e));
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
@@ -318,6 +321,8 @@ namespace WUL.Ctrls
             if (owner != null && e.Clicks < 2)
                 owner.ItemPressed(this, e.Button);
             base.OnMouseDown(e);
+            if (owner != null)
+                owner.ItemMouseDown(this, e);
         }
 
         // A double-click on the item (or a cell of it) reaches the list too.
