@@ -182,25 +182,27 @@ namespace Tests
         [Fact]
         public void UsbDebuggingStepShowsTheGuideForThePhonesMaker()
         {
-            Script("android-1", "Wait", "NeedDebugMode");
-            Start(online: false);
-            Until(() => Step is USBDebugPage);
-
-            Syromex.DraveBex.USBDebugGuide.USBDebugMainPage guide = null;
-            Until(() => (guide = Field<Syromex.DraveBex.USBDebugGuide.USBDebugMainPage>(Step, "usbPage")) != null);
+            Syromex.DraveBex.USBDebugGuide.USBDebugMainPage guide = OpenUsbDebugGuide();
             Assert.Contains(guide.Controls.OfType<GLabel>(), l => l.Text.Contains("Sample Maker"));
             Assert.Equal(DeviceConnectionStatus.NeedDebugMode, Device.Connection.Status);
         }
 
-        // With no preferences file (a fresh HOME), the link is the host framework's own setting.
-        [Fact]
-        public void UsbDebuggingGuidesStillCantConnectOpensTheFrameworksConnectHelp()
+        // A phone that asks for USB debugging: the connection step's guide, once it shows.
+        Syromex.DraveBex.USBDebugGuide.USBDebugMainPage OpenUsbDebugGuide()
         {
             Script("android-1", "Wait", "NeedDebugMode");
             Start(online: false);
             Until(() => Step is USBDebugPage);
             Syromex.DraveBex.USBDebugGuide.USBDebugMainPage guide = null;
             Until(() => (guide = Field<Syromex.DraveBex.USBDebugGuide.USBDebugMainPage>(Step, "usbPage")) != null);
+            return guide;
+        }
+
+        // With no preferences file (a fresh HOME), the link is the host framework's own setting.
+        [Fact]
+        public void UsbDebuggingGuidesStillCantConnectOpensTheFrameworksConnectHelp()
+        {
+            Syromex.DraveBex.USBDebugGuide.USBDebugMainPage guide = OpenUsbDebugGuide();
 
             Call(Field<GLinkLabel>(guide, "lklConnectFailed"), "OnClick", EventArgs.Empty);
 
