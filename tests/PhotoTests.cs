@@ -456,5 +456,22 @@ namespace Tests
 
             Assert.True(Answered);
         }
+
+        // Android: the album shown, renamed, then deleted goes from the phone under its new name.
+        [Fact]
+        public void DeletingARenamedAlbumRemovesItsFolderAndPhotos()
+        {
+            PhotoMainPage photos = StartPhotos();
+            OpenAlbum(photos, "Holiday", 2);
+            AlbumNode node = Node(photos, "Holiday");
+            Call(photos, "OnAfterLabelEdit", node, new GCustomTreeNodeLabelEditEventArgs(node, "Trip"));
+            Until(() => DeviceFiles("Pictures/Trip").Length == 2);
+            Answer("MessageForm", DialogResult.Yes);
+
+            Call(photos, "miDelete_Click", null, EventArgs.Empty);
+
+            Assert.True(Answered);
+            Until(() => !Directory.Exists(Path.Combine(Phone("android-1"), "storage", "Pictures", "Trip")));
+        }
     }
 }

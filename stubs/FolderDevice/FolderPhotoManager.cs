@@ -134,7 +134,7 @@ namespace ZALRELIN.Device.Stubs
         {
             return FolderStore.Run(delegate (AsyncTask t)
             {
-                List<Tuple<string, Size, double[]>> pictures = new List<Tuple<string, Size, double[]>>();
+                List<Tuple<IPhoto, Size, double[]>> pictures = new List<Tuple<IPhoto, Size, double[]>>();
                 foreach (IPhotoFolder folder in folders.Where(f => f.Category != MediaFolderCategory.SimilarPhoto).ToArray())
                 {
                     foreach (IPhoto photo in folder.Items.ToArray())
@@ -144,7 +144,7 @@ namespace ZALRELIN.Device.Stubs
                         try
                         {
                             using (Bitmap image = new Bitmap(Store.ToLocal(photo.Path)))
-                                pictures.Add(Tuple.Create(photo.Path, image.Size, Grey8x8(image)));
+                                pictures.Add(Tuple.Create(photo, image.Size, Grey8x8(image)));
                         }
                         catch (ArgumentException)
                         {
@@ -170,7 +170,7 @@ namespace ZALRELIN.Device.Stubs
                     foreach (int m in members)
                     {
                         grouped[m] = true;
-                        FolderPhoto photo = LoadPhoto(Store.ToLocal(pictures[m].Item1));
+                        FolderPhoto photo = (FolderPhoto)pictures[m].Item1;
                         photo.SimilarID = group;
                         found.Add(photo);
                     }
@@ -468,6 +468,9 @@ namespace ZALRELIN.Device.Stubs
                 if (File.Exists(local))
                     File.Delete(local);
                 manager.RemoveFavorite(Entry.Path);
+                // The photo may be listed by its folder and by the similar-photos folder: it leaves both.
+                foreach (IPhotoFolder folder in manager.Folders)
+                    ((FolderPhotoItemList)folder.Items).Remove(this);
                 return true;
             }
             if (!File.Exists(local))
@@ -480,12 +483,18 @@ namespace ZALRELIN.Device.Stubs
                 string moved = System.IO.Path.Combine(dir, name);
                 File.Move(local, moved);
                 manager.RemoveFavorite(Entry.Path);
-                manager.MovePhotoId(Entry.Path, manager.Store.ToDevice(moved));
-                Entry.Path = manager.Store.ToDevice(moved);
+                MoveTo(manager.Store.ToDevice(moved));
                 Entry.Title = System.IO.Path.GetFileNameWithoutExtension(name);
             }
             Entry.ModifiedTime = File.GetLastWriteTime(manager.Store.ToLocal(Entry.Path));
             return true;
+        }
+
+        /// <summary>The photo's file is now at the device path; the photo keeps its number.</summary>
+        internal void MoveTo(string path)
+        {
+            manager.MovePhotoId(Entry.Path, path);
+            Entry.Path = path;
         }
     }
 
@@ -654,7 +663,8 @@ namespace ZALRELIN.Device.Stubs
                     return false;
                 Directory.Move(local, moved);
                 Entry.Path = manager.Store.ToDevice(moved);
-                items.Load(null, null).WaitDone();
+                foreach (FolderPhoto photo in items.ToArray())
+                    photo.MoveTo(Entry.Path + "/" + photo.FileName);
             }
             return true;
         }
