@@ -115,6 +115,19 @@ namespace Tests
             Until(() => Answered && Saved("Lovelace")["pictureData"] != null);
         }
 
+        // With two contacts ticked, ticking a third shows the third in the editor; unticking one shows the first
+        // still ticked.
+        [Fact]
+        public void Contacts_EditorShowsTheContactJustTicked()
+        {
+            for (int i = 0; i < 3; i++)
+                ContactList.SetSelected(i, true);
+            Assert.Same(((ContactListItem)ContactList.Items[2]).Contact, Field<ContactEditorControl>(Contacts, "contactEditor").Contact);
+
+            ContactList.SetSelected(0, false);
+            Assert.Same(((ContactListItem)ContactList.Items[1]).Contact, Field<ContactEditorControl>(Contacts, "contactEditor").Contact);
+        }
+
         // 5: a CSV file (first name, last name, group, phone, e-mail, address, birthday) is
         // imported, counting against the trial.
         [Fact]

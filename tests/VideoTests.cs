@@ -204,6 +204,26 @@ namespace Tests
             }
         }
 
+        // A double-click on a tile while another tile is ticked plays the tile double-clicked.
+        [Fact]
+        public void PlayVideoWhileAnotherIsTicked()
+        {
+            string movies = Path.Combine(Phone("android-1"), "storage", "Movies");
+            File.Copy(Path.Combine(movies, "clip.mp4"), Path.Combine(movies, "surf.mp4"));
+            File.Delete(Path.Combine(Phone("android-1"), "library.json"));
+            VideoPage page = OpenMovies();
+            Until(() => Items(page).Count == 2);
+            Select(page);
+            VideoListItem other = Items(page)[1];
+
+            Call(other, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Call(page, "pvMedia_DoubleClick", other, EventArgs.Empty);
+
+            AVPlayForm player = AVPlayForm.GetInstance();
+            Assert.Same(other.Media, Field<IPlayableMedia>(player, "media"));
+            player.Close();
+        }
+
         [Fact]
         public void VideoProperties()
         {

@@ -110,7 +110,7 @@ namespace Tests
             }
         }
 
-        // Rows fill the list top to bottom; selection and check boxes are read back through the list.
+        // Rows fill the list top to bottom; selection (SelectedItem: the row selected last) and check boxes are read back through the list.
         [Fact]
         public void ListBoxHoldsSelectsAndChecksItems()
         {
@@ -136,7 +136,7 @@ namespace Tests
                 list.SelectedIndex = 1;
                 list.SetSelected(2, true);
                 Assert.Equal(new GCustomListItem[] { rows[1], rows[2] }, list.SelectedItems);
-                Assert.Same(rows[1], list.SelectedItem);
+                Assert.Same(rows[2], list.SelectedItem);
                 Assert.Equal(2, selectionEvents);
 
                 rows[0].CheckBox.Checked = true;

@@ -14,6 +14,7 @@ namespace WUL.Ctrls
         readonly GCustomListItemCollection items;
         readonly VScrollBar vbar;
         List<GCustomListItem> selectedCache;
+        GCustomListItem current;
         int updateCount;
         int scrollY;
         int contentHeight;
@@ -80,16 +81,27 @@ namespace WUL.Ctrls
             }
         }
 
+        // The current item: the one selected last while it stays selected, else the first selected. Setting it in
+        // check-box select mode selects it and makes it current, the others keep their ticks; otherwise it is selected alone.
         public GCustomListItem SelectedItem
         {
-            get { return SelectedItems.Count == 0 ? null : SelectedItems[0]; }
-            set { SelectedIndex = value == null ? -1 : items.IndexOf(value); }
+            get { return current != null && current.Selected && current.Owner == this ? current : SelectedItems.Count == 0 ? null : SelectedItems[0]; }
+            set
+            {
+                if (!CheckBoxSelectMode || value == null)
+                {
+                    SelectedIndex = value == null ? -1 : items.IndexOf(value);
+                    return;
+                }
+                current = value;
+                value.Selected = true;
+            }
         }
 
         // Selecting an index clears every other selection; -1 clears all.
         public int SelectedIndex
         {
-            get { return SelectedItems.Count == 0 ? -1 : items.IndexOf(SelectedItems[0]); }
+            get { return SelectedItem == null ? -1 : items.IndexOf(SelectedItem); }
             set
             {
                 if (SelectedItems.Count == 1 && SelectedIndex == value)
@@ -603,7 +615,7 @@ namespace WUL.Ctrls
             OnMouseDoubleClick(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
         }
 
-        // Several selection changes that raise SelectedIndexChanged once.
+        // Several selection changes that raise SelectedIndexChanged once (with the row's arguments when one row changed).
         void ChangeSelection(Action change)
         {
             List<GCustomListItem> before = SelectedItems;
@@ -615,19 +627,29 @@ namespace WUL.Ctrls
                 changed = before[i] != after[i];
             if (!changed)
                 return;
+            GCustomListSelectItemEventArgs args = null;
+            int count = 0;
             foreach (GCustomListItem item in items)
                 if (before.Contains(item) != item.Selected)
-                    OnSelectItem(new GCustomListSelectItemEventArgs(items.IndexOf(item), item, item.Selected));
-            OnSelectedIndexChanged(EventArgs.Empty);
+                {
+                    args = new GCustomListSelectItemEventArgs(items.IndexOf(item), item, item.Selected);
+                    OnSelectItem(args);
+                    count++;
+                }
+            OnSelectedIndexChanged(count == 1 ? args : EventArgs.Empty);
         }
 
         internal void ItemSelectedChanged(GCustomListItem item)
         {
             selectedCache = null;
             if (item.Selected)
+            {
                 anchorIndex = items.IndexOf(item);
-            OnSelectItem(new GCustomListSelectItemEventArgs(items.IndexOf(item), item, item.Selected));
-            OnSelectedIndexChanged(EventArgs.Empty);
+                current = item;
+            }
+            GCustomListSelectItemEventArgs args = new GCustomListSelectItemEventArgs(items.IndexOf(item), item, item.Selected);
+            OnSelectItem(args);
+            OnSelectedIndexChanged(args);
         }
 
         internal void ItemCheckedChanged(GCustomListItem item)

@@ -228,7 +228,7 @@ namespace WUL.Ctrls
                 BackColor = color;
         }
 
-        // Presses on the item and on its child controls (other than check boxes) go to the owner list.
+        // Presses on the item and on its child controls (other than check boxes; a radio button selects its row) go to the owner list.
         protected override void OnControlAdded(ControlEventArgs e)
         {
             base.OnControlAdded(e);
@@ -241,7 +241,7 @@ namespace WUL.Ctrls
             c.MouseLeave += Child_MouseLeave;
             c.MouseHover -= Child_MouseHover;
             c.MouseHover += Child_MouseHover;
-            if (c is GCheckBox || c is TextBoxBase)
+            if ((c is GCheckBox && !(c is GRadioButton)) || c is TextBoxBase)
                 return;
             c.MouseDown -= Child_MouseDown;
             c.MouseDown += Child_MouseDown;
