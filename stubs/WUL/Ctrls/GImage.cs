@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Windows.Forms;
@@ -246,6 +247,11 @@ namespace WUL.Ctrls
         bool clickable;
         System.Windows.Forms.Control addedOver;
 
+        bool HasArt
+        {
+            get { return Image != null || HasPaintHandler; }
+        }
+
         // A picture the user clicks (one with a Click handler) keeps the place the designer code gave it.
         public new event EventHandler Click
         {
@@ -254,8 +260,9 @@ namespace WUL.Ctrls
         }
 
         // A picture without art (no image, nothing drawn by a Paint handler) draws nothing over its siblings: an undocked one
-        // that is not clicked lies under them, so what it covers shows and takes the clicks. Given art (or docked, or a
-        // Click handler), it goes back over the sibling it was added over.
+        // that is not clicked lies under them, so what it covers shows and takes the clicks; a clicked one lies under the
+        // sibling pictures that show art only, so they show. Given art (or docked, or a Click handler), it goes back over
+        // the sibling it was added over.
         internal void Restack()
         {
             System.Windows.Forms.Control parent = Parent;
@@ -272,7 +279,8 @@ namespace WUL.Ctrls
                 owner.BeginInvoke(new MethodInvoker(Restack));
                 return;
             }
-            bool sink = Image == null && !HasPaintHandler && !clickable && Dock == DockStyle.None;
+            bool artless = !HasArt && Dock == DockStyle.None;
+            bool sink = artless && !clickable;
             if (sink && !sunk)
             {
                 int index = parent.Controls.GetChildIndex(this);
@@ -282,6 +290,17 @@ namespace WUL.Ctrls
             else if (!sink && sunk && addedOver != null && addedOver.Parent == parent)
                 parent.Controls.SetChildIndex(this, parent.Controls.GetChildIndex(addedOver));
             sunk = sink;
+            // Given art, it lets the clicked pictures without art beside it go under it.
+            int under = -1;
+            foreach (GImage sibling in parent.Controls.OfType<GImage>().ToList())
+            {
+                if (HasArt && sibling.clickable && !sibling.HasArt && sibling.Dock == DockStyle.None)
+                    sibling.Restack();
+                else if (artless && clickable && sibling.HasArt)
+                    under = Math.Max(under, parent.Controls.GetChildIndex(sibling));
+            }
+            if (under > parent.Controls.GetChildIndex(this))
+                parent.Controls.SetChildIndex(this, under);
         }
 
         protected override void OnDockChanged(EventArgs e)
