@@ -358,5 +358,29 @@ namespace Tests
             Call(Conversation, "miCopy_Click", null, EventArgs.Empty);
             Assert.Equal("Your code is 4821.", Clipboard.GetText());
         }
+
+        // 7: CSV lines of new numbers whose thread column names the phone's threads 1 and 2 become two new threads;
+        // the phone's threads keep their messages.
+        [Fact]
+        public void ImportCsvKeepsThreads()
+        {
+            OpenSms();
+            string csv = Path.Combine(ExportFolder(), "new.csv");
+            File.WriteAllText(csv, "Number,Name,Time,Subject,Content,SmsState,SmsType,IsRead,ThreadId\n"
+                + "+1 202 555 0150,,2026-12-01 10:15:00,,First new.,Received,Receive,True,1\n"
+                + "+1 202 555 0151,,2026-12-01 10:16:00,,Second new.,Received,Receive,True,2\n");
+            Answer("DialogForm", f =>
+            {
+                OpenFileDialog dialog = Dialog<OpenFileDialog>(f);
+                Field<ComboBox>(dialog, "fileNameComboBox").Text = csv;
+                Call(dialog, "OnClickOpenSaveButton", dialog, EventArgs.Empty);
+            });
+            Call(sms, "miImport_Click", null, EventArgs.Empty);
+            Until(() => Answered && SmsJson.Contains("Second new."));
+            Newtonsoft.Json.Linq.JObject phone = Newtonsoft.Json.Linq.JObject.Parse(SmsJson);
+            Assert.Equal(5, phone["threads"].Count());
+            Assert.Contains("Lunch tomorrow?", SmsJson);
+            Assert.Contains("The build is green.", SmsJson);
+        }
     }
 }

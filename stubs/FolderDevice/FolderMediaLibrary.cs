@@ -105,14 +105,15 @@ namespace ZALRELIN.Device.Stubs
                 return file.Length > 0 && (file.Read(header, 0, header.Length) < header.Length || System.Text.Encoding.ASCII.GetString(header) != "SQLite format 3\0");
         }
 
-        /// <summary>Takes size, duration and the tags the entry lacks from the file.</summary>
+        /// <summary>Takes size, duration and the tags the entry lacks from the file (an .m4r read as the MPEG-4 audio it is).</summary>
         public void FillFromFile(MediaEntry entry)
         {
             string local = Store.ToLocal(entry.Path);
             entry.Size = new FileInfo(local).Length;
             try
             {
-                using (TagLib.File file = TagLib.File.Create(local))
+                string mime = string.Equals(Path.GetExtension(local), ".m4r", StringComparison.OrdinalIgnoreCase) ? "taglib/m4a" : null;
+                using (TagLib.File file = TagLib.File.Create(local, mime, TagLib.ReadStyle.Average))
                 {
                     entry.Duration = file.Properties.Duration.TotalSeconds;
                     if (string.IsNullOrEmpty(entry.Title))

@@ -181,15 +181,14 @@ namespace ZALRELIN.Device.Stubs
             return Find(t => t.Numbers.OrderBy(n => n).SequenceEqual(numbers.OrderBy(n => n)));
         }
 
-        /// <summary>A new thread with these numbers (a new id when threadId is 0); it is written at once.</summary>
+        /// <summary>A new thread with these numbers (a new id when threadId is 0 or another thread has it); it is written at once.</summary>
         public ISmsThread Add(int threadId, string[] numbers, DateTime time)
         {
             ThreadJson json = new ThreadJson { Id = threadId, Numbers = numbers.ToList() };
             manager.Update(delegate (SmsJson file)
             {
-                if (json.Id == 0)
+                if (json.Id == 0 || file.Threads.Any(t => t.Id == json.Id))
                     json.Id = file.Threads.Count == 0 ? 1 : file.Threads.Max(t => t.Id) + 1;
-                file.Threads.RemoveAll(t => t.Id == json.Id);
                 file.Threads.Add(json);
             });
             FolderSmsThread thread = new FolderSmsThread(manager, json, Contacts(), DataItemState.Normal);
