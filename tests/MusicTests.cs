@@ -477,6 +477,8 @@ namespace Tests
             string tone = Directory.GetFiles(Path.Combine(Phone("ios-1"), "storage"), "Morning Light_Ringtone.m4r", SearchOption.AllDirectories).Single();
             Assert.Equal("ftyp", System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(tone), 4, 4));
             Assert.Contains("\"category\": \"Ringtone\"", Library("ios-1"));
+            // The phone reads the M4R's length as MPEG-4 audio.
+            Assert.True((double)Newtonsoft.Json.Linq.JObject.Parse(Library("ios-1"))["medias"].Single(m => (string)m["category"] == "Ringtone")["duration"] > 0);
         }
 
         // A song in a format the phone does not play (Sun AU) is converted to MP3 on the way.
