@@ -21,8 +21,8 @@ namespace Tests
     // job opens is answered as a user would (trial "Continue", OK, Yes...).
     public class InformationTests : ProgramTest
     {
-        private readonly string phone;
-        private readonly InfoMainPage info;
+        private string phone;
+        private InfoMainPage info;
         private string backup;
         private IMobileDevice second;
 
@@ -246,6 +246,11 @@ namespace Tests
             Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.True((int)c["id"] > 11));
             Until(() => ContactList.Items.Count == 11);
             Assert.Empty(ContactList.SelectedItems);
+            // A restored contact, imported with no account, is the phone's own and is deleted like the others.
+            Select("Hopper");
+            Answer("MessageForm", DialogResult.Yes);
+            Call(Contacts, "miDeleteContact_Click", null, EventArgs.Empty);
+            Until(() => Answered && Saved("Hopper") == null);
         }
 
         // 13: a contact imported from a CSV file (it has an empty nickname) is backed up whole and restored.
@@ -421,7 +426,8 @@ namespace Tests
             File.WriteAllText(Path.Combine(phone, "contacts.json"), json.ToString());
             Call(Contacts, "btnRefresh_Click", null, EventArgs.Empty);
             Until(() => ContactList.Items.Count == json["contacts"].Count());
-            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled && Field<GPanel>(f, "pMain").GControls.Count > 0,
+            // Once the search has ended, the button merges what it found (with nothing found, it closes the window).
+            Answer("ContactsMergeForm", f => Later(() => Field<GButton>(f, "btnMerge").Enabled && Field<GWizardControl>(f, "wcMerge").ActivePage == Field<GWizardPage>(f, "wpMain"),
                 () => Field<GButton>(f, "btnMerge").PerformClick()));
             Answer("MergeConfirmForm", DialogResult.Yes);
             PressOkWhenDone("MergeProgressForm");
@@ -517,6 +523,23 @@ namespace Tests
         private string[] GroupNames()
         {
             return JObject.Parse(ContactsJson)["groups"].Select(g => (string)g["name"]).ToArray();
+        }
+
+        // 13 (iPhone): the merge backs up the phone's own contacts, and a restore with clearing brings them back into
+        // its "Local" account. The user switches to the iPhone in the device list.
+        [Fact]
+        public void Contacts_RestoreMergeBackupClearingTheIPhoneContacts()
+        {
+            IMobileDevice iPhone = DeviceManager.Devices.Single(d => d != Device);
+            Call(Form, "btnChangeDevice_Click", Form, EventArgs.Empty);
+            Field<IxtaDor.Controls.DeviceTootips>(Form, "dtDevices").Controls.OfType<GButton>().Single(b => b.Tag == iPhone).PerformClick();
+            Until(() => (Page = Field<GPageControl>(Form, "mainPages").ActivePage as MainPage)?.Device == iPhone && !IxtaDor.DeviceInfo.DeviceMainPage.IsConnecting);
+            phone = Phone("ios-1");
+            info = Open<InfoMainPage>(PageType.Information);
+            Until(() => Field<object>(info, "contactNode") != null && ContactList.Items.Count == 10);
+            RestoreMergeBackup(true);
+            Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
+            Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.Equal("Local", (string)c["accountName"]));
         }
     }
 }

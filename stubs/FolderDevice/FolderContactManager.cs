@@ -137,6 +137,12 @@ namespace ZALRELIN.Device.Stubs
             }, completed, userState);
         }
 
+        /// <summary>The phone's local account when the account name is empty: a contact or group saved without an account is the phone's own.</summary>
+        internal static AccountJson OwnAccount(ContactsJson json, string accountName)
+        {
+            return string.IsNullOrEmpty(accountName) ? json.Accounts.Find(a => a.Kind == AccountKind.Local) : null;
+        }
+
         internal ContactsJson Read()
         {
             return Store.Read<ContactsJson>(FileName);
@@ -225,6 +231,12 @@ namespace ZALRELIN.Device.Stubs
                 json.LastGroupId = Math.Max(json.LastGroupId, json.Groups.Count == 0 ? 0 : json.Groups.Max(g => g.Id));
                 if (state == DataItemState.New)
                     entry.Id = ++json.LastGroupId;
+                AccountJson own = FolderContactManager.OwnAccount(json, entry.AccountName);
+                if (own != null)
+                {
+                    entry.AccountName = own.Name;
+                    entry.AccountType = own.Type;
+                }
                 json.Groups.RemoveAll(g => g.Id == entry.Id);
                 if (state == DataItemState.Deleted)
                 {
@@ -236,6 +248,7 @@ namespace ZALRELIN.Device.Stubs
                     json.Groups.Add(entry);
                 }
             });
+            // The group object keeps the account it was given: an import finds the groups it has made by that account.
             Entry.Id = entry.Id;
             return true;
         }
@@ -310,7 +323,7 @@ namespace ZALRELIN.Device.Stubs
     }
 
     /// <summary>A contact; saving writes it, with all its fields, to contacts.json.</summary>
-    public class FolderContact : DataItemBase, IContact
+    public class FolderContact : DataItemBase, IContact, IAccount
     {
         private readonly FolderContactManager manager;
         private readonly NormalFieldList phoneNumbers;
@@ -445,6 +458,12 @@ namespace ZALRELIN.Device.Stubs
                 file.LastContactId = Math.Max(file.LastContactId, file.Contacts.Count == 0 ? 0 : file.Contacts.Max(c => c.Id));
                 if (state == DataItemState.New)
                     json.Id = ++file.LastContactId;
+                AccountJson own = FolderContactManager.OwnAccount(file, json.AccountName);
+                if (own != null)
+                {
+                    json.AccountName = own.Name;
+                    json.AccountType = own.Type;
+                }
                 int i = file.Contacts.FindIndex(c => c.Id == json.Id);
                 if (i >= 0)
                     file.Contacts.RemoveAt(i);
@@ -452,6 +471,8 @@ namespace ZALRELIN.Device.Stubs
                     file.Contacts.Insert(i < 0 ? file.Contacts.Count : i, json);
             });
             Entry.Id = json.Id;
+            Entry.AccountName = json.AccountName;
+            Entry.AccountType = json.AccountType;
             foreach (IFieldList list in Lists)
                 list.AcceptChanges();
             return true;
