@@ -380,6 +380,15 @@ namespace Tests
 
             Assert.True(Directory.Exists(Storage("Documents/New folder")));
             Assert.Contains("New folder", Names(files));
+            // The new folder opens with its rights (no "No Right" panel) and takes an import.
+            OpenFolder(files, "New folder");
+            Assert.False(Field<GControl>(files, "pnlNoRight").Visible);
+            Assert.True(CanAdd(files));
+            File.WriteAllText(Path.Combine(pc, "report.txt"), "from the pc");
+            Call(files, "ImportFiles", new[] { Path.Combine(pc, "report.txt") }, false);
+            Until(() => File.Exists(Storage("Documents/New folder/report.txt")) && Idle(files));
+            Call(files, "btnBack_Click", null, EventArgs.Empty);
+            Until(() => Names(files).Contains("Locked"));
             OpenFolder(files, "Locked");
             Assert.False(Field<GButton>(files, "btnNewFolder").Enabled || Field<GButton>(files, "btnImport").Enabled);
         }

@@ -18,7 +18,8 @@ namespace ZALRELIN.Device
         Writable = CanWrite,
         CanDelete = 32,
         CanCut = 64,
-        ReadOnly = 128,
+        /// <summary>A folder one can open and add to (009 enables New Folder and Import on it, and gives its own new folders Hidden | ReadOnly).</summary>
+        ReadOnly = 128 | CanRead | CanWrite,
         NoPermission = 256,
         /// <summary>A plain file: it can be read, written and deleted.</summary>
         Normal = File | CanRead | CanWrite | CanDelete,
