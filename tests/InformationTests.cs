@@ -554,5 +554,27 @@ namespace Tests
             Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
             Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.Equal("Local", (string)c["accountName"]));
         }
+
+        // 3 (iPhone): a contact of the iPhone's own account ("Local", of the type the program takes for the phone's own)
+        // is edited and saved on the phone. The user switches to the iPhone in the device list.
+        [Fact]
+        public void Contacts_EditAnIPhoneOwnContact()
+        {
+            IMobileDevice iPhone = DeviceManager.Devices.Single(d => d != Device);
+            Call(Form, "btnChangeDevice_Click", Form, EventArgs.Empty);
+            Field<IxtaDor.Controls.DeviceTootips>(Form, "dtDevices").Controls.OfType<GButton>().Single(b => b.Tag == iPhone).PerformClick();
+            Until(() => (Page = Field<GPageControl>(Form, "mainPages").ActivePage as MainPage)?.Device == iPhone && !IxtaDor.DeviceInfo.DeviceMainPage.IsConnecting);
+            phone = Phone("ios-1");
+            info = Open<InfoMainPage>(PageType.Information);
+            Until(() => Field<object>(info, "contactNode") != null && ContactList.Items.Count == 10);
+            Select("Lovelace");
+            Answer("CreateNewContactForm", f =>
+            {
+                Find<GTextBox>(f, "txtFamilyName").Text = "King";
+                Find<GButton>(f, "btnSave").PerformClick();
+            });
+            Call(Contacts, "miEditContact_Click", null, EventArgs.Empty);
+            Until(() => Answered && Saved("King") != null && Saved("Lovelace") == null);
+        }
     }
 }
