@@ -73,10 +73,11 @@ namespace Tests
             Answer("CreateNewContactForm", f =>
             {
                 Find<GTextBox>(f, "txtFamilyName").Text = "King";
+                f.Controls.Find("txtValue", true).Single(t => t.Text == "+44 20 7946 0001").Text = "+44 20 7946 0999";
                 Find<GButton>(f, "btnSave").PerformClick();
             });
             Call(Contacts, "miEditContact_Click", null, EventArgs.Empty);
-            Until(() => ContactsJson.Contains("\"King\"") && !ContactsJson.Contains("Lovelace"));
+            Until(() => ContactsJson.Contains("\"King\"") && !ContactsJson.Contains("Lovelace") && ContactsJson.Contains("+44 20 7946 0999"));
         }
 
         // 3 (photo): a picture chosen in the editor's photo window is saved with the contact.
@@ -538,10 +539,8 @@ namespace Tests
             return JObject.Parse(ContactsJson)["groups"].Select(g => (string)g["name"]).ToArray();
         }
 
-        // 13 (iPhone): the merge backs up the phone's own contacts, and a restore with clearing brings them back into
-        // its "Local" account. The user switches to the iPhone in the device list.
-        [Fact]
-        public void Contacts_RestoreMergeBackupClearingTheIPhoneContacts()
+        // The user switches to the iPhone in the device list and opens its contacts.
+        private void OpenIPhoneContacts()
         {
             IMobileDevice iPhone = DeviceManager.Devices.Single(d => d != Device);
             Call(Form, "btnChangeDevice_Click", Form, EventArgs.Empty);
@@ -550,23 +549,25 @@ namespace Tests
             phone = Phone("ios-1");
             info = Open<InfoMainPage>(PageType.Information);
             Until(() => Field<object>(info, "contactNode") != null && ContactList.Items.Count == 10);
+        }
+
+        // 13 (iPhone): the merge backs up the phone's own contacts, and a restore with clearing brings them back into
+        // its "Local" account.
+        [Fact]
+        public void Contacts_RestoreMergeBackupClearingTheIPhoneContacts()
+        {
+            OpenIPhoneContacts();
             RestoreMergeBackup(true);
             Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
             Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.Equal("Local", (string)c["accountName"]));
         }
 
         // 3 (iPhone): a contact of the iPhone's own account ("Local", of the type the program takes for the phone's own)
-        // is edited and saved on the phone. The user switches to the iPhone in the device list.
+        // is edited and saved on the phone.
         [Fact]
         public void Contacts_EditAnIPhoneOwnContact()
         {
-            IMobileDevice iPhone = DeviceManager.Devices.Single(d => d != Device);
-            Call(Form, "btnChangeDevice_Click", Form, EventArgs.Empty);
-            Field<IxtaDor.Controls.DeviceTootips>(Form, "dtDevices").Controls.OfType<GButton>().Single(b => b.Tag == iPhone).PerformClick();
-            Until(() => (Page = Field<GPageControl>(Form, "mainPages").ActivePage as MainPage)?.Device == iPhone && !IxtaDor.DeviceInfo.DeviceMainPage.IsConnecting);
-            phone = Phone("ios-1");
-            info = Open<InfoMainPage>(PageType.Information);
-            Until(() => Field<object>(info, "contactNode") != null && ContactList.Items.Count == 10);
+            OpenIPhoneContacts();
             Select("Lovelace");
             Answer("CreateNewContactForm", f =>
             {

@@ -10,7 +10,6 @@ namespace ZALRELIN.Device
         Normal = 0,
         Fine = Normal,
         Existed = Normal,
-        Unchanged = Normal,
         Loaded = Normal,
         Sync = Normal,
         Working = Normal,
@@ -34,6 +33,8 @@ namespace ZALRELIN.Device
 
         NotLoaded = 4,
         Loading = 5,
+        /// <summary>A state the contact editor skips on save (with Modified); nothing sets it, so a loaded field is saved.</summary>
+        Unchanged = 6,
         Deleting = 7,
         Failed = 8,
 
