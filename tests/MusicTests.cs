@@ -397,6 +397,9 @@ namespace Tests
 
             Assert.Contains("Path=/storage/emulated/0/Music/Quiet_Road.mp3", shown);
             Assert.Contains("File Size=" + IxtaDor.Global.GetFileSizeStr(4148), shown);
+            // The stream details, read from the song the form has open (4148 bytes over 1.008 s).
+            Assert.Contains("Bitrate=32 kbps", shown);
+            Assert.Contains("Sample Rate=32 KHz", shown);
         }
 
         [Fact]

@@ -102,12 +102,19 @@ namespace Syromex.Multimedia.MediaInfo
 
         private class TagLibMediaInfo : IRemoteMediaInfo
         {
+            // MEDIA_STREAM: fileName only names the media (its type); the data is the stream the caller has
+            // open on this thread (ZALRELIN.Common.FullBufferedStream). MEDIA_FILE: fileName is the path.
             public IMediaFileInfo GetMediaInfo(string fileName, FILE_TYPE fileType, DEC_MODEL model)
             {
-                using (TagLib.File file = TagLib.File.Create(fileName))
+                using (TagLib.File file = fileType == FILE_TYPE.MEDIA_STREAM
+                    ? TagLib.File.Create(new CallerStream { Name = fileName, ReadStream = ZALRELIN.Common.FullBufferedStream.Current })
+                    : TagLib.File.Create(fileName))
                 {
                     TagLib.Properties p = file.Properties;
-                    var info = new MediaFileInfo { Length = p.Duration.TotalSeconds, Bitrate = p.AudioBitrate };
+                    // Bitrate: the whole file's, in bit/s (the form shows Bitrate / 1000 as kbps), from its size
+                    // (Length, 0 until the file is opened again) and duration; TagLib's is the audio's alone, in kbit/s.
+                    file.Mode = TagLib.File.AccessMode.Read;
+                    var info = new MediaFileInfo { Length = p.Duration.TotalSeconds, Bitrate = p.Duration.TotalSeconds > 0 ? (int)(file.Length * 8 / p.Duration.TotalSeconds) : 0 };
                     TagLib.ICodec video = p.Codecs.FirstOrDefault(c => c != null && (c.MediaTypes & TagLib.MediaTypes.Video) != 0);
                     TagLib.ICodec audio = p.Codecs.FirstOrDefault(c => c != null && (c.MediaTypes & TagLib.MediaTypes.Audio) != 0);
                     if (video != null)
@@ -115,6 +122,20 @@ namespace Syromex.Multimedia.MediaInfo
                     if (audio != null)
                         info.DefaultAudioStream = new MediaAudioInfo { CodecDescription = audio.Description, SampleRate = p.AudioSampleRate, Channels = p.AudioChannels };
                     return info;
+                }
+            }
+
+            /// <summary>The caller's open stream; the caller closes it.</summary>
+            private class CallerStream : TagLib.File.IFileAbstraction
+            {
+                public string Name { get; set; }
+
+                public System.IO.Stream ReadStream { get; set; }
+
+                public System.IO.Stream WriteStream => ReadStream;
+
+                public void CloseStream(System.IO.Stream stream)
+                {
                 }
             }
         }

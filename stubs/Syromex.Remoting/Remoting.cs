@@ -39,8 +39,9 @@ namespace Syromex.Remoting
         private static bool channelRegistered;
 
         /// <summary>
-        /// Starts the helper program exeName (from this program's folder) when it is not running
-        /// and returns a proxy to the type it serves.
+        /// Starts the helper program exeName when it is not running, from the folder of the library
+        /// that holds type (not the caller's base folder, which under csharp is Mono's own), and
+        /// returns a proxy to the type it serves.
         /// </summary>
         public static object CreateRemotingInstance(string exeName, Type type, RegistrationConnectionType connectionType)
         {
@@ -54,7 +55,7 @@ namespace Syromex.Remoting
             }
             catch (RemotingException)
             {
-                Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, exeName));
+                Process.Start(Path.Combine(Path.GetDirectoryName(type.Assembly.Location), exeName));
                 Thread.Sleep(1000);
             }
             return instance;

@@ -9,11 +9,26 @@ namespace ZALRELIN.Common
     /// </summary>
     public class FullBufferedStream : MemoryStream
     {
+        /// <summary>
+        /// The open stream last made on this thread: the media a caller hands to the media-info helper
+        /// (FILE_TYPE.MEDIA_STREAM) by opening it before the call.
+        /// </summary>
+        [System.ThreadStatic]
+        internal static FullBufferedStream Current;
+
         public FullBufferedStream(Stream source)
         {
             using (source)
                 source.CopyTo(this);
             Position = 0;
+            Current = this;
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (Current == this)
+                Current = null;
+            base.Dispose(disposing);
         }
     }
 }
