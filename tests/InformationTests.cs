@@ -554,5 +554,35 @@ namespace Tests
             Until(() => Answered && JObject.Parse(ContactsJson)["contacts"].Count() == 11);
             Assert.All(JObject.Parse(ContactsJson)["contacts"], c => Assert.Equal("Local", (string)c["accountName"]));
         }
+
+        // Issue 50: ticked contacts dragged out by a row (a press on a cell, a move past the drag size); the drop's placeholder,
+        // moved from the temp folder into a folder of the user's home as a file manager does, gets a vCard per ticked contact
+        // there. No mouse here: Escape, posted once the drag runs, ends Mono's drag loop.
+        [Fact]
+        public void Contacts_DragOutWritesVCards()
+        {
+            Select("Lovelace");
+            Func<string, ContactListItem> row = name => ContactList.Items.OfType<ContactListItem>().Single(i => i.Contact.FamilyName == name);
+            row("Knuth").Selected = true;
+            string cards = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Cards" + Guid.NewGuid().ToString("N"))).FullName;
+            Func<string> placeholder = () => Directory.GetFiles(Path.GetTempPath(), "Drag*.mobilego").FirstOrDefault();
+            Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI"), msg = xplat.Assembly.GetType("System.Windows.Forms.Msg");
+            Later(() => placeholder() != null, () => xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
+                new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null).Invoke(null, new object[] { Form.Handle, Enum.ToObject(msg, 0x100), (IntPtr)0x1b, IntPtr.Zero }));
+            Control cell = row("Lovelace").SubItems[1];
+            Call(cell, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0));
+            Call(cell, "OnMouseMove", new MouseEventArgs(MouseButtons.Left, 0, 5, 6 + SystemInformation.DragSize.Height, 0));
+            File.Move(placeholder(), Path.Combine(cards, Path.GetFileName(placeholder())));
+            try
+            {
+                Until(() => Directory.GetFiles(cards, "*.vcf").Length == 2);
+                Assert.Contains("+44 20 7946 0001", File.ReadAllText(Path.Combine(cards, "Ada Lovelace.vcf")));
+                Assert.Contains("+1 650 555 0106", File.ReadAllText(Path.Combine(cards, "Donald Knuth.vcf")));
+            }
+            finally
+            {
+                Directory.Delete(cards, true);
+            }
+        }
     }
 }

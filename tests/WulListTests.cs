@@ -298,6 +298,53 @@ namespace Tests
                 Assert.Equal(new RectangleF(50, 0, 50, 50), frame.Bounds);
             }
         }
+
+        // Issue 50: a press on a row then a move past the drag size with the button down starts one drag; a press on a
+        // ticked row (which unticks it) drags the ticks it had. A press and release just ticks.
+        [Fact]
+        public void RowPressAndMoveStartsOneDrag()
+        {
+            GCustomListBox list = new GCustomListBox { CheckBoxSelectMode = true };
+            Row a = new Row("a"), b = new Row("b"), c = new Row("c");
+            list.Items.AddRange(new GCustomListItem[] { a, b, c });
+            int drags = 0;
+            list.DragStart += delegate { drags++; };
+            Func<int, MouseEventArgs> at = y => new MouseEventArgs(MouseButtons.Left, 1, 5, y, 0);
+            Call(c, "OnMouseDown", at(5));
+            Call(c, "OnMouseMove", at(5 + SystemInformation.DragSize.Height));
+            Assert.Equal(0, drags);
+            a.Checked = b.Checked = true;
+            Call(b, "OnMouseDown", at(5));
+            Call(b, "OnMouseMove", at(6 + SystemInformation.DragSize.Height));
+            Call(b, "OnMouseMove", at(40));
+            Assert.Equal(1, drags);
+            Assert.Equal(new GCustomListItem[] { a, b, c }, list.SelectedItems);
+        }
+
+        // Issue 51 item 4: Mono reports a quick press on another row as a double-click's second press; it ticks that row and
+        // is no double-click. A second press on the same row is one.
+        [Fact]
+        public void QuickPressOnAnotherRowIsNoDoubleClick()
+        {
+            GCustomListBox list = new GCustomListBox { CheckBoxSelectMode = true };
+            Row a = new Row("a"), b = new Row("b");
+            list.Items.AddRange(new GCustomListItem[] { a, b });
+            int doubles = 0;
+            list.MouseDoubleClick += delegate { doubles++; };
+            Action<Row, int> press = (row, clicks) =>
+            {
+                Call(row, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, clicks, 5, 5, 0));
+                if (clicks == 2)
+                    Call(row, "OnMouseDoubleClick", new MouseEventArgs(MouseButtons.Left, clicks, 5, 5, 0));
+            };
+            press(a, 1);
+            press(b, 2);
+            Assert.True(a.Checked && b.Checked);
+            Assert.Equal(0, doubles);
+            press(b, 2);
+            Assert.True(b.Checked);
+            Assert.Equal(1, doubles);
+        }
     }
 
     // A list's keys as a page takes them in its list's KeyDown, pressed while the focus is in a cell of a row.

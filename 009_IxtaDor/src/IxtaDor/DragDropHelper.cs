@@ -176,6 +176,9 @@ namespace IxtaDor
 
 
             string[] drives = System.Environment.GetLogicalDrives();
+            // Without drive letters (Mono: "/" alone, which cannot be watched whole) the user's home folder is watched.
+            if (Path.VolumeSeparatorChar == '/')
+                drives = new string[] { Environment.GetFolderPath(Environment.SpecialFolder.UserProfile) };
             foreach (string driveName in drives)
             {
                 try
@@ -217,7 +220,9 @@ namespace IxtaDor
                 try
                 {
                     // Every watcher, old or new, is retargeted to the current placeholder name so
-                    // only this operation's file triggers Created.
+                    // only this operation's file triggers Created. Mono keeps the filter a watcher was started
+                    // with, so it is stopped first and started again with the new one.
+                    pair.Value.EnableRaisingEvents = false;
                     pair.Value.Filter = watchFileName;
                     if (!pair.Value.EnableRaisingEvents)
                     {
@@ -340,7 +345,8 @@ namespace IxtaDor
                     dragData.DropCallBack(targetFolder);
                 }
 
-                SHChangeNotify(HChangeNotifyEventID.SHCNE_UPDATEDIR, HChangeNotifyFlags.SHCNF_PATHW, targetFolder, IntPtr.Zero);
+                if (ZALRELIN.Common.OSUtils.IsVistaOrUp)
+                    SHChangeNotify(HChangeNotifyEventID.SHCNE_UPDATEDIR, HChangeNotifyFlags.SHCNF_PATHW, targetFolder, IntPtr.Zero);
 
                 if (workingMode == WorkingMode.DragDrop)
                 {
@@ -500,7 +506,7 @@ namespace IxtaDor
 
         /// <summary>
         /// Runs the OLE drag loop on the calling thread. finalEffect stays 0 (None) if the call
-        /// throws, since the exception is only traced.
+        /// throws otherwise than for a missing ole32, since the exception is only traced.
         /// </summary>
         private DragDropEffects DoDragDrop(System.Runtime.InteropServices.ComTypes.IDataObject dataObject, DragDropEffects allowedEffects)
         {
@@ -511,6 +517,11 @@ namespace IxtaDor
             try
             {
                 DoDragDrop(dataObject, dropSource, (int)allowedEffects, finalEffect);
+            }
+            catch (DllNotFoundException)
+            {
+                // No ole32 (Mono): WinForms' own drag loop, which on Windows calls the same OLE function.
+                finalEffect[0] = (int)(Form.ActiveForm ?? Application.OpenForms[0]).DoDragDrop(dataObject, allowedEffects);
             }
             catch (Exception e)
             {

@@ -94,6 +94,15 @@ namespace WUL.Ctrls
             Checked = !Checked;
         }
 
+        // The box takes no double-clicks: a quick second press is a press (as on Windows). Mono sends it as a
+        // double-click press, also after a press on another control, and then drops its click (the tick was lost).
+        protected override void WndProc(ref Message m)
+        {
+            if (m.Msg == 0x203)   // WM_LBUTTONDBLCLK
+                m.Msg = 0x201;    // WM_LBUTTONDOWN
+            base.WndProc(ref m);
+        }
+
         protected override void OnKeyUp(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Space)

@@ -25,6 +25,9 @@ namespace WUL.Ctrls
         bool showZebras;
         Point frameStart = new Point(-1, -1);
         Rectangle frameRect;
+        Point pressPoint;
+        bool dragArmed;
+        List<GCustomListItem> pressedSelection;
 
         static GCustomListBox()
         {
@@ -576,6 +579,7 @@ namespace WUL.Ctrls
         // A click on an item: plain selects it alone, Ctrl toggles it, Shift selects the range from the last click.
         internal void ItemPressed(GCustomListItem item, MouseButtons button)
         {
+            pressedSelection = item.Selected ? new List<GCustomListItem>(SelectedItems) : null;
             if (!item.Selectable || SelectionMode == SelectionMode.None)
                 return;
             if (!ContainsFocus)
@@ -606,7 +610,27 @@ namespace WUL.Ctrls
         internal void ItemMouseDown(GCustomListItem item, MouseEventArgs e)
         {
             Point p = PointToClient(item.PointToScreen(e.Location));
+            pressPoint = p;
+            dragArmed = e.Button == MouseButtons.Left;
             base.OnMouseDown(new MouseEventArgs(e.Button, e.Clicks, p.X, p.Y, e.Delta));
+        }
+
+        // A press on a row then a move past the drag size with the left button down starts a drag (DragStart), once per
+        // press. A press on a selected row (which selects it alone, or unticks it) drags the selection it had before.
+        internal void ItemMouseMove(GCustomListItem item, MouseEventArgs e)
+        {
+            Point p = PointToClient(item.PointToScreen(e.Location));
+            Size drag = SystemInformation.DragSize;
+            if (!dragArmed || e.Button != MouseButtons.Left || (Math.Abs(p.X - pressPoint.X) <= drag.Width && Math.Abs(p.Y - pressPoint.Y) <= drag.Height))
+                return;
+            dragArmed = false;
+            if (pressedSelection != null)
+                ChangeSelection(() =>
+                {
+                    foreach (GCustomListItem i in items)
+                        i.SetSelectedSilently(pressedSelection.Contains(i));
+                });
+            OnDragStart(new GControlEventArgs(this));
         }
 
         internal void ItemDoubleClicked(GCustomListItem item, MouseEventArgs e)

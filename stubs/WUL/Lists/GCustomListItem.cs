@@ -245,6 +245,8 @@ namespace WUL.Ctrls
                 return;
             c.MouseDown -= Child_MouseDown;
             c.MouseDown += Child_MouseDown;
+            c.MouseMove -= Child_MouseMove;
+            c.MouseMove += Child_MouseMove;
             if (c is GCustomListViewSubItem || c is GLabel || c is GImage)
             {
                 c.MouseClick -= Child_MouseClick;
@@ -306,28 +308,54 @@ namespace WUL.Ctrls
         }
 
         // A double-click's second press (Clicks 2) keeps the selection the first made: in check-box select mode it
-        // would untick the item again, and the list's double-click would find nothing selected.
+        // would untick the item again, and the list's double-click would find nothing selected. Mono counts a quick
+        // press on another row as a second press too: it is one only on the row pressed before (else no double-click).
         // A press on the item (or a cell of it) reaches the list's MouseDown too, after the selection it makes.
+        static GCustomListItem lastPressed;
+        bool secondPress;
+
+        void Press(MouseEventArgs e)
+        {
+            secondPress = e.Clicks >= 2 && lastPressed == this;
+            lastPressed = this;
+            if (owner != null && !secondPress)
+                owner.ItemPressed(this, e.Button);
+        }
+
         void Child_MouseDown(object sender, MouseEventArgs e)
         {
-            if (owner != null && e.Clicks < 2)
-                owner.ItemPressed(this, e.Button);
+            Press(e);
             if (owner != null)
                 owner.ItemMouseDown(this, ToItem(sender, e));
         }
 
         protected override void OnMouseDown(MouseEventArgs e)
         {
-            if (owner != null && e.Clicks < 2)
-                owner.ItemPressed(this, e.Button);
+            Press(e);
             base.OnMouseDown(e);
             if (owner != null)
                 owner.ItemMouseDown(this, e);
         }
 
+        // The item (or the cell) that took the press gets the moves; the list sees them for its drag.
+        void Child_MouseMove(object sender, MouseEventArgs e)
+        {
+            if (owner != null)
+                owner.ItemMouseMove(this, ToItem(sender, e));
+        }
+
+        protected override void OnMouseMove(MouseEventArgs e)
+        {
+            base.OnMouseMove(e);
+            if (owner != null)
+                owner.ItemMouseMove(this, e);
+        }
+
         // A double-click on the item (or a cell of it) reaches the list too.
         protected override void OnMouseDoubleClick(MouseEventArgs e)
         {
+            if (!secondPress)
+                return;
             base.OnMouseDoubleClick(e);
             if (owner != null)
                 owner.ItemDoubleClicked(this, e);
