@@ -578,6 +578,21 @@ namespace Tests
             Until(() => Answered && Saved("King") != null && Saved("Lovelace") == null);
         }
 
+        // 6 (iPhone): a dropped .vcf goes to the iPhone's own account, its category joining that account's group of the name.
+        [Fact]
+        public void Contacts_ImportVCardOnIPhoneJoinsItsGroup()
+        {
+            OpenIPhoneContacts();
+            string vcf = Path.Combine(Home, "in.vcf");
+            File.WriteAllText(vcf, "BEGIN:VCARD\r\nVERSION:3.0\r\nN:Babbage;Charles;;;\r\nFN:Charles Babbage\r\nCATEGORIES:Family\r\nEND:VCARD\r\n");
+            ContinueTrial();
+            Answer("vCardImportForm", f => Find<GButton>(f, "btnOK").PerformClick());
+            Call(Contacts, "lvContacts_DragDrop", ContactList, Drop(vcf));
+            Until(() => Saved("Babbage") != null);
+            Assert.Equal(new[] { "Family", "Work" }, GroupNames());
+            Assert.Equal(new[] { 1 }, SavedGroups("Babbage"));
+        }
+
         // Issue 50: ticked contacts dragged out by a row (a press on a cell, a move past the drag size); the drop's placeholder,
         // moved from the temp folder into a folder of the user's home as a file manager does, gets a vCard per ticked contact
         // there. No mouse here: Escape, posted once the drag runs, ends Mono's drag loop.

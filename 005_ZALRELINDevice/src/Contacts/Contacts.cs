@@ -49,7 +49,10 @@ namespace ZALRELIN.Device
     {
         Local = 0,
         IsLocalAccount = Local,
-        Phone = 1,
+        /// <summary>The phone's own account too: on an iPhone the vCard and Outlook imports offer only Phone accounts where the
+        /// CSV import and the editor offer Local ones; with a value of its own no account passed, and an imported card's category
+        /// made a second group of the name.</summary>
+        Phone = Local,
         iCloud = 2,
         ICloudPush = 3
     }
