@@ -603,7 +603,8 @@ namespace Tests
             Func<string, ContactListItem> row = name => ContactList.Items.OfType<ContactListItem>().Single(i => i.Contact.FamilyName == name);
             row("Knuth").Selected = true;
             string cards = Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), "Cards" + Guid.NewGuid().ToString("N"))).FullName;
-            Func<string> placeholder = () => Directory.GetFiles(Path.GetTempPath(), "Drag*.mobilego").FirstOrDefault();
+            string[] earlier = Directory.GetFiles(Path.GetTempPath(), "Drag*.mobilego");
+            Func<string> placeholder = () => Directory.GetFiles(Path.GetTempPath(), "Drag*.mobilego").Except(earlier).FirstOrDefault();
             Type xplat = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI"), msg = xplat.Assembly.GetType("System.Windows.Forms.Msg");
             Later(() => placeholder() != null, () => xplat.GetMethod("PostMessage", BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public, null,
                 new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null).Invoke(null, new object[] { Form.Handle, Enum.ToObject(msg, 0x100), (IntPtr)0x1b, IntPtr.Zero }));
