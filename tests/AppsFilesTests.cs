@@ -450,6 +450,19 @@ namespace Tests
             Until(() => File.Exists(Storage("Documents/notes.txt")) && !File.Exists(Storage("Download/notes.txt")) && Idle(files));
         }
 
+        // A folder of the list is copied as a file is (the stand-in's folders lacked the File mark Copy asks for).
+        [Fact]
+        public void CopyingAFolderOfTheListPastesItWithItsFiles()
+        {
+            FilesMainPage files = OpenFiles();
+            Select(files, "Documents");
+            Call(files, "tsmCopy_Click", null, EventArgs.Empty);
+            OpenFolder(files, "Download");
+            Call(files, "tsmPaste_Click", null, EventArgs.Empty);
+            Until(() => File.Exists(Storage("Download/Documents/readme.txt")) && Idle(files) && Names(files).Contains("Documents"));
+            Assert.True(File.Exists(Storage("Documents/readme.txt")));
+        }
+
         [Fact]
         public void SearchingListsTheMatchingFilesOfTheFolderTree()
         {

@@ -19,7 +19,8 @@ namespace ZALRELIN.Device.Stubs
             CreationTime = info.CreationTime;
             LastWriteTime = info.LastWriteTime;
             HasChildFolder = IsFolder && Directory.GetDirectories(local).Length > 0;
-            FileAttributes = (IsFolder ? FileAttribute.Directory : FileAttribute.File) | FileAttribute.CanRead | FileAttribute.CanDelete | FileAttribute.CanCut;
+            // A folder carries File too (as 009's own folder rows, Directory | Normal): Copy and Cut take only entries with File.
+            FileAttributes = (IsFolder ? FileAttribute.Directory | FileAttribute.File : FileAttribute.File) | FileAttribute.CanRead | FileAttribute.CanDelete | FileAttribute.CanCut;
             // A folder that takes new entries carries ReadOnly, which 009 reads as "can add" (as its own new folders do).
             if ((info.Attributes & System.IO.FileAttributes.ReadOnly) == 0)
                 FileAttributes |= FileAttribute.CanWrite | (IsFolder ? FileAttribute.ReadOnly : FileAttribute.Unknown);
