@@ -72,8 +72,19 @@ namespace Tests
             // A video put on the phone meanwhile (its index rebuilt from the folders) shows after a refresh.
             File.Copy(Path.Combine(Phone("android-1"), "storage", "Movies", "clip.mp4"), Path.Combine(Phone("android-1"), "storage", "Movies", "surf.mp4"));
             File.Delete(Path.Combine(Phone("android-1"), "library.json"));
+            // A video the camera took meanwhile (storage/DCIM/Camera) is listed under Photo Videos, not Movies.
+            File.Copy(Path.Combine(Phone("android-1"), "storage", "Movies", "clip.mp4"), Path.Combine(Phone("android-1"), "storage", "DCIM", "Camera", "VID_0001.mp4"));
             Call(page, "btnRefresh_Click", null, EventArgs.Empty);
             Until(() => Items(page).Count == 2);
+            Assert.True(WaitFor(delegate
+            {
+                VideoResNode node = Field<GCustomTreeView>(videos, "tvRes").Nodes.OfType<VideoResNode>()
+                    .FirstOrDefault(n => n.MediaCategoryType == MediaCategoryType.PhotoVideos && !n.IsDisposed);
+                if (node != null && !node.IsSelected)
+                    node.IsSelected = true;
+                VideoPage camera = node == null ? null : node.ResPage as VideoPage;
+                return camera != null && camera.Visible && Items(camera).Select(i => i.Media.Title).SequenceEqual(new[] { "VID_0001" });
+            }), "Photo Videos never listed the camera's video");
         }
 
         [Fact]

@@ -197,7 +197,7 @@ namespace ZALRELIN.Device.Stubs
         }
 
         /// <summary>A number no library entry and no new item has yet (media ids are ints, as the player reads them).</summary>
-        private int NewMediaId()
+        internal int NewMediaId()
         {
             lock (Store.SyncRoot)
             {

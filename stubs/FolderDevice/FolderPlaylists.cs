@@ -254,6 +254,20 @@ namespace ZALRELIN.Device.Stubs
         {
             FolderMediaLibrary library = manager.Library;
             List<MediaEntry> videos = library.Entries().Where(e => FolderMediaLibrary.IsVideoCategory(e.Category)).ToList();
+            // An Android phone's camera videos (storage/DCIM/Camera) are its Photo Videos, library.json entry or not.
+            string camera = library.Store.ToLocal(library.Store.DeviceRoot.TrimEnd('/') + "/DCIM/Camera");
+            if (!library.Store.IsIOS && Directory.Exists(camera))
+            {
+                foreach (string file in Directory.GetFiles(camera).Where(FolderMediaLibrary.IsVideoFile).OrderBy(f => f, StringComparer.Ordinal))
+                {
+                    string path = library.Store.ToDevice(file);
+                    if (videos.Any(e => e.Path == path))
+                        continue;
+                    MediaEntry entry = new MediaEntry { Id = library.NewMediaId(), Path = path, Category = MediaCategoryType.CameraVideo, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
+                    library.FillFromFile(entry);
+                    videos.Add(entry);
+                }
+            }
             List<IVideoFolder> list = new List<IVideoFolder>();
             foreach (IGrouping<string, MediaEntry> group in videos.GroupBy(e => e.Path.Substring(0, e.Path.LastIndexOf('/'))))
                 list.Add(new FolderVideoFolder(library, group.Key, group, DataItemState.Normal));
