@@ -270,8 +270,12 @@ namespace Tests
             StartMusic();
             Select("Music", 3);
 
-            // New Playlist adds a node in edit mode; the typed name is saved as the playlist.
-            Call(music, "miNewPlaylist_Click", music, EventArgs.Empty);
+            // The header's add button (inside its node, not pushed out by font scaling) adds a node in edit mode; the
+            // typed name is saved as the playlist.
+            PlayListFixNodeEx header = Tree.Nodes.OfType<PlayListFixNodeEx>().Single();
+            GButton add = Field<GButton>(header, "btnAddPlaylist");
+            Assert.True(header.ClientRectangle.Contains(add.Bounds), add.Bounds.ToString());
+            add.PerformClick();
             MusicResNode node = Tree.Nodes.OfType<MusicResNode>().Last();
             TypeName(node, "Road Trip");
             Until(() => Playlists("android-1").Contains("Road Trip"));

@@ -145,6 +145,15 @@ namespace WUL.Ctrls
         // A pressable control takes mouse presses itself (the host form does not drag the window through it).
         public bool Pressable { get; set; }
 
+        // A G control laid out for font scaling keeps its designed layout: Mono's fonts measure wider than the design
+        // font (8x15 for 6x12), which pushed Music's add-playlist button (PlayListFixNodeEx) out of its node.
+        protected override void ScaleControl(SizeF factor, BoundsSpecified specified)
+        {
+            ContainerControl scaler = this.AutoScaleMode == AutoScaleMode.Font ? this : Parent as GControl;
+            if (scaler == null || scaler.AutoScaleMode != AutoScaleMode.Font)
+                base.ScaleControl(factor, specified);
+        }
+
         public bool Hot
         {
             get { return hot; }
