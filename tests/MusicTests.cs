@@ -418,13 +418,12 @@ namespace Tests
             Answer("DevDuplicateMediasForm", f => Drive(f,
                 delegate
                 {
-                    // Once scanned, the user clicks the copies listed under each group head, then Delete Duplicates.
+                    // Once scanned, the copies listed under each group head start ticked; the user clicks Delete Duplicates.
                     GButton operate = Field<GButton>(f, "btnOperate");
                     if (operate.Text != "Delete Duplicates")
                         return false;
-                    foreach (DevDuplicateListItem row in Field<GPhotoView>(f, "lvMedias").Items.OfType<DevDuplicateListItem>().Where(r => !r.IsGroupHeader))
-                        row.Selected = true;
-                    return operate.Enabled && Click(f, "btnOperate");
+                    return Field<GPhotoView>(f, "lvMedias").Items.OfType<DevDuplicateListItem>().Where(r => !r.IsGroupHeader).All(r => r.Checked)
+                        && operate.Enabled && Click(f, "btnOperate");
                 },
                 () => Field<GButton>(f, "btnOperate").Text == "Rescan" && (f.DialogResult = DialogResult.OK) == DialogResult.OK));
             Answer("MessageForm", DialogResult.Yes);

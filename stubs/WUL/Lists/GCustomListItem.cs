@@ -121,6 +121,10 @@ namespace WUL.Ctrls
         // Ties the check box to Checked; it shows when the owner list has CheckBoxes or CheckBoxSelectMode on.
         protected virtual void InitCheckBox(GCheckBox checkBox)
         {
+            // A box the item ticked itself before it was tied (the duplicate copies of DevDuplicateListItem start
+            // ticked) ticks the item, rather than being cleared by it.
+            if (checkBox.Checked)
+                Checked = true;
             checkBox.Checked = isChecked;
             checkBox.CheckedChanged -= CheckBox_CheckedChanged;
             checkBox.CheckedChanged += CheckBox_CheckedChanged;
