@@ -270,8 +270,12 @@ namespace Tests
             StartMusic();
             Select("Music", 3);
 
-            // New Playlist adds a node in edit mode; the typed name is saved as the playlist.
-            Call(music, "miNewPlaylist_Click", music, EventArgs.Empty);
+            // The header's add button (inside its node, not pushed out by font scaling) adds a node in edit mode; the
+            // typed name is saved as the playlist.
+            PlayListFixNodeEx header = Tree.Nodes.OfType<PlayListFixNodeEx>().Single();
+            GButton add = Field<GButton>(header, "btnAddPlaylist");
+            Assert.True(header.ClientRectangle.Contains(add.Bounds), add.Bounds.ToString());
+            add.PerformClick();
             MusicResNode node = Tree.Nodes.OfType<MusicResNode>().Last();
             TypeName(node, "Road Trip");
             Until(() => Playlists("android-1").Contains("Road Trip"));
@@ -414,13 +418,12 @@ namespace Tests
             Answer("DevDuplicateMediasForm", f => Drive(f,
                 delegate
                 {
-                    // Once scanned, the user clicks the copies listed under each group head, then Delete Duplicates.
+                    // Once scanned, the copies listed under each group head start ticked; the user clicks Delete Duplicates.
                     GButton operate = Field<GButton>(f, "btnOperate");
                     if (operate.Text != "Delete Duplicates")
                         return false;
-                    foreach (DevDuplicateListItem row in Field<GPhotoView>(f, "lvMedias").Items.OfType<DevDuplicateListItem>().Where(r => !r.IsGroupHeader))
-                        row.Selected = true;
-                    return operate.Enabled && Click(f, "btnOperate");
+                    return Field<GPhotoView>(f, "lvMedias").Items.OfType<DevDuplicateListItem>().Where(r => !r.IsGroupHeader).All(r => r.Checked)
+                        && operate.Enabled && Click(f, "btnOperate");
                 },
                 () => Field<GButton>(f, "btnOperate").Text == "Rescan" && (f.DialogResult = DialogResult.OK) == DialogResult.OK));
             Answer("MessageForm", DialogResult.Yes);
