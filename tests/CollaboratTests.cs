@@ -218,6 +218,9 @@ namespace Tests
             Until(() => File.Exists(exported) && Items<DocuPListItem>(TransferList(panel)).Count == 1);
             Assert.Equal("from the phone", File.ReadAllText(exported));
             Assert.Contains(Items<TextPListItem>(TransferList(panel)), i => i.MessageText == "see you at one");
+            // The phone's file is on the phone's side: its avatar left of the file.
+            DocuPListItem doc = Items<DocuPListItem>(TransferList(panel)).Single();
+            Assert.True(Find<GImage>(doc, "imgUser").Left < Find<GPanel>(doc, "pnlDocu").Left);
 
             // Resend of a sent file sends it again.
             string file = Path.Combine(Home, "plan.txt");
