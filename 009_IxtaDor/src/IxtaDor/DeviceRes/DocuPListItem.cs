@@ -437,7 +437,6 @@ namespace IxtaDor.DeviceRes
             // 
             this.flpInfo.AutoScrollMinSize = new System.Drawing.Size(416, 0);
             this.flpInfo.Dock = System.Windows.Forms.DockStyle.Top;
-            // A phone's file flows left to right, as its own locations and the phone's other rows: it was drawn on the PC's side.
             this.flpInfo.FlowDirection = System.Windows.Forms.FlowDirection.LeftToRight;
             this.flpInfo.GControls.Add(this.imgUser);
             this.flpInfo.GControls.Add(this.pnlDocu);
