@@ -221,5 +221,25 @@ namespace Tests
                 Assert.Equal("log line", File.ReadAllText(Path.Combine(data, "objects", "feedback-logs", "logs", "42", "log.zip")));
             }
         }
+
+        // With no customised PID the rating program's analytics keep the default product id 3360 (not 0).
+        [Fact]
+        public void RatingProgram_AnalyticsKeepTheDefaultPid()
+        {
+            string oldData = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+            string home = TempDir();
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", home);
+            try
+            {
+                typeof(RatingGuideForm).Assembly.GetType("DraveBex.OnlineRating.Program")
+                    .GetMethod("InitGA", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+
+                Assert.Contains("pid=3360", File.ReadAllText(Path.Combine(home, "stand-ins", "ga.log")));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_DATA_HOME", oldData);
+            }
+        }
     }
 }

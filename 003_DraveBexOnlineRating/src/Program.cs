@@ -102,8 +102,10 @@ namespace DraveBex.OnlineRating
                     Directory.CreateDirectory(dataPath);
                 }
 
+                // A failed TryParse zeroes its out value, so 3360 is set again when the
+                // customisation gives no PID (it used to be sent as pid 0).
                 int productId = 3360;
-                int.TryParse(CustomizeClient.PID, out productId);
+                if (!int.TryParse(CustomizeClient.PID, out productId)) productId = 3360;
 
                 GATracker.Init(googleTrackingID, string.Empty, "unlock", Application.ProductVersion, currentLan, productId, dataPath, Application.CompanyName);
                
