@@ -102,8 +102,6 @@ namespace DraveBex.OnlineRating
                     Directory.CreateDirectory(dataPath);
                 }
 
-                // A failed TryParse zeroes its out value, so 3360 is set again when the
-                // customisation gives no PID (it used to be sent as pid 0).
                 int productId = 3360;
                 if (!int.TryParse(CustomizeClient.PID, out productId)) productId = 3360;
 
