@@ -139,7 +139,7 @@ namespace ZALRELIN.Device.Stubs
 
         /// <summary>The phone's local account when the account name is empty: a contact or group saved without an account is the phone's own.
         /// The sample iPhone's local account is of type "iDevice": the program takes an iPhone contact for the phone's own
-        /// (editable, counted when a restore clears the contacts) only with that type (ContactUtil.PhoneAccount), not the "local" it had.</summary>
+        /// (editable, counted when a restore clears the contacts) only with that type (ContactUtil.PhoneAccount).</summary>
         internal static AccountJson OwnAccount(ContactsJson json, string accountName)
         {
             return string.IsNullOrEmpty(accountName) ? json.Accounts.Find(a => a.Kind == AccountKind.Local) : null;

@@ -83,12 +83,18 @@ namespace ZALRELIN.Device.Stubs
                     MediaCategoryType category = (MediaCategoryType)Enum.Parse(typeof(MediaCategoryType), folder[1]);
                     if (IsVideoFile(file) && !IsVideoCategory(category))
                         category = MediaCategoryType.Movie;
-                    MediaEntry entry = new MediaEntry { Id = list.Count + 1, Path = Store.ToDevice(file), Category = category, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
-                    FillFromFile(entry);
-                    list.Add(entry);
+                    list.Add(EntryOf(file, list.Count + 1, category));
                 }
             }
             return list;
+        }
+
+        /// <summary>An entry for a media file found on the phone: its times are the file's, the rest is filled from it.</summary>
+        internal MediaEntry EntryOf(string file, int id, MediaCategoryType category)
+        {
+            MediaEntry entry = new MediaEntry { Id = id, Path = Store.ToDevice(file), Category = category, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
+            FillFromFile(entry);
+            return entry;
         }
 
         /// <summary>

@@ -261,11 +261,8 @@ namespace ZALRELIN.Device.Stubs
                 foreach (string file in Directory.GetFiles(camera).Where(FolderMediaLibrary.IsVideoFile).OrderBy(f => f, StringComparer.Ordinal))
                 {
                     string path = library.Store.ToDevice(file);
-                    if (videos.Any(e => e.Path == path))
-                        continue;
-                    MediaEntry entry = new MediaEntry { Id = library.NewMediaId(), Path = path, Category = MediaCategoryType.CameraVideo, AddedTime = File.GetLastWriteTime(file), ModifiedTime = File.GetLastWriteTime(file) };
-                    library.FillFromFile(entry);
-                    videos.Add(entry);
+                    if (!videos.Any(e => e.Path == path))
+                        videos.Add(library.EntryOf(file, library.NewMediaId(), MediaCategoryType.CameraVideo));
                 }
             }
             List<IVideoFolder> list = new List<IVideoFolder>();
